@@ -1,0 +1,40 @@
+using System;
+using System.Windows;
+using System.Windows.Media.Media3D;
+
+
+using ESS;
+using M3D = System.Windows.Media.Media3D;
+using SPKX = HpsSprkCs;
+
+namespace MeasurePro.Models.Instruments
+{
+    /// <summary>
+    /// Builds RotaryTable objects; neither InstrumentType nor SupportingInstrumentType is set here,
+    /// so both keep whatever RotaryTable assigns by default.
+    /// </summary>
+    [Serializable]
+    class RotaryTableFactory : InstrumentFactory
+    {
+        protected override Instrument MakeDevice(MainWindowM _mainWindow, string devicePositionName, string displayName)
+        {
+            return new RotaryTable()
+            {
+                ActiveDevicePositionName = devicePositionName,
+                DisplayName = displayName
+            };
+        }
+
+        protected override Instrument MakeDevice(MainWindowM _mainWindow, Instrument device)
+        {
+            // The cast throws if the device is not a RotaryTable; only the position name and
+            // display name are copied.
+            RotaryTable RTDevice = (RotaryTable)device;
+            return new RotaryTable()
+            {
+                ActiveDevicePositionName = RTDevice.ActiveDevicePositionName,
+                DisplayName = RTDevice.DisplayName
+            };
+        }
+    }
+}
