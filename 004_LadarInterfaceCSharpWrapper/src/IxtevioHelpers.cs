@@ -31,17 +31,6 @@ namespace LadarInterfaceCSharpWrapper
 	public delegate void BatchSinglePointMeasurementCallback(ref Vector3 result, IntPtr className);
 
 	/// <summary>
-	/// This call-back method can be used to determine progress in a time consuming process like ConnectDevice. 
-	/// The parameters passed by the SDK are the owner class as IntPtr, a float which denotes the progress on a scale of 0-100 and 
-	/// a TaskMode which signifies the current mode under operation. 
-	/// </summary>
-	/// <param name="ownerClass">As in the C++ version, the information of context of the caller is passed as IntPtr, this can be instances, delegates, derived classes</param>
-	/// <param name="progress">Denotes the progress in percentages between 0-100.</param>
-	/// <param name="updateMode">Denotes the current operation that the SDK is undertaking</param>
-	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-	public delegate void TaskUpdateCallBack(IntPtr ownerClass, float progress, TaskMode updateMode);
-
-	/// <summary>
 	/// Used to define the type of the feature scanned
 	/// </summary>
 	[Serializable, ComVisible(true)]

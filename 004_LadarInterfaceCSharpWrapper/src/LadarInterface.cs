@@ -276,28 +276,5 @@ namespace LadarInterfaceCSharpWrapper
 	    public int current_point;
 	} ; 
 
-    /// <summary>
-    /// Weather station data that is only required in some specific scientific circumstances, that need very very high degree of
-    /// precision for measurements (some special, defence and military aerospace) related tasks
-    /// </summary>
-	[Serializable]
-	public struct WeatherStationData
-	{
-	    /// <summary>
-	    /// please ensure air temperature is in Celsius
-	    /// </summary>
-	    public Single air_temperature;
-
-	    /// <summary>
-	    /// In N/m^2
-	    /// </summary>
-	    public Single air_pressure;
-	    
-	    /// <summary>
-	    /// Unit less notation, that represents relative humdity of the air.
-	    /// </summary>
-	    public Single humidity;
-	} ;
-
 
 };

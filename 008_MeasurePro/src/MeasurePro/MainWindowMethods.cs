@@ -19,8 +19,6 @@ using Newtonsoft.Json;
 using OpenTK;
 using OpenTK.Graphics;
 using RapidScanInterfaceCSharpWrapper;
-using RapidScanInterfaceCSharpWrapper.Data;
-using RapidScanInterfaceCSharpWrapper.Model;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
@@ -33,9 +31,6 @@ using System.Windows.Controls.Ribbon;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using Ubuntu;
-using MPI.ActiveControl;
-using src.Models.Laser;
 
 namespace MeasurePro
 {

@@ -699,7 +699,7 @@ namespace API.Globals
         /// Builds the report for this feature from GenerateReportDetails. A true argument gives one
         /// row per detail, false gives one row per feature.
         /// </summary>
-        public (Grid gridResult, string htmlResult) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
+        public (Grid, string) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
         {
             try
             {

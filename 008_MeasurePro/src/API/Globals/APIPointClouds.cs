@@ -2031,7 +2031,7 @@ namespace API.Globals
             // the flag is set.
             Dispose(false);
         }
-        public (Grid Grd, string Html) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
+        public (Grid, string) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
         {
             return (null, string.Empty);
         }

@@ -86,6 +86,24 @@ namespace API.Globals
                 PointData.Remove(pcName);
             }
         }
+
+        /// <summary>
+        /// One line with the map's name, CAD, range and number of points, fields separated by the delimiter.
+        /// </summary>
+        public string AllToString(string delimiter = ",")
+        {
+            return $"ColorMap:- DisplayName: {DisplayName}{delimiter} CADName: {CADName}{delimiter} minValue: {minValue}{delimiter} maxValue: {maxValue}{delimiter} " +
+                   $"Points: {PointData?.Count ?? 0}{delimiter} DevicePositionName: {DevicePositionName}{delimiter} AlignmentFrameName: {AlignmentFrameName}";
+        }
+
+        /// <summary>
+        /// Colour maps are not report items (ReportModel.AppendToReport takes features, relationships,
+        /// frames, statistics and graphs); a null grid is skipped there.
+        /// </summary>
+        public (Grid, string) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
+        {
+            return (null, null);
+        }
     }
 
     /// <summary>

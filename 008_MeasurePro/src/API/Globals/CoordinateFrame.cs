@@ -435,7 +435,7 @@ namespace API.Globals
             }
            return null;
         }
-        public (Grid Grid, string Html) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
+        public (Grid, string) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
         {
             try
             {

@@ -1155,5 +1155,22 @@ namespace API.Globals
         {
             return Utilities.ErrorHandle.MPError.ErrorCode.MP_OPERATION_NOT_SUPPORTED_ON_THIS_ITEM;
         }
+
+        /// <summary>
+        /// This feature's radius minus the other feature's radius.
+        /// </summary>
+        public override double RadiusDifference(APIFeatureBase featureBase)
+        {
+            return GetRadius() - featureBase.GetRadius();
+        }
+
+        /// <summary>
+        /// Side of the surface the point lies on, from the sign of DistanceTo: -1 inside, 0 on it (within 1e-6), 1 outside.
+        /// </summary>
+        internal override int _PointLocation(Point3D p)
+        {
+            double d = DistanceTo(p);
+            return Math.Abs(d) < 1e-6 ? 0 : Math.Sign(d);
+        }
     }
 }

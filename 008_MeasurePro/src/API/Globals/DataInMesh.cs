@@ -1,6 +1,6 @@
 using MeasurePro.Controllers.MeasureProSetting;
 using MeasurePro.Controllers.TransformManager;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Models.NodeDatas;
 using MeasurePro.Models.NodeDatas.ModelReadOnlyDatas;
 using MeasurePro.Utilities.Logger;

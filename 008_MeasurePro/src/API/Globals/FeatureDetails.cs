@@ -4,7 +4,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static MPCMMPartProgramParser.MeasureProPartprogramparsers;
 
 namespace API.Globals
 {

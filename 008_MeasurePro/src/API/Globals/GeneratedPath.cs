@@ -427,5 +427,23 @@ namespace API.Globals
             // Returned as an empty string only when formatting throws.
             return item;
         }
+
+        /// <summary>
+        /// One line per path point (action, is_scan, focus, x, y, z as in ExportString), fields separated by the delimiter.
+        /// </summary>
+        public string AllToString(string delimiter = ",")
+        {
+            if (Paths == null)
+                return string.Empty;
+            return string.Join(Environment.NewLine, Paths.Select(p => ExportString(p).Replace(",", delimiter)));
+        }
+
+        /// <summary>
+        /// Scan paths are not report items (see ReportModel.AppendToReport); a null grid is skipped there.
+        /// </summary>
+        public (System.Windows.Controls.Grid, string) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
+        {
+            return (null, null);
+        }
     }
 }

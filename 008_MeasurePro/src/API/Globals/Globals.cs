@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using AvalonDock.Layout;
-using liblasertrackerdriverwrapper;
 using MeasurePro;
 using Microsoft.Office.Interop.Word;
-using MPExportImportWPF;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows;
@@ -22,7 +20,6 @@ using hps.cs.measurepro;
 using RobotInterface;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
-using PolyFitAndPolyValue;
 using MP = hps.clr.measurepro;
 using static API.Globals.MPPartAlignment;
 using static MeasurePro.MainWindow;
@@ -33,10 +30,8 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.LAGIT;
 using static MeasurePro.Utilities.MeasureProUtilities;
 using MeasurePro.Utilities.ErrorHandle;
-using Reporting.FormDimensions;
 using HPS.LTWrapper;
 using API.MaterialDesign.Static.System.Controls;
-using Reporting.ReportingWord;
 
 namespace API.Globals
 {

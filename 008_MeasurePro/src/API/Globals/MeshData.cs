@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 
 namespace API.Globals
 {
@@ -219,7 +219,7 @@ namespace API.Globals
             return string.Empty;
         }
 
-        public (Grid reportGrid, string htmlText) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
+        public (Grid, string) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
         {
             return (null, null);
         }

@@ -1214,6 +1214,15 @@ namespace API.Globals
             return result;
         }
         #endregion
+
+        /// <summary>
+        /// Side of the surface the point lies on, from the sign of DistanceTo: -1 inside, 0 on it (within 1e-6), 1 outside.
+        /// </summary>
+        internal override int _PointLocation(Point3D p)
+        {
+            double d = DistanceTo(p);
+            return Math.Abs(d) < 1e-6 ? 0 : Math.Sign(d);
+        }
     }
 
 

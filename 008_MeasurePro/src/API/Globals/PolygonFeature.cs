@@ -416,7 +416,7 @@ namespace API.Globals
             }
         }
 
-        public override List<(string ItemName, ReportItemProperty ReportItemProperty, string UnitOfComparison, string NominalValueToString, string MeasuredValueToString)> GenerateReportDetails()
+        public override List<(string, ReportItemProperty, string, string, string)> GenerateReportDetails()
         {
             List<(string, ReportItemProperty, string, string, string)> reportInfoToString = new List<(string ItemName, ReportItemProperty ReportItemProperty, string UnitOfComparison, string NominalValueToString, string MeasuredValueToString)>();
 

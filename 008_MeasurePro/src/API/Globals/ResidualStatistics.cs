@@ -285,7 +285,7 @@ namespace API.Globals
         /// Returns (null, null) when there are no residuals or the build fails, so callers must
         /// check both items. verticalOrHorizontal and combineWithOthers are not read here.
         /// </summary>
-        public (Grid grid, string html) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
+        public (Grid, string) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
         {
             try
             {

@@ -2,7 +2,6 @@
 using MeasurePro;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
-using MvvmHelpers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

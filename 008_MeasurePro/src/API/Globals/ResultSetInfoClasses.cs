@@ -1040,5 +1040,13 @@ namespace API.Globals
 
             return retVal;
         }
+
+        /// <summary>
+        /// Device positions are not report items (see ReportModel.AppendToReport); a null grid is skipped there.
+        /// </summary>
+        public (System.Windows.Controls.Grid, string) AllToReportGridAndHtml(bool verticalOrHorizontal, bool combineWithOthers = false)
+        {
+            return (null, null);
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace API.Globals
         public string CommPortName { get; set; }
         public int BaudRate { get; set; }
 
-        public Parity Parity { get; set; }
+        public System.IO.Ports.Parity Parity { get; set; }
 
         public SerialCommPortDeviceType SerialCommPortDeviceType { get; set; }
 
@@ -83,7 +83,7 @@ namespace API.Globals
                         // "\"None\"" with the quotes inside it. So the stored value is parsed
                         // again with DeserializeObject instead of being converted directly. Change
                         // both sides together.
-                        this.Parity = JsonConvert.DeserializeObject<Parity>(val["Parity"].Value<string>());
+                        this.Parity = JsonConvert.DeserializeObject<System.IO.Ports.Parity>(val["Parity"].Value<string>());
                     }
                     if (val["SerialCommPortDeviceType"] != null)
                     {
@@ -109,7 +109,7 @@ namespace API.Globals
             {
                 this.CommPortName = string.Empty;
                 this.BaudRate = 115200;
-                this.Parity = Parity.None;
+                this.Parity = System.IO.Ports.Parity.None;
                 this.SerialCommPortDeviceType = SerialCommPortDeviceType.I360Head;
             }
             catch (Exception e)

@@ -1,5 +1,5 @@
 using MeasurePro.DialoguesModels;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Models;
 using MeasurePro.Models.Creation;
@@ -1103,5 +1103,22 @@ namespace API.Globals
         /// A slot always reports that it is not oriented.
         /// </summary>
         public bool IsOriented { get => false; }
+
+        /// <summary>
+        /// The radius of the slot's end arcs (half its width) minus the other feature's radius.
+        /// </summary>
+        public override double RadiusDifference(APIFeatureBase featureBase)
+        {
+            return Width / 2 - featureBase.GetRadius();
+        }
+
+        /// <summary>
+        /// Side of the surface the point lies on, from the sign of DistanceTo: -1 inside, 0 on it (within 1e-6), 1 outside.
+        /// </summary>
+        internal override int _PointLocation(Point3D p)
+        {
+            double d = DistanceTo(p);
+            return Math.Abs(d) < 1e-6 ? 0 : Math.Sign(d);
+        }
     }
 }

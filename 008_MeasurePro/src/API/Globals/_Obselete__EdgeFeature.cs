@@ -578,6 +578,23 @@ namespace API.Globals
             return MPError.ErrorCode.MP_OPERATION_NOT_SUPPORTED_ON_THIS_ITEM;
 
         }
+
+        /// <summary>
+        /// MaxValue signals that the feature has no radius to compare, as for a point.
+        /// </summary>
+        public override double RadiusDifference(APIFeatureBase featureBase)
+        {
+            return double.MaxValue;
+        }
+
+        /// <summary>
+        /// Side of the surface the point lies on, from the sign of DistanceTo: -1 inside, 0 on it (within 1e-6), 1 outside.
+        /// </summary>
+        internal override int _PointLocation(Point3D p)
+        {
+            double d = DistanceTo(p);
+            return Math.Abs(d) < 1e-6 ? 0 : Math.Sign(d);
+        }
     }
 
     /// <summary>

@@ -1,14 +1,14 @@
-using DrataNo.Utilities;
-using DrataNo.Utilities.ErrorHandle;
+using MeasurePro.Utilities;
+using MeasurePro.Utilities.ErrorHandle;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
-using static DrataNo.Connectors.RobotControlConnector;
+using static MeasurePro.Connectors.RobotControlConnector;
 
-namespace DrataNo.Wrappers
+namespace MeasurePro.Wrappers
 {
     /// <summary>
     /// Field order and types decide the native layout, so they must not be reordered.

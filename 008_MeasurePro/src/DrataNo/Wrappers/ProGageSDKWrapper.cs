@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Reflection;
-using DrataNo.Utilities.ErrorHandle;
+using MeasurePro.Utilities.ErrorHandle;
 
-namespace DrataNo.Wrappers
+namespace MeasurePro.Wrappers
 
 {
     /// <summary>

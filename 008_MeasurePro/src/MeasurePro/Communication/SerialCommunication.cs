@@ -4,6 +4,7 @@ using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Diagnostics;
 using System.IO.Ports;
+using Parity = System.IO.Ports.Parity;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 
 namespace MeasurePro.Communication

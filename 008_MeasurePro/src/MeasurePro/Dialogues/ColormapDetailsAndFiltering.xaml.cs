@@ -1,8 +1,6 @@
 using MeasurePro.DialoguesModels;
 using System.ComponentModel;
 using System.Windows;
-using ScottPlotMeasurePro;
-using SPOTMeasurePro;
 namespace MeasurePro.Dialogues
 {
 	/// <summary>

@@ -4,7 +4,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using static API.Globals;
+using API.Globals;
 
 namespace MeasurePro.Dialogues
 {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using static API.Globals;
+using API.Globals;
 
 namespace MeasurePro.Dialogues
 {

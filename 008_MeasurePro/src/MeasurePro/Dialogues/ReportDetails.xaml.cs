@@ -4,7 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using static API.Globals;
+using API.Globals;
 
 namespace MeasurePro.Dialogues
 {

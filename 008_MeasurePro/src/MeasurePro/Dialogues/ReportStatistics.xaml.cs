@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using static API.Globals;
+using API.Globals;
 
 namespace MeasurePro.Dialogues
 {

@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using static API.Globals;
+using API.Globals;
 
 namespace MeasurePro.Dialogues
 {

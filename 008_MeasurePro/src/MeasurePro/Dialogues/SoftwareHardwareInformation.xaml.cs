@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.Utilities.ErrorHandle;
 using System.Windows;
 using MeasurePro.Properties;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 
 
 using MeasurePro.Models;
-using MeasurePro.API;
 using Application = System.Windows.Application;
 using System.Security.Cryptography;
 

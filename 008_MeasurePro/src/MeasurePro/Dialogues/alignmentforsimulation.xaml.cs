@@ -10,9 +10,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Text.RegularExpressions;
-using MeasProSysInterConnect;
 using MeasurePro.Objects;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using System.Diagnostics;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
 

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using MeasurePro.ViewModels;
-using static API.Globals;
+using API.Globals;
 
 
 namespace MeasurePro.Dialogues

@@ -15,7 +15,6 @@ using MeasurePro.Models;
 using MeasurePro.Properties;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
-using Xceed.Wpf.AvalonDock.Layout;
 
 namespace MeasurePro.DialoguesModels
 {

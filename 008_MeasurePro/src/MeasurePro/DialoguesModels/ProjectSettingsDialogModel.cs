@@ -1,4 +1,4 @@
-using static MeasurePro.Utilities.ErrorHandle;
+using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Windows.Input;
 using System.Windows.Media;

@@ -12,7 +12,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Utilities.UserInterface;
 using MeasurePro.Views;
 
-using PostProcessModels;
 
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using static API.Globals;
+using API.Globals;
 
 using Search = HPS.Search;
 

@@ -1,6 +1,5 @@
 using HPS;
-using Log4NetWrapper;
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
@@ -17,7 +16,6 @@ using Point = HPS.Point;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.DialoguesModels.MenuContent;
 using MeasurePro.Models;
-using MeasurePro.API.Models.ExportImportModels;
 
 namespace MeasurePro.Hoops
 {

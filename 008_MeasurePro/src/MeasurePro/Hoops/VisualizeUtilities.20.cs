@@ -1,7 +1,7 @@
 using HPS;
 using HPS.Stream;
-using MeasurePro.API.Globals;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using API.Globals;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System;

@@ -1,6 +1,5 @@
-using algos.DataObjects.Tracker6dof;
 using HPS;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Model.SensorModel;
 using MeasurePro.Simulation;
 using MeasurePro.Utilities;
@@ -9,7 +8,6 @@ using MeasurePro.ViewModels;
 using MeasurePro.Views.ToolGrid;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using SimCore.Virtual_Environment.Environment;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,8 +16,6 @@ using static System.Net.Mime.MediaTypeNames;
 using UnityHelper = MeasurePro.Utilities.UnityRegistry.UnityHelper;
 using API.Globals;
 using Application = HPS.Application;
-using Geometry = API.Globals.Geometry;
-using LMI_Structs;
 
 namespace MeasurePro.Hoops
 {

@@ -1,4 +1,5 @@
 using API.Globals;
+using Globals = API.Globals;
 using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using API.Globals;
-using Controls;
 using HPS;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;

@@ -7,7 +7,7 @@ using HPS;
 using System.Diagnostics;
 using API.Globals;
 using MeasurePro.Views;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.MVVMBase;
 using MeasurePro.Utilities;
 using MeasurePro.Models;

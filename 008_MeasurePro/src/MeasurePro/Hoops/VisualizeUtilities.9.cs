@@ -16,7 +16,7 @@ using MeasurePro.Interop.Metrology.Instrument;
 using MeasurePro.Interop.Metrology.Methods.Alignment;
 using MeasurePro.Hoops.Exchange;
 using MeasurePro.Interop.Metrology.Methods;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using System.IO;
 using System.Windows.Documents;
 using System.Windows.Threading;

@@ -1,6 +1,6 @@
 using HPS;
-using MeasurePro.API.Globals;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using API.Globals;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;

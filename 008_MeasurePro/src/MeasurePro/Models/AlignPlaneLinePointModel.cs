@@ -13,7 +13,7 @@ using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
-using static API.Globals;
+using API.Globals;
 
 namespace MeasurePro.Models
 {

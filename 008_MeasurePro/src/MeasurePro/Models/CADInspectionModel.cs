@@ -4,9 +4,8 @@ using System.Linq;
 using API.Globals;
 using HPS;
 using LadarInterfaceCSharpWrapper;
-using LaserTrackerCSharpWrapper;
 using MeasurePro.DevicesManagement.Wrappers.HexagonVantage;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Properties;
 using MeasurePro.ResourceConverters;
@@ -20,7 +19,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using Resources = MeasurePro.Properties.Resources;
-using Vector = API.Globals.Vector;
 
 namespace MeasurePro.Models
 {

@@ -16,6 +16,7 @@ using MeasurePro.Wrappers;
 using MeasurePro.WrappersWithAPI;
 
 using API.Globals;
+using FeatureType = API.Globals.FeatureType;
 
 namespace MeasurePro.Models
 {

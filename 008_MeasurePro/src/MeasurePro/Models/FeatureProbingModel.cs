@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using log4net;
-using MeasurePro.API;
 using MeasurePro.DataFiles.GlobalObjects;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Hoops;
@@ -14,7 +13,7 @@ using MeasurePro.ResourceConverters;
 using MeasurePro.Services.Logger;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using static MeasurePro.API.Globals;
+using API.Globals;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
 
 namespace MeasurePro.Models

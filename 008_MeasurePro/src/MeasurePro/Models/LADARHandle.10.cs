@@ -614,14 +614,14 @@ namespace MeasurePro.Models
                         // the simulation, so later changes to the tree's copy do not move the
                         // simulation endpoints.
                         API.Globals.GeneratedPath path_generated_set_point = new API.Globals.GeneratedPath(return_scan_path.ToArray(), lastestGetPointValue, ActiveDevicePositionName);
-                        API.Globals.GeneratedPath Paths = MeasurePro.API.Globals.DeepCopyAClass.DeepClone<API.Globals.GeneratedPath>(path_generated_set_point);
+                        API.Globals.GeneratedPath Paths = API.Globals.DeepCopyAClass.DeepClone<API.Globals.GeneratedPath>(path_generated_set_point);
                         internal_name = string.Empty;
                         // The tree insert and the script variable have to happen on the UI
                         // dispatcher. internal_name is filled inside that action and is only valid
                         // once the action has run.
                         MeasurePro.Utilities.MeasureProUtilities.InvokeUIAction(() =>
                         {
-                            internal_name = MainWinM.TreeModel.InsertPath(path_generated_set_point, MeasurePro.API.Globals.InstrumentType.LADAR, "", "LADARPath");
+                            internal_name = MainWinM.TreeModel.InsertPath(path_generated_set_point, API.Globals.InstrumentType.LADAR, "", "LADARPath");
 
                             if (I360FrameAvailable())
                             {

@@ -12,7 +12,7 @@ using System.Text;
 using System.Threading;
 using System.Timers;
 using LadarInterfaceCSharpWrapper;
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Databases;
 using MeasurePro.DataBinding;

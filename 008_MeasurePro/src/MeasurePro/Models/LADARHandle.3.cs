@@ -3,7 +3,7 @@ using API.Helpers;
 using HPS;
 using LadarInterfaceCSharpWrapper;
 using MeasurePro.CommandManager;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Models.Instruments;
 using MeasurePro.NetworkInterface;

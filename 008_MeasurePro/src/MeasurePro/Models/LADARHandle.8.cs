@@ -19,7 +19,6 @@ namespace MeasurePro.Models
     using System.Windows.Threading;
     using static MeasurePro.Utilities.MeasureProUtilities;
 
-    [Serializable]
     public partial class LADARHandle : MeasurePro.Models.Instruments.Instrument
     {
         #region Functions for Getting Toolball Scan Data

@@ -16,7 +16,8 @@ using MeasurePro.ViewModels;
 using MeasurePro.DialoguesModels;
 
 using Point = API.Globals.Point3D;
-using static API.Globals;
+using API.Globals;
+using Globals = API.Globals;
 using static API.Globals.Constants;
 
 using static MeasurePro.Utilities.GlobalHelperFunctions.ComboScanLogHelper;
@@ -25,7 +26,7 @@ using static MeasurePro.Cmd.CommandMethods;
 
 using HPS_CS_API.Support;
 
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using Unity;
 
 namespace MeasurePro.Models

@@ -4,11 +4,10 @@ using hps.cs.util;
 using hps.cs.core;
 using LadarInterfaceCSharpWrapper;
 
-using LT_API_CSharp_Wrapper;
 using log4net;
 using MathNet.Numerics.LinearAlgebra.Double;
 using MathNet.Numerics.LinearAlgebra.Factorization;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Dialogues.MeasureProSetting;
 using MeasurePro.Dialogues.SelectInstrAndTarget;
 using MeasurePro.Hoops;

@@ -1,6 +1,5 @@
 using API.Globals;
 using api_csharp.lt;
-using api_log;
 using MeasurePro.CommandManager;
 using MeasurePro.Configuration;
 using MeasurePro.Dialogues;

@@ -12,7 +12,6 @@ using Microsoft.Win32;
 using System.Threading;
 using System.Linq;
 using System.Collections.Concurrent;
-using LaserTrackerCSharpWrapper;
 
 namespace MeasurePro.Models
 {

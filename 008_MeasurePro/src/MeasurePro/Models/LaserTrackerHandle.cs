@@ -16,23 +16,19 @@ using MeasurePro.Commands;
 using MeasurePro.CommandManager;
 using MeasurePro.Utilities.Files;
 using MeasurePro.Auxiliaries;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Interfaces;
 using MeasurePro.Dialogues.Instruments.LaserTrackerDlgs;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.DialoguesModels.Instruments.LaserTrackerDlgsModels;
 using MeasurePro.Utilities.Settings;
 
-using CoordinateSystem;
-using CHDataStructures;
 using API.FeatureCSPW;
 using API.ParameterHelpers;
 using API.ParameterHelpers.PW;
 using API.Globals;
 
 using MessagePack.Resolvers;
-using DotNumerics.LinearAlgebra.Double;
-using DotNumerics.LinearAlgebra;
 
 using System.Windows.Threading;
 using System.Windows;
@@ -46,8 +42,6 @@ using Excel = Microsoft.Office.Interop.Excel;
 using Winform = System.Windows.Forms;
 using IxMilia.Iges;
 using IxMilia.Iges.Entities;
-using LaserTracker;
-using PyDAS;
 using System.Data.SqlClient;
 using API.PointData;
 using Microsoft.Office.Interop.Excel;

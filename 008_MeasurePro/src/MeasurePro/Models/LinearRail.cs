@@ -17,7 +17,7 @@ using static MeasurePro.Properties.Resources;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 using static MeasurePro.Utilities.MeasureProUtilities;
-using static API.Globals;
+using API.Globals;
 using static API.Globals.Constants;
 using System.Windows;
 using System.Windows.Controls;

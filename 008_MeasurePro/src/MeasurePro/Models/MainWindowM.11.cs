@@ -1,4 +1,4 @@
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Communication.WcfCommunication;
 using MeasurePro.Models.InstrumentHandles;

@@ -1,8 +1,5 @@
 using API.Globals;
 using MeasurePro.CommandManager;
-using EvaluationEngine;
-using LADARHandle;
-using LaserTrackerHandle;
 using MeasureProObjectsNS;
 using MeasurePro;
 using MeasurePro.Utilities;
@@ -10,8 +7,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RobotInterface;
-using RobotControl;
-using RapidScanDeviceHandle;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,8 +22,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Threading;
-using TreeView;
-using TreeView.AssignColors;
 
 namespace MeasurePro.Models
 {

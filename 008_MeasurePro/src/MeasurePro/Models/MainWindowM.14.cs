@@ -19,7 +19,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
-using static API.Globals;
+using API.Globals;
 
 #pragma warning disable 169
 

@@ -1,6 +1,7 @@
 using api_csharp;
 using api_csharp.lt;
 using API;
+using Globals = API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.CommonInstrumentMethods;
 using MeasurePro.Models.Instruments;

@@ -17,12 +17,9 @@ using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using Microsoft.Win32;
-using MPDatumContainer;
 using ScottPlot;
-using Alignment = API.Globals.Alignment;
 using Application = System.Windows.Application;
 using FeatureNominalType = API.Globals.FeatureNominalType;
-using RectangleD = ScottPlot.RectangleD;
 using ScottPlot.WPF;
 using MeasurePro.Dialogues.SettingsDialogues;
 using API.Globals.GlobalUtilities;
@@ -35,7 +32,6 @@ using System.Windows.Media.Converters;
 using MeasurePro.Models.Cameras;
 using MeasurePro.Wavefront;
 using API.Globals.ControllerProtocol;
-using LaserTrackerCSharpWrapper;
 using MeasurePro.Dialogues.LT;
 using ThreadState = System.Threading.ThreadState;
 
@@ -44,17 +40,6 @@ namespace MeasurePro.Models
     public partial class MainWindowM : WithNotification
     {
         #region LaserTracker Tasks
-
-        /// <summary>
-        /// Reference to the one diagnostic window this model has open; LaserTrackerDiagnostic
-        /// closes any previous one before opening a new one.
-        /// </summary>
-        private Views.LaserTrackerTaskInformation LaserTrackerInfoWindow { get; set; }
-        /// <summary>
-        /// Reference to the one jog window this model has open; LaserTrackerJog replaces any
-        /// previous one rather than stacking windows.
-        /// </summary>
-        private Dialogues.LaserTrackerJogDataWindow LaserTrackerJogDataWindow { get; set; }
 
         /// <summary>
         /// Starts virtual leveling on the named tracker. On success it returns MP_TASK_STARTED, not

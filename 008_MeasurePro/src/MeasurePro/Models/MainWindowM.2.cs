@@ -2,10 +2,7 @@ using AvalonDock;
 using AvalonDock.Layout;
 using IxMilia.Iges.Entities;
 using log4net;
-using LaserRadarInterface.CSV;
-using MeasurePro.API.Globals;
-using MeasurePro.API.Handles;
-using MeasurePro.API.Handles.Alignment;
+using API.Globals;
 using MeasurePro.Camera;
 using MeasurePro.Communication;
 using MeasurePro.CommandManager;
@@ -570,7 +567,7 @@ namespace MeasurePro.Models
                 {
                     // ConnectionType.Toggle means one command both connects and disconnects,
                     // depending on the current state.
-                    ExecuteUICommand("PLC Connection", new List<object>() { MeasurePro.API.Globals.ConnectionType.Toggle }.ToArray());
+                    ExecuteUICommand("PLC Connection", new List<object>() { API.Globals.ConnectionType.Toggle }.ToArray());
                 });
                 _PLCSettingCommand = new DelegateCommand(() =>
                 {
@@ -578,7 +575,7 @@ namespace MeasurePro.Models
                 });
                 _ConnectSPCCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("SPC Connection", new List<object>() { MeasurePro.API.Globals.ConnectionType.Toggle }.ToArray());
+                    ExecuteUICommand("SPC Connection", new List<object>() { API.Globals.ConnectionType.Toggle }.ToArray());
                 });
                 _SPCSettingCommand = new DelegateCommand(() =>
                 {

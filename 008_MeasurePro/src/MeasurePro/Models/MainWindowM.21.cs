@@ -1,6 +1,5 @@
 using API.CloudPoints;
 using IxMilia.Iges;
-using LaserTrackerCSharpWrapper;
 using MeasurePro.CommandManager;
 using MeasurePro.Controls;
 using MeasurePro.DialoguesModels;
@@ -22,7 +21,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
 using API.Features;
-using static MeasurePro.API.Inspect.Globals;
 using static MeasurePro.Dialogues.SelectionPopUp;
 using static MeasurePro.Models.TreeModel;
 using static MeasurePro.Options.ModedOperation;
@@ -32,26 +30,20 @@ using static MeasurePro.Options.Training;
 using static MeasurePro.Options.Training_New;
 using static MeasurePro.Options.WaitingProbingSetup;
 using static MeasurePro.Options.WaitingProbingSetup.WaitingParameterOverlay;
-using static MeasurePro.API.Globals;
 using MeasurePro.Wrappers;
 using static MeasurePro.Options.FeatureProbing;
 using static MeasurePro.Options.FeatureProbingViewModel;
 using System.Security.Policy;
-using OmapCSharpWrapper.MeasurTimeCommand;
 using MeasurePro.Options.AdditionalOptionsTreeViewModels;
 using MeasurePro.Options.AdditionalOptionsTreeViewModels.MeasurePro.ViewModels;
 using static MeasurePro.Options.AdditionalOptionsTreeViewModels.TestWorkspaceViewModel;
 using MeasurePro.Options.TestWindows.RapidScan.RapidScanOptions.Data;
 using MeasurePro.Options.Training_new;
-using PMT.MenuItems.ProgramOptions.ProgramCommands.ProgramOptionsViewModels.ApplicationOptionViewModels;
 using OPS = MeasurePro.Options;
-using PY = PYTHON;
 using API.Globals;
 using System.Net.Sockets;
-using PMT.Controls;
 using MeasurePro.Options.RapidScanOption;
 using RapidScanInterfaceCSharpWrapper;
-using static RapidScanInterfaceCSharpWrapper.Wrapper;
 
 namespace MeasurePro.Models
 {

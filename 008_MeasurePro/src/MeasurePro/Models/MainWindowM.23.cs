@@ -1,7 +1,4 @@
 using log4net;
-using PLCDriverPluginIPC;
-using SPCIPC;
-using WPLoadingAnimation;
 namespace MeasurePro.Models
 {
     using API.GlobalFunctions;

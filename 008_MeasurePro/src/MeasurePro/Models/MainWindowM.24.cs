@@ -11,27 +11,16 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Webber.Messaging.WinFormsWPFTextInput;
 using API;
 using API.Globals;
 using API.GUIUtilities.Dialogs;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System.Threading.Tasks;
-using CommandCallbacks;
-using DluBase;
-using GraphingWrapper;
-using ICameraNS;
-using DeviceProperty;
 using System.Windows.Forms;
 using MeasurePro.Views;
 using MeasurePro.GUIContext;
-using CoreAlgo;
-using ShowDirection = API.Globals.ShowDirection;
 using MeasurePro.Services.GUIServices;
-using IronPython.Hosting;
-using ICSharpCode.AvalonEdit.Document;
-using ObjectManager.PC;
 
 namespace MeasurePro.Models
 {

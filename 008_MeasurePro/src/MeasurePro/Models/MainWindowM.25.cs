@@ -9,7 +9,6 @@ using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
-using npViewWrapper;
 using MeasurePro.Utilities.OpsExchangeUtilities.OpsExchange;
 
 

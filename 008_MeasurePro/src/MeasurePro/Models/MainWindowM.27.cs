@@ -315,11 +315,6 @@ namespace MeasurePro.Models
             get { return _StartProbing; }
         }
 
-        public System.Windows.Input.ICommand StopProbing
-        {
-            get { return _StopProbing; }
-        }
-
         public System.Windows.Input.ICommand StartDynSMRSpatialProbing
         {
             get { return _StartDynSMRSpatialProbing; }

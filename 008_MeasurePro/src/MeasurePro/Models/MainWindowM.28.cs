@@ -1,19 +1,15 @@
-using CommonModel.Models;
-using CommonDialog.Views;
 using HPS_CS_API.DataModel;
 using HPS_CS_API.API;
 using HPS_CS_API.IO;
 using HPS_CS_API.Create3D;
 using HPS_CS_API.Model;
 using HPS_CS_API.Utility;
-using LadarInterface;
 using MeasurePro.Visualize.Services;
 using MeasurePro.ViewModels;
 using MeasurePro.ViewModels.Robot;
 using MeasurePro.Views.DialogSettingViews;
 using MeasurePro.Views.ScriptManagement;
 using MeasurePro.Utilities;
-using OperateModel.Models;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -21,10 +17,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using RobotInterface;
-using DialogViewModels;
-using BasePlanModel.Visualize.HOOPS;
-using Exchange.Hoops.Ops;
-using InventorApp;
 using MeasurePro.Data;
 using MeasurePro.Models.ConfigurationModels;
 using System.Windows.Input;
@@ -109,16 +101,6 @@ namespace MeasurePro.Models
             }
         }
 
-        public bool RapidScanEnable
-        {
-            get { return _RapidScanEnable; }
-            set
-            {
-                _RapidScanEnable = value;
-                RaisedPropertyChanged("RapidScanEnable");
-            }
-        }
-
         public bool RobotEnable
         {
             get { return _RobotEnable; }
@@ -136,26 +118,6 @@ namespace MeasurePro.Models
             {
                 _PowerOnOffRobot = value;
                 RaisedPropertyChanged("PowerOnOffRobot");
-            }
-        }
-
-        public string RSConnectionImage
-        {
-            get { return _RSConnectionImage; }
-            set
-            {
-                _RSConnectionImage = value;
-                RaisedPropertyChanged("RSConnectionImage");
-            }
-        }
-
-        public string RSConnectionLabel
-        {
-            get { return _RSConnectionLabel; }
-            set
-            {
-                _RSConnectionLabel = value;
-                RaisedPropertyChanged("RSConnectionLabel");
             }
         }
 
@@ -286,16 +248,6 @@ namespace MeasurePro.Models
             {
                 _RapidScanConnection = value;
                 RaisedPropertyChanged("RapidScanConnection");
-            }
-        }
-
-        public string RapidScanColor
-        {
-            get { return _RapidScanColor; }
-            set
-            {
-                _RapidScanColor = value;
-                RaisedPropertyChanged("RapidScanColor");
             }
         }
 

@@ -7,7 +7,6 @@ using hps.clr.robot;
 using IxMilia.Iges;
 using IxMilia.Iges.Entities;
 using LadarInterfaceCSharpWrapper;
-using LaserTrackerCSharpWrapper;
 using MeasurePro;
 using MeasurePro.AlignmentModule;
 using MeasurePro.CadInspection;

@@ -2,12 +2,6 @@ using API.Globals;
 using API.Templates;
 using HPS;
 using HPS.SprocketUtility.UI;
-using LadarInterface;
-using MeasurePro.API.Instruments;
-using MeasurePro.API.MPInterface;
-using MeasurePro.API.MPInterface.Help;
-using MeasurePro.API.PositionCorrection;
-using MeasurePro.API.Scripting;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;
 using MeasurePro.Hoops.Exchange;
@@ -23,7 +17,6 @@ using MeasurePro.Views.Tree;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Win32;
-using MPLicenseWrapperMeasurePro;
 using ScottPlot.Plottables;
 using SuperSimpleTcp;
 using System;
@@ -42,7 +35,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using Toremove.Debug;
 
 namespace MeasurePro.Models
 {
@@ -59,7 +51,6 @@ namespace MeasurePro.Models
         #endregion
 
         #region DEBUG METHODS
-        public static bool bFinishNewPartDefinition = false;
         public static string RapidScanCapturePath = @"D:\RSCapture\";
         #endregion
 

@@ -23,12 +23,12 @@ using System.Linq;
 using ScottPlot;
 using ScottPlot.Plottables;
 using RobotInterface;
-using Globals = MeasurePro.API.Globals;
+using Globals = API.Globals;
 using Excel = Microsoft.Office.Interop.Excel;
 using Word = Microsoft.Office.Interop.Word;
 using MeasurePro.Utilities.ImportExport;
 using MeasurePro.CommandManager;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Utilities.LaserTracker;
 using System.ServiceModel.Channels;
 using System.IO.Compression;
@@ -567,9 +567,9 @@ namespace MeasurePro.Models
                 // all its contents.
                 MeasureProUtilities.InvokeUIAction(() =>
                 {
-                    if (Directory.Exists(MeasurePro.API.Globals.Constants.MPSupportFilesTempDirectory))
+                    if (Directory.Exists(API.Globals.Constants.MPSupportFilesTempDirectory))
                     {
-                        Directory.Delete(MeasurePro.API.Globals.Constants.MPSupportFilesTempDirectory, true);
+                        Directory.Delete(API.Globals.Constants.MPSupportFilesTempDirectory, true);
                     }
                 });
             }

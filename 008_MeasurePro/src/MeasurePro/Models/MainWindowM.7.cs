@@ -7,7 +7,7 @@ using System.Windows.Threading;
 
 using API.Globals;
 using MeasurePro.CommandManager;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

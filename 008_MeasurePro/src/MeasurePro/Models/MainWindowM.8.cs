@@ -1,5 +1,4 @@
 using API.Globals;
-using DocumentationInterface;
 using MeasurePro.Analytics;
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
@@ -26,9 +25,7 @@ using Microsoft.Office.Interop.Word;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using RapidScanInterfaceCSharpWrapper;
-using RestAPIEngine.API;
 using RobotInterface;
-using ScottPlot.WPF.Styles;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -42,7 +39,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using System.Xml.Serialization;
-using Point = API.Globals.Point;
 using View = HPS.View;
 using WPFPoint = System.Windows.Point;
 

@@ -30,21 +30,10 @@ namespace MeasurePro.Models
         private RSCalibration RSCalibration { get; set; }
 
         #region Properties
-        /// <summary>
-        /// Property for RS connect command
-        /// </summary>
-        /// <value>True if the button is enabled and false if it is disabled.</value>
-        private bool RsButtonConnect;
 
         #endregion Properties
 
         #region Commands
-
-        public System.Windows.Input.ICommand RSGetPosCommand { get; }
-
-        public System.Windows.Input.ICommand RSDiagCommand { get; }
-
-        public System.Windows.Input.ICommand CalibrationResetIndexAndDirectory { get; }
 
         #endregion
 
@@ -64,8 +53,6 @@ namespace MeasurePro.Models
         /// Property for RS refresh list 
         /// </summary>
         /// <value>True if the button is enabled and false if it is disabled.</value>
-        private bool _RapidScanEnable = false;
-
         public bool RapidScanEnable
         {
             get { return _RapidScanEnable; }
@@ -85,8 +72,6 @@ namespace MeasurePro.Models
         /// Property for RS connection image 
         /// </summary>
         /// <value>RapidScan connection image</value>
-        private string _RSConnectionImage = null;
-
         public string RSConnectionImage
         {
             get { return _RSConnectionImage; }
@@ -104,8 +89,6 @@ namespace MeasurePro.Models
         /// Property for RS connection label 
         /// </summary>
         /// <value>RapidScan connection label</value>
-        private string _RSConnectionLabel = null;
-
         public string RSConnectionLabel
         {
             get { return _RSConnectionLabel; }
@@ -133,25 +116,6 @@ namespace MeasurePro.Models
                 if (_RSColor != value)
                 {
                     _RSColor = value;
-                    NotifyPropertyChanged();
-                }
-            }
-        }
-
-        /// <summary>
-        /// Property for new part guide checkbox, auto checks when new part guide opened and auto unchecks when closed
-        /// </summary>
-        /// <value>new part guide checkbox value.</value>
-        private bool _NewPartGuideChecked;
-
-        public bool NewPartGuideChecked
-        {
-            get { return _NewPartGuideChecked; }
-            set
-            {
-                if (_NewPartGuideChecked != value)
-                {
-                    _NewPartGuideChecked = value;
                     NotifyPropertyChanged();
                 }
             }

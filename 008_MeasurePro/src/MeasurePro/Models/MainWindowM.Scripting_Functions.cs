@@ -20,18 +20,6 @@ namespace MeasurePro.Models
     {
 
         #region Script_Properties
-        /// <summary>
-        /// Any run path (RunScript, RunScriptWithRet, RunOneLineScript, LoadAndRunScript) forces
-        /// this to false, so recording and playback are never both active.
-        /// </summary>
-        public bool RecordScript { get; set; } = false;// Application_Startup to show if in starting script is is in Recording Mode; MainWindows_UI_Loaded to Update the current mode
-        //ScriptTree
-        public Visibility ScriptRecrordingInProgressVisibility { get; set; } = Visibility.Collapsed;
-        public string ScriptUpdateText { get; set; } = string.Empty;
-        public string SciptImage { get; set; } = @".\Images\VisualizationOverlaysIcons\ScriptRun.png";
-        //Scrit Recording button in the viz
-        public Visibility ScriptRecrordingStatusButtonVisibility { get; set; } = Visibility.Collapsed;
-        public string SciptStatusButtonImage { get; set; } = @".\Images\VisualizationOverlaysIcons\ScriptRecord.png";
         #endregion
 
         public MPError.ErrorCode RunScript()

@@ -3,8 +3,7 @@ using API.Internal;
 using API.RadianLaserTracker;
 using API.Scanners;
 using API.SMR360P;
-using Builders;
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.ApplicationConstants;
 using MeasurePro.AutoProbing;
 using MeasurePro.Core.Helper;
@@ -736,8 +735,6 @@ namespace MeasurePro.Models
         /// of stacking windows.
         /// </summary>
         private MeasurePro.Dialogues.ShortcutsDialog shortcutsDialog { get; set; }
-
-        private RSCalibration RSCalibration { get; set; }
 
         private MeasurePro.Views.RobotGrid RobotGrid { get; set; }
 

@@ -1,26 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CloudPlatformModel;
-using CloudPlatformModel.API;
 using System.Windows;
 using MeasurePro.Functionality;
 using MeasurePro.Properties;
-using OverlayCommon;
 using System.Runtime.Remoting.Messaging;
-using MeasurePro.API;
 using System.Security.Cryptography;
 using MeasurePro.Utilities.ErrorHandle;
 using System.Diagnostics;
 using System.IO.Compression;
 using System.ServiceModel.Security;
-using CloudPlatformModel.WindowsDB.Dao;
 using System.Windows.Controls;
 using Microsoft.Office.Interop.Excel;
-using OverlayCommon.API;
 using System.IO;
 using System.Windows.Interop;
-using NurbsSolids;
 using Unity;
 
 namespace MeasurePro.Models

@@ -16,7 +16,6 @@ using MeasurePro.Hoops;
 using MeasurePro.Views;
 using MeasurePro.Dialogues;
 using static API.v1.MP_API;
-using MeasurePro.API.Globals;
 using MeasurePro.Application;
 using MeasurePro.Hoops.Operators;
 using static MeasurePro.MP_ContextMenuBase;
@@ -32,7 +31,6 @@ using System.Windows;
 using System.Windows.Media.Media3D;
 using System.Runtime.Remoting.Activation;
 using MeasurePro.Utilities;
-using ScottPlot.Drawing;
 using static System.Environment;
 
 

@@ -75,7 +75,7 @@ namespace MeasurePro.Models
             {
                 // Detaches the RoboDK window so it shows as a normal standalone window.
                 RoboDKM.SetParent(RoboDKControl.RDK.PROCESS.MainWindowHandle, IntPtr.Zero);
-                RoboDKControl.RDK.setWindowState(RapidScanUtility.RoboDKNs.FormWindowState.normal);
+                RoboDKControl.RDK.setWindowState(RoboDKNs.FormWindowState.normal);
                 string appPath = System.IO.Directory.GetCurrentDirectory();
                 int lastInd = appPath.LastIndexOf('\\');
                 appPath = appPath.Substring(0, lastInd);

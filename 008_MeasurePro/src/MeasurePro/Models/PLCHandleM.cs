@@ -18,7 +18,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SuperSimpleTcp;
 using static MeasurePro.Utilities.MeasureProUtilities;
-using static API.Globals;
+using API.Globals;
 
 #endregion
 

@@ -9,7 +9,7 @@ using System.Threading;
 using System.Timers;
 using System.Windows;
 using API.Globals;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Function;
 using MeasurePro.Hoops;
 using MeasurePro.Models.TreeNodes;

@@ -1,7 +1,7 @@
 using log4net;
 using MeasurePro.Dialogues;
 using MeasurePro.CommandManager;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

@@ -190,7 +190,7 @@ namespace MeasurePro.Models
                 this.PatternEnable = true;
                 this.TrackerStitchIdentifier = 0;
                 this.ExpSliderEnabled = true;
-                this.ExpItem = (int)API.Globals.ExpItem.All;
+                this.ExpItem = (int)API.Globals.RSExposureItem.All;
                 this.RapidScanSwHwInfo = new RapidScanSwHwInfo();
                 this.CalibrationCapture = false;
 
@@ -556,7 +556,7 @@ namespace MeasurePro.Models
                     UpdateReconstructInfo();
                     MeasureProCommandManager.CommandFinished("RSReconstructAlone", true);
 
-                    this.ExpItem = (int)API.Globals.ExpItem.All;
+                    this.ExpItem = (int)API.Globals.RSExposureItem.All;
                     this.ProjectionMode = 0;
 
                 }
@@ -725,7 +725,7 @@ namespace MeasurePro.Models
                         {
                             this.iTotalReconstructionWaiting++;
                             UpdateReconstructInfo();
-                            this.ExpItem = (int)API.Globals.ExpItem.All;
+                            this.ExpItem = (int)API.Globals.RSExposureItem.All;
                             this.ProjectionMode = 0;
                         }
 
@@ -1160,14 +1160,14 @@ namespace MeasurePro.Models
                     var ccd1 = (int)(6 * Math.Pow(3, this.ExpSliderValue));
                     var ccf1 = (int)(100 * this.ExpSliderValue);
 
-                    if ((API.Globals.ExpItem)this.ExpItem == API.Globals.ExpItem.All ||
-                        (API.Globals.ExpItem)this.ExpItem == API.Globals.ExpItem.LED)
+                    if ((API.Globals.RSExposureItem)this.ExpItem == API.Globals.RSExposureItem.All ||
+                        (API.Globals.RSExposureItem)this.ExpItem == API.Globals.RSExposureItem.LED)
                     {
                         ConfigurationParameters.led_exposure = ccc1;
 
                     }
-                    if ((API.Globals.ExpItem)this.ExpItem == API.Globals.ExpItem.All ||
-                        (API.Globals.ExpItem)this.ExpItem == API.Globals.ExpItem.Pattern)
+                    if ((API.Globals.RSExposureItem)this.ExpItem == API.Globals.RSExposureItem.All ||
+                        (API.Globals.RSExposureItem)this.ExpItem == API.Globals.RSExposureItem.Pattern)
                     {
                         ConfigurationParameters.low_exposure = ccf1;
                         ConfigurationParameters.high_exposure = ccd1;
@@ -1917,7 +1917,7 @@ namespace MeasurePro.Models
                 {
                     UpdateConfigFile();
                     ///////the exposure time is convert into ms
-                    if (this.ExpItem == (int)API.Globals.ExpItem.All)
+                    if (this.ExpItem == (int)API.Globals.RSExposureItem.All)
                     {
                         // In All mode one slider value drives every exposure: LED = v*1000, high =
                         // v*1000/10, low = v*1000/20. For v = 2.0 that gives LED 2000, high 200
@@ -1930,7 +1930,7 @@ namespace MeasurePro.Models
                         ConfigurationParameters.high_exposure = HighValue; ;
 
                     }
-                    else if (this.ExpItem == (int)API.Globals.ExpItem.LED)
+                    else if (this.ExpItem == (int)API.Globals.RSExposureItem.LED)
                     {
                         ConfigurationParameters.led_exposure = (int)(expValue * 1000);
                     }

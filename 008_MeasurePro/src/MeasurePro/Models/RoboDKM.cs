@@ -1,5 +1,4 @@
 using MeasurePro.Views;
-using RapidScanUtility;
 using System;
 using System.Configuration;
 using System.IO;
@@ -66,8 +65,8 @@ namespace MeasurePro.Models
             SetParent(RDK.PROCESS.MainWindowHandle, IntPtr.Zero);
             SetParent(RDK.PROCESS.MainWindowHandle, rdkHandle);
             // Cycles minimize then normal after reparenting.
-            RDK.setWindowState(RapidScanUtility.RoboDKNs.FormWindowState.minimize);
-            RDK.setWindowState(RapidScanUtility.RoboDKNs.FormWindowState.normal);
+            RDK.setWindowState(RoboDKNs.FormWindowState.minimize);
+            RDK.setWindowState(RoboDKNs.FormWindowState.normal);
             string appPath = Directory.GetCurrentDirectory();
             int lastInd = appPath.LastIndexOf('\\');
             appPath = appPath.Substring(0, lastInd);

@@ -136,6 +136,68 @@ namespace MeasurePro.Models
         private bool ProbeTriggered = false;
         public laser_tracker_driver_wrapper.OPERATION_MODE previousLockOn;
 
+        [NonSerialized]
+        private laser_tracker_driver_wrapper.LaserTrackerDriverWrapper trackerDriver;
+
+        /// <summary>
+        /// Loads the tracker driver library from dllPath once, then connects to the tracker at
+        /// ConnectionIPAddress with the parameters in ParamPath; the driver returns 0 on success.
+        /// </summary>
+        public override MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode ConnectDevice()
+        {
+            try
+            {
+                if (IsDeviceConnected)
+                    return MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_INSTRUMENT_ALREADY_CONNECTED;
+                if (trackerDriver == null)
+                    trackerDriver = new laser_tracker_driver_wrapper.LaserTrackerDriverWrapper();
+                if (!IsTrackerDllsLoaded)
+                    IsTrackerDllsLoaded = trackerDriver.LoadTrackerLibraryFunc(laser_tracker_driver_wrapper.TrackerType.RADIAN_PRO, dllPath);
+                if (IsTrackerDllsLoaded && trackerDriver.ConnectFunc(ParamPath.ToString(), ConnectionIPAddress, true, SBCallback) == 0)
+                {
+                    IsDeviceConnected = true;
+                    return MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS;
+                }
+            }
+            catch (Exception ex)
+            {
+                MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Message: " + ex.Message);
+                MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            return MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_INSTRUMENT_CONNECTION_FAILED;
+        }
+
+        public override MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode DisconnectDevice()
+        {
+            try
+            {
+                if (!IsDeviceConnected || trackerDriver == null)
+                    return MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
+                int ret = trackerDriver.DisconnectFunc();
+                IsDeviceConnected = trackerDriver.IsConnectedFunc();
+                if (ret == 0 && !IsDeviceConnected)
+                    return MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS;
+            }
+            catch (Exception ex)
+            {
+                MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Message: " + ex.Message);
+                MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            return MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
+        }
+
+        /// <summary>
+        /// Drops the data gathered for the deleted instrument: the stable-point history and the counters.
+        /// </summary>
+        public override MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode ClearDataAfterDelete()
+        {
+            HistoryPos = new Point3D();
+            MovingWindowIndex = 0;
+            MaterialTemp = null;
+            total_point_cloud_count_ = 0;
+            number_of_points_to_update_in_visualize_ = 0;
+            return MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS;
+        }
     }
 
 }

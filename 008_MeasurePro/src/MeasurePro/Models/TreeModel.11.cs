@@ -3,7 +3,7 @@ using HPS_CS_API.Core;
 using HPS_CS_API.Core.Runtime;
 using HPS_CS_API.Exchange;
 using HPS_CS_API.Ops;
-using MeasurePro.API;
+using Globals = API.Globals;
 using MeasurePro.Config;
 using MeasurePro.Hoops;
 using MeasurePro.Hoops.DisplayDataModel;

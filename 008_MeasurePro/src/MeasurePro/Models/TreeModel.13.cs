@@ -1,6 +1,6 @@
 using log4net;
 using MeasurePro.DialoguesModels;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;
@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using ErrorCode = MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode;
 using Point3 = MeasurePro.Wrappers.Point3;
-using Vector3D = MeasurePro.API.Globals.Vector3D;
+using Vector3D = API.Globals.Vector3D;
 
 namespace MeasurePro.Models
 {

@@ -13,7 +13,6 @@ using MeasurePro.ViewModels;
 using MeasurePro.Views;
 using MeasurePro.Wrappers;
 using MeasurePro.Wrappers.PointCloudProcessor;
-using MPHoopsNativeAdapter;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
-using MeasurePro.API;
-using MeasurePro.API.CPP;
+using Globals = API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Dialogues;

@@ -1,5 +1,4 @@
 using API.Globals;
-using ExtensionMethods;
 using HPS_CS_API.Wrappers.Globals;
 using MeasurePro.CalculationsAndTests;
 using MeasurePro.CommandManager;
@@ -28,7 +27,6 @@ using System.Windows.Media.Media3D;
 using System.Xml.Serialization;
 using MeasurePro.Modules.KMeasureModule;
 using MeasurePro.StructureInGUI;
-using Features.Visualization;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 
 namespace MeasurePro.Models

@@ -12,7 +12,7 @@ using System.Windows;
 //Measure Pro
 using API.Globals;
 using MeasurePro.CommandManager;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.DialoguesModels.UtilityDialogues;
 using MeasurePro.Models.ProjectTree;
 using MeasurePro.Properties;

@@ -29,14 +29,13 @@ using System.Xaml.Schema;
 using RapidScanInterfaceCSharpWrapper;
 using ScottPlot;
 using MeasurePro.Wrapper.Completed;
-using MeasurePro.MainWindow;
+using static MeasurePro.MainWindow;
 using System.Windows.Forms;
 using static API.DevicesWrapper.LaserTrackerDevice;
 using API.Globals;
 using API.DevicesWrapper;
 using MeasurePro.Utilities.ErrorHandle;
 using Unity;
-using ScottPlot.Renderable;
 using System.Data;
 using MessagePack;
 using System.Collections;
@@ -79,7 +78,7 @@ namespace MeasurePro.Models
 
                 // The feature object is kept before removal so that TreeItemDeletedEvent can still
                 // hand it to subscribers after it is gone from the container.
-                MeasurePro.API.Globals.APIFeatureBase feature = PointFeatureContainer.GetData(name);
+                API.Globals.APIFeatureBase feature = PointFeatureContainer.GetData(name);
                 PointFeatureContainer.Remove(name);
 
                 // This takes the name out of the measured-data list of the device position that
@@ -337,7 +336,7 @@ namespace MeasurePro.Models
         /// </summary>
         /// <param name="name">[in] Name of the to-be-fetched point.</param>
         /// <returns>[out] Returns Point3D</returns>
-        public MeasurePro.API.Globals.Point3D GetPoint(string name)
+        public API.Globals.Point3D GetPoint(string name)
         {
             try
             {
@@ -355,7 +354,7 @@ namespace MeasurePro.Models
                     {
                         // The as cast gives null when the stored feature is not a PointFeature,
                         // and reading Center then throws, so the catch returns null.
-                        var coordinate = (data as MeasurePro.API.Globals.PointFeature).Center;
+                        var coordinate = (data as API.Globals.PointFeature).Center;
                         return coordinate;
                     }
                 }
@@ -375,9 +374,9 @@ namespace MeasurePro.Models
         /// </summary>
         /// <param name="names">[in] Name of the to-be-fetched points.</param>
         /// <returns>[out] Returns Point3D</returns>
-        public List<MeasurePro.API.Globals.Point3D> GetPoint(List<string> names)
+        public List<API.Globals.Point3D> GetPoint(List<string> names)
         {
-            List<MeasurePro.API.Globals.Point3D> coordinates = new List<MeasurePro.API.Globals.Point3D>();
+            List<API.Globals.Point3D> coordinates = new List<API.Globals.Point3D>();
             try
             {
                 if (PointFeatureContainer == null || PointFeatureContainer.Count < 1)
@@ -430,7 +429,7 @@ namespace MeasurePro.Models
                 {
                     if (data.FeatureDetails.FeatureName == name)
                     {
-                        var offset = (data as MeasurePro.API.Globals.PointFeature).FeatureProperties.Offsets.RadialOffset;
+                        var offset = (data as API.Globals.PointFeature).FeatureProperties.Offsets.RadialOffset;
                         return offset;
                     }
                 }
@@ -450,7 +449,7 @@ namespace MeasurePro.Models
         /// </summary>
         /// <param name="name">[in] Name of the to-be-fetched point.</param>
         /// <returns>[out] Returns the point direction</returns>
-        public MeasurePro.API.Globals.Vector3D GetPointDirection(string name)
+        public API.Globals.Vector3D GetPointDirection(string name)
         {
             try
             {
@@ -459,25 +458,25 @@ namespace MeasurePro.Models
                     LogError.logger.Warn("No Points available");
                     // The method is declared to return Vector3D but returns a new Vector3f on the
                     // not-found and error paths. Callers get that default vector rather than null.
-                    return new MeasurePro.API.Globals.Vector3f();
+                    return new API.Globals.Vector3f();
                 }
 
                 foreach (var data in PointFeatureContainer.GetAllData())
                 {
                     if (data.FeatureDetails.FeatureName == name)
                     {
-                        var point_dir = (data as MeasurePro.API.Globals.PointFeature).Axis;
+                        var point_dir = (data as API.Globals.PointFeature).Axis;
                         return point_dir;
                     }
                 }
-                return new MeasurePro.API.Globals.Vector3f();
+                return new API.Globals.Vector3f();
             }
             catch (Exception e)
             {
                 LogError.logger.Error("Exception Input Details: Name: " + name);
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
-                return new MeasurePro.API.Globals.Vector3f();
+                return new API.Globals.Vector3f();
             }
         }
 
@@ -486,7 +485,7 @@ namespace MeasurePro.Models
         /// </summary>
         /// <param name="name">[in] Name of the to-be-fetched point.</param>
         /// <returns>[out] Returns PointFeature</returns>
-        public MeasurePro.API.Globals.PointFeature GetPointFeature(string name)
+        public API.Globals.PointFeature GetPointFeature(string name)
         {
             try
             {
@@ -500,7 +499,7 @@ namespace MeasurePro.Models
                 {
                     if (data.FeatureDetails.FeatureName == name)
                     {
-                        return (data as MeasurePro.API.Globals.PointFeature);
+                        return (data as API.Globals.PointFeature);
                     }
                 }
                 return null;
@@ -519,9 +518,9 @@ namespace MeasurePro.Models
         /// </summary>
         /// <param name="names">[in] Name of the to-be-fetched points.</param>
         /// <returns>[out] Returns PointFeature</returns>
-        public List<MeasurePro.API.Globals.PointFeature> GetPointFeature(List<string> names)
+        public List<API.Globals.PointFeature> GetPointFeature(List<string> names)
         {
-            List<MeasurePro.API.Globals.PointFeature> point_features = new List<MeasurePro.API.Globals.PointFeature>();
+            List<API.Globals.PointFeature> point_features = new List<API.Globals.PointFeature>();
             try
             {
                 if (PointFeatureContainer == null || PointFeatureContainer.Count < 1)
@@ -534,7 +533,7 @@ namespace MeasurePro.Models
                 {
                     // The as cast drops features that are not PointFeature, in the same way that
                     // unknown names are dropped.
-                    var data = PointFeatureContainer.GetData(name) as MeasurePro.API.Globals.PointFeature;
+                    var data = PointFeatureContainer.GetData(name) as API.Globals.PointFeature;
                     if (data != null)
                     {
                         point_features.Add(data);
@@ -600,7 +599,7 @@ namespace MeasurePro.Models
         /// <param name="segment_name">[in] Name of the feature.</param>
 
         /// <returns>[out] Returns true if sucessfull</returns>
-        public bool SetPointAsNominal(string segment_name, MeasurePro.API.Globals.FeatureNominalType featureNominalType)
+        public bool SetPointAsNominal(string segment_name, API.Globals.FeatureNominalType featureNominalType)
         {
             bool status = false;
             try
@@ -636,7 +635,7 @@ namespace MeasurePro.Models
         /// <param name="segment_name">[in] Name of the feature.</param>
 
         /// <returns>[out] Returns true if sucessfull</returns>
-        private bool SetPointAsNominalOrMeasured(string segment_name, MeasurePro.API.Globals.FeatureNominalType featureNominalType)
+        private bool SetPointAsNominalOrMeasured(string segment_name, API.Globals.FeatureNominalType featureNominalType)
         {
             bool status = false;
             try
@@ -684,7 +683,7 @@ namespace MeasurePro.Models
         /// </summary>
         /// <param name="segmentNames">[in] Name of the features.</param>
         /// <returns>[out] Returns MP_TASK_SUCCESS if sucessfull</returns>
-        public MPError.ErrorCode SetPointAsNominalOrMeasured(List<string> segmentNames, MeasurePro.API.Globals.FeatureNominalType featureNominalType)
+        public MPError.ErrorCode SetPointAsNominalOrMeasured(List<string> segmentNames, API.Globals.FeatureNominalType featureNominalType)
         {
             MPError.ErrorCode status = MPError.ErrorCode.MP_TASK_FAILED;
             try
@@ -743,7 +742,7 @@ namespace MeasurePro.Models
         /// <param name="segment_name">[in] Name of the feature.</param>
 
         /// <returns>[out] Returns the nominal type of the point</returns>
-        public MeasurePro.API.Globals.FeatureNominalType IsPointNominal(string segment_name)
+        public API.Globals.FeatureNominalType IsPointNominal(string segment_name)
         {
             try
             {
@@ -758,14 +757,14 @@ namespace MeasurePro.Models
                 {
                     LogError.logger.Warn("No Points available or " + segment_name + " not found.");
                 }
-                return MeasurePro.API.Globals.FeatureNominalType.None;
+                return API.Globals.FeatureNominalType.None;
             }
             catch (Exception e)
             {
                 LogError.logger.Error("Exception Input Details: Name: " + segment_name);
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
-                return MeasurePro.API.Globals.FeatureNominalType.None;
+                return API.Globals.FeatureNominalType.None;
             }
         }
     }

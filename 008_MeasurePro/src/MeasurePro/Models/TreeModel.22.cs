@@ -20,7 +20,6 @@ using static MeasurePro.Utilities.ErrorHandle.MPError;
 using LogError = MeasurePro.Utilities.ErrorHandle.LogError;
 using MeasureProUtilities = MeasurePro.Utilities.MeasureProUtilities;
 using Point3D = API.Globals.Point3D;
-using ScottPlot.Styles;
 
 
 namespace MeasurePro.Models

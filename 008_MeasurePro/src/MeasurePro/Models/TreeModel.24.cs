@@ -1,7 +1,4 @@
 using API.Globals;
-using LaserTrackerCSharpWrapper;
-using LaserTrackerCSharpWrapper.TrackerMeasurement.DataCollection;
-using MathMatrix;
 using MeasurePro.CommandManager;
 using MeasurePro.Hoops;
 using MeasurePro.MPReporting;
@@ -12,8 +9,6 @@ using MeasurePro.w3datasourceWS2;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RobotInterface;
-using SPRKDeviceApi;
-using SPRKDriverAPI;
 using System;
 using System.Collections;
 using System.Collections.Generic;

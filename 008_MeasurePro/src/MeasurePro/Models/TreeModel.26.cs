@@ -14,7 +14,6 @@ using MeasurePro.Utilities.Settings;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using AvalonDock.Layout;
-using Accord;
 using Newtonsoft.Json;
 using MeasurePro.ViewModel;
 using MeasurePro.Utilities.Annotation;
@@ -27,14 +26,12 @@ using MeasurePro.Visual;
 using Microsoft.Win32;
 using OpenTK.Platform.Windows;
 using System.Diagnostics;
-using RaziCalc;
 using RobotInterface;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using static MeasurePro.Utilities.FolderStructure.FolderStructureWrapper;
 using System.Windows.Media.Media3D;
 using System.Security.Policy;
-using static alglib;
 using System.Web.UI.WebControls;
 using System.Drawing;
 using Panel = System.Windows.Controls.Panel;
@@ -42,7 +39,6 @@ using static MeasurePro.Utilities.Import.ProjectMetadata;
 using System.Buffers;
 using static MeasurePro.Utilities.Import.IFMLabelHandler;
 using MeasurePro.Hoops;
-using OpenTK.Platform.Native.X11;
 
 namespace MeasurePro.Models
 {

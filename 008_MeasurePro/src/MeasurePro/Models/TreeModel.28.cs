@@ -1,4 +1,4 @@
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
 using MeasurePro.Utilities;
@@ -17,7 +17,6 @@ using System.Security.Policy;
 using MeasurePro.Hoops;
 using MeasurePro.Properties;
 using Color = System.Windows.Media.Color;
-using Point = MeasurePro.API.Globals.Point;
 
 namespace MeasurePro.Models
 {

@@ -1,6 +1,6 @@
 using API.Globals;
 using MeasurePro.DialoguesModels;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Models.Utilities;
 using MeasurePro.Utilities;

@@ -12,15 +12,12 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using API.Globals;
-using FuncTaskCS.FunctionUtilitys;
 using hps.cs.dotnetutils;
 using LadarInterfaceCSharpWrapper;
-using librobotcontrolwrapper;
-using MeasurePro.API;
 using MeasurePro.DataExchange;
 using MeasurePro.DataExchange.Structures;
 using MeasurePro.DialoguesModels;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.DialoguesView;
 using MeasurePro.Hoops;
 using MeasurePro.Properties;
@@ -36,7 +33,6 @@ using System.Reflection;
 using ILinearObject = API.Globals.ILinearObject;
 using Vector3D = API.Globals.Vector3D;
 using Convert = System.Convert;
-using DevicesCorrections = LadarInterfaceCSharpWrapper.DevicesCorrections;
 
 namespace MeasurePro.Models
 {

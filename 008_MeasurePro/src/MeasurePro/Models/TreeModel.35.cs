@@ -8,7 +8,6 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using MeasurePro.Views;
-using Orientation = API.Globals.Orientation;
 using static MeasurePro.Hoops.VisualizeUtilities;
 using System.IO;
 

@@ -20,17 +20,12 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Widgets.FormFeatures;
 using MeasurePro.Widgets;
-using MeasurePro.API.InstrumentHandles.LADAR;
 using MeasurePro.Hoops;
 
 namespace MeasurePro.Models
 {
     public partial class TreeModel
     {
-        private DataContainer<DevicePosition> DevicePositionsContainer { get; set; }
-        private DataContainer<CAD> CadContainer { get; set; }
-        public string AutoSaveDirectory { get; set; }
-        public ViewModels.PickFeaturesFromCADViewModel PickFeaturesFromCADViewModel { get; set; } = null;
 
         /// <summary>
         /// Loads one CAD entry restored from a saved project. Entries with no extension or with

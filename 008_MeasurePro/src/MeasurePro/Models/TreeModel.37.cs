@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using API.Globals;
 using Loyc.Collections;
 using MeasurePro.DialoguesModels.InfixConverter;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Enums;
 using MeasurePro.Extensions;
 using MeasurePro.Factories;
@@ -25,9 +25,6 @@ using MeasurePro.ViewModels;
 using MeasurePro.Views;
 using MessagePack;
 using Newtonsoft.Json;
-using RapidScan;
-using PreciseLaserScanRegionPicking;
-using RapidScan.Command;
 using RobotInterface;
 
 namespace MeasurePro.Models

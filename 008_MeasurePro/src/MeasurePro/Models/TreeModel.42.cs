@@ -1,12 +1,10 @@
 using API.Globals;
 using HPS.CSMSCore;
-using LaserTrackerCSharpWrapper;
 using log4net;
-using MeasurePro.API;
 using MeasurePro.Camera_Helper;
 using MeasurePro.CommandManager;
 using MeasurePro.DataManagement;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Models;
 using MeasurePro.Models.GenericNodes;
 using MeasurePro.Models.Instruments;

@@ -1,5 +1,5 @@
 using API.Globals;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;

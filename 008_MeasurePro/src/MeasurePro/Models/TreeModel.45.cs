@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 
 using API;
+using Globals = API.Globals;
 
 namespace MeasurePro.Models
 {

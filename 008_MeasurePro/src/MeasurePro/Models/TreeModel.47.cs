@@ -20,7 +20,6 @@ using Newtonsoft.Json;
 using RobotInterface;
 using ScottPlot;
 using ScottPlot.Plottables;
-using SprkEx;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

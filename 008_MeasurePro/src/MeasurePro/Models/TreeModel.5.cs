@@ -1,5 +1,4 @@
 using API.Globals;
-using MeasurePro.API.Hoops;
 using MeasurePro.API_CS_CLR.Filters;
 using MeasurePro.DialoguesModels;
 using MeasurePro.DialoguesModels.AddDialogues;
@@ -27,7 +26,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using MeasureProTreeNode = MeasurePro.API.Namespace_Tree.TreeNodeStructure.TreeNode;
 using MeasurePro.Dialogues;
 using MeasurePro.Relationship.ViewModels;
 using System.Linq.Expressions;
@@ -36,16 +34,10 @@ namespace MeasurePro.Models
 {
     public partial class TreeModel
     {
-        Dictionary<int, Task> ThreadPoolForPointsSave { get; set; }
-
         /// <summary>
         /// Auto Save DIrectory
         /// </summary>
         public string AutoSaveDirectory { get; set; }
-
-        public bool CloseWithOutSaving { get; set; }
-
-        bool CancelProjectLoading { get; set; }
 
         private int SaveLargeListDataUsingMessagePackSerializer<T>(List<T> points, MPDataType mPDataType, string DirectoryName, string identifierName, string extension = ".txt")
         {

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using System.IO;
 
 using MeasurePro.Utilities;
-using MeasurePro.API.Globals;
+using API.Globals;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Models.IxdaVia;

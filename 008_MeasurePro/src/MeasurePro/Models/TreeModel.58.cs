@@ -20,10 +20,8 @@ using MeasurePro.UserControls;
 using MeasurePro.WorkerThread;
 using MeasurePro.BindingClasses;
 using HPS.SPRK;
-using ConvertFileBase.DataConversion;
 using MathNet.Numerics.LinearAlgebra;
 using MeasurePro.Configuration;
-using static QIFApplicationSchema.Tools.Parts.Instructions.FeaturesCommon.Range;
 using MeasurePro.Models.Trackers;
 using Microsoft.Office.Interop.Excel;
 using MeasurePro.Helper.Fitting;
@@ -33,11 +31,10 @@ using ScottPlot.Plottables;
 using System.Windows.Controls.Primitives;
 using MessagePack;
 using Option = System.Windows.Controls.MenuItem;
-using static MeasurePro.API.Globals;
+using API.Globals;
 using static MeasurePro.VisualizeSingleton;
 using System.Drawing;
-using static QIFResultsSchema.SimpleReference.Report;
-using ColorMap = MeasurePro.API.Globals.ColorMap;
+using ColorMap = API.Globals.ColorMap;
 
 
 

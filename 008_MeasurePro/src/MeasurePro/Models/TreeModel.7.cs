@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.GUI_Forms;
 using MeasurePro.Hoops;
 using MeasurePro.Utilities;

@@ -2,7 +2,7 @@ using API.Globals;
 using log4net;
 using MeasurePro;
 using MeasurePro.Dialogues;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

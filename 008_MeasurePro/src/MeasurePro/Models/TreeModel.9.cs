@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.Hoops;
 
 using MessagePack;

@@ -1,8 +1,6 @@
 using API.Globals;
 using API.Readers;
 using API.Writers;
-using IVector3D = API.Globals.IVector3D;
-using MeasurePro.API.Scripting;
 using MeasurePro.Core;
 using MeasurePro.Dialogues;
 using MeasurePro.DialoguesModels;
@@ -112,8 +110,6 @@ namespace MeasurePro.Models
         public List<RecentFileListHeaderImages> RecentFilesWithImages { get; set; } = new List<RecentFileListHeaderImages>();
 
         public string ProjectName { get; private set; }
-
-        public string AutoSaveDirectory { get; set; }
 
         private Mutex project_details_file_lock_;
 

@@ -1,6 +1,5 @@
 using LadarInterfaceCSharpWrapper;
-using MeasurePro.API;
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;
 using MeasurePro.Utilities;

@@ -1,5 +1,4 @@
-using MeasurePro.API.Globals;
-using MeasurePro.API.Adaptor.Revision5;
+using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.File;
 using MeasurePro.Scripting.Utilities;
@@ -10,14 +9,10 @@ using MeasurePro.View;
 using MeasurePro.ViewModel;
 using MeasurePro.ViewModel.Backstage;
 using MeasurePro.ViewModel.Metadata;
-using RadialPanel.RadialPointer;
-using RevisionEngine.Revision;
-using Sprk;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using ThreadModel.Thread.Speed;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 
 namespace MeasurePro.Models {
@@ -30,10 +25,10 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Sphere);
-				API.Globals.Circle3d circle = (MeasurePro.API.Globals.Circle3d)GetFeature(featureName);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Sphere);
+				API.Globals.Circle3d circle = (API.Globals.Circle3d)GetFeature(featureName);
 				feaDetails.UpdateFeatureNominalType(circle.FeatureDetails.FeatureNominalType, false, "");
-				MeasurePro.API.Globals.Sphere sphere = new MeasurePro.API.Globals.Sphere(circle.Center, circle.Radius, feaDetails);
+				API.Globals.Sphere sphere = new API.Globals.Sphere(circle.Center, circle.Radius, feaDetails);
 				// The nominal type passed here is always Measured, while feaDetails carries the
 				// type copied from the source feature.
 				InsertFeature(sphere, name, "", API.Globals.FeatureNominalType.Measured, false, "");
@@ -59,10 +54,10 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Sphere);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Sphere);
 				API.Globals.PointFeature point = GetPointFeature(featureName);
 				feaDetails.UpdateFeatureNominalType(point.FeatureDetails.FeatureNominalType, false, "");
-				MeasurePro.API.Globals.Sphere sphere = new MeasurePro.API.Globals.Sphere(point.Center, (float)radius, feaDetails);
+				API.Globals.Sphere sphere = new API.Globals.Sphere(point.Center, (float)radius, feaDetails);
 				InsertFeature(sphere, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -84,13 +79,13 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Sphere);
-				API.Globals.Sphere sphere1 = (MeasurePro.API.Globals.Sphere)GetFeature(featureName1);
-				API.Globals.Sphere sphere2 = (MeasurePro.API.Globals.Sphere)GetFeature(featureName2);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Sphere);
+				API.Globals.Sphere sphere1 = (API.Globals.Sphere)GetFeature(featureName1);
+				API.Globals.Sphere sphere2 = (API.Globals.Sphere)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(sphere1.FeatureDetails.FeatureNominalType, false, "");
 				API.Globals.Point3D midPoint = sphere1.Center.AveragePoints(sphere2.Center);
 				double radius = (sphere1.Radius + sphere2.Radius) / 2;
-				MeasurePro.API.Globals.Sphere newSphere = new MeasurePro.API.Globals.Sphere(midPoint, radius, feaDetails);
+				API.Globals.Sphere newSphere = new API.Globals.Sphere(midPoint, radius, feaDetails);
 				InsertFeature(newSphere, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -108,8 +103,8 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Sphere);
-				API.Globals.Sphere sphere1 = (MeasurePro.API.Globals.Sphere)GetFeature(featureName1);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Sphere);
+				API.Globals.Sphere sphere1 = (API.Globals.Sphere)GetFeature(featureName1);
 				API.Globals.APIFeatureBase projectionFeature = GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(sphere1.FeatureDetails.FeatureNominalType, false, "");
 				API.Globals.Vector3D normal = projectionFeature.GetFeatureAxisNormal();
@@ -125,7 +120,7 @@ namespace MeasurePro.Models {
 				}
 				// The sphere moves along the second feature's axis or normal by the offset, and
 				// its radius is unchanged.
-				MeasurePro.API.Globals.Sphere sphere2 = new MeasurePro.API.Globals.Sphere(sphere1.Center.OffsetPoint(normal, (float)offset), sphere1.Radius, feaDetails);
+				API.Globals.Sphere sphere2 = new API.Globals.Sphere(sphere1.Center.OffsetPoint(normal, (float)offset), sphere1.Radius, feaDetails);
 				InsertFeature(sphere2, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -146,21 +141,21 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Circle);
-				MeasurePro.API.Globals.Sphere sphere = (MeasurePro.API.Globals.Sphere)GetFeature(featureName1);
-				MeasurePro.API.Globals.Plane3d plane = (MeasurePro.API.Globals.Plane3d)GetFeature(featureName2);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Circle);
+				API.Globals.Sphere sphere = (API.Globals.Sphere)GetFeature(featureName1);
+				API.Globals.Plane3d plane = (API.Globals.Plane3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(sphere.FeatureDetails.FeatureNominalType, false, "");
 
 				// The signed distance along the plane normal, computed the same way as in the cone
 				// projection. The sphere centre is moved onto the plane by num times the normal,
 				// and the radius is kept.
 				var num = (plane.Center - sphere.Center).ToMathVector.Dot(plane.Normal.ToMathVector());
-				MeasurePro.API.Globals.Vector3D centerOnPlane = new Vector3D(sphere.Center.X + (num * plane.Normal.X), sphere.Center.Y + (num * plane.Normal.Y), sphere.Center.Z + (num * plane.Normal.Z));
-				MeasurePro.API.Globals.Sphere sphereOnPlane = new Sphere(centerOnPlane.ToPoint, sphere.Radius);
+				API.Globals.Vector3D centerOnPlane = new Vector3D(sphere.Center.X + (num * plane.Normal.X), sphere.Center.Y + (num * plane.Normal.Y), sphere.Center.Z + (num * plane.Normal.Z));
+				API.Globals.Sphere sphereOnPlane = new Sphere(centerOnPlane.ToPoint, sphere.Radius);
 				// The plane is intersected with the moved sphere, whose centre now lies on the
 				// plane, so the circle has the sphere's full radius. The cast assumes
 				// IntersectionWith returns a Circle3d for this input.
-				MeasurePro.API.Globals.Circle3d circle = (Circle3d)plane.IntersectionWith(sphereOnPlane);
+				API.Globals.Circle3d circle = (Circle3d)plane.IntersectionWith(sphereOnPlane);
 				// The sphere created here has no details of its own, so the circle takes the
 				// Circle-type details built above.
 				circle.FeatureDetails = feaDetails;
@@ -183,15 +178,15 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateSlotNumerical(string name, double x, double y, double z, double i, double j, double k, double l, double m, double n, double length, double width) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Slot);
-				feaDetails.UpdateFeatureNominalType(MeasurePro.API.Globals.FeatureNominalType.Nominal, false, "");
-				MeasurePro.API.Globals.SlotFeature slot = new MeasurePro.API.Globals.SlotFeature(
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				feaDetails.UpdateFeatureNominalType(API.Globals.FeatureNominalType.Nominal, false, "");
+				API.Globals.SlotFeature slot = new API.Globals.SlotFeature(
                     feaDetails,
-                    new MeasurePro.API.Globals.Point3D(x, y, z),
-                    new MeasurePro.API.Globals.Vector3D(i, j, k),
-                    new MeasurePro.API.Globals.SpatialVector3d(l, m, n),
+                    new API.Globals.Point3D(x, y, z),
+                    new API.Globals.Vector3D(i, j, k),
+                    new API.Globals.SpatialVector3d(l, m, n),
                     length - width, width);
-				InsertFeature(slot, name, "", MeasurePro.API.Globals.FeatureNominalType.Measured, false, "");
+				InsertFeature(slot, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
 				MeasureProCommandManager.CommandFinished("Create Slot Numerically", new object[] { name, x, y, z, i, j, k, l, m, n, length, width }, true);
@@ -206,9 +201,9 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateSlotCircles(string name, string featureName1, string featureName2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Slot);
-				MeasurePro.API.Globals.Circle3d circle1 = (MeasurePro.API.Globals.Circle3d)GetFeature(featureName1);
-				MeasurePro.API.Globals.Circle3d circle2 = (MeasurePro.API.Globals.Circle3d)GetFeature(featureName2);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.Circle3d circle1 = (API.Globals.Circle3d)GetFeature(featureName1);
+				API.Globals.Circle3d circle2 = (API.Globals.Circle3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(circle1.FeatureDetails.FeatureNominalType, false, "");
 				// Rejects circles whose centres are offset along the first circle's normal by more
 				// than 0.2, in model units, because the slot is built in the first circle's plane.
@@ -230,7 +225,7 @@ namespace MeasurePro.Models {
 				API.Globals.Vector3D axis = new Vector3D(circle1.Center.X - circle2.Center.X, circle1.Center.Y - circle2.Center.Y, circle1.Center.Z - circle2.Center.Z).Normalized;
 				double radius = Math.Max(circle1.Radius, circle2.Radius);
 				double length = circle1.Center.DistanceTo(circle2.Center);
-				MeasurePro.API.Globals.SlotFeature slot = new SlotFeature(feaDetails, midPoint, axis, normal, length, radius * 2);
+				API.Globals.SlotFeature slot = new SlotFeature(feaDetails, midPoint, axis, normal, length, radius * 2);
 				InsertFeature(slot, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -251,16 +246,16 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Slot);
-				API.Globals.SlotFeature slot1 = (MeasurePro.API.Globals.SlotFeature)GetFeature(featureName1);
-				API.Globals.SlotFeature slot2 = (MeasurePro.API.Globals.SlotFeature)GetFeature(featureName2);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.SlotFeature slot1 = (API.Globals.SlotFeature)GetFeature(featureName1);
+				API.Globals.SlotFeature slot2 = (API.Globals.SlotFeature)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(slot1.FeatureDetails.FeatureNominalType, false, "");
 				API.Globals.Point3D center = slot1.Center.AveragePoints(slot2.Center);
 				API.Globals.SpatialVector3d normal = slot1.AverageNormals(slot2.Normal).Normalized;
 				API.Globals.Vector3D axis = slot1.AverageAxis(slot2.Axis).Normalized;
 				var length = (slot1.Length + slot2.Length) / 2;
 				var width = (slot1.Width + slot2.Width) / 2;
-				MeasurePro.API.Globals.SlotFeature newSlot = new MeasurePro.API.Globals.SlotFeature(feaDetails, center, axis, normal, length, width);
+				API.Globals.SlotFeature newSlot = new API.Globals.SlotFeature(feaDetails, center, axis, normal, length, width);
 				InsertFeature(newSlot, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
 				MeasureProCommandManager.CommandFinished("Create Average Slot", new object[] { name, featureName1, featureName2 }, true);
@@ -277,8 +272,8 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Slot);
-				API.Globals.SlotFeature slot = (MeasurePro.API.Globals.SlotFeature)GetFeature(featureName1);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.SlotFeature slot = (API.Globals.SlotFeature)GetFeature(featureName1);
 				API.Globals.APIFeatureBase projectionFeature = GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(slot.FeatureDetails.FeatureNominalType, false, "");
 				API.Globals.Vector3D normal = projectionFeature.GetFeatureAxisNormal();
@@ -291,7 +286,7 @@ namespace MeasurePro.Models {
 				// Only the centre moves. The axis, normal, length and width are copied from the
 				// source slot.
 				API.Globals.Point3D newCenter = slot.Center.OffsetPoint(normal, (float)offset);
-				MeasurePro.API.Globals.SlotFeature newSlot = new MeasurePro.API.Globals.SlotFeature(feaDetails, newCenter, slot.Axis, slot.Normal, slot.Length, slot.Width);
+				API.Globals.SlotFeature newSlot = new API.Globals.SlotFeature(feaDetails, newCenter, slot.Axis, slot.Normal, slot.Length, slot.Width);
 				InsertFeature(newSlot, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -308,16 +303,16 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptProjectSlotPlane(string name, string featureName1, string featureName2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Slot);
-				MeasurePro.API.Globals.SlotFeature slot = (MeasurePro.API.Globals.SlotFeature)GetFeature(featureName1);
-				MeasurePro.API.Globals.Plane3d plane = (MeasurePro.API.Globals.Plane3d)GetFeature(featureName2);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.SlotFeature slot = (API.Globals.SlotFeature)GetFeature(featureName1);
+				API.Globals.Plane3d plane = (API.Globals.Plane3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(slot.FeatureDetails.FeatureNominalType, false, "");
 
 				// Same projection as for spheres. Only the centre moves, while the axis, normal,
 				// length and width are copied, so the slot is not rotated into the plane.
 				var d = (plane.Center - slot.Center).ToMathVector.Dot(plane.Normal.ToMathVector());
-				MeasurePro.API.Globals.Vector3D projectedCenter = new Vector3D(slot.Center.X + (d * plane.Normal.X), slot.Center.Y + (d * plane.Normal.Y), slot.Center.Z + (d * plane.Normal.Z));
-				MeasurePro.API.Globals.SlotFeature newSlot = new MeasurePro.API.Globals.SlotFeature(feaDetails, projectedCenter.ToPoint, slot.Axis, slot.Normal, slot.Length, slot.Width);
+				API.Globals.Vector3D projectedCenter = new Vector3D(slot.Center.X + (d * plane.Normal.X), slot.Center.Y + (d * plane.Normal.Y), slot.Center.Z + (d * plane.Normal.Z));
+				API.Globals.SlotFeature newSlot = new API.Globals.SlotFeature(feaDetails, projectedCenter.ToPoint, slot.Axis, slot.Normal, slot.Length, slot.Width);
 				InsertFeature(newSlot, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -338,12 +333,12 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateConeNumerical(string name, double x, double y, double z, double i, double j, double k, double radius1, double radius2, double height) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Cone);
-				feaDetails.UpdateFeatureNominalType(MeasurePro.API.Globals.FeatureNominalType.Nominal, false, "");
-				MeasurePro.API.Globals.ConeFeature cone = new MeasurePro.API.Globals.ConeFeature(
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				feaDetails.UpdateFeatureNominalType(API.Globals.FeatureNominalType.Nominal, false, "");
+				API.Globals.ConeFeature cone = new API.Globals.ConeFeature(
                     feaDetails,
-                    new MeasurePro.API.Globals.Point3D(x, y, z),
-                    new MeasurePro.API.Globals.Vector3D(i, j, k),
+                    new API.Globals.Point3D(x, y, z),
+                    new API.Globals.Vector3D(i, j, k),
                     radius1, radius2, height);
 				InsertFeature(cone, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
@@ -360,9 +355,9 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateConeTwoCircle(string name, string featureName1, string featureName2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Cone);
-				MeasurePro.API.Globals.Circle3d circle1 = (MeasurePro.API.Globals.Circle3d)GetFeature(featureName1);
-				MeasurePro.API.Globals.Circle3d circle2 = (MeasurePro.API.Globals.Circle3d)GetFeature(featureName2);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.Circle3d circle1 = (API.Globals.Circle3d)GetFeature(featureName1);
+				API.Globals.Circle3d circle2 = (API.Globals.Circle3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(circle1.FeatureDetails.FeatureNominalType, false, "");
 
 				// The centre-to-centre vector is not normalised, so this 0.8 limit depends on the
@@ -380,7 +375,7 @@ namespace MeasurePro.Models {
 				// first circle and Radius2 from the second, and the height is the centre distance.
 				API.Globals.Vector3D axis = new Vector3D(circle1.Center.X - circle2.Center.X, circle1.Center.Y - circle2.Center.Y, circle1.Center.Z - circle2.Center.Z).Normalized;
 				double height = circle1.Center.DistanceTo(circle2.Center);
-				MeasurePro.API.Globals.ConeFeature cone = new ConeFeature(feaDetails, midPoint, axis, circle1.Radius, circle2.Radius, height);
+				API.Globals.ConeFeature cone = new ConeFeature(feaDetails, midPoint, axis, circle1.Radius, circle2.Radius, height);
 				InsertFeature(cone, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -397,8 +392,8 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateConeLineSlope(string name, string featureName, double radius1, double radius2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Cone);
-				MeasurePro.API.Globals.Segment3d segment = (MeasurePro.API.Globals.Segment3d)GetFeature(featureName);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.Segment3d segment = (API.Globals.Segment3d)GetFeature(featureName);
 				feaDetails.UpdateFeatureNominalType(segment.FeatureDetails.FeatureNominalType, false, "");
 
 				API.Globals.Point3D midPoint = segment.Point1.AveragePoints(segment.Point2);
@@ -406,7 +401,7 @@ namespace MeasurePro.Models {
 				// segment length as the height. The caller's radii are narrowed to float.
 				API.Globals.Vector3D axis = new Vector3D(segment.Point1.X - segment.Point2.X, segment.Point1.Y - segment.Point2.Y, segment.Point1.Z - segment.Point2.Z).Normalized;
 				double height = segment.Point1.DistanceTo(segment.Point2);
-				MeasurePro.API.Globals.ConeFeature cone = new ConeFeature(feaDetails, midPoint, axis, (float)radius1, (float)radius2, height);
+				API.Globals.ConeFeature cone = new ConeFeature(feaDetails, midPoint, axis, (float)radius1, (float)radius2, height);
 				InsertFeature(cone, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -423,9 +418,9 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Cone);
-				API.Globals.ConeFeature cone1 = (MeasurePro.API.Globals.ConeFeature)GetFeature(featureName1);
-				API.Globals.ConeFeature cone2 = (MeasurePro.API.Globals.ConeFeature)GetFeature(featureName2);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.ConeFeature cone1 = (API.Globals.ConeFeature)GetFeature(featureName1);
+				API.Globals.ConeFeature cone2 = (API.Globals.ConeFeature)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(cone1.FeatureDetails.FeatureNominalType, false, "");
 				API.Globals.Point3D center = cone1.Center.AveragePoints(cone2.Center);
 				API.Globals.Vector3D axis = cone1.AverageAxis(cone2.Axis).Normalized;
@@ -434,7 +429,7 @@ namespace MeasurePro.Models {
 				var topRadius = (cone1.Radius1 + cone2.Radius1) / 2;
 				var bottomRadius = (cone1.Radius2 + cone2.Radius2) / 2;
 				var height = (cone1.Height + cone2.Height) / 2;
-				MeasurePro.API.Globals.ConeFeature newCone = new MeasurePro.API.Globals.ConeFeature(feaDetails, center, axis, topRadius, bottomRadius, height);
+				API.Globals.ConeFeature newCone = new API.Globals.ConeFeature(feaDetails, center, axis, topRadius, bottomRadius, height);
 				InsertFeature(newCone, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -451,8 +446,8 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateConeOffset(string name, string featureName1, string featureName2, double offset) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Cone);
-				API.Globals.ConeFeature cone = (MeasurePro.API.Globals.ConeFeature)GetFeature(featureName1);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.ConeFeature cone = (API.Globals.ConeFeature)GetFeature(featureName1);
 				API.Globals.APIFeatureBase projectionFeature = GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(cone.FeatureDetails.FeatureNominalType, false, "");
 				API.Globals.Vector3D normal = projectionFeature.GetFeatureAxisNormal();
@@ -465,7 +460,7 @@ namespace MeasurePro.Models {
 				// Only the centre moves. The axis, radii and height are copied from the source
 				// cone.
 				API.Globals.Point3D newCenter = cone.Center.OffsetPoint(normal, (float)offset);
-				MeasurePro.API.Globals.ConeFeature newCone = new MeasurePro.API.Globals.ConeFeature(feaDetails, newCenter, cone.Axis, cone.Radius1, cone.Radius2, cone.Height);
+				API.Globals.ConeFeature newCone = new API.Globals.ConeFeature(feaDetails, newCenter, cone.Axis, cone.Radius1, cone.Radius2, cone.Height);
 				InsertFeature(newCone, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 
 				errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -486,9 +481,9 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptProjectConePlane(string name, string featureName1, string featureName2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				MeasurePro.API.Globals.FeatureDetails feaDetails = new MeasurePro.API.Globals.FeatureDetails(Name: name, FeatureType: MeasurePro.API.Globals.FeatureType.Circle);
-				MeasurePro.API.Globals.ConeFeature cone = (MeasurePro.API.Globals.ConeFeature)GetFeature(featureName1);
-				MeasurePro.API.Globals.Plane3d plane = (MeasurePro.API.Globals.Plane3d)GetFeature(featureName2);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Circle);
+				API.Globals.ConeFeature cone = (API.Globals.ConeFeature)GetFeature(featureName1);
+				API.Globals.Plane3d plane = (API.Globals.Plane3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(cone.FeatureDetails.FeatureNominalType, false, "");
 
 				// Here d is (plane.Center - cone.Center) dotted with the plane normal. For a unit
@@ -496,12 +491,12 @@ namespace MeasurePro.Models {
 				// normal puts the centre on the plane. For example, a centre at z 5 and a plane at
 				// z 2 with normal (0,0,1) give d = -3 and a centre at z 2.
 				var d = (plane.Center - cone.Center).ToMathVector.Dot(plane.Normal.ToMathVector());
-				MeasurePro.API.Globals.Vector3D coneCenterInPlane = new Vector3D(cone.Center.X + (d * plane.Normal.X), cone.Center.Y + (d * plane.Normal.Y), cone.Center.Z + (d * plane.Normal.Z));
+				API.Globals.Vector3D coneCenterInPlane = new Vector3D(cone.Center.X + (d * plane.Normal.X), cone.Center.Y + (d * plane.Normal.Y), cone.Center.Z + (d * plane.Normal.Z));
 
 				// This temporary cone is built without feature details and is never inserted. It
 				// exists only to provide the end-circle centres at the projected position.
-				MeasurePro.API.Globals.ConeFeature newCone = new MeasurePro.API.Globals.ConeFeature(coneCenterInPlane.ToPoint, cone.Axis, cone.Radius1, cone.Radius2, cone.Height);
-				MeasurePro.API.Globals.Line3d segment = new Line3d(newCone.CircleCenter1, newCone.CircleCenter2);
+				API.Globals.ConeFeature newCone = new API.Globals.ConeFeature(coneCenterInPlane.ToPoint, cone.Axis, cone.Radius1, cone.Radius2, cone.Height);
+				API.Globals.Line3d segment = new Line3d(newCone.CircleCenter1, newCone.CircleCenter2);
 
 				// The plane is intersected with the line through both end-circle centres of the
 				// moved cone, so the result lies on the cone axis.
@@ -515,7 +510,7 @@ namespace MeasurePro.Models {
 					// the plane point 3 from CircleCenter2, this gives (10 - 4) / 12 * 3 + 4 =
 					// 5.5.
 					var radius = (newCone.Radius1 - newCone.Radius2) / newCone.CircleCenter1.DistanceTo(newCone.CircleCenter2) * newCone.CircleCenter2.DistanceTo(projectedCenter) + newCone.Radius2;
-					MeasurePro.API.Globals.Circle3d circle = new Circle3d(feaDetails, projectedCenter, plane.Normal, radius);
+					API.Globals.Circle3d circle = new Circle3d(feaDetails, projectedCenter, plane.Normal, radius);
 					InsertFeature(circle, name, "", API.Globals.FeatureNominalType.Measured, false, "");
 				}
 

@@ -1,6 +1,5 @@
 using System;
 using API.Globals;
-using DataFrame.wrapper;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 using System.Linq;
 using System.Threading.Tasks;
@@ -25,7 +24,6 @@ using MeasurePro.ScriptsHandling;
 using MeasurePro.DataFlow;
 using HPS.SimpleAPI;
 using Newtonsoft.Json.Linq;
-using DataFrame;
 using MeasurePro.Hoops;
 using MeasurePro.CommandManager;
 using static MeasurePro.CommandManager.MeasureProCommandManager;
@@ -34,13 +32,12 @@ using MeasurePro.Utilities.ErrorHandle;
 using API;
 using Markdig.Helpers;
 using System.Windows.Threading;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Dialogues;
 using MeasurePro.Views;
 using AvalonDock;
 using MeasurePro.ScriptsHandling.CommandInterface;
 using static MeasurePro.ScriptsHandling.ToolpathHandling.CADToolpath;
-using AvalonDock.Controls;
 using Markdig.Parsers;
 
 namespace MeasurePro.Models

@@ -47,5 +47,53 @@ namespace MeasurePro.Properties {
                 this["ExitedGracefullyCode"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("None")]
+        public string OutlierRejectionType {
+            get {
+                return ((string)(this["OutlierRejectionType"]));
+            }
+            set {
+                this["OutlierRejectionType"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public double DevicePositionDuplicateDistance {
+            get {
+                return ((double)(this["DevicePositionDuplicateDistance"]));
+            }
+            set {
+                this["DevicePositionDuplicateDistance"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("3")]
+        public double OutlierRejectionSigmaMultiplierFlaggedPoints {
+            get {
+                return ((double)(this["OutlierRejectionSigmaMultiplierFlaggedPoints"]));
+            }
+            set {
+                this["OutlierRejectionSigmaMultiplierFlaggedPoints"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public double ChauvenetMinDistanceFilter {
+            get {
+                return ((double)(this["ChauvenetMinDistanceFilter"]));
+            }
+            set {
+                this["ChauvenetMinDistanceFilter"] = value;
+            }
+        }
     }
 }

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Data;
 using API.Globals;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Utilities.ErrorHandle;
 
 namespace MeasurePro.ResourceConverters

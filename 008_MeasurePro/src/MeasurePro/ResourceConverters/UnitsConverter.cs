@@ -1,4 +1,4 @@
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Windows;

@@ -4,12 +4,13 @@ using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
 using API.Globals;
+using FeatureType = API.Globals.FeatureType;
 using log4net;
 using MeasurePro.CommandManager;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Wrappers;
 using Newtonsoft.Json;
-using RapidScanInterfaceCSharpWrapper;
+using ConfigurationParameters = RapidScanInterfaceCSharpWrapper.ConfigurationParameters;
 
 namespace MeasurePro.Utilities
 {

@@ -13,7 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using static API.Globals;
+using API.Globals;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 using static MeasurePro.Utilities.RefreshScreenHelperClass;
 

@@ -391,6 +391,27 @@ namespace MeasurePro.ViewModels
             }
             e.Handled = true;
         }
+
+        /// <summary>
+        /// Adds a contour path details leaf under this node and returns its internal name, or an empty string if
+        /// creating it threw.
+        /// </summary>
+        public override string CreateNew(string display_name, string internalName = "")
+        {
+            string new_node_name = string.Empty;
+            try
+            {
+                CADContourPathDetailsNode node = new CADContourPathDetailsNode(display_name, internalName, this, API.Globals.NodeType.CADContourPathDetailsLeafNode);
+                this.Items.Add(node);
+                new_node_name = node.TreeNodeDetails.InternalName;
+            }
+            catch (Exception ex)
+            {
+                Utilities.ErrorHandle.LogError.logger.Error("Exception Message: " + ex.Message);
+                Utilities.ErrorHandle.LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            return new_node_name;
+        }
     }
     #endregion
 }

@@ -9,7 +9,7 @@ using MeasurePro.Utilities;
 using MeasurePro.ViewModels;
 using MeasurePro.Utilities.ErrorHandle;
 
-namespace MeasurePro.ViewModels
+namespace MeasurePro.Models
 {
     /// <summary>
     /// ICommand wrapper that runs either a parameterless action or a string action. When named, it

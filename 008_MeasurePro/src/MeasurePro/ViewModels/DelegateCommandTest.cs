@@ -10,7 +10,7 @@ using System.Windows;
 using log4net;
 using MeasurePro.Utilities.ErrorHandle;
 
-namespace MeasurePro.ViewModels
+namespace MeasurePro.Models
 {
     /// <summary>
     /// Variant of DelegateCommand whose actions return bool. It does not register with the command

@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using API.Globals;
+using Globals = API.Globals;
 using MeasurePro.Dialogues;
 using MeasurePro.Views;
 using System.Windows.Media.TextFormatting;
@@ -1155,6 +1156,27 @@ namespace MeasurePro.ViewModels
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
+        }
+
+        /// <summary>
+        /// Adds a device position leaf under this node and returns its internal name, or an empty string if
+        /// creating it threw.
+        /// </summary>
+        public override string CreateNew(string display_name, string internalName = "")
+        {
+            string new_node_name = string.Empty;
+            try
+            {
+                DevicePositionNode node = new DevicePositionNode(display_name, internalName, this, API.Globals.NodeType.DevicePositionLeafNode);
+                this.Items.Add(node);
+                new_node_name = node.TreeNodeDetails.InternalName;
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            return new_node_name;
         }
     }
 }

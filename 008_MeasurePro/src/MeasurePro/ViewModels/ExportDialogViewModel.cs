@@ -1,5 +1,4 @@
 using API.Globals;
-using CompositePattern;
 using MeasurePro.CommandClasses;
 using MeasurePro.Models;
 using MeasurePro.ResourceConverters;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.IO.Ports;
+using Parity = System.IO.Ports.Parity;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;

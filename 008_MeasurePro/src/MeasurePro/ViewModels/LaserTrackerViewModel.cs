@@ -1,6 +1,5 @@
 #region Includes
 using API.API;
-using api_csharp.lt.exceptions;
 using API.Globals;
 using System;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using MeasurePro.Models;
 using MeasurePro.DialoguesModels;
-using Utils;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Utilities.Helpers;
 using API.Globals;

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using MeasurePro.Utilities.ErrorHandle;
 using Microsoft.Win32;
-using static API.Globals;
+using API.Globals;
 
 namespace MeasurePro.ViewModels
 {

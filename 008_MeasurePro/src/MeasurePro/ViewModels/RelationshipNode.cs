@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using static MeasurePro.ViewModels.TreeNodeDetails;
-using static API.Globals;
+using API.Globals;
 using static MeasurePro.ViewModels.TreeHelperClass;
 
 namespace MeasurePro.ViewModels

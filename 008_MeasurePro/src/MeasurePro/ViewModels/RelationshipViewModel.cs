@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using static API.Globals;
+using API.Globals;
 using MeasurePro.Models;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;

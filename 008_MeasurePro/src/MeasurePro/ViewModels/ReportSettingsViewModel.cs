@@ -2,7 +2,7 @@ using API.Globals;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using MeasurePro.Dialogues;
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Models;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using LadarInterfaceCSharpWrapper;
-using LaserTrackerCSharpWrapper;
 using MeasurePro.Pages.AllPages;
 using System.ComponentModel;
 using API.Globals;
-using MeasurePro.API.Globals;
+using Globals = API.Globals;
 using System.IO;
 using HPS.CorE;
 using System.Windows.Media;
@@ -15,7 +14,6 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using static HPS.CorE.CorEStrings;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
-using LaserTrackerDriverWrapperNS;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 using System.Windows.Controls;
@@ -26,7 +24,7 @@ using System.Windows.Media.Media3D;
 
 namespace MeasurePro.ViewModels
 {
-    public class TreeViewModel : AbstractTreeNodeNew, INotifyPropertyChanged
+    public partial class TreeViewModel : AbstractTreeNodeNew, INotifyPropertyChanged
     {
         /// <summary>
         /// Translates one tree context-menu action into an application command. The node kind picks

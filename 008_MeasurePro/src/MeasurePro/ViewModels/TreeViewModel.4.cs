@@ -5,7 +5,7 @@ using MeasurePro.Models;
 using MeasurePro.Utilities;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
 using MeasurePro.Properties;
-using static API.Globals;
+using API.Globals;
 using System.ComponentModel;
 
 namespace MeasurePro.ViewModels

@@ -4,16 +4,14 @@ using System.ComponentModel;
 using System.Linq;
 using MeasurePro.Models;
 using System.Windows.Threading;
-using HeliPort.Unity;
-using HeliPort;
 
 using Newtonsoft.Json;
 using System.Windows;
 using API.Globals;
+using Globals = API.Globals;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System.Windows.Media.Media3D;
-using DataProjectManager;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using System.Collections.Concurrent;

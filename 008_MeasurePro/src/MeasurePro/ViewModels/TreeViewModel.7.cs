@@ -1,5 +1,5 @@
-using Selromex.Utils.Enums;
-using MeasurePro.API.Globals;
+using API.Globals;
+using Globals = API.Globals;
 using MeasurePro.Commands;
 using MeasurePro.DataModel;
 using MeasurePro.DataTypes;
@@ -24,18 +24,7 @@ using System;
 using System.Timers;
 using MeasurePro.Utilities.ErrorHandle;
 using hps.cs.hpstools;
-using CoreDataModel.Geometry;
-using Loyc.Geometry;
-using Selromex.Data.DataBoundary;
 using Loyc;
-using Loyc.Math;
-using Selromex.Reference.Missions;
-using Selromex.Apps.MetrologyMission.Model;
-using Selromex.Reference.MPEL;
-using Selromex.Core.PrimitiveTypeLib;
-using Selromex.Graphics.Generic;
-using Selromex.Core.GraphicObjects;
-using Selromex.Core.GraphicAssemblies;
 using hps.cs.sprk.utils.tools;
 
 namespace MeasurePro.ViewModels

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using static API.Globals;
+using API.Globals;
 
 namespace MeasurePro.ViewModels
 {

@@ -10,7 +10,6 @@ using MeasurePro.Commands;
 using MeasurePro.Hoops;
 using MeasurePro.Hoops.Operators;
 using MeasurePro.Models;
-using TTMath.Mp;
 using MeasurePro.Utilities.ErrorHandle;
 
 namespace MeasurePro.Views

@@ -1,4 +1,4 @@
-using MeasurePro.API.Globals;
+using API.Globals;
 
 namespace MeasurePro.Views
 {

@@ -1,10 +1,10 @@
-using DrataNo.Models;
-using DrataNo.Utilities.ErrorHandle;
+using MeasurePro.Models;
+using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Generic;
-using static API.Globals;
+using API.Globals;
 
-namespace DrataNo.Hoops.Operators
+namespace MeasurePro.Hoops.Operators
 {
     /// <summary>
     /// While the app is in PickFromCAD mode, it reports the model coordinate under the cursor.

@@ -1,12 +1,12 @@
-using DrataNo.Models;
-using DrataNo.Utilities;
-using DrataNo.Utilities.ErrorHandle;
+using MeasurePro.Models;
+using MeasurePro.Utilities;
+using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Generic;
 using System.Windows.Threading;
-using static API.Globals;
+using API.Globals;
 
-namespace DrataNo.Hoops.Operators
+namespace MeasurePro.Hoops.Operators
 {
     /// <summary>
     /// When the set button and modifiers are used, it opens the detail view for the clicked point
@@ -44,7 +44,7 @@ namespace DrataNo.Hoops.Operators
 
                         FeatureSelectedOnVizEventArgs ret = null;
                         // The dialogs open on the UI thread, and the pick is made there too.
-                        DrataNoUtilities.InvokeUIAction(() =>
+                        MeasureProUtilities.InvokeUIAction(() =>
                         {
                             ret = VisualizeSelection.GetSelectedFeatureName((HPS.Point)in_state.GetLocation());
                             if (ret != null)

@@ -1,20 +1,20 @@
-using DrataNo.Models;
-using DrataNo.Utilities;
-using DrataNo.Utilities.ErrorHandle;
-using DrataNo.ViewModels;
+using MeasurePro.Models;
+using MeasurePro.Utilities;
+using MeasurePro.Utilities.ErrorHandle;
+using MeasurePro.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Threading;
-using static API.Globals;
+using API.Globals;
 using HPS;
-using DrataNo.Views;
+using MeasurePro.Views;
 using System.Media;
 using Point = HPS.Point;
-using DrataNo.Utilities.MPMessageBox;
+using MeasurePro.Utilities.MPMessageBox;
 
 
-namespace DrataNo.Hoops.Operators
+namespace MeasurePro.Hoops.Operators
 {
     /// <summary>
     /// Drags an annotation by shifting its stored rectangle, line and text points by the mouse
@@ -175,7 +175,7 @@ namespace DrataNo.Hoops.Operators
             {
                 // The selection query runs on the UI thread, and ret is read after the call
                 // returns.
-                DrataNoUtilities.InvokeUIAction(() =>
+                MeasureProUtilities.InvokeUIAction(() =>
                 {
 
                     ret = VisualizeSelection.GetSelectedAnnotation(mousePoint);

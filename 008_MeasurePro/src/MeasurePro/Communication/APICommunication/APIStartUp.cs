@@ -5,7 +5,6 @@ using MeasurePro.Units;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MessagePack;
-using Microsoft.Owin.Builder;
 using Microsoft.Owin.Hosting;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

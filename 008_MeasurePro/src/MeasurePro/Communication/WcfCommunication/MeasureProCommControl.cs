@@ -1,6 +1,5 @@
 using MeasurePro.Models;
 using MeasurePro.Utilities;
-using ScottPlot.Renderable;
 using System;
 using System.ComponentModel.Design.Serialization;
 using System.IO;

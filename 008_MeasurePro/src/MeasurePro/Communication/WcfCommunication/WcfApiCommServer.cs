@@ -1,4 +1,4 @@
-using MeasurePro.API.Globals;
+using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Utilities.LogManager;

@@ -1,4 +1,4 @@
-using MeasurePro.DialoguesModels.MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Models;
 using MeasurePro.Utilities.ErrorHandle;
 using System;

@@ -4,7 +4,6 @@ using MeasurePro.ViewModels;
 using MeasurePro.Models;
 using HPS.HandlesOperator;
 using MeasurePro.Utilities.ErrorHandle;
-using LaserTrackerCSharpWrapper;
 using API.Globals;
 using Microsoft.Win32;
 

@@ -4,14 +4,12 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Media3D;
 
-using ESS;
 using log4net;
 using log4net.Appender;
 
 using static MeasurePro.GlobalData;
 using static MeasurePro.Simulation.CreateSimulationInstrument;
 
-using LinRail = RobotInterface.RobotControllerInterface;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Simulation;

@@ -3,7 +3,6 @@ using Microsoft.Office.Interop.Excel;
 using MW = System.Windows.MessageBox;
 using hps_exchange = HpsSprkCs;
 using MeasurePro.Properties;
-using ValroDor;
 using log4net;
 using System.Windows.Media.Media3D;
 using static MeasurePro.GlobalData;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Media.Media3D;
 
 
-using ESS;
 using M3D = System.Windows.Media.Media3D;
 using SPKX = HpsSprkCs;
 

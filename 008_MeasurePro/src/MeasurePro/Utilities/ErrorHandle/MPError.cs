@@ -1,4 +1,3 @@
-using MeasurePro.API.History;
 using MeasurePro.Utilities.Logging;
 using MeasurePro.Utilities.Logging.Events;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using MeasurePro.API.Globals;
+using API.Globals;
 
 using System;
 using System.Collections.Generic;
@@ -6,7 +6,7 @@ using System.Resources;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 
-using static MeasurePro.API.Globals.Globals;
+using Globals = API.Globals;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
 
 namespace MeasurePro.Wrappers.CadModelProcessor

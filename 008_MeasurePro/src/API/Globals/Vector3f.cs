@@ -1,0 +1,39 @@
+using System;
+
+namespace API.Globals
+{
+    /// <summary>
+    /// Single-precision 3-D vector, as the drawing code and the tracker probe offsets use it.
+    /// Values given as double are narrowed to float.
+    /// </summary>
+    [Serializable]
+    public class Vector3f
+    {
+        public float x;
+        public float y;
+        public float z;
+
+        public Vector3f() { }
+
+        public Vector3f(double x, double y, double z)
+        {
+            this.x = (float)x;
+            this.y = (float)y;
+            this.z = (float)z;
+        }
+
+        public float this[int i]
+        {
+            get
+            {
+                switch (i)
+                {
+                    case 0: return x;
+                    case 1: return y;
+                    case 2: return z;
+                    default: throw new IndexOutOfRangeException(string.Format("Index {0} is out of the vector range", i));
+                }
+            }
+        }
+    }
+}

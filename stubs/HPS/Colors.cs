@@ -1,0 +1,25 @@
+// Stand-in for HPS.RGBColor and HPS.RGBAColor: colours with 0..1 channels.
+using System;
+
+namespace HPS
+{
+	[Serializable]
+	public struct RGBColor
+	{
+		public float red, green, blue;
+
+		public RGBColor(float r, float g, float b) { red = r; green = g; blue = b; }
+
+		public override string ToString() { return red + " " + green + " " + blue; }
+	}
+
+	[Serializable]
+	public struct RGBAColor
+	{
+		public float red, green, blue, alpha;
+
+		public RGBAColor(float r, float g, float b, float a = 1) { red = r; green = g; blue = b; alpha = a; }
+
+		public override string ToString() { return red + " " + green + " " + blue + " " + alpha; }
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in for HPS.ModifierKeys: a set of held keyboard modifiers.
+namespace HPS
+{
+	public struct ModifierKeys
+	{
+		internal int Bits;
+
+		private ModifierKeys(int bits) { Bits = bits; }
+
+		public static ModifierKeys KeyLeftShift() { return new ModifierKeys(1); }
+
+		internal bool HasAll(ModifierKeys other) { return (Bits & other.Bits) == other.Bits; }
+
+		public override bool Equals(object obj) { return obj is ModifierKeys m && m.Bits == Bits; }
+
+		public override int GetHashCode() { return Bits; }
+	}
+}

@@ -1,0 +1,34 @@
+// Stand-in for HPS.MouseState: the mouse state the renderer hands to operators.
+using System;
+
+namespace HPS
+{
+	public class MouseState : Object
+	{
+		internal MouseState(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
+
+		internal MouseStateData Data { get { return Impl as MouseStateData ?? new MouseStateData(); } }
+
+		public WindowPoint GetLocation() { return Data.Location; }
+
+		public MouseButtons GetButtons() { return Data.Buttons; }
+
+		public ModifierKeys GetModifierKeys() { return Data.Modifiers; }
+
+		public MouseEvent GetActiveEvent() { return Data.ActiveEvent ?? new MouseEvent(new MouseEventData()); }
+
+		public KeyPath GetEventPath() { return new KeyPath(Data.EventPath); }
+
+		public WindowKey GetEventSource() { return new WindowKey(Data.Source); }
+	}
+
+	internal sealed class MouseStateData
+	{
+		internal WindowPoint Location;
+		internal MouseButtons Buttons;
+		internal ModifierKeys Modifiers;
+		internal MouseEvent ActiveEvent;
+		internal Node[] EventPath = new Node[0];
+		internal Node Source;
+	}
+}

@@ -1,0 +1,27 @@
+// Stand-in for HPS.Type: what kind of renderer object a key or object is.
+namespace HPS
+{
+	public enum Type
+	{
+		None,
+		Unknown,
+		MSVC_Only,
+		SegmentKey,
+		WindowKey,
+		PortfolioKey,
+		ShellKey,
+		CylinderKey,
+		SphereKey,
+		LineKey,
+		TextKey,
+		MarkerKey,
+		CircleKey,
+		CircularArcKey,
+		PolygonKey,
+		NURBSCurveKey,
+		GridKey,
+		DistantLightKey,
+		DrawingAttributeControl,
+		Metadata_String
+	}
+}
