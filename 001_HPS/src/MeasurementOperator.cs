@@ -1021,7 +1021,8 @@ namespace HPS {
 			Line=1,
 			Angle=2,
 			Area=3,
-			Distance=4}
+			Distance=4,
+			EdgeAndRadius=5}
 
 		;
 

@@ -10,6 +10,9 @@ namespace HPS
 
 		public RGBColor(float r, float g, float b) { red = r; green = g; blue = b; }
 
+		/// <summary>A grey.</summary>
+		public RGBColor(float gray) : this(gray, gray, gray) { }
+
 		public override string ToString() { return red + " " + green + " " + blue; }
 	}
 

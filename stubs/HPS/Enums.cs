@@ -18,7 +18,20 @@ namespace HPS
 
 	public class Window { public enum UpdateType { Default, Complete, Refresh, Manual } }
 
-	public class Camera { public enum Projection { Default, Perspective, Orthographic, Stretched } }
+	/// <summary>Holds the projections; an instance is the camera of a view.</summary>
+	public class Camera
+	{
+		public enum Projection { Default, Perspective, Orthographic, Stretched }
+
+		internal readonly CameraKit Kit;
+
+		private Camera(CameraKit kit) { Kit = kit; }
+
+		public static implicit operator Camera(View in_view)
+		{
+			return new Camera(in_view.Data.Segment.TryAttr("Camera", out CameraKit c) ? c.Completed() : CameraKit.Default());
+		}
+	}
 
 	public class Text
 	{

@@ -9,7 +9,7 @@ namespace HPS
 
 		internal Key(Node node) : base(new Ref(node)) { }
 
-		internal Key() : this((Node)null) { }
+		public Key() : this((Node)null) { }
 
 		public Key(Key in_that) : this(in_that?.Node) { }
 
@@ -78,6 +78,12 @@ namespace HPS
 		public GeometryKey() { }
 
 		public GeometryKey(Key in_that) : base(in_that) { }
+
+		public GeometryKey UnsetAllUserData()
+		{
+			Must.UserData.Clear();
+			return this;
+		}
 
 		public GeometryKey SetPriority(int in_priority)
 		{

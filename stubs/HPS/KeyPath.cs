@@ -37,6 +37,12 @@ namespace HPS
 			return this;
 		}
 
+		public KeyPath PushBack(Key[] in_keys)
+		{
+			Nodes.AddRange(in_keys.Select(k => k.Node));
+			return this;
+		}
+
 		public KeyPath PushBack(KeyPath in_path)
 		{
 			Nodes.AddRange(in_path.Nodes);

@@ -12,6 +12,8 @@ namespace HPS
 
 		public MatrixKit(float[] in_elements) { SetElements(in_elements); }
 
+		public MatrixKit(MatrixKit in_that) { m = (float[])in_that.m.Clone(); }
+
 		private static float[] Identity() { return new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 }; }
 
 		public static MatrixKit GetDefault() { return new MatrixKit(); }
@@ -121,7 +123,12 @@ namespace HPS
 			return new Point((p.x * m[0] + p.y * m[4] + p.z * m[8] + m[12]) / w, (p.x * m[1] + p.y * m[5] + p.z * m[9] + m[13]) / w, (p.x * m[2] + p.y * m[6] + p.z * m[10] + m[14]) / w);
 		}
 
-		internal Vector TransformVector(Vector v)
+		public Point[] Transform(Point[] in_points) { return Array.ConvertAll(in_points, Transform); }
+
+		public Vector[] Transform(Vector[] in_vectors) { return Array.ConvertAll(in_vectors, Transform); }
+
+		/// <summary>The vector turned and scaled (not moved).</summary>
+		public Vector Transform(Vector v)
 		{
 			return new Vector(v.x * m[0] + v.y * m[4] + v.z * m[8], v.x * m[1] + v.y * m[5] + v.z * m[9], v.x * m[2] + v.y * m[6] + v.z * m[10]);
 		}

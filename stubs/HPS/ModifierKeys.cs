@@ -9,6 +9,9 @@ namespace HPS
 
 		public static ModifierKeys KeyLeftShift() { return new ModifierKeys(1); }
 
+		/// <summary>True when a shift key is held.</summary>
+		public bool Shift() { return (Bits & 1) != 0; }
+
 		internal bool HasAll(ModifierKeys other) { return (Bits & other.Bits) == other.Bits; }
 
 		public override bool Equals(object obj) { return obj is ModifierKeys m && m.Bits == Bits; }

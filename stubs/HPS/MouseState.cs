@@ -17,7 +17,8 @@ namespace HPS
 
 		public MouseEvent GetActiveEvent() { return Data.ActiveEvent ?? new MouseEvent(new MouseEventData()); }
 
-		public KeyPath GetEventPath() { return new KeyPath(Data.EventPath); }
+		/// <summary>The keys from the object under the pointer up to the window.</summary>
+		public Key[] GetEventPath() { return System.Array.ConvertAll(Data.EventPath, Key.Wrap); }
 
 		public WindowKey GetEventSource() { return new WindowKey(Data.Source); }
 	}
@@ -30,5 +31,6 @@ namespace HPS
 		internal MouseEvent ActiveEvent;
 		internal Node[] EventPath = new Node[0];
 		internal Node Source;
+		internal int WheelDelta;
 	}
 }

@@ -10,6 +10,8 @@ namespace HPS
 
 		public Point(float in_x, float in_y, float in_z) { x = in_x; y = in_y; z = in_z; }
 
+		public Point(Point in_that) : this(in_that.x, in_that.y, in_that.z) { }
+
 		public static Point Midpoint(Point a, Point b) { return new Point((a.x + b.x) / 2, (a.y + b.y) / 2, (a.z + b.z) / 2); }
 
 		public static Vector operator -(Point a, Point b) { return new Vector(a.x - b.x, a.y - b.y, a.z - b.z); }

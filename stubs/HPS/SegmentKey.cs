@@ -89,16 +89,25 @@ namespace HPS
 			return InsertCylinder(new CylinderKit().SetPoints(new[] { in_point1, in_point2 }).SetRadii(new[] { in_radius }).SetCaps(in_caps));
 		}
 
+		public CylinderKey InsertCylinder(Point[] in_points, float[] in_radii, Cylinder.Capping in_caps)
+		{
+			return InsertCylinder(new CylinderKit().SetPoints(in_points).SetRadii(in_radii).SetCaps(in_caps));
+		}
+
 		public SphereKey InsertSphere(SphereKit in_kit) { return Insert<SphereKey>(HPS.Type.SphereKey, in_kit.Copy()); }
 
 		public CircleKey InsertCircle(CircleKit in_kit) { return Insert<CircleKey>(HPS.Type.CircleKey, in_kit.Copy()); }
 
 		public CircularArcKey InsertCircularArc(CircularArcKit in_kit) { return Insert<CircularArcKey>(HPS.Type.CircularArcKey, in_kit.Copy()); }
 
+		public CircularArcKey InsertCircularArc(Point in_start, Point in_middle, Point in_end) { return InsertCircularArc(new CircularArcKit().SetStart(in_start).SetMiddle(in_middle).SetEnd(in_end)); }
+
 		public LineKey InsertLine(Point in_point1, Point in_point2)
 		{
 			return Insert<LineKey>(HPS.Type.LineKey, new LineKit().SetPoints(new[] { in_point1, in_point2 }));
 		}
+
+		public LineKey InsertLine(Point[] in_points) { return Insert<LineKey>(HPS.Type.LineKey, new LineKit().SetPoints(in_points)); }
 
 		public MarkerKey InsertMarker(MarkerKit in_kit) { return Insert<MarkerKey>(HPS.Type.MarkerKey, in_kit.Copy()); }
 
@@ -108,7 +117,9 @@ namespace HPS
 
 		public TextKey InsertText(Point in_position, string in_text) { return InsertText(new TextKit().SetPosition(in_position).SetText(in_text)); }
 
-		public GeometryKey InsertPolygon(Point[] in_points) { return Insert<GeometryKey>(HPS.Type.PolygonKey, new PolygonKit().SetPoints(in_points)); }
+		public GeometryKey InsertPolygon(PolygonKit in_kit) { return Insert<GeometryKey>(HPS.Type.PolygonKey, in_kit.CopyKit()); }
+
+		public GeometryKey InsertPolygon(Point[] in_points) { return InsertPolygon(new PolygonKit().SetPoints(in_points)); }
 
 		public GeometryKey InsertNURBSCurve(NURBSCurveKit in_kit) { return Insert<GeometryKey>(HPS.Type.NURBSCurveKey, in_kit.Copy()); }
 
@@ -170,7 +181,7 @@ namespace HPS
 
 		public SegmentKey SetMaterialMapping(MaterialMappingKit in_kit)
 		{
-			Must.Attributes["MaterialMapping"] = in_kit.Copy();
+			Must.Attributes["MaterialMapping"] = in_kit.CopyKit();
 			return this;
 		}
 
@@ -215,6 +226,8 @@ namespace HPS
 		public PerformanceControl GetPerformanceControl() { return new PerformanceControl(Must); }
 
 		public SelectabilityControl GetSelectabilityControl() { return new SelectabilityControl(Must); }
+
+		public SubwindowControl GetSubwindowControl() { return new SubwindowControl(Must); }
 
 		public PortfolioControl GetPortfolioControl() { return new PortfolioControl(Must); }
 	}

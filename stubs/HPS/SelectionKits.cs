@@ -36,6 +36,10 @@ namespace HPS
 
 		public SelectabilityKit SetLines(bool in_state) { return Set("Lines", in_state); }
 
+		public SelectabilityKit SetText(bool in_state) { return Set("Text", in_state); }
+
+		public SelectabilityKit SetMarkers(bool in_state) { return Set("Markers", in_state); }
+
 		public SelectabilityKit SetGeometry(bool in_state)
 		{
 			foreach (string k in new[] { "Faces", "Edges", "Vertices", "Lines", "Markers", "Text" })

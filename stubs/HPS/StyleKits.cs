@@ -70,6 +70,11 @@ namespace HPS
 		public LinePatternParallelKit SetBody(SolidLinePatternElement in_body) { Body = in_body; return this; }
 
 		public LinePatternParallelKit SetEndCap(GlyphLinePatternElement in_end_cap) { EndCap = in_end_cap; return this; }
+
+		internal float Weight;
+		internal LinePattern.SizeUnits WeightUnits;
+
+		public LinePatternParallelKit SetWeight(float in_weight, LinePattern.SizeUnits in_units) { Weight = in_weight; WeightUnits = in_units; return this; }
 	}
 
 	[Serializable]

@@ -10,6 +10,13 @@ namespace HPS
 
 		public Vector(float in_x, float in_y, float in_z) { x = in_x; y = in_y; z = in_z; }
 
+		public Vector(Vector in_that) : this(in_that.x, in_that.y, in_that.z) { }
+
+		public Vector(Point in_point) : this(in_point.x, in_point.y, in_point.z) { }
+
+		/// <summary>The plane's normal.</summary>
+		public Vector(Plane in_plane) : this(in_plane.a, in_plane.b, in_plane.c) { }
+
 		public static Vector Zero() { return new Vector(0, 0, 0); }
 
 		public static Vector XAxis() { return new Vector(1, 0, 0); }
@@ -32,6 +39,18 @@ namespace HPS
 				z = (float)(z / len);
 			}
 			return this;
+		}
+
+		/// <summary>Normalizes unless the length is below in_epsilon; then it stays as is (or becomes zero when in_return_zero_on_failure).</summary>
+		public Vector Normalize(bool in_return_zero_on_failure, float in_epsilon)
+		{
+			if (Length() < in_epsilon)
+			{
+				if (in_return_zero_on_failure)
+					x = y = z = 0;
+				return this;
+			}
+			return Normalize();
 		}
 
 		public float Dot(Vector v) { return x * v.x + y * v.y + z * v.z; }

@@ -28,6 +28,8 @@ namespace api_csharp.lt
         private object probeParam;
         private MeasurementCallbackTTLDelegate ttlCallback;
         private object ttlParam;
+        private MeasurementCallBack6DDelegate sixDCallback;
+        private object sixDParam;
         private ScanLineDataCallbackDelegate scanCallback;
         private StylusChangeCallbackDelegate stylusCallback;
         private ProbeSmartButtonCallbackDelegate smartButtonCallback;
@@ -39,6 +41,8 @@ namespace api_csharp.lt
         public WeatherStationInfo Weather { get; set; } = new WeatherStationInfo { air_temperature = 20f, air_pressure = 1013.25f, air_humidity = 50f };
         /// <summary>Where Home puts the target (the home nest), in the tracker frame.</summary>
         public Vector3 HomeNest { get; set; }
+        /// <summary>Pitch, yaw and roll of the 6-D accessory (STS); level unless set.</summary>
+        public RotationAngles AccessoryOrientation { get; set; }
         public bool CameraSearch { get; private set; }
         public SmrSize Smr { get; private set; } = SmrSize.SE_SMRSIZE_1_PT_5_INCH;
 
@@ -139,9 +143,13 @@ namespace api_csharp.lt
                 bool onProbe = tracking && IsProbe(Accessory);
                 info.vp2_info.is_locked_on = onProbe;
                 if (onProbe) info.vp2_info.tip_position = position;
-                bool onSts = tracking && (Accessory == AccessoryModel.ACC_STS || Accessory == AccessoryModel.ACC_STS_EISCAN);
+                bool onSts = tracking && IsSts(Accessory);
                 info.sts_info.is_sts_tracking = info.sts_info.is_sts_data_available = onSts;
-                if (onSts) { info.sts_info.sts_az = info.az; info.sts_info.sts_el = info.el; }
+                if (onSts)
+                {
+                    info.sts_info.sts_az = info.az; info.sts_info.sts_el = info.el;
+                    info.sts_info.pitch = AccessoryOrientation.pitch; info.sts_info.yaw = AccessoryOrientation.yaw; info.sts_info.roll = AccessoryOrientation.roll;
+                }
             }
             return ErrorType.NO_ERROR;
         }
@@ -268,6 +276,28 @@ namespace api_csharp.lt
             return StartMeasurement(callback, null, stable: false, spatial: -1, temporalMs: intervalMs);
         }
 
+        /// <summary>Measures position and orientation of the 6-D accessory (STS) once.</summary>
+        public ErrorType Get6DSinglePointMeasurement(double averagingTime, ref Vector3 point, ref RotationAngles angles, ref float rms)
+        {
+            ErrorType state = Tracking();
+            if (state != ErrorType.NO_ERROR) return state;
+            if (!IsSts(Accessory)) return ErrorType.ErrorNotAvailable;
+            lock (sync) point = position;
+            angles = AccessoryOrientation;
+            rms = 0;
+            return ErrorType.NO_ERROR;
+        }
+
+        /// <summary>Reports the 6-D accessory (STS) each time it moves.</summary>
+        public ErrorType Start6DDynamicMeasurement(double interval, MeasurementCallBack6DDelegate callback, object param)
+        {
+            if (callback == null || interval <= 0) return ErrorType.ErrorInvalidParameter;
+            if (!connected) return ErrorType.ErrorNotConnected;
+            if (!IsSts(Accessory)) return ErrorType.ErrorNotAvailable;
+            lock (sync) { sixDCallback = callback; sixDParam = param; }
+            return ErrorType.NO_ERROR;
+        }
+
         public ErrorType StartSinglePointProbeMeasurement(double averagingTime, MeasurementCallbackProbeDelegate callback, object param) => StartProbe(callback, param);
 
         public ErrorType StartSpatialDynamicProbeMeasurement(float distance, MeasurementCallbackProbeDelegate callback, object param) => StartProbe(callback, param);
@@ -300,6 +330,7 @@ namespace api_csharp.lt
             {
                 measurementCallback = null;
                 probeCallback = null;
+                sixDCallback = null;
                 stableMode = false;
                 spatialDistance = -1;
                 temporalTimer?.Dispose();
@@ -388,6 +419,8 @@ namespace api_csharp.lt
 
         private static bool IsProbe(AccessoryModel accessory) => accessory == AccessoryModel.AccessoryModelProbe || accessory == AccessoryModel.ACC_VANTAGE_EISCAN_MODEL;
 
+        private static bool IsSts(AccessoryModel accessory) => accessory == AccessoryModel.ACC_STS || accessory == AccessoryModel.ACC_STS_EISCAN;
+
         private ErrorType Tracking()
         {
             if (!connected) return ErrorType.ErrorNotConnected;
@@ -448,13 +481,14 @@ namespace api_csharp.lt
         {
             MeasurementCallBackDelegate callback;
             MeasurementCallbackTTLDelegate ttl;
-            object param, ttlP;
+            MeasurementCallBack6DDelegate sixD;
+            object param, ttlP, sixDP;
             bool stable, spatialDue;
             lock (sync)
             {
                 position = p;
                 mode = newMode;
-                callback = measurementCallback; param = measurementParam; ttl = ttlCallback; ttlP = ttlParam;
+                callback = measurementCallback; param = measurementParam; ttl = ttlCallback; ttlP = ttlParam; sixD = sixDCallback; sixDP = sixDParam;
                 stable = stableMode;
                 double dx = p.x - lastDelivered.x, dy = p.y - lastDelivered.y, dz = p.z - lastDelivered.z;
                 spatialDue = spatialDistance >= 0 && Math.Sqrt(dx * dx + dy * dy + dz * dz) >= spatialDistance;
@@ -472,6 +506,7 @@ namespace api_csharp.lt
                 callback(new MeasurementResult { error_code = ErrorType.NO_ERROR, measured_point = p }, param);
             }
             ttl?.Invoke(new MeasurementResultTTL { error_code = ErrorType.NO_ERROR, measured_point = p }, ttlP);
+            sixD?.Invoke(new MeasurementResult6D { error_code = ErrorType.NO_ERROR, position = p, orientation = AccessoryOrientation }, sixDP);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace api_csharp.lt
     public enum AccessoryModel
     {
         AccessoryModelNone = 0, ACC_UNKNOWN = 0,
-        AccessoryModelProbe = 1, ACC_VANTAGE_MODEL = 1, ProbeCarriageMini = 1,
+        AccessoryModelProbe = 1, ACC_VANTAGE_MODEL = 1, ProbeCarriageMini = 1, vProbe = 1,
         ACC_VANTAGE_EISCAN_MODEL = 2, iScan3D = 2,
         ACC_STS = 3, Sts1 = 3, STS1 = 3, StatuScan = 3,
         ACC_STS_EISCAN = 4, Sts2 = 4, STS2 = 4, StatuScanInEx = 4,
@@ -79,7 +79,7 @@ namespace api_csharp.lt
         public Vector3 measured_point;
     }
 
-    public struct Orientation
+    public struct RotationAngles
     {
         public float pitch, yaw, roll;
     }
@@ -88,7 +88,7 @@ namespace api_csharp.lt
     {
         public ErrorType error_code;
         public Vector3 position;
-        public Orientation orientation;
+        public RotationAngles orientation;
     }
 
     public class ScanLineData

@@ -6,6 +6,7 @@ using Microsoft.Win32;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Utilities;
 using ScottPlot;
+using HorizontalAlignment = System.Windows.HorizontalAlignment;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;

@@ -11,6 +11,7 @@ using MeasurePro.Utilities.ErrorHandleUtilities;
 using MeasurePro.VisualizationTools.ViewportControl;
 using Microsoft.Owin;
 using Owin;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

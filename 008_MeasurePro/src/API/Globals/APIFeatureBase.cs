@@ -17,8 +17,6 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 
-using Application = HPS.Application;
-using MatrixInformation = HPS.MatrixInformation;
 
 namespace API.Globals
 {

@@ -54,7 +54,12 @@ namespace API.Globals
         CurvedOuterEdge,
         InnerEdge,
         OuterEdge,
-        None
+        None,
+        AutoScanEdge,
+        ManualEdge,
+        ComponentProfileAutoScanEdge,
+        SingleEdge,
+        Internal
     }
 
     /// <summary>
@@ -106,7 +111,8 @@ namespace API.Globals
         Intensity,
         IncidenceAngle,
         Color,
-        None
+        None,
+        CF
     }
 
     /// <summary>
@@ -272,7 +278,9 @@ namespace API.Globals
         DisplayFeatureGeometryControls,
         PointsLTCollectSMRsForLDLTTransformation,
         CreateADuplicateNode,    
-        AssignNewDP
+        AssignNewDP,
+        AnnotationVisibilityOn,
+        AnnotationVisibilityOff
     }
 
     /// <summary>
@@ -408,7 +416,9 @@ namespace API.Globals
         [EnumMember(Value = "Name")]
         Name,
         [EnumMember(Value = "Basic")]
-        Basic
+        Basic,
+        [EnumMember(Value = "OnlyPointNames")]
+        OnlyPointNames
     }
 
     [Serializable]
@@ -707,5 +717,6 @@ namespace API.Globals
         Angularity,
         Position,
         SurfaceProfile,
+        None
     }
 }

@@ -1,4 +1,3 @@
-using HPS.Exchange;
 using MeasurePro.Utilities.ErrorHandle;
 using MessagePack;
 using Newtonsoft.Json;

@@ -55,6 +55,21 @@ namespace API.Globals
         /// </summary>
         public double DistanceTo(PointFeature point) => DistanceTo(point.Center);
 
+        /// <summary>
+        /// Radial deviation of every point in the circle plane (outside positive), each shrunk
+        /// towards zero by the radial offset.
+        /// </summary>
+        public List<double> PointCloudDistance(List<Point3D> points)
+        {
+            var result = new List<double>();
+            foreach (var p in points)
+            {
+                double d = Offsets(p).r - Radius;
+                result.Add(d >= 0 ? d - FeatureProperties.Offsets.RadialOffset : d + FeatureProperties.Offsets.RadialOffset);
+            }
+            return result;
+        }
+
         #region APIFeatureBase
         private List<(ReportItemProperty, string, double, bool)> Values() => new List<(ReportItemProperty, string, double, bool)>
         {

@@ -117,6 +117,16 @@ namespace API.Globals
         public static readonly Point3D LDSimulatedHome = new Point3D(0, 2000, 0);
 
         /// <summary>
+        /// LDSimulatedHome as azimuth, elevation (degrees) and distance: straight ahead along +Y.
+        /// </summary>
+        public static readonly Point3D LDSimulatedHomeSpherical = new Point3D(0, 0, 2000);
+
+        /// <summary>
+        /// Home position of the simulated laser tracker, in millimetres.
+        /// </summary>
+        public static readonly Point3D LTSimulatedHome = new Point3D(0, 2000, 0);
+
+        /// <summary>
         /// Probe diameters of the tracker reflectors in millimetres.
         /// </summary>
         public static readonly Dictionary<SMRSize, float> SMRSizeValues = new Dictionary<SMRSize, float>
@@ -136,6 +146,7 @@ namespace API.Globals
 
         // Timer intervals in milliseconds.
         public const double RealTimeDisplayTimerTickValue = 100;
+        public const double ConnectionStatusCheckTimerTickValue = 1000;
         public const double LDWeatherStationRealTimeDisplayTimerTickValue = 1000;
         public const double LDVideoStreamingTimer = 40;
 

@@ -599,7 +599,7 @@ namespace API.Globals
                     // always visited even when empty, and a group with at least one child is
                     // always walked. Example: a Group node of type Clear with zero children still
                     // reaches the action, while another empty Group does not.
-                    if (currentNode.NodeType == NodeType.Group && currentNode.TreeGroupType != TreeNodeDetails.TREE_GROUP_TYPE.Clear && (child.children == null || child.children.Count == 0))
+                    if (currentNode.NodeType == NodeType.Group && currentNode.TreeGroupType != TreeGroupType.Clear && (child.children == null || child.children.Count == 0))
                     {
                         continue;
                     }

@@ -143,4 +143,24 @@ namespace API.Globals
             EPM = epm;
         }
     }
+
+    /// <summary>
+    /// Link to a linear rail controller; the value is the index of the protocol list (LinearRail talks TCP).
+    /// </summary>
+    [Serializable]
+    public enum InstrumentCommunicationProtocol
+    {
+        None,
+        TCP
+    }
+
+    /// <summary>
+    /// Text encoding of the commands sent to a linear rail; gbk converts them to gb2312.
+    /// </summary>
+    [Serializable]
+    public enum InstrumentEncodingType
+    {
+        None,
+        gbk
+    }
 }

@@ -231,26 +231,32 @@ namespace API.Globals
     }
 
     /// <summary>
-    /// Task update of a laser radar (DisplayName is the LADAR's); DataAssociated carries a task result such as a scan name.
+    /// Task update of the laser radar LADARName. DisplayName starts as the LADAR's name and is replaced
+    /// by the name of the data the task produced (a GetPoint sets the point's name); DataAssociated
+    /// carries a task result such as a scan name.
     /// </summary>
     public class LDTaskUpdateArgs
     {
         public bool Sucess { get; set; }
         public LDUpdateEvent LDUpdateEvent { get; set; }
+        public string LADARName { get; set; }
         public string DisplayName { get; set; }
         public object DataAssociated { get; set; }
 
-        public LDTaskUpdateArgs(bool sucess, string displayName)
+        public LDTaskUpdateArgs() : this(false, string.Empty)
         {
-            Sucess = sucess;
-            DisplayName = displayName;
         }
 
-        public LDTaskUpdateArgs(bool sucess, LDUpdateEvent ldUpdateEvent, string displayName)
+        public LDTaskUpdateArgs(bool sucess, string ladarName)
         {
             Sucess = sucess;
+            LADARName = ladarName;
+            DisplayName = ladarName;
+        }
+
+        public LDTaskUpdateArgs(bool sucess, LDUpdateEvent ldUpdateEvent, string ladarName) : this(sucess, ladarName)
+        {
             LDUpdateEvent = ldUpdateEvent;
-            DisplayName = displayName;
         }
     }
 

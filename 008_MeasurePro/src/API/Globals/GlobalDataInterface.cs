@@ -123,6 +123,10 @@ namespace API.Globals
         LaserTracker,
         [EnumMember(Value = "Combo")]
         ComboLTLD,
+        [EnumMember(Value = "AutoDetect")]
+        AutoDetect,
+        [EnumMember(Value = "SupportingInstrument")]
+        SupportingInstrument
     }
     /// <summary>
     /// Numbers are fixed protocol error codes and are grouped by range, such as 0 to 8, 500s, 1000s
@@ -474,7 +478,9 @@ namespace API.Globals
         [EnumMember(Value = "RibbonToggleButtonLTTTLMeasurement")]
         RibbonToggleButtonLTTTLMeasurement, // TTL Scanning
         [EnumMember(Value = "RibbonToggleButtonLTStartStopIScan3D")]
-        RibbonToggleButtonLTStartStopIScan3D    // IScan
+        RibbonToggleButtonLTStartStopIScan3D, // IScan
+        [EnumMember(Value = "RibbonButtonItotesting")]
+        RibbonButtonItotesting
     }
     [Serializable]
     public enum LTRibbonTabGroupNames
@@ -539,7 +545,8 @@ namespace API.Globals
     {
         RFS,
         LMC,
-        MMC
+        MMC,
+        None
     }
 
     [Serializable]
@@ -548,7 +555,8 @@ namespace API.Globals
         LRPathType_Rectangle,
         LRPathType_Circle,
         LRPathType_Sphere,
-        None
+        None,
+        Hide_Ball_Bar
     }
 
     /// <summary>
@@ -654,6 +662,7 @@ namespace API.Globals
         PathGenerated = 6,
         GetPoint = 7,
         BatchGetPointMeasurementCompleted = 8,
+        StaringStoringPoints
     }
     /// <summary>
     /// The explicit ushort values are what is stored, so keep them when adding or reordering modes;

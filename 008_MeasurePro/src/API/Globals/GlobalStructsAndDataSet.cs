@@ -671,7 +671,7 @@ namespace API.Globals
                 Laser_Distance = TrackerData.Laser_Distance;
                 Laser_Intensity = TrackerData.Laser_Intensity;
                 Time_Stamp = TrackerData.Time_Stamp;
-                Operation_Mode = TrackerData.Operation_Mode;
+                Operation_Mode = (OPERATION_MODE)TrackerData.Operation_Mode;
                 Laser_Dist_Error = TrackerData.Laser_Dist_Error;
                 // A null IP_RTTip throws here. The error is logged, and every field from here on
                 // keeps its earlier value.
@@ -687,7 +687,7 @@ namespace API.Globals
                 StylusTipDiameter = 0.0f;
                 StylusTipPosition = 0;
                 IsBeamLockedOnAcc = false;
-                BeamLockedOnWhichAcc = TrackerData.Beam_Locked_On_Accessory;
+                BeamLockedOnWhichAcc = (LockedAccessory)TrackerData.Beam_Locked_On_Accessory;
             }
             catch (Exception ex)
 			{
@@ -729,7 +729,7 @@ namespace API.Globals
 					Laser_Distance = TrackerData.Laser_Distance;
 					Laser_Intensity = TrackerData.Laser_Intensity;
 					Time_Stamp = TrackerData.Time_Stamp;
-					Operation_Mode = TrackerData.Operation_Mode;
+					Operation_Mode = (OPERATION_MODE)TrackerData.Operation_Mode;
 					Laser_Dist_Error = TrackerData.Laser_Dist_Error;
 					IP_RTTip = new double[TrackerData.IP_RTTip.Length];
 					for (int i = 0; i < TrackerData.IP_RTTip.Length; i++)
@@ -741,7 +741,7 @@ namespace API.Globals
 					StylusTipDiameter = diameter;
 					StylusTipPosition = position;
 					IsBeamLockedOnAcc = isBeamLockedOnAcc;
-					BeamLockedOnWhichAcc = TrackerData.Beam_Locked_On_Accessory;
+					BeamLockedOnWhichAcc = (LockedAccessory)TrackerData.Beam_Locked_On_Accessory;
 				}
 			}
 			catch (Exception ex)
@@ -784,7 +784,7 @@ namespace API.Globals
 				Laser_Distance = TrackerData.Laser_Distance;
 				Laser_Intensity = TrackerData.Laser_Intensity;
 				Time_Stamp = TrackerData.Time_Stamp;
-				Operation_Mode = TrackerData.Operation_Mode;
+				Operation_Mode = (OPERATION_MODE)TrackerData.Operation_Mode;
 				Laser_Dist_Error = TrackerData.Laser_Dist_Error;
 				IP_RTTip = new double[TrackerData.IP_RTTip.Length];
 				for (int i = 0; i < TrackerData.IP_RTTip.Length; i++)
@@ -796,7 +796,7 @@ namespace API.Globals
 				StylusTipDiameter = diameter;
 				StylusTipPosition = position;
 				IsBeamLockedOnAcc = isBeamLockedOnAcc;
-				BeamLockedOnWhichAcc = TrackerData.Beam_Locked_On_Accessory;
+				BeamLockedOnWhichAcc = (LockedAccessory)TrackerData.Beam_Locked_On_Accessory;
 			}
 			catch (Exception ex)
 			{
@@ -837,7 +837,7 @@ namespace API.Globals
 				Laser_Distance = TrackerData.Laser_Distance;
 				Laser_Intensity = TrackerData.Laser_Intensity;
 				Time_Stamp = TrackerData.Time_Stamp;
-				Operation_Mode = TrackerData.Operation_Mode;
+				Operation_Mode = (OPERATION_MODE)TrackerData.Operation_Mode;
 				Laser_Dist_Error = TrackerData.Laser_Dist_Error;
 				IP_RTTip = new double[TrackerData.IP_RTTip.Length];
 				for (int i = 0; i < TrackerData.IP_RTTip.Length; i++)
@@ -851,7 +851,7 @@ namespace API.Globals
 				StylusTipDiameter = 0.0f;
 				StylusTipPosition = 0;
 				IsBeamLockedOnAcc = false;
-				BeamLockedOnWhichAcc = TrackerData.Beam_Locked_On_Accessory;
+				BeamLockedOnWhichAcc = (LockedAccessory)TrackerData.Beam_Locked_On_Accessory;
 			}
 			catch (Exception ex)
 			{

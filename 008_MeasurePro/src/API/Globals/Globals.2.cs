@@ -179,6 +179,12 @@ namespace API.Globals
         PCColorMapTypes_RGB, // from red to green to blue
         [System.Runtime.Serialization.EnumMember(Value = "PCMGS")]
         PCColorMapTypes_GrayScale, // from 0 to 255
+        [System.Runtime.Serialization.EnumMember(Value = "PCColorMapTypes_Multiple")]
+        PCColorMapTypes_Multiple,
+        [System.Runtime.Serialization.EnumMember(Value = "PCColorMapTypes_BiDirectional")]
+        PCColorMapTypes_BiDirectional,
+        [System.Runtime.Serialization.EnumMember(Value = "PCColorMapTypes_RedYellowGreen")]
+        PCColorMapTypes_RedYellowGreen
     }
     [Serializable]
     public enum PLCProtocolIdentifiers
@@ -399,7 +405,9 @@ namespace API.Globals
         [System.Runtime.Serialization.EnumMember(Value = "Distance A")]
         DistanceA,
         [System.Runtime.Serialization.EnumMember(Value = "Distance B")]
-        DistanceB
+        DistanceB,
+        [System.Runtime.Serialization.EnumMember(Value = "Vertex")]
+        Vertex
     }
     [Serializable]
     public enum ReportItemType
@@ -429,7 +437,9 @@ namespace API.Globals
         [System.Runtime.Serialization.EnumMember(Value = "Alignment Frame")]
         AlignmentFrame,
         [System.Runtime.Serialization.EnumMember(Value = "Coordinate Frame")]
-        CoordinateFrame
+        CoordinateFrame,
+        [System.Runtime.Serialization.EnumMember(Value = "None")]
+        None
     }
     [Serializable]
     public enum ResamplingCrtiteria
@@ -633,7 +643,9 @@ namespace API.Globals
     public enum SubmethodCircleIntersection
     {
         [System.Runtime.Serialization.EnumMember(Value = "3D Feature and Plane")]
-        FeaturePlane
+        FeaturePlane,
+        [System.Runtime.Serialization.EnumMember(Value = "TwoFeature")]
+        TwoFeature
     }
 
     public enum SubmethodCircleProjection

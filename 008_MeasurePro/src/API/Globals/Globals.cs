@@ -10,18 +10,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows;
 using System.Data.Common;
-using static hps.clr.MathUtilities;
-using hps.clr.geometry;
-using hps.clr;
-using hps.cs;
-using MeasureProDataExport;
-using static hps.clr.measurepro.measurementxml;
-using hps.cs.measurepro;
 using RobotInterface;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
-using MP = hps.clr.measurepro;
-using static API.Globals.MPPartAlignment;
 using static MeasurePro.MainWindow;
 using static API.Globals.Constants;
 using Microsoft.Win32;
@@ -30,8 +21,6 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.LAGIT;
 using static MeasurePro.Utilities.MeasureProUtilities;
 using MeasurePro.Utilities.ErrorHandle;
-using HPS.LTWrapper;
-using API.MaterialDesign.Static.System.Controls;
 
 namespace API.Globals
 {

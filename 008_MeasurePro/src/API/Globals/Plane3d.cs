@@ -242,6 +242,11 @@ namespace API.Globals
         }
         #endregion Geometry
 
+        /// <summary>
+        /// Signed distance of every point from the plane, positive on the side the normal points to.
+        /// </summary>
+        public List<double> PointCloudDistance(List<Point3D> points) => points.Select(p => p.SignedDistanceTo(this)).ToList();
+
         #region APIFeatureBase
         private List<(ReportItemProperty, string, double, bool)> Values() => new List<(ReportItemProperty, string, double, bool)>
         {

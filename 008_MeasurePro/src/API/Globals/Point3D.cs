@@ -37,6 +37,8 @@ namespace API.Globals
 
         public Point3D(HPS.WorldPoint p) : this(p.x, p.y, p.z) { }
 
+        public Point3D(api_csharp.lt.Vector3 p) : this(p.x, p.y, p.z) { }
+
         /// <summary>
         /// The coordinates are given in lengthUnitType and stored in millimetres, with the same
         /// factors the CAD import uses (1 inch = 25.4 mm, 1 m = 1000 mm, ...).

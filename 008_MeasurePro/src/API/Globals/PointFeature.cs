@@ -1,5 +1,3 @@
-using API.GlobalSetting;
-using API.Utils;
 using MathNet.Numerics.Distributions;
 using MeasurePro.ResourceConverters;
 using MeasurePro.Utilities.ErrorHandle;
@@ -94,7 +92,7 @@ namespace API.Globals
             }
         }
 
-        public InstrumentType DeviceUsed { get; set; } = InstrumentType.Unknown;
+        public InstrumentType DeviceUsed { get; set; } = InstrumentType.None;
 
         public string PointGroupNameInTree { get; set; } = string.Empty;
 

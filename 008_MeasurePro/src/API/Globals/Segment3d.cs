@@ -85,6 +85,16 @@ namespace API.Globals
             return (Point1.ToMathVector + s * d1).ToPoint.AveragePoints((other.Point1.ToMathVector + t * d2).ToPoint);
         }
 
+        /// <summary>
+        /// Distance of every point from the segment, less the radial offset.
+        /// </summary>
+        public List<double> PointCloudDistance(List<Point3D> points)
+        {
+            var result = new List<double>();
+            points.ForEach(p => result.Add(p.DistanceTo(this) - FeatureProperties.Offsets.RadialOffset));
+            return result;
+        }
+
         #region APIFeatureBase
         private List<(ReportItemProperty, string, double, bool)> Values() => new List<(ReportItemProperty, string, double, bool)>
         {

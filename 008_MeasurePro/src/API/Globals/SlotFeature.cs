@@ -1096,7 +1096,7 @@ namespace API.Globals
         public override MPError.ErrorCode DistanceTo(APIFeatureBase p, out double distance)
         {
             distance = 0.0;
-            return MPError.ErrorCode.MP_OPERATION_NOT_SUPPORTED_ON_THIS_FEATURE;
+            return MPError.ErrorCode.MP_OPERATION_NOT_SUPPORTED_ON_THIS_ITEM;
         }
 
         /// <summary>

@@ -69,6 +69,11 @@ namespace API.Globals
         #region Methods
         public SpatialVector3d Copy() => new SpatialVector3d(X, Y, Z);
 
+        /// <summary>
+        /// Makes this vector unit length in place; a zero vector stays zero.
+        /// </summary>
+        public void Normalize() => Set(Normalized);
+
         public Vector3D ToMathVector() => new Vector3D(X, Y, Z);
 
         public double Dot(SpatialVector3d v) => X * v.X + Y * v.Y + Z * v.Z;
@@ -117,10 +122,12 @@ namespace API.Globals
         #endregion Methods
 
         #region Operators
+        public static SpatialVector3d operator +(SpatialVector3d a, SpatialVector3d b) => new SpatialVector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static SpatialVector3d operator -(SpatialVector3d a, SpatialVector3d b) => new SpatialVector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static SpatialVector3d operator -(SpatialVector3d a) => new SpatialVector3d(-a.X, -a.Y, -a.Z);
         public static SpatialVector3d operator *(SpatialVector3d a, double f) => new SpatialVector3d(a.X * f, a.Y * f, a.Z * f);
         public static SpatialVector3d operator *(double f, SpatialVector3d a) => a * f;
+        public static SpatialVector3d operator /(SpatialVector3d a, double f) => new SpatialVector3d(a.X / f, a.Y / f, a.Z / f);
         #endregion Operators
     }
 }

@@ -62,6 +62,21 @@ namespace API.Globals
             return MPError.ErrorCode.MP_TASK_FAILED;
         }
 
+        /// <summary>
+        /// Deviation of every point from the surface (outside positive), each shrunk towards zero
+        /// by the radial offset.
+        /// </summary>
+        public List<double> PointCloudDistance(List<Point3D> points)
+        {
+            var result = new List<double>();
+            foreach (var p in points)
+            {
+                double d = DistanceTo(p);
+                result.Add(d >= 0 ? d - FeatureProperties.Offsets.RadialOffset : d + FeatureProperties.Offsets.RadialOffset);
+            }
+            return result;
+        }
+
         #region APIFeatureBase
         private List<(ReportItemProperty, string, double, bool)> Values() => new List<(ReportItemProperty, string, double, bool)>
         {

@@ -22,6 +22,10 @@ namespace API.Globals
         I360Head = 4,
         [EnumMember(Value = "Linear Rail")]
         LinearRail = 5,
+        [EnumMember(Value = "AutoDetect")]
+        AutoDetect = 6,
+        [EnumMember(Value = "All")]
+        All = 7
 
     }
 

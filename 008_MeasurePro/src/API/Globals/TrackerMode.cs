@@ -34,5 +34,7 @@ namespace API.Globals
         TTL,
         [EnumMember(Value = "ixteVioMultiSMR")]
         ixteVioMultiSMR,
+        [EnumMember(Value = "SinglePointSTS")]
+        SinglePointSTS
     };
 }

@@ -19,6 +19,8 @@ namespace API.Globals
         MeshGroup,
         ReportGroup,
         RelationshipGroup,
-        ColorMapGroup
+        ColorMapGroup,
+        // A group that is walked even when it has no children
+        Clear
     }
 }

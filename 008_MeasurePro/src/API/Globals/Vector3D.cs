@@ -34,6 +34,8 @@ namespace API.Globals
 
         public Vector3D(MeasurePro.Wrappers.Vector3 v) : this(v.x, v.y, v.z) { }
 
+        public Vector3D(api_csharp.lt.Vector3 v) : this(v.x, v.y, v.z) { }
+
         #region Components
         [IgnoreMember, JsonIgnore] public double I { get => x; set => x = value; }
         [IgnoreMember, JsonIgnore] public double J { get => y; set => y = value; }
@@ -170,7 +172,7 @@ namespace API.Globals
         [IgnoreMember, JsonIgnore] public HPS.Vector ToHPSVector => new HPS.Vector((float)x, (float)y, (float)z);
         [IgnoreMember, JsonIgnore] public MeasurePro.Wrappers.Vector3 ToWrapperVector3 => new MeasurePro.Wrappers.Vector3(x, y, z);
 
-        public static explicit operator Vector3D(Vector3f v) => new Vector3D(v.x, v.y, v.z);
+        public static implicit operator Vector3D(Vector3f v) => new Vector3D(v.x, v.y, v.z);
 
         public override string ToString() => ToString("F3");
 

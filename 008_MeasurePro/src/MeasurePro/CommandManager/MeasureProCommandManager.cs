@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using ErrorCode = MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode;
+using Globals = API.Globals;
 
 namespace MeasurePro.CommandManager
 {

@@ -223,7 +223,7 @@ namespace MeasurePro.Dialogues
                 List<Point3D> requestedSphereCentre, refSphereCentre;
                 nMatchInfo = MeasureProUtilities.MatchInputFeatures(reqFeatures, refFeatures, out requestedSphereCentre, out refSphereCentre);
 
-                if (nMatchInfo == MPError.ErrorCode.MPOK)
+                if (nMatchInfo == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     // The best fit maps the measured (requested) centres onto the reference
                     // centres; both lists come from MatchInputFeatures in matching order, so
@@ -276,7 +276,7 @@ namespace MeasurePro.Dialogues
                 }
                 // Only a matching failure shows this message; a fit that returns false leaves the
                 // dialog silent and FitSuccess unchanged.
-                if (nMatchInfo != MPError.ErrorCode.MPOK)
+                if (nMatchInfo != MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, 
                     Properties.Resources.PopUpAlignmentFailedPleaseCheckWhetherTheNominalAndMeasuredFeaturesAreCorrect,

@@ -9,7 +9,6 @@ using MeasurePro.MVVM.Models;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using API.Globals;
-using API.ServerCommands.Fit;
 
 namespace MeasurePro.Dialogues
 {

@@ -420,7 +420,7 @@ namespace MeasurePro.Dialogues
 
                 // The dialog closes only on MP_OK. On any other code it stays open so the user can
                 // correct the input.
-                if (ret == MPError.ErrorCode.MP_OK)
+                if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     Close();
                     return;

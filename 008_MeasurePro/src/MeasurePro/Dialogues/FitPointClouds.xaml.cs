@@ -607,7 +607,7 @@ namespace MeasurePro.Dialogues
 
                 // Results and FitSuccess are only updated on MP_TASK_OK. On any other code the
                 // earlier display and state stay as they were.
-                if (err == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_OK)
+                if (err == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     this.FitStatistics = FitStatistics;
                     _residualErrors = FitStatistics._residuals;
@@ -680,7 +680,7 @@ namespace MeasurePro.Dialogues
 
                 var err = main_window_.TreeModel.BestFitPointsSet(_nominalPoints, _measuredPoints, FitStatistics, transformation_matrix, weightsTemporary, !ScaleCalculationChecked, ref scale, doF);
 
-                if (err == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_OK)
+                if (err == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     // The finiteness check runs only after an OK result. A non-OK refit changes
                     // nothing visible.

@@ -1,4 +1,3 @@
-using API.Data;
 using API.Globals;
 using Loyc.Collections;
 using MeasurePro.ViewModels;

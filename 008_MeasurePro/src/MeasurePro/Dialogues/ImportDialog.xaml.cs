@@ -1,4 +1,6 @@
 using LineCollection = MeasurePro.Graphics.Wpf.Graphics.Model.LineCollection;
+using LadarInterfaceCSharpWrapper;
+using API.Globals;
 
 namespace MeasurePro.Dialogues;
 

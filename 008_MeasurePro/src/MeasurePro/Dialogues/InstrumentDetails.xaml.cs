@@ -1,4 +1,5 @@
 using LineCollection = MeasurePro.Graphics.Wpf.Graphics.Model.LineCollection;
+using API.Globals;
 
 namespace MeasurePro.Dialogues;
 

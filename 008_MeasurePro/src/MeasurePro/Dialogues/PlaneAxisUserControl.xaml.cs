@@ -1,10 +1,8 @@
 using API;
 using API.Globals;
-using API.NativeImplementations;
 using MeasurePro.DialogAbstracts;
 using MeasurePro.Dialogues.BaseClasses;
 using MeasurePro.Elements;
-using MeasurePro.Globals;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;

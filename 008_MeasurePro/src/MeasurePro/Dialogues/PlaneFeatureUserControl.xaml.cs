@@ -1,4 +1,3 @@
-using API.ServerCommands.GetInformation;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -667,7 +667,7 @@ namespace MeasurePro.DialoguesModels
             {
                 if (FilterComboboxIndexChanged == (int)FilterDataType.Intensity || FilterComboboxIndexChanged == (int)FilterDataType.CF)
                     _SliderStartValue = Math.Round(value, MeasureProSetting.MPSettings.DisplayPrecision);
-                else if (FilterComboboxIndexChanged == (int)FilterDataType.Angles) ///< Incident Angle
+                else if (FilterComboboxIndexChanged == (int)FilterDataType.IncidenceAngle) ///< Incident Angle
                     _SliderStartValue = UnitsConverter.ConvertAngleToDisplay(value);
                 else
                     _SliderStartValue = UnitsConverter.ConvertLengthToDisplay(value);
@@ -687,7 +687,7 @@ namespace MeasurePro.DialoguesModels
             {
                 if (FilterComboboxIndexChanged == (int)FilterDataType.Intensity || FilterComboboxIndexChanged == (int)FilterDataType.CF)
                     _SliderEndValue = Math.Round(value, MeasureProSetting.MPSettings.DisplayPrecision);
-                else if (FilterComboboxIndexChanged == (int)FilterDataType.Angles) ///< Incident Angle
+                else if (FilterComboboxIndexChanged == (int)FilterDataType.IncidenceAngle) ///< Incident Angle
                     _SliderEndValue = UnitsConverter.ConvertAngleToDisplay(value);
                 else
                     _SliderEndValue = UnitsConverter.ConvertLengthToDisplay(value);
@@ -707,7 +707,7 @@ namespace MeasurePro.DialoguesModels
             {
                 if (FilterComboboxIndexChanged == (int)FilterDataType.Intensity || FilterComboboxIndexChanged == (int)FilterDataType.CF)
                     _SliderStartValueLabel = value;
-                else if (FilterComboboxIndexChanged == (int)FilterDataType.Angles) ///< Incident Angle
+                else if (FilterComboboxIndexChanged == (int)FilterDataType.IncidenceAngle) ///< Incident Angle
                     _SliderStartValueLabel = UnitsConverter.ConvertToSelectedAngleUnitAndToString(value);
                 else
                     _SliderStartValueLabel = UnitsConverter.ConvertToSelectedLengthUnitAndToString(value);
@@ -722,7 +722,7 @@ namespace MeasurePro.DialoguesModels
             {
                 if (FilterComboboxIndexChanged == (int)FilterDataType.Intensity || FilterComboboxIndexChanged == (int)FilterDataType.CF)
                     _SliderEndValueLabel = value;
-                else if (FilterComboboxIndexChanged == (int)FilterDataType.Angles) ///< Incident Angle
+                else if (FilterComboboxIndexChanged == (int)FilterDataType.IncidenceAngle) ///< Incident Angle
                     _SliderEndValueLabel = UnitsConverter.ConvertToSelectedAngleUnitAndToString(value);
                 else
                     _SliderEndValueLabel = UnitsConverter.ConvertToSelectedLengthUnitAndToString(value);
@@ -771,7 +771,7 @@ namespace MeasurePro.DialoguesModels
                         HeatMapMinValueLabel = min.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString());
                         HeatMapMaxValueLabel = max.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString());
                     }
-                    else if (FilterComboboxIndexChanged == (int)FilterDataType.Angles) ///< Incident Angle
+                    else if (FilterComboboxIndexChanged == (int)FilterDataType.IncidenceAngle) ///< Incident Angle
                     {
                         HeatMapMinValueLabel = UnitsConverter.ConvertToSelectedAngleUnitAndToString(min);
                         HeatMapMaxValueLabel = UnitsConverter.ConvertToSelectedAngleUnitAndToString(max);

@@ -6,7 +6,7 @@ using MathNet.Numerics.LinearAlgebra.Double;
 #pragma warning restore CS8002
 using API.Globals;
 using HPS;
-using HPS.Stream;
+using static HPS.Stream;
 using MeasurePro.Utilities;
 using MeasurePro.Wrappers.CadModelProcessor;
 using MeasurePro.Utilities.ErrorHandle;

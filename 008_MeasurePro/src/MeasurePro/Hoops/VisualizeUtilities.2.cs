@@ -3,7 +3,6 @@ using MeasurePro.Views;
 using System;
 using System.Collections.Generic;
 using HPS;
-using LadarInterfaceCSharpWrapper;
 using API.Globals;
 using MeasurePro.Utilities;
 using MeasurePro.Models.Features;

@@ -1,5 +1,5 @@
 using HPS;
-using HPS.Stream;
+using static HPS.Stream;
 using API.Globals;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Utilities;

@@ -15,7 +15,6 @@ using System.Windows.Media.Imaging;
 using static System.Net.Mime.MediaTypeNames;
 using UnityHelper = MeasurePro.Utilities.UnityRegistry.UnityHelper;
 using API.Globals;
-using Application = HPS.Application;
 
 namespace MeasurePro.Hoops
 {

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Media.TextFormatting;
 using API.Globals;
-using API.Globals.DataIO.ImportExport;
 using MeasurePro.Properties;
 using Microsoft.Win32;
 using Text = HPS.Text;
@@ -523,7 +522,7 @@ namespace MeasurePro.Hoops
                         textAnnotationSegment.InsertText(new Point(hcellsLocation, vcellsLocation + (AnnotationFormat.rowHeight * (rowAmount - 2)), zLocation), Resources.Nominal);
                         // The nominal value is written only in the first data row, at rowAmount-3.
                         textAnnotationSegment.InsertText(new Point(hcellsLocation, vcellsLocation + (AnnotationFormat.rowHeight * (rowAmount - 3)), zLocation),
-                            relationship.RelationshipType == RelationshipType.DISTANCE ?
+                            relationship.RelationshipType == RelationshipType.Distance ?
                             UnitsConverter.ConvertToSelectedLengthUnitAndToString(relationship.Nominal) :
                             UnitsConverter.ConvertToSelectedAngleUnitAndToString(relationship.Nominal));
                         currentColumn++;
@@ -534,7 +533,7 @@ namespace MeasurePro.Hoops
                     textAnnotationSegment.InsertText(new Point(hcellsLocation, vcellsLocation + (AnnotationFormat.rowHeight * (rowAmount - 2)), zLocation), Resources.GDTMeasured);
                     for (int i = 0; i < attributes.Count; i++)
                         textAnnotationSegment.InsertText(new Point(hcellsLocation, vcellsLocation + (AnnotationFormat.rowHeight * (rowAmount - (i + 3))), zLocation), 
-                            relationship.RelationshipType == RelationshipType.DISTANCE ?
+                            relationship.RelationshipType == RelationshipType.Distance ?
                             UnitsConverter.ConvertToSelectedLengthUnitAndToString(attributes[i].MeasuredValue) :
                             UnitsConverter.ConvertToSelectedAngleUnitAndToString(attributes[i].MeasuredValue));
 
@@ -588,7 +587,7 @@ namespace MeasurePro.Hoops
                             colors.Add(green);
 
                         textAnnotationSegment.InsertText(new Point(hcellsLocation, vcellsLocation + (AnnotationFormat.rowHeight * (rowAmount - 3)), zLocation),
-                            relationship.RelationshipType == RelationshipType.DISTANCE ?
+                            relationship.RelationshipType == RelationshipType.Distance ?
                             UnitsConverter.ConvertToSelectedLengthUnitAndToString(deviation) :
                             UnitsConverter.ConvertToSelectedAngleUnitAndToString(deviation) );
                        

@@ -1,4 +1,3 @@
-using HPS_CS_API.OPS;
 using HPS;
 using MeasurePro.Utilities.ErrorHandle;
 using System;
@@ -13,7 +12,6 @@ using System.Numerics;
 using API.Globals;
 using MeasurePro.DialoguesModels;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using Matrix = HPS.Matrix;
 using Window = HPS.Window;
 using Color = System.Windows.Media.Color;
 using Vector = HPS.Vector;
@@ -635,7 +633,7 @@ namespace MeasurePro.Hoops
 
                         // Unlike the other point-cloud methods, this loop does not stop at the
                         // first shell, so every shell in the segment is resampled.
-                        if (resampling_rate != API.Globals.ResamplingCrtiteria.FullDetail)
+                        if (resampling_rate != API.Globals.ResamplingCrtiteria.Resampling_none)
                         {
                             List<bool> visibility = result.Select(item => false).ToList();
                             int resamplingMultiplier = GetResamplingMultiplier(resampling_rate);

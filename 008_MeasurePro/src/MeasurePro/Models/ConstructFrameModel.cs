@@ -1082,7 +1082,7 @@ namespace MeasurePro.Models
                 }
 
                 MPError.ErrorCode insertCoordFrameErrCode = mainWindow.TreeModel.InsertCoordinateFrame(TransformationMatrix, new AlignmentInfo(FrameNameTextBox, false, AddToReportCheckBox, MakeThisActiveFrameCheckBox, save_corrected_points: true));
-                if (insertCoordFrameErrCode == MPError.ErrorCode.MP_SUCCESS)
+                if (insertCoordFrameErrCode == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     return true;
                 }

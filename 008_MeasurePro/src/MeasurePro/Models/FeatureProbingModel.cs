@@ -175,7 +175,7 @@ namespace MeasurePro.Models
                     // stable, temporal or spatial probing.
                     if (laserTrackerHandle.IsBeamLockedOnAcc())
                     {
-                        if (feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.DiscreteSinglePoint)
+                        if (feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.SinglePoint)
                         {
                             mainWindow.LaserTrackerStartContiProbingCommandFunc(laserTrackerHandle.DisplayName);
                         }
@@ -239,7 +239,7 @@ namespace MeasurePro.Models
                     // The continuous toggle is sent only when the arm's current state differs from
                     // the selected mode: ContinuousTime needs it on, and DiscreteSinglePoint needs
                     // it off.
-                    if (feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.ContinuousTime && !proGageHandle.is_continuous_probing || feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.DiscreteSinglePoint && proGageHandle.is_continuous_probing)
+                    if (feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.ContinuousTime && !proGageHandle.is_continuous_probing || feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.SinglePoint && proGageHandle.is_continuous_probing)
                     {
                         mainWindow.ProGageContinuousProbingCommandFunc();
                     }
@@ -359,7 +359,7 @@ namespace MeasurePro.Models
                 // In the discrete modes each FittingInfo entry is one probed point's id. Undo
                 // removes the newest id, deletes its node, and refits so the preview matches the
                 // remaining points.
-                if (feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.DiscreteSinglePoint || feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.StablePoint)
+                if (feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.SinglePoint || feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.StablePoint)
                 {
                     if (FittingInfo.Count > 0)
                     {
@@ -424,7 +424,7 @@ namespace MeasurePro.Models
                 FeatureOffsets offsets = new FeatureOffsets(feature_probing_viewmodel_.RadialOffset, feature_probing_viewmodel_.ReverseRadialOffsetEnabled, 
                                                             feature_probing_viewmodel_.PlanarOffset, feature_probing_viewmodel_.ReversePlanarOffsetEnabled);
                 //In this mode the preview for the feature depends on the number of points probed.
-                if (feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.DiscreteSinglePoint || feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.StablePoint)
+                if (feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.SinglePoint || feature_probing_viewmodel_.ProbingTypeSelected == ProbingType.StablePoint)
                 {
                     // Each case fits only once FittingInfo holds that shape's minimum: line 2,
                     // plane and circle 3, sphere 4, cone, cylinder and slot 6. Below that minimum

@@ -334,7 +334,7 @@ namespace MeasurePro.Models
         {
             switch (api_unit)
             {
-                case LengthUnitType.LengthUnit_Millimeter:
+                case LengthUnitType.LengthUnit_MM:
                     iges_.ModelUnits = IgesUnits.Millimeters;
                     break;
                 case LengthUnitType.LengthUnit_Inch:

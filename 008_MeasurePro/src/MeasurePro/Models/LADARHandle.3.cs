@@ -1,5 +1,4 @@
 using API.Globals;
-using API.Helpers;
 using HPS;
 using LadarInterfaceCSharpWrapper;
 using MeasurePro.CommandManager;

@@ -154,7 +154,7 @@ namespace MeasurePro.Models
                 }
                 else
                     LogError.logger.Info("Device is not connected or device is null");
-                result = (rtnCode == 0) ? MPError.ErrorCode.MP_SUCCESS : MPError.ErrorCode.MP_TASK_FAILED;
+                result = (rtnCode == 0) ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_TASK_FAILED;
             }
             catch (Exception exp)
             {

@@ -12,8 +12,8 @@ using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 namespace MeasurePro.Models
 {
     using API.Globals;
-    using Hoops;
     using LadarInterfaceCSharpWrapper;
+    using FeatureType = API.Globals.FeatureType;
     using MeasurePro.Utilities;
     using System.Linq;
     using System.Windows.Threading;

@@ -1,5 +1,7 @@
 using API.Globals;
 using LadarInterfaceCSharpWrapper;
+using FeatureType = API.Globals.FeatureType;
+using Vector3D = API.Globals.Vector3D;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

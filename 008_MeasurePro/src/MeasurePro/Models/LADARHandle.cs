@@ -24,7 +24,6 @@ using static MeasurePro.Utilities.GlobalHelperFunctions.ComboScanLogHelper;
 using static MeasurePro.Resources.MPMessageBoxShow;
 using static MeasurePro.Cmd.CommandMethods;
 
-using HPS_CS_API.Support;
 
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using Unity;

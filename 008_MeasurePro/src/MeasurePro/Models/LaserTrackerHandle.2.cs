@@ -1,8 +1,5 @@
 using API.Globals;
 using api_csharp.lt;
-using hps.cs.util;
-using hps.cs.core;
-using LadarInterfaceCSharpWrapper;
 
 using log4net;
 using MathNet.Numerics.LinearAlgebra.Double;

@@ -511,8 +511,8 @@ namespace MeasurePro.Models
 
                 VisualizeUtilities.StopTimerForViewUpdateWhileScanning();
 
-                DROInformation.Mode = TrackerMode.Stop;
-                TrackerMode = TrackerMode.Stop;
+                DROInformation.Mode = TrackerMode.None;
+                TrackerMode = TrackerMode.None;
 
                 commandRet = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
@@ -620,8 +620,8 @@ namespace MeasurePro.Models
                 });
                 ScanDataUpdateTask.Start();
 
-                DROInformation.Mode = TrackerMode.ProbingTemporal;
-                TrackerMode = TrackerMode.ProbingTemporal;
+                DROInformation.Mode = TrackerMode.SMRTemporal;
+                TrackerMode = TrackerMode.SMRTemporal;
 
                 commandRet = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
@@ -728,8 +728,8 @@ namespace MeasurePro.Models
                 });
                 ScanDataUpdateTask.Start();
 
-                DROInformation.Mode = TrackerMode.ProbingSpatial;
-                TrackerMode = TrackerMode.ProbingSpatial;
+                DROInformation.Mode = TrackerMode.SMRSpatial;
+                TrackerMode = TrackerMode.SMRSpatial;
 
                 commandRet = MPError.ErrorCode.MP_TASK_SUCCESS;
             }

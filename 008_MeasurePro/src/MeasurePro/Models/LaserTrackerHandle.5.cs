@@ -126,7 +126,7 @@ namespace MeasurePro.Models
                     if (ladarInstrument is not null && ladarInstrument is not null && ladarInstrument.IsDeviceConnected)
                     {
                         ret = ladarInstrument.MultiplyLD2LT2SMRMatrixWithLT2SMRMatrix(collectedData);
-                        if (ret == MPError.ErrorCode.MP_TASK_SUCCESSFUL)
+                        if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                         {
                             MeasurePro.Utilities.MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("SMR Stitching Successful!", StatusBarMessage.Successful, 1000000, "CollectSMRsForLDStitchingMeasurement");
                             LogError.logger.Info("SMR Stitching Successful!");
@@ -143,7 +143,7 @@ namespace MeasurePro.Models
                     ret = MPError.ErrorCode.MP_NOT_ENOUGH_DATA_TO_PERFORM_OPERATION;
                 }
 
-                if (ret == MPError.ErrorCode.MP_TASK_SUCCESSFUL)
+                if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     MeasurePro.Utilities.MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("3 SMR Stitching Successful!", StatusBarMessage.Successful, 1000000, "CollectSMRsForLDStitchingMeasurement");
                 }
@@ -785,7 +785,7 @@ namespace MeasurePro.Models
                 if (ladarInstrument is not null && ladarInstrument is not null && ladarInstrument.IsDeviceConnected)
                 {
                     var ret = ladarInstrument.MultiplyLD2LT2SMRMatrixWithLT2SMRMatrix(MuliSMRCollectedData);
-                    if (ret == MPError.ErrorCode.MP_TASK_SUCCESSFUL)
+                    if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasurePro.Utilities.MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("SMR Stitching Successful!", StatusBarMessage.Successful, 1000000, "AddMultiSMRCollectedData");
                         LogError.logger.Info("SMR Stitching Successful!");

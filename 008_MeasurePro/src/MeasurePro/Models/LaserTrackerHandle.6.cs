@@ -115,7 +115,7 @@ namespace MeasurePro.Models
                     // send to LADAR to update LDCoord -> LTCoord matrix.
                     // This is done for stitching
                     ErrorHandle.LogError.logger.Info("Updating LADAR transformation matrix.: " + transformationMatrixColumnMajorOrder.ToString2(","));
-                    if (ladar.MultiplyLD2LTAccMatrixWithLTAccMatrix(transformationMatrixColumnMajorOrder) == ErrorType.BSTATUS_OK)
+                    if (ladar.MultiplyLD2LTAccMatrixWithLTAccMatrix(transformationMatrixColumnMajorOrder) == ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("Probe Stitching Successful!", API.Globals.StatusBarMessage.Successful, 1000000, "AddProbeSinglePoint");
                         ErrorHandle.LogError.logger.Info("Probe Stitching Successful!");

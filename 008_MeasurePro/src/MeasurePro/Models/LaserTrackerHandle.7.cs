@@ -234,8 +234,8 @@ namespace MeasurePro.Models
                         return ret_val;
                     }
 
-                    DROInformation.Mode = API.Globals.TrackerMode.STS;
-                    TrackerMode = API.Globals.TrackerMode.STS;
+                    DROInformation.Mode = API.Globals.TrackerMode.STSDynamic;
+                    TrackerMode = API.Globals.TrackerMode.STSDynamic;
 
                     ret_val = MPError.ErrorCode.MP_TASK_SUCCESS;
 
@@ -338,7 +338,7 @@ namespace MeasurePro.Models
                         PlaySound(API.Globals.PlaySound.DataCollectionSuccess);
                         API.Globals.Point3D pos = new API.Globals.Point3D(point.x, point.y, point.z);
                         API.Globals.RPW orien = new API.Globals.RPW(angles.pitch, angles.yaw, angles.roll);
-                        API.Globals.Feature point_to_send = new API.Globals.PointFeature(new API.Globals.FeatureDetails("STS Point", API.Globals.FeatureType.Point, API.Globals.FeatureNominalType.Measured), pos, orien);
+                        API.Globals.PointFeature point_to_send = new API.Globals.PointFeature(new API.Globals.FeatureDetails("STS Point", API.Globals.FeatureType.Point, API.Globals.FeatureNominalType.Measured), pos, orien);
                         point_to_send.DeviceUsed = API.Globals.InstrumentType.LaserTracker;
                         MainWinM.TreeModel.InsertPointFromInstrument(point_to_send, CoordinateFrame, DisplayName, true);
                         LogError.logger.Info($"Get STS Single Point:  {pos}, {orien}");

@@ -13,7 +13,6 @@ using MeasurePro.Properties;
 using System.Linq;
 using Point3D = API.Globals.Point3D;
 using System.Diagnostics;
-using API.Instruments.Interfaces;
 using RobotInterface;
 using System.Threading;
 using System.Collections.Concurrent;
@@ -68,7 +67,7 @@ namespace MeasurePro.Models
                 {
                     // The readout mode and the tracker mode are switched together so the display
                     // matches the streaming state.
-                    DROInformation.Mode = TrackerMode = TrackerMode.TrackTTL;
+                    DROInformation.Mode = TrackerMode = TrackerMode.TTL;
                     this.TTLMeasurementON = true;
                     // The mode is taken from the settings once per run. Changing the setting
                     // mid-run has no effect until the next start, and stop uses this captured

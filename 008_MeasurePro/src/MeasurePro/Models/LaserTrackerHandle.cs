@@ -23,9 +23,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.DialoguesModels.Instruments.LaserTrackerDlgsModels;
 using MeasurePro.Utilities.Settings;
 
-using API.FeatureCSPW;
-using API.ParameterHelpers;
-using API.ParameterHelpers.PW;
 using API.Globals;
 
 using MessagePack.Resolvers;
@@ -43,7 +40,6 @@ using Winform = System.Windows.Forms;
 using IxMilia.Iges;
 using IxMilia.Iges.Entities;
 using System.Data.SqlClient;
-using API.PointData;
 using Microsoft.Office.Interop.Excel;
 using System.ServiceModel.PeerResolvers;
 using System.IdentityModel;

@@ -190,22 +190,22 @@ namespace MeasurePro.Models
                 if (StartSession() != MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     logger.Warn("StartSession was unsuccessful");
-                    return mPErrorCode = MPError.ErrorCode.API_LINEAR_RAIL_DEVICE_CONNECT_FAILED_DURING_READFILE_START_SESSION;
+                    return mPErrorCode = MPError.ErrorCode.MP_INSTRUMENT_LINEAR_RAIL_START_SESSION_FAILED;
                 }
                 if (OnMoveReportE() != MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     logger.Warn("OnMoveReportE was unsuccessful");
-                    return mPErrorCode = MPError.ErrorCode.API_LINEAR_RAIL_DEVICE_CONNECT_FAILED_DURING_READFILE_ONMOVEREPORTE;
+                    return mPErrorCode = MPError.ErrorCode.MP_INSTRUMENT_LINEAR_RAIL_ON_MOVE_REPORTE_FAILED;
                 }
                 if (DisableUser() != MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     logger.Warn("DisableUser was unsuccessful");
-                    return mPErrorCode = MPError.ErrorCode.API_LINEAR_RAIL_DEVICE_CONNECT_FAILED_DURING_READFILE_DISABLE_USER; ;
+                    return mPErrorCode = MPError.ErrorCode.MP_INSTRUMENT_LINEAR_RAIL_DISABLE_USER_FAILED; ;
                 }
                 if (SetProp(LinearRailRotaryViewModel.LinearRailSettings.ToolSpeed) != MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     logger.Warn("SetProp was unsuccessful");
-                    return mPErrorCode = MPError.ErrorCode.API_LINEAR_RAIL_DEVICE_CONNECT_FAILED_DURING_READFILE_SET_PROP;
+                    return mPErrorCode = MPError.ErrorCode.MP_INSTRUMENT_LINEAR_RAIL_SET_PROP_FAILED;
                 }
 
                 // The answer arrives asynchronously and is stored in IsUserEnabledVal by
@@ -880,8 +880,8 @@ namespace MeasurePro.Models
                 data = Encoding.GetEncoding("gbk").GetString(byteBuffer);
 
                 TCPClient.Send(data);
-                errorCode = WaitForACK() ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_WAIT_FOR_EVENT_FAILED;
-                errorCode = WaitForTransactionComplete() ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_WAIT_FOR_EVENT_FAILED;
+                errorCode = WaitForACK() ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_TASK_TIMEOUT;
+                errorCode = WaitForTransactionComplete() ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_TASK_TIMEOUT;
             }
             catch (Exception ex)
             {
@@ -914,8 +914,8 @@ namespace MeasurePro.Models
                 // The call blocks here on the caller's thread through the waits, even though the
                 // send itself is asynchronous.
                 TCPClient.SendAsync(data);
-                errorCode = WaitForACK(ackTimeout) ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_WAIT_FOR_EVENT_FAILED;
-                errorCode = WaitForTransactionComplete(transactionCompleteTimeout) ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_WAIT_FOR_EVENT_FAILED;
+                errorCode = WaitForACK(ackTimeout) ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_TASK_TIMEOUT;
+                errorCode = WaitForTransactionComplete(transactionCompleteTimeout) ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_TASK_TIMEOUT;
             }
             catch (Exception ex)
             {

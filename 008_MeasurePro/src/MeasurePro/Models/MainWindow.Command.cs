@@ -12,7 +12,6 @@ using System.Windows;
 using API;
 using System.Collections;
 using System.ServiceModel;
-using HpsCSharpApp;
 using Microsoft.Win32;
 using MeasurePro.ServiceReference1;
 using System.Windows.Controls.Ribbon;

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
+using API.Globals;
 using MeasurePro.Commands;
 using MeasurePro.Controllers;
 using MeasurePro.CommandManager;

@@ -781,7 +781,7 @@ namespace MeasurePro.Models
                 // ret stays MP_TASK_FAILED and nothing is attempted.
                 if (connectionType == ConnectionType.Toggle)
                 {
-                    if (RapidScanConnectionStatus == InstrumentConnectionStatus.InstrumentStatus_Online)
+                    if (RapidScanConnectionStatus == InstrumentConnectionStatus.InstrumentStatus_Connected)
                     {
 
                         // ConfigureAwait(false) means CommandFinished below may run on a

@@ -1,6 +1,5 @@
 using API.Globals;
 using MeasurePro.CommandManager;
-using MeasureProObjectsNS;
 using MeasurePro;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

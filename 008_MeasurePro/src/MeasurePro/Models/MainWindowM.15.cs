@@ -16,13 +16,11 @@ using MeasurePro.Properties;
 using System.Web;
 using System.Net.NetworkInformation;
 using System.Linq.Expressions;
-using hps.sprk_exchange.data_types;
 using System.Security.AccessControl;
 using System.Windows.Documents;
 using System.Reflection;
 using Newtonsoft.Json;
 using System.Dynamic;
-using hps.cs_core;
 using RapidScanInterfaceCSharpWrapper;
 using System.Windows.Controls;
 using MeasurePro.Dialoges;
@@ -36,7 +34,6 @@ using MeasurePro.Dialogues;
 using MeasurePro.Utilities.BackUp;
 using static Microsoft.Office.Interop.Word.WdSaveFormat;
 using System.Windows.Interop;
-using LadarInterfaceCSharpWrapper;
 using static MeasurePro.Models.TreeModel;
 using Unity;
 using MeasurePro.Services;
@@ -46,7 +43,6 @@ using static MeasurePro.Utilities.BackUp.SourceClass.myCollection<MeasurePro.Mod
 using System.Resources;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Automation.Peers;
-using hps.sprk_exchange;
 using static MeasurePro.Utilities.MeasureProUtilities;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
 using MeasurePro.PC_Processing;
@@ -238,7 +234,7 @@ namespace MeasurePro.Models
             var ret = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                if (MeasurePro.Models.TreeModel.MPCurrentOperationMode != MPOperationMode.Normal)
+                if (MeasurePro.Models.TreeModel.MPCurrentOperationMode != MPOperationMode.None)
                 {
                     // if another mode is active display pop up and keep app in main window
                     MeasurePro.Utilities.MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name, $"{Resources.PopUpPleaseExitFromTheCurrentModeBeforeEnteringNewOne}", Resources.PopUpMeasureProHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, "LDGenerateContourScanPathFromCADFunc");
@@ -253,7 +249,7 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
 
-                if (MeasurePro.Models.TreeModel.MPCurrentOperationMode == MPOperationMode.Normal)
+                if (MeasurePro.Models.TreeModel.MPCurrentOperationMode == MPOperationMode.None)
                 {
                     // The operation mode is switched before the overlay is shown. This blocks
                     // other mode commands through the guard above until the mode is exited.

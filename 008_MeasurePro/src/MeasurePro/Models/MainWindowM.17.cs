@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using API.Database;
-using API.Database.Utilities;
 using API.Globals;
 using MeasurePro;
 using MeasurePro.CommandManager;
@@ -22,7 +20,6 @@ using Application = System.Windows.Application;
 using FeatureNominalType = API.Globals.FeatureNominalType;
 using ScottPlot.WPF;
 using MeasurePro.Dialogues.SettingsDialogues;
-using API.Globals.GlobalUtilities;
 using Path = System.Windows.Shapes.Path;
 using MeasurePro.Exporter;
 using System.IO.Ports;
@@ -31,9 +28,9 @@ using MeasurePro.PartAlignment;
 using System.Windows.Media.Converters;
 using MeasurePro.Models.Cameras;
 using MeasurePro.Wavefront;
-using API.Globals.ControllerProtocol;
 using MeasurePro.Dialogues.LT;
 using ThreadState = System.Threading.ThreadState;
+using Globals = API.Globals;
 
 namespace MeasurePro.Models
 {

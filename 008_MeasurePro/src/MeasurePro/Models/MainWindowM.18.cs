@@ -22,10 +22,7 @@ using System.Threading.Tasks;
 using Microsoft.Office.Interop.Word;
 using Unity;
 using Microsoft.Win32.SafeHandles;
-using hps.sprk.ops;
 using MeasurePro.Properties;
-using hps.sprk.exchange;
-using hps.sprk;
 using MeasurePro.Response;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
@@ -42,7 +39,6 @@ using System.Windows.Controls.Ribbon;
 using System.Diagnostics;
 using RobotInterface;
 using MeasurePro.Logging;
-using hps.sprk.core;
 using MessagePack.LZ4;
 using UserControl = System.Windows.Controls.UserControl;
 using Window = System.Windows.Window;
@@ -292,7 +288,7 @@ namespace MeasurePro.Models
                 }
                 ret = ltHandle.TemporalProbing();                
                 
-                if (ret == MPError.ErrorCode.MP_SUCCESS)
+                if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     // The ribbon is a WPF control, so it can only be updated through the UI thread
                     // dispatcher, not from the thread this method may run on.
@@ -342,7 +338,7 @@ namespace MeasurePro.Models
                 }
                 ret = ltHandle.SpacialProbing();                
                 
-                if (ret == MPError.ErrorCode.MP_SUCCESS)
+                if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     MeasureProUtilities.InvokeUIAction(() =>
                     {
@@ -404,7 +400,7 @@ namespace MeasurePro.Models
                 
                 // Both MP_TASK_STARTED and MP_SUCCESS count as accepted. Other codes fall through
                 // to the else branch, which turns the toggle off.
-                if (ret == MPError.ErrorCode.MP_TASK_STARTED || ret == MPError.ErrorCode.MP_SUCCESS)
+                if (ret == MPError.ErrorCode.MP_TASK_STARTED || ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     // If stable point collection is now off while feature probing is still open,
                     // that probing session is ended so it does not keep waiting for points.
@@ -481,7 +477,7 @@ namespace MeasurePro.Models
 
                 // The stop probing ribbon button is updated only when the tracker confirms the
                 // stop. A failed stop leaves the ribbon showing probing as active.
-                if (ret == MPError.ErrorCode.MP_SUCCESS)
+                if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     MeasureProUtilities.InvokeUIAction(() =>
                     {

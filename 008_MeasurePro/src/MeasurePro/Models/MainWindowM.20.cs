@@ -4,22 +4,17 @@ using MeasurePro.Properties;
 using System.Reflection;
 using System.Windows;
 using System.Runtime.CompilerServices;
-using HPS.LaserTracker;
 using MeasurePro.CommandManager;
 using MeasurePro.Utilities.ErrorHandle;
 using System;
 using MeasurePro.Projects;
 using System.Windows.Threading;
-using HPS.CSMControl;
 using System.Collections.Generic;
-using HPS.CSM;
 using API.Globals;
 using System.Windows.Controls;
 using System.Diagnostics;
 using MeasurePro.FreeCAD;
 using System.Windows.Controls.Primitives;
-using HPS.PLCMAC;
-using HPS.SPRK.Core;
 using MeasurePro.DataIO;
 using MeasurePro.MP2PO.TestSystemDataExport.Tracker;
 
@@ -85,16 +80,16 @@ namespace MeasurePro.Models
                     // button stays pressed, which matches a tracker that is still measuring.
                     _rc = _tracker.StopMeasurement();
 
-                    if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                    if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() => { MainWin.UpdateLTRibbonButtons(instrumentName, LTRibbonTabNames.RibbonToggleButtonLTContiProbing, LTRibbonTabGroupNames.RibbonGroupProbe, false); });
                     }
                 }
-                else if (_tracker.TrackerMode == TrackerMode.Ready)
+                else if (_tracker.TrackerMode == TrackerMode.None)
                 {
                     _rc = _tracker.StartProbeSinglePointProbing();
 
-                    if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                    if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() => { MainWin.UpdateLTRibbonButtons(instrumentName, LTRibbonTabNames.RibbonToggleButtonLTContiProbing, LTRibbonTabGroupNames.RibbonGroupProbe, true); });
                     }
@@ -164,13 +159,13 @@ namespace MeasurePro.Models
 
                 // Only a Ready tracker may start. Any other mode returns
                 // MP_INSTRUMENT_OTHER_TASK_RUNNING, so this command never stops a running session.
-                if (_tracker.TrackerMode == TrackerMode.Ready)
+                if (_tracker.TrackerMode == TrackerMode.None)
                 {
                     _rc = _tracker.StartProbeSinglePointProbing();
 
                     // On failure the toggle is cleared explicitly, so the button reflects that
                     // nothing started.
-                    if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                    if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() => { MainWin.UpdateLTRibbonButtons(instrumentName, LTRibbonTabNames.RibbonToggleButtonLTContiProbing, LTRibbonTabGroupNames.RibbonGroupProbe, true); });
                     }
@@ -239,11 +234,11 @@ namespace MeasurePro.Models
 
                 // Start-only counterpart of LaserTrackerStartStopProbeScanCommandFunc. Any mode
                 // other than Ready is treated as busy and is never stopped.
-                if (_tracker.TrackerMode == TrackerMode.Ready)
+                if (_tracker.TrackerMode == TrackerMode.None)
                 {
                     _rc = _tracker.StartProbeContinuousMeasurement();
 
-                    if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                    if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() => { MainWin.UpdateLTRibbonButtons(instrumentName, LTRibbonTabNames.RibbonToggleButtonLTProbeScanning, LTRibbonTabGroupNames.RibbonGroupProbe, true); });
                     }
@@ -311,16 +306,16 @@ namespace MeasurePro.Models
                 {
                     _rc = _tracker.StopMeasurement();
 
-                    if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                    if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() => { MainWin.UpdateLTRibbonButtons(instrumentName, LTRibbonTabNames.RibbonToggleButtonLTProbeScanning, LTRibbonTabGroupNames.RibbonGroupProbe, false); });
                     }
                 }
-                else if (_tracker.TrackerMode == TrackerMode.Ready)
+                else if (_tracker.TrackerMode == TrackerMode.None)
                 {
                     _rc = _tracker.StartProbeContinuousMeasurement();
 
-                    if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                    if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() => { MainWin.UpdateLTRibbonButtons(instrumentName, LTRibbonTabNames.RibbonToggleButtonLTProbeScanning, LTRibbonTabGroupNames.RibbonGroupProbe, true); });
                     }
@@ -387,7 +382,7 @@ namespace MeasurePro.Models
                 // Both probe toggles are cleared together because the stop is not specific to one
                 // mode. The two updates share one UI invocation so they are applied in sequence on
                 // the UI thread.
-                if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     MeasureProUtilities.InvokeUIAction(() =>
                     {
@@ -499,16 +494,16 @@ namespace MeasurePro.Models
                 {
                     _rc = _tracker.StopIScan3DMeasurement();
 
-                    if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                    if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() => { MainWin.UpdateLTRibbonButtons(instrumentName, LTRibbonTabNames.RibbonToggleButtonLTStartStopIScan3D, LTRibbonTabGroupNames.RibbonGroupIscan3D, false); });
                     }
                 }
-                else if (_tracker.TrackerMode == TrackerMode.Ready)
+                else if (_tracker.TrackerMode == TrackerMode.None)
                 {
                     _rc = _tracker.StartIScan3DMeasurement();
 
-                    if (_rc == MPError.ErrorCode.MP_TASK_COMPLETE)
+                    if (_rc == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() => { MainWin.UpdateLTRibbonButtons(instrumentName, LTRibbonTabNames.RibbonToggleButtonLTStartStopIScan3D, LTRibbonTabGroupNames.RibbonGroupIscan3D, true); });
                     }

@@ -1,4 +1,3 @@
-using API.CloudPoints;
 using IxMilia.Iges;
 using MeasurePro.CommandManager;
 using MeasurePro.Controls;
@@ -20,7 +19,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
-using API.Features;
 using static MeasurePro.Dialogues.SelectionPopUp;
 using static MeasurePro.Models.TreeModel;
 using static MeasurePro.Options.ModedOperation;

@@ -1,9 +1,7 @@
 using log4net;
 namespace MeasurePro.Models
 {
-    using API.GlobalFunctions;
     using API.Globals;
-    using API.ResolveServices;
     using MeasurePro.AppLogger;
     using MeasurePro.BuiltInInstruments;
     using MeasurePro.CAD;
@@ -50,7 +48,6 @@ namespace MeasurePro.Models
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Threading;
-    using hps.cs.sprk.ops;
     using Markdig;
 
     public partial class MainWindowM : WithNotification
@@ -127,7 +124,7 @@ namespace MeasurePro.Models
                 {
                     ExportDialog Dialog = new ExportDialog();
                     NodeType Type = NodeType.None;
-                    if (type == ImportExportFileKind.PointCloud)
+                    if (type == ImportExportFileKind.Point_Clouds)
                         Type = NodeType.PointCloudsParentNode;
                     if (type == ImportExportFileKind.Points)
                         Type = NodeType.PointsParentNode;

@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using API;
 using API.Globals;
-using API.GUIUtilities.Dialogs;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System.Threading.Tasks;

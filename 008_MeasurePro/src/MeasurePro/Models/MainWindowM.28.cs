@@ -1,9 +1,3 @@
-using HPS_CS_API.DataModel;
-using HPS_CS_API.API;
-using HPS_CS_API.IO;
-using HPS_CS_API.Create3D;
-using HPS_CS_API.Model;
-using HPS_CS_API.Utility;
 using MeasurePro.Visualize.Services;
 using MeasurePro.ViewModels;
 using MeasurePro.ViewModels.Robot;
@@ -20,7 +14,7 @@ using RobotInterface;
 using MeasurePro.Data;
 using MeasurePro.Models.ConfigurationModels;
 using System.Windows.Input;
-using HPS.Base.Plugin;
+using Globals = API.Globals;
 
 namespace MeasurePro.Models
 {

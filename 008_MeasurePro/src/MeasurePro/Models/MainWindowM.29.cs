@@ -10,9 +10,6 @@ using System.Windows.Controls.Ribbon;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Hps;
-using hps_cs_sprk.SDK.HPS;
-using hps_cs_sprk_ops;
 using MathNet.Numerics.LinearAlgebra;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Threads;
@@ -37,7 +34,6 @@ using MeasurePro.Dialogues.CalibrattionDialogues;
 using System.ServiceModel.Channels;
 using Unity;
 using MeasurePro.Dialogues.DebugDialogs;
-using Hps.sprk_ops;
 using System.Windows.Forms;
 using MessagePack;
 

@@ -1,9 +1,5 @@
 using API;
 using API.Globals;
-using API.Results;
-using hps.clr;
-using hps.clr.geometry;
-using hps.clr.robot;
 using IxMilia.Iges;
 using IxMilia.Iges.Entities;
 using LadarInterfaceCSharpWrapper;

@@ -1,7 +1,5 @@
 using API.Globals;
-using API.Templates;
 using HPS;
-using HPS.SprocketUtility.UI;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;
 using MeasurePro.Hoops.Exchange;

@@ -1,4 +1,3 @@
-using API.DataObjects;
 using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.CommandManager.Commands.DialoguesCommands;

@@ -41,7 +41,6 @@ using MeasurePro.Hoops;
 using System.Runtime.CompilerServices;
 using MeasurePro.Hardware.StaticRobots;
 using System.Web.Http;
-using System.Web.Http.Owin;
 using MeasurePro.Utilities.ErrorHandle;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 using static MeasurePro.Automation.Remote.ResourceProvider;

@@ -26,7 +26,7 @@ public partial class MainWindowM : WithNotification
         MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
         try
         {
-            if (TreeModel.MPCurrentOperationMode != MPOperationMode.Mode_None)
+            if (TreeModel.MPCurrentOperationMode != MPOperationMode.None)
             {
                 MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpPleaseExitCurrentModeAndTryAgain, Resources.PopUpMeasureProHandle, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return MPError.ErrorCode.MP_TASK_CURRENT_MODE_NOT_NONE;
@@ -96,7 +96,7 @@ public partial class MainWindowM : WithNotification
     {
         try
         {
-            if (TreeModel.MPCurrentOperationMode != MPOperationMode.Mode_None)
+            if (TreeModel.MPCurrentOperationMode != MPOperationMode.None)
             {
                 MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpPleaseExitCurrentModeAndTryAgain, Resources.PopUpMeasureProHandle, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
@@ -229,7 +229,7 @@ public partial class MainWindowM : WithNotification
             {
                 // The mode check happens only on the offline path and only after CAD visibility
                 // has already changed, so a refusal here leaves the other CADs hidden.
-                if (TreeModel.MPCurrentOperationMode != MPOperationMode.Mode_None)
+                if (TreeModel.MPCurrentOperationMode != MPOperationMode.None)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpPleaseExitCurrentModeAndTryAgain, Resources.PopUpMeasureProHandle, MessageBoxButton.OK, MessageBoxImage.Hand);
                     return MPError.ErrorCode.MP_TASK_CURRENT_MODE_NOT_NONE;

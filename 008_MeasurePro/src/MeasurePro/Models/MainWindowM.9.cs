@@ -29,7 +29,6 @@ using System.Net.NetworkInformation;
 using System.Data;
 using System.Windows.Controls;
 using System.Windows.Controls.Ribbon;
-using API.Tasks;
 using Newtonsoft.Json;
 using MeasurePro.Instruments.Ladar.LadarHandle;
 using Path = System.IO.Path;

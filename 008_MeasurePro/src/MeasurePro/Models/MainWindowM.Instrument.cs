@@ -4,8 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 
-using hps.clr.instrument;
-using hps.clr.scan;
 
 using Microsoft.Win32;
 using System.Windows.Threading;
@@ -15,7 +13,6 @@ using MeasurePro.Utilities;
 using MeasurePro.InstrumentModels.Interfaces;
 using MeasurePro.InstrumentModels.Factory;
 using MeasurePro.Views;
-using hps.clr.core;
 using MeasurePro.InstrumentModels;
 
 namespace MeasurePro.Models

@@ -1,6 +1,4 @@
 using API.Globals;
-using API.RapidScan;
-using API.XCLinkage;
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
 using MeasurePro.ExceptionHandling;

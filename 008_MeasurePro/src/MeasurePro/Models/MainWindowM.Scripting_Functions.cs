@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows;
 
-using hps.clr.mp;
 
 using Microsoft.Win32;
 using System.IO;

@@ -1,8 +1,3 @@
-using API.Interface;
-using API.Internal;
-using API.RadianLaserTracker;
-using API.Scanners;
-using API.SMR360P;
 using API.Globals;
 using MeasurePro.ApplicationConstants;
 using MeasurePro.AutoProbing;

@@ -40,7 +40,7 @@ namespace MeasurePro.Models
                 // MP_SUCCESS. Callers must test the returned value for null, not rely on this
                 // report.
                 CommandManager.MeasureProCommandManager.CommandFinished("Fit Plane to Points", new object[] { planeName, fittingType, outlierRejection, pointNames }, true);
-                if (result == Utilities.ErrorHandle.MPError.ErrorCode.MP_SUCCESS)
+                if (result == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                     return p;
                 else
                     return null;
@@ -83,7 +83,7 @@ namespace MeasurePro.Models
                 var error = FeaturesModel.FitCircleGDT(p, planeUsed);
                 FeaturesModel.Reset();
                 CommandManager.MeasureProCommandManager.CommandFinished("Fit Circle to Points", new object[] { circleName, fittingType, outlierRejection, radiusConstraint, planeConstraint, pointNames }, true);
-                if (error == Utilities.ErrorHandle.MPError.ErrorCode.MP_SUCCESS)
+                if (error == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                     return p;
                 else
                     return null;
@@ -118,7 +118,7 @@ namespace MeasurePro.Models
                 var error = FeaturesModel.FitSphereGDT(p);
                 FeaturesModel.Reset();
                 CommandManager.MeasureProCommandManager.CommandFinished("Fit Sphere to Points", new object[] { circleName, fittingType, outlierRejection, radiusConstraint, pointNames }, true);
-                if (error == Utilities.ErrorHandle.MPError.ErrorCode.MP_SUCCESS)
+                if (error == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                     return p;
                 else
                     return null;
@@ -152,7 +152,7 @@ namespace MeasurePro.Models
                 var error = FeaturesModel.FitCylinderGDT(p);
                 FeaturesModel.Reset();
                 CommandManager.MeasureProCommandManager.CommandFinished("Fit Cylinder to Points", new object[] { circleName, fittingType, outlierRejection, radiusConstraint, pointNames }, true);
-                if (error == Utilities.ErrorHandle.MPError.ErrorCode.MP_SUCCESS)
+                if (error == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                     return p;
                 else
                     return null;
@@ -192,7 +192,7 @@ namespace MeasurePro.Models
                 var error = FeaturesModel.FitSlotGDT(p, planeUsed);
                 FeaturesModel.Reset();
                 CommandManager.MeasureProCommandManager.CommandFinished("Fit Slot to Points", new object[] { circleName, fittingType, outlierRejection, radiusConstraint, planeConstraint, pointNames }, true);
-                if (error == Utilities.ErrorHandle.MPError.ErrorCode.MP_SUCCESS)
+                if (error == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                     return p;
                 else
                     return null;

@@ -15,7 +15,6 @@ using Microsoft.Win32;
 using MeasurePro.Hoops;
 using MeasurePro.Views;
 using MeasurePro.Dialogues;
-using static API.v1.MP_API;
 using MeasurePro.Application;
 using MeasurePro.Hoops.Operators;
 using static MeasurePro.MP_ContextMenuBase;
@@ -32,6 +31,7 @@ using System.Windows.Media.Media3D;
 using System.Runtime.Remoting.Activation;
 using MeasurePro.Utilities;
 using static System.Environment;
+using Globals = API.Globals;
 
 
 namespace MeasurePro.Models

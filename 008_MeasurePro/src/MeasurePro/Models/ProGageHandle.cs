@@ -21,9 +21,6 @@ using MeasurePro.Views;
 using MeasurePro.Wrappers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using static API.Globals.GlobalFunctions;
-using static API.Globals.PolylineFeature;
-using static API.Globals.StatisticsUtilities;
 using static MeasurePro.Utilities.LogManager;
 
 namespace MeasurePro.Models

@@ -15,6 +15,7 @@ using System.Windows.Threading;
 using MathNet.Numerics.LinearAlgebra;
 using Newtonsoft.Json;
 using RapidScanInterfaceCSharpWrapper;
+using Point3D = RapidScanInterfaceCSharpWrapper.Point3D;
 using API.Globals;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;

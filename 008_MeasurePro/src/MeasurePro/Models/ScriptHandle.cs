@@ -25,7 +25,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Properties;
 
 using API.Globals;
-using APIPropertyGrid;
 
 using log4net;
 
@@ -2114,7 +2113,7 @@ namespace MeasurePro.Models
 
                 // Equal compares numerically when both sides parse as double, so "1.0" equals "1".
                 // Otherwise it compares the text exactly.
-                if (comparison == ComparisonType.Equal)
+                if (comparison == ComparisonType.Equals)
                 {
                     string temp1 = value1;
                     if (!string.IsNullOrEmpty(pair1.Key))
@@ -2318,7 +2317,7 @@ namespace MeasurePro.Models
                 KeyValuePair<string, ScriptVariable> pair1 = GetVariableValue(value1);
                 KeyValuePair<string, ScriptVariable> pair2 = GetVariableValue(value2);
 
-                if (comparison == ComparisonType.Equal)
+                if (comparison == ComparisonType.Equals)
                 {
                     string temp1 = value1;
                     if (!string.IsNullOrEmpty(pair1.Key))
@@ -2536,7 +2535,7 @@ namespace MeasurePro.Models
 
                 bool result = false;
 
-                if (comparison == ErrorComparison.Equal)
+                if (comparison == ErrorComparison.Equals)
                 {
                     result = (processedVariable.VariableValue.ToString() == error.ToString());
                 }

@@ -1,8 +1,4 @@
 using API.Globals;
-using HPS_CS_API.Core;
-using HPS_CS_API.Core.Runtime;
-using HPS_CS_API.Exchange;
-using HPS_CS_API.Ops;
 using Globals = API.Globals;
 using MeasurePro.Config;
 using MeasurePro.Hoops;

@@ -33,7 +33,7 @@ namespace MeasurePro.Models
                 // tree file will contain.
                 List<string> allRetainedNamesList = new List<string>();
                 //Pointclouds retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["PointClouds"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["PointClouds"] != NewProjectDataRetentionEnum.None)
                 {
                     // Point clouds, features, points, LD paths, instruments and supporting
                     // instruments also receive the DevicePosition policy, as their retention
@@ -60,7 +60,7 @@ namespace MeasurePro.Models
                 }
 
                 // CAD retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["CAD"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["CAD"] != NewProjectDataRetentionEnum.None)
                 {
                     List<string> retainedName = CADNewProjectRetention(newProjectRetentionPolicy.NewProjectRetentionData["CAD"], newProjectDirectoryPath);
                     allRetainedNamesList.AddRange(retainedName);
@@ -79,7 +79,7 @@ namespace MeasurePro.Models
                 }
 
                 //Features retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["Features"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["Features"] != NewProjectDataRetentionEnum.None)
                 {
                     List<string> retainedName = FeaturesNewProjectRetention(newProjectRetentionPolicy.NewProjectRetentionData["Features"], newProjectDirectoryPath,
                         newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"]);
@@ -99,7 +99,7 @@ namespace MeasurePro.Models
                 }
 
                 //Points retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["Points"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["Points"] != NewProjectDataRetentionEnum.None)
                 {
                     List<string> retainedName = PointsNewProjectRetention(newProjectRetentionPolicy.NewProjectRetentionData["Points"], newProjectDirectoryPath,
                         newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"]);
@@ -119,7 +119,7 @@ namespace MeasurePro.Models
                 }
 
                 //LD Paths retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["LDPaths"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["LDPaths"] != NewProjectDataRetentionEnum.None)
                 {
                     List<string> retainedName = LadarPathNewProjectRetention(newProjectRetentionPolicy.NewProjectRetentionData["LDPaths"], newProjectDirectoryPath,
                         newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"]);
@@ -143,7 +143,7 @@ namespace MeasurePro.Models
                 CoordinateFramesContainer.ClearAll();
 
                 //Instrument retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] != NewProjectDataRetentionEnum.None)
                 {
                     List<string> retainedName = InstrumentNewProjectRetention(newProjectRetentionPolicy.NewProjectRetentionData["Instrument"], newProjectDirectoryPath,
                         newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"]);
@@ -160,7 +160,7 @@ namespace MeasurePro.Models
                 }
 
                 //Supporting instrument retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["SupportingInstrument"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["SupportingInstrument"] != NewProjectDataRetentionEnum.None)
                 {
                     List<string> retainedName = SupportingInstrumentNewProjectRetention(newProjectRetentionPolicy.NewProjectRetentionData["SupportingInstrument"],
                         newProjectDirectoryPath, newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"]);
@@ -175,7 +175,7 @@ namespace MeasurePro.Models
                 }
 
                 //Relationship retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["Relationships"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["Relationships"] != NewProjectDataRetentionEnum.None)
                 {
                     List<string> retainedName = RelationshipsNewProjectRetention(newProjectRetentionPolicy.NewProjectRetentionData["Relationships"], newProjectDirectoryPath);
                     allRetainedNamesList.AddRange(retainedName);
@@ -206,7 +206,7 @@ namespace MeasurePro.Models
                 }
 
                 //DEVICE POSITION retention
-                if (newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None)
                 {
                     List<string> retainedName = DevicePositionNewProjectRetention(newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"], newProjectDirectoryPath);
                     allRetainedNamesList.AddRange(retainedName);
@@ -351,7 +351,7 @@ namespace MeasurePro.Models
         {
             try
             {
-                if (newProjectRetentionPolicy.RetainDataFromPreviousProject && newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] == RetentionDataPolicies.DELETE_ALL_PREVIOUS)
+                if (newProjectRetentionPolicy.RetainDataFromPreviousProject && newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] == NewProjectDataRetentionEnum.None)
                 {
                     UpdateInstrumentsWithDevicePositionAfterRetention();
                 }

@@ -1,4 +1,3 @@
-using hps.ops;
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;

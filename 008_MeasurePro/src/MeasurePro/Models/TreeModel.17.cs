@@ -14,7 +14,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
-using static API.Globals.APIPointClouds.APIPointCloudDetails;
 
 namespace MeasurePro.Models
 {

@@ -1,5 +1,4 @@
 using API.Globals;
-using HPS_CS_API.Wrappers.Globals;
 using MeasurePro.CalculationsAndTests;
 using MeasurePro.CommandManager;
 using MeasurePro.Hoops;

@@ -21,7 +21,6 @@ using System.Linq;
 using System.Windows.Controls;
 using MeasurePro.Utilities.Import;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
-using hps_dotnet_wrapper;
 using MeasurePro.Visual;
 using Microsoft.Win32;
 using OpenTK.Platform.Windows;
@@ -86,7 +85,7 @@ namespace MeasurePro.Models
                 // Only when device positions are fully retained are the paths moved into the world
                 // frame and rewritten in the new project. Otherwise the copied files keep their
                 // original frame names.
-                if (devicePositionRetentionEnum == NewProjectDataRetentionEnum.RetainAllData)
+                if (devicePositionRetentionEnum == NewProjectDataRetentionEnum.NominalAndMeasured)
                 {
 
                     // A path's AlignmentFrameName may be a device position's frame, so that frame

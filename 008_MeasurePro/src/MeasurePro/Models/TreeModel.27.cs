@@ -1,6 +1,4 @@
-using API.Commands;
 using API.Globals;
-using API.View;
 using MeasurePro.Hoops;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

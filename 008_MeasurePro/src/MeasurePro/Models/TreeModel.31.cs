@@ -1,7 +1,6 @@
 using API;
 using API.Globals;
 using MeasurePro.CommandManager;
-using MeasurePro.DialoguesModels.HPS.DataManipulation;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Hoops.Functions;

@@ -7,10 +7,6 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using MeasurePro.Views;
-using hps.cs;
-using hps.cs.complex;
-using hps.cs.complex.visualize;
-using hps.cs.visualize;
 using log4net;
 using Microsoft.Win32;
 using ScottPlot.Plottables;
@@ -353,7 +349,7 @@ namespace MeasurePro.Models
                         }
                         else if (Properties.Settings.Default.OutlierRejectionType == RejectionTypes.Sigma.ToString() && LadarStatsViewModel.LastGatherPointsUiPackage?.Stats != null)
                         {
-                            bool showNominalAnnotations = MPSettings.FeatureProperties.DisplayGDT;
+                            bool showNominalAnnotations = MPSettings.FeatureProperties.DisplayAnnotations;
                             // The Sigma fit uses the device-position duplicate distance and the
                             // flagged-points sigma multiplier from settings.
                             List<FeatureObservationStats> featureFit = RobotCalibrationUtilities.GetFeatureFit(LadarStatsViewModel.LastGatherPointsUiPackage.Stats, Properties.Settings.Default.DevicePositionDuplicateDistance, Properties.Settings.Default.OutlierRejectionSigmaMultiplierFlaggedPoints);
@@ -363,7 +359,7 @@ namespace MeasurePro.Models
                         }
                         else if (Properties.Settings.Default.OutlierRejectionType == RejectionTypes.Chauvenet.ToString() && LadarStatsViewModel.LastGatherPointsUiPackage?.Stats != null)
                         {
-                            bool showNominalAnnotations = MPSettings.FeatureProperties.DisplayGDT;
+                            bool showNominalAnnotations = MPSettings.FeatureProperties.DisplayAnnotations;
                             // The Chauvenet fit passes its own minimum distance filter and -1 in
                             // place of the sigma multiplier used by the Sigma branch.
                             List<FeatureObservationStats> featureFit = RobotCalibrationUtilities.GetFeatureFit(LadarStatsViewModel.LastGatherPointsUiPackage.Stats, Properties.Settings.Default.ChauvenetMinDistanceFilter, -1);

@@ -258,7 +258,7 @@ namespace MeasurePro.Models
             List<string> ret = new List<string>();
             try
             {
-                if (newProjectDataRetentionEnum == API.Globals.NewProjectDataRetentionEnum.NoDataRetention)
+                if (newProjectDataRetentionEnum == API.Globals.NewProjectDataRetentionEnum.None)
                 {
                     MeasurePro.Utilities.ErrorHandle.LogError.logger.Warn("No Data Being Retained. newProjectDataRetentionEnum: " + newProjectDataRetentionEnum.ToString());
                     return ret;

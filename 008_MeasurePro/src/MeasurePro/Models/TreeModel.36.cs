@@ -845,7 +845,7 @@ namespace MeasurePro.Models
                 double[] ld_cad_loc;
                 // The location is returned as a row-major array and wrapped in an AlignmentFrame
                 // named "Local".
-                if (VisualizeUtilities.GetInstrumentCADLocationInHoopsInRowMajor(ladarHandle.DisplayName, out ld_cad_loc) == API.Globals.ErrorCode.MP_TASK_SUCCESS)
+                if (VisualizeUtilities.GetInstrumentCADLocationInHoopsInRowMajor(ladarHandle.DisplayName, out ld_cad_loc) == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     VisualizeUtilities.ShowScanablePathOnCAD(GetAllCAD(), ShowOrHide,
                         new AlignmentFrame(ld_cad_loc, "Local"), ladarHandle.LADARViewModel.LADARSettings.LDCADContourPathSettings);

@@ -337,12 +337,12 @@ namespace MeasurePro.Models
                 if (radiusFeature > 0 && Hoops.VisualizeSelection.SelectPointCloudsFromFeatureDetails(feature.GetCenter(), radiusFeature + feature.FeatureProperties.AutoFeatureExtractPointCloudSelectionConstraint, PCNames, feature))
                 {
                     failureReason = FeaturesViewModel.AutoFitFromCAD(feature);
-                    if (failureReason == Utilities.ErrorHandle.MPError.ErrorCode.NO_ERROR)
+                    if (failureReason == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                         TreeViewModel.CombineNominalAndMeasureFeature(feature.FeatureDetails.FeatureName, LatestMeasureFeatureAddedInternalName);
                     CommandManager.MeasureProCommandManager.CommandFinished("Extract Measured", new object[] { feature.FeatureDetails.FeatureName }, failureReason);
                 }
 
-                if (failureReason != Utilities.ErrorHandle.MPError.ErrorCode.NO_ERROR)
+                if (failureReason != Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     Utilities.MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpCouldNotFindPointCloudsToAutoExtractAFeature, Properties.Resources.PopUpMeasureProFeatureExtractionHandle, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand, false, "AutoFeatureExtractionTh", true);
                     CommandManager.MeasureProCommandManager.CommandFinished("Extract Measured", false);
@@ -471,7 +471,7 @@ namespace MeasurePro.Models
                         // This marks the batch as a success once any selection works, even if that
                         // fit then fails.
                         failureReason = 0;
-                        if (FeaturesViewModel.AutoFitFromCAD(feature) == Utilities.ErrorHandle.MPError.ErrorCode.NO_ERROR)
+                        if (FeaturesViewModel.AutoFitFromCAD(feature) == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                         {
                             string cadFeatureInternalName = featureAddedName;
                             // The nominal feature is added to the feature container only when it

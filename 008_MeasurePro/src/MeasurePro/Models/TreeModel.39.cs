@@ -583,7 +583,7 @@ namespace MeasurePro.Models
                 {
                     feature.FeatureProperties.LocalPlanePCSelectedNames = GetAllPCName(API.Globals.PointCloudType.PointCloudType_Surface);
                 }
-                else if (type == AutoFeatureExtractPCSelectionType.BoundaryPointCloud)
+                else if (type == AutoFeatureExtractPCSelectionType.BoundaryPoints)
                 {
                     feature.FeatureProperties.LocalPlanePCSelectedNames = GetAllPCName(API.Globals.PointCloudType.PointCloudType_Boundary);
                 }

@@ -1,5 +1,4 @@
 using API.Globals;
-using HPS.CSMSCore;
 using log4net;
 using MeasurePro.Camera_Helper;
 using MeasurePro.CommandManager;

@@ -417,7 +417,7 @@ namespace MeasurePro.Models
                 // Unlike AddInstrumentFromProject, this adds even when a 360 head was reused, so
                 // the same object can sit under two names.
                 InstrumentsContainer.Add(value.DisplayName, instrument);
-                MeasureProUtilities.InvokeUIAction(() => DataModifiedTaskUpdateEvent?.Invoke(this, new DataModifiedTaskUpdateArgs(DataEditOperations.ADD, NodeType.InstrumentParentNode, value.DisplayName, instrument.SupportingInstrumentType)), true,
+                MeasureProUtilities.InvokeUIAction(() => DataModifiedTaskUpdateEvent?.Invoke(this, new DataModifiedTaskUpdateArgs(DataEditOperations.Add, NodeType.InstrumentParentNode, value.DisplayName, instrument.SupportingInstrumentType)), true,
                     System.Windows.Threading.DispatcherPriority.Normal);
             }
             catch (Exception ex)

@@ -919,7 +919,7 @@ namespace MeasurePro.Models
                 }
                 // Positions and alignment frames are reset only for full retention; the data files
                 // above are copied whatever retention level is passed.
-                if (devicePositionRetentionEnum == Globals.NewProjectDataRetentionEnum.ALLDATARETENTION)
+                if (devicePositionRetentionEnum == Globals.NewProjectDataRetentionEnum.NominalAndMeasured)
                 {
                     foreach (Instruments.Instrument instrument in this.InstrumentsContainer.GetAllData())
                     {

@@ -800,7 +800,7 @@ namespace MeasurePro.Models
 
                         MeasureProUtilities.InvokeUIAction(() =>
                         {
-                            DataModifiedTaskUpdateArgs dataModifiedTaskUpdateArgs = new DataModifiedTaskUpdateArgs(DataEditOperations.Remove, NodeType.InstrumentParentNode, segment_name, inst.SupportingInstrumentType);
+                            DataModifiedTaskUpdateArgs dataModifiedTaskUpdateArgs = new DataModifiedTaskUpdateArgs(DataEditOperations.Delete, NodeType.InstrumentParentNode, segment_name, inst.SupportingInstrumentType);
                             DataModifiedTaskUpdateEvent?.Invoke(this, dataModifiedTaskUpdateArgs);
                         });
 

@@ -1,6 +1,5 @@
 using API; 
 using API.Globals;
-using HPS_CS_SPRK;
 using log4net;
 using log4net.Util;
 using MeasurePro.Dialogues;
@@ -34,7 +33,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Threading;
 using System.Windows.Media.Media3D;
-using HPS_CS_Sprk_Exchange.Util;
 using MeasurePro.Utilities.Menus.Reports;
 using System.Windows.Documents;
 namespace MeasurePro.Models

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using Globals = API.Globals;
 
 namespace MeasurePro.Models
 {

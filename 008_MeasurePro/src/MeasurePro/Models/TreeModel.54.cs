@@ -1,4 +1,3 @@
-using HPS.WPF;
 using API.Globals;
 using MeasurePro.DialoguesModels;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
@@ -16,8 +15,6 @@ using MeasurePro.Utilities.GridEnums;
 using MeasurePro.Utilities.XmlReadWrite.CAD_Models;
 using MeasurePro.CommandManager;
 using MeasurePro.Views;
-using MeasureProAPI;
-using MeasureProAPI.DataObjects;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -51,8 +48,6 @@ using MeasurePro.Command.Selections;
 using MeasurePro.Utilities.ProjectFileProcessing;
 using System.Runtime;
 using MeasurePro.Utilities.Performance;
-using MeasureProAPI.ApiLog;
-using MeasureProAPI.Actions;
 using System.Runtime.ExceptionServices;
 
 

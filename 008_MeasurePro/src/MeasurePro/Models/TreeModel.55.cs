@@ -11,7 +11,6 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.ApiCommunication;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.MVVM.ViewModels.DialogViewModels;
-using API.Utils;
 using MeasurePro.Utilities.Gears;
 using MeasurePro.MVVM.ViewModels.InspectionPageViewModels;
 using MeasurePro.Utilities.ModelManager;

@@ -1,6 +1,4 @@
 using API.Globals;
-using HPS;
-using HPS.Markup;
 using log4net.Core;
 using MathNet.Numerics.LinearAlgebra.Factorization;
 using MeasurePro.Commands;
@@ -38,7 +36,6 @@ using Unity;
 using System.Windows.Documents;
 using MeasurePro.Dialogues;
 using System.Management;
-using static API.Globals.NMEA_IO_Manager;
 using MeasurePro.Models.ManualAlign;
 using MeasurePro.ApplicationPieces;
 using MathNet.Numerics.Providers.LinearAlgebra;

@@ -19,7 +19,6 @@ using MeasurePro.Dialogs;
 using MeasurePro.UserControls;
 using MeasurePro.WorkerThread;
 using MeasurePro.BindingClasses;
-using HPS.SPRK;
 using MathNet.Numerics.LinearAlgebra;
 using MeasurePro.Configuration;
 using MeasurePro.Models.Trackers;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Windows.Controls;
-using HPS_ModelingCS.CMMManager.ModelContents;
-using HPS_ModelingCS.ExceptionManager;
 using MeasurePro;
 using API.Globals;
 using MeasurePro.CommandManager;

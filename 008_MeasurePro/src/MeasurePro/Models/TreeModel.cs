@@ -1,6 +1,4 @@
 using API.Globals;
-using API.Readers;
-using API.Writers;
 using MeasurePro.Core;
 using MeasurePro.Dialogues;
 using MeasurePro.DialoguesModels;

@@ -1,4 +1,6 @@
 using LadarInterfaceCSharpWrapper;
+using FeatureType = API.Globals.FeatureType;
+using Vector3D = API.Globals.Vector3D;
 using API.Globals;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;

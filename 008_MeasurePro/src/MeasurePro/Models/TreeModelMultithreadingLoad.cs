@@ -11,7 +11,6 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using Newtonsoft.Json;
 using API;
-using hps;
 using MeasurePro.Models.Instruments;
 using Loyc.Collections;
 using MeasurePro.ViewModels;

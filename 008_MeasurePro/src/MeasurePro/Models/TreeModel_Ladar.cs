@@ -1,5 +1,4 @@
 using API.Globals;
-using Hoops;
 using LadarInterfaceCSharpWrapper;
 using log4net;
 using MeasurePro.CommandManager;

@@ -59,7 +59,7 @@ namespace MeasurePro.ResourceConverters
         /// Name: ConvertToSelectedLengthUnitAndToString
         /// Functionality: Converts the value to the selected display length unit from settings and converts the value to string.
         /// </summary>
-        public static string ConvertToSelectedLengthUnitAndToString(object value)
+        public static string ConvertToSelectedLengthUnitAndToString(this object value)
         {
             // Null gives an empty string here, while the other string methods call GetType on
             // value and throw on null.
@@ -101,7 +101,7 @@ namespace MeasurePro.ResourceConverters
         /// Name: ConvertToSelectedLengthUnitAndToString
         /// Functionality: Converts the value to the selected display length unit from settings and converts the value to string for that object it is converting.
         /// </summary>
-        public static string ConvertToSelectedLengthUnitAndToString(object value, string precision)
+        public static string ConvertToSelectedLengthUnitAndToString(this object value, string precision)
         {
             double coefficient = 1;
 
@@ -157,7 +157,7 @@ namespace MeasurePro.ResourceConverters
         /// Name: ConvertToSelectedAngleUnitAndToString
         /// Functionality: Converts the value to the selected display Angle unit from settings and converts the value to string.
         /// </summary>
-        public static string ConvertToSelectedAngleUnitAndToString(object value)
+        public static string ConvertToSelectedAngleUnitAndToString(this object value)
         {
             double coefficient = 1;
 
@@ -192,7 +192,7 @@ namespace MeasurePro.ResourceConverters
         /// Name: ConvertToSelectedAngleUnitAndToString
         /// Functionality: Converts the value to the selected display Angle unit from settings and converts the value to string but using the precision that is given to the function.
         /// </summary>
-        public static string ConvertToSelectedAngleUnitAndToString(object value, string precision)
+        public static string ConvertToSelectedAngleUnitAndToString(this object value, string precision)
         {
             double coefficient = 1;
 
@@ -231,7 +231,7 @@ namespace MeasurePro.ResourceConverters
         public static string ConvertToSelectedAngleUnitAndToStringForLabel(object value)
         {
             // Any angle unit other than Degrees or ArcSec falls through to the " (Rad)" suffix.
-            if (MPSettings.AngleUnit == API.Globals.AngleUnitType.AngleUnit_Degrees)
+            if (MPSettings.AngleUnit == API.Globals.AngleUnitType.AngleUnit_Deg)
             {
                 if (value.GetType() == typeof(string))
                 {

@@ -1,6 +1,5 @@
 using API.Globals;
 using HPS;
-using MeasureProCADLibrary;
 using System;
 using System.Collections.Generic;
 using MeasurePro.DialoguesModels;
@@ -12,7 +11,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
 using System.Linq;
 using MeasurePro.Managers.SpectrumMonitoring;
-using API.Utilities.MeasurementSchedule;
 using System.Threading;
 
 namespace MeasurePro.Simulation

@@ -4,17 +4,10 @@ using System.Linq;
 using API.Globals;
 using System.Windows;
 using HPS;
-using MeasureProInterfaceCS;
 using System.Diagnostics;
 using Unity;
-using API.Messages.LaserTracker;
-using API.Messages.LaserTracker.LaserTrackerPrism;
 using MeasurePro.Simulation;
-using API.Messages.RobotScanner;
 using MeasurePro.ProbeCalbration;
-using APIBoxes;
-using API.Messages.LaserTracker.Point;
-using API.Messages.Ladar;
 using MathNet.Numerics.Statistics;
 using MeasurePro.Utilities;
 

@@ -12,7 +12,6 @@ namespace MeasurePro.Utilities
     using System.Windows;
     using System.Windows.Forms;
     using API.Globals;
-    using HPS;
     using LadarInterfaceCSharpWrapper;
     using MeasurePro.ResourceConverters;
     using MeasurePro.Utilities.ErrorHandle;

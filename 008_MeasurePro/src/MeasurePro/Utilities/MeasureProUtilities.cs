@@ -213,7 +213,7 @@ namespace MeasurePro.Utilities
         /// <typeparam name="T">The type must be an Enum</typeparam>
         /// <param name="type">The input Enum</param>
         /// <returns>returns a string representing the input enum</returns>
-        public static string ToEnumString<T>(T type)
+        public static string ToEnumString<T>(this T type)
         {
             var enumType = typeof(T);
             var name = Enum.GetName(enumType, type);
@@ -230,7 +230,7 @@ namespace MeasurePro.Utilities
         /// <typeparam name="T">Type of the Enum</typeparam>
         /// <param name="str">A string value representing the string</param>
         /// <returns>Return the Enum of the coorisponding string values</returns>
-        public static T ToEnum<T>(string str)
+        public static T ToEnum<T>(this string str)
 
         {
             try
@@ -264,7 +264,7 @@ namespace MeasurePro.Utilities
         /// <typeparam name="T">Type of the Enum</typeparam>
         /// <param name="str">A string value representing the string</param>
         /// <returns>Return the Enum of the coorisponding string values</returns>
-        public static T ToEnumByName<T>(string str)
+        public static T ToEnumByName<T>(this string str)
 
         {
             var enumType = typeof(T);
@@ -289,7 +289,7 @@ namespace MeasurePro.Utilities
         /// <typeparam name="T">Type of the Enum</typeparam>
         /// <param name="o">A object value representing the enum</param>
         /// <returns>Return the Enum of the coorisponding object</returns>
-        public static T ToEnumFromObject<T>(Object o)
+        public static T ToEnumFromObject<T>(this Object o)
 
         {
             // This has no catch, so a null or unknown value throws to the caller.
@@ -352,7 +352,7 @@ namespace MeasurePro.Utilities
         /// </summary>
         /// <param name="type">A Report Item type enum.</param>
         /// <returns>The string of the Report Item type enum.</returns>
-        public static String ReportItemTypeToString(API.Globals.ReportItemType type)
+        public static String ReportItemTypeToString(this API.Globals.ReportItemType type)
         {
             try
             {
@@ -387,7 +387,7 @@ namespace MeasurePro.Utilities
         /// </summary>
         /// <param name="type">A Report Item property type enum.</param>
         /// <returns>The string of the Report Item type enum.</returns>
-        public static String ReportItemPropertyToString(API.Globals.ReportItemProperty prop)
+        public static String ReportItemPropertyToString(this API.Globals.ReportItemProperty prop)
         {
             try
             {
@@ -454,7 +454,7 @@ namespace MeasurePro.Utilities
             return null;
         }
 
-        public static String ReportItemPropertyToFullString(API.Globals.ReportItemProperty prop)
+        public static String ReportItemPropertyToFullString(this API.Globals.ReportItemProperty prop)
         {
             try
             {
@@ -487,7 +487,7 @@ namespace MeasurePro.Utilities
         /// </summary>
         /// <param name="type">A Report Item type enum.</param>
         /// <returns>The string of the Report Item type enum.</returns>
-        public static API.Globals.ReportItemProperty ToReportItemPropertyFromString(String str)
+        public static API.Globals.ReportItemProperty ToReportItemPropertyFromString(this String str)
         {
             try
             {
@@ -3425,7 +3425,7 @@ namespace MeasurePro.Utilities
         /// <param name="bold">Boolean to dictate whether the font should be in bold type or not </param>
         /// <param name="backgroundColor">Background color to determine color of background around entry</param>
         /// <returns></returns>
-        public static Grid AddLabelToGrid(Grid table, string labelContent, int row, int column, bool addBorder = true, bool bold = false, Brush backgroundColor = null)
+        public static Grid AddLabelToGrid(this Grid table, string labelContent, int row, int column, bool addBorder = true, bool bold = false, Brush backgroundColor = null)
         {
             try
             {
@@ -3467,7 +3467,7 @@ namespace MeasurePro.Utilities
         /// <param name="bold">Boolean to dictate whether the font should be in bold type or not </param>
         /// <param name="backgroundColor">Background color to determine color of font</param>
         /// <returns></returns>
-        public static Grid AddLabelToGrid(Grid table, double labelVal, int row, int column, bool addBorder = true, bool bold = false, Brush backgroundColor = null, bool isAngle = false)
+        public static Grid AddLabelToGrid(this Grid table, double labelVal, int row, int column, bool addBorder = true, bool bold = false, Brush backgroundColor = null, bool isAngle = false)
         {
             try
             {

@@ -797,7 +797,7 @@ namespace MeasurePro.ViewModels
             {
                 if (System.IO.File.Exists(SciptFilePathTextBox) && Path.GetExtension(SciptFilePathTextBox) == ".apispt")
                 {
-                    if (MainWindowM.RunScriptWithRet() == MainWindow.ScriptLoadStatus.Success)
+                    if (MainWindowM.RunScriptWithRet() == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                             ScriptStartColor = ColorCodingEnum.DimGray.ToString();
                             ScriptStopColor = ColorCodingEnum.IndianRed.ToString();

@@ -26,7 +26,6 @@ using MeasurePro.ViewModels.Trackers;
 using MeasurePro.CustomControls.Trackers;
 using MessagePack;
 using MeasurePro.Properties;
-using API.Runtime.Extension;
 using MeasurePro.Runtime;
 using System.ComponentModel;
 using log4net.Core;

@@ -458,7 +458,7 @@ namespace MeasurePro.ViewModels
                     //X,Y,Z,I
                     case 4:
                         {
-                            if (ImportingFileDetails.ImportKind == ImportExportFileKind.Clouds)
+                            if (ImportingFileDetails.ImportKind == ImportExportFileKind.Point_Clouds)
                             {
                                 ImportTypeSelected = 2;
                             }
@@ -471,7 +471,7 @@ namespace MeasurePro.ViewModels
                     //X,Y,Z,I,R,G,B || X,Y,Z,I,Nx,Ny,Nz || X,Y,Z,Nx,Ny,Nz,R,G,B
                     case 6:
                         {
-                            if (ImportingFileDetails.ImportKind == ImportExportFileKind.Clouds)
+                            if (ImportingFileDetails.ImportKind == ImportExportFileKind.Point_Clouds)
                             {
                                 ImportTypeSelected = 4;
                             }
@@ -480,7 +480,7 @@ namespace MeasurePro.ViewModels
                     //X,Y,Z,I,R,G,B,Nx,Ny,Nz || X,Y,Z,I,Nx,Ny,Nz,R,G,B || X,Y,Z,Nx,Ny,Nz,I,R,G,B || X,Y,Z,R,G,B,I,Nx,Ny,Nz
                     case 7:
                         {
-                            if (ImportingFileDetails.ImportKind == ImportExportFileKind.Clouds)
+                            if (ImportingFileDetails.ImportKind == ImportExportFileKind.Point_Clouds)
                             {
                                 ImportTypeSelected = 5;
                             }
@@ -2493,7 +2493,7 @@ namespace MeasurePro.ViewModels
                     // the import kind for the same column count.
                     AutoSelectImportFileFormatBasedOnNumberOfColumns();
                 }
-                else if (ImportingFileDetails.ImportKind == ImportExportFileKind.Clouds)
+                else if (ImportingFileDetails.ImportKind == ImportExportFileKind.Point_Clouds)
                 {
                     PointsOptionVisibility = Visibility.Collapsed;
                     if (ImportDetailsVisibility != Visibility.Visible)

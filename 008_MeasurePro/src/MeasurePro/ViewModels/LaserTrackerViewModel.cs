@@ -1,5 +1,4 @@
 #region Includes
-using API.API;
 using API.Globals;
 using System;
 using System.Collections.ObjectModel;

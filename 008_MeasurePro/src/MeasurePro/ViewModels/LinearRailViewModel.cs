@@ -10,7 +10,6 @@ using MeasurePro.DialoguesModels;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Utilities.Helpers;
 using API.Globals;
-using API.Models;
 using static MeasurePro.Models.MainWindowM;
 using System.Windows.Media;
 

@@ -1,7 +1,3 @@
-using hps.clr;
-using hpsGraphicsCore.dataStructures.network;
-using MeasureProCSharpCore;
-using MeasurePro.Constants;
 using MeasurePro.Converter;
 using MeasurePro.FeatureTree;
 using MeasurePro.Interface;
@@ -30,7 +26,6 @@ using System.Timers;
 using Unity;
 using MeasurePro.Services;
 using API;
-using hpsGraphicsCore.dataStructures.network.hps;
 using MeasurePro.Models.LADAR;
 using System.Windows.Forms;
 using DataFormats = System.Windows.DataFormats;

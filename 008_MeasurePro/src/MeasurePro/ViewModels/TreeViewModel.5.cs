@@ -1,4 +1,5 @@
 using API;
+using API.Globals;
 using System;
 using System.Collections.Generic;
 using MeasurePro.Data;

@@ -17,15 +17,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using hps.cs.sprk;
 using System.Windows.Threading;
 using Loyc.Collections;
 using System;
 using System.Timers;
 using MeasurePro.Utilities.ErrorHandle;
-using hps.cs.hpstools;
 using Loyc;
-using hps.cs.sprk.utils.tools;
 
 namespace MeasurePro.ViewModels
 {

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using API.Globals;
 using MeasurePro.Views;
-using static API.Globals.TreeViewActions;
 
 namespace MeasurePro.ViewModels
 {
@@ -582,7 +581,7 @@ namespace MeasurePro.ViewModels
             if (parentNode == null)
                 retValue = new API.Globals.TreeDS<API.Globals.TreeNodeDetails>(treeNode.TreeNodeDetails, null);
             else if (retainedDataNames.Contains(treeNode.TreeNodeDetails.DisplayName) || treeNode.TreeNodeDetails.NodeType.ToString().Contains("ParentNode") || treeNode.TreeNodeDetails.NodeType == API.Globals.NodeType.Group || 
-                (treeNode.TreeNodeDetails.NodeType == API.Globals.NodeType.DevicePositionLeafNode && (NewProjectRetentionValues)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectRetentionValues.RetainNoneOfThem))
+                (treeNode.TreeNodeDetails.NodeType == API.Globals.NodeType.DevicePositionLeafNode && (NewProjectDataRetentionEnum)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None))
                 retValue = new API.Globals.TreeDS<API.Globals.TreeNodeDetails>(treeNode.TreeNodeDetails, parentNode.TreeNodeDetails);
 
             try
@@ -592,11 +591,11 @@ namespace MeasurePro.ViewModels
                     // Sections, groups and device position leaves are walked recursively, so
                     // retained items nested inside them are still found.
                     if (item.TreeNodeDetails.NodeType.ToString().Contains("ParentNode") || item.TreeNodeDetails.NodeType == API.Globals.NodeType.Group ||
-                        (item.TreeNodeDetails.NodeType == API.Globals.NodeType.DevicePositionLeafNode && (NewProjectRetentionValues)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectRetentionValues.RetainNoneOfThem))
+                        (item.TreeNodeDetails.NodeType == API.Globals.NodeType.DevicePositionLeafNode && (NewProjectDataRetentionEnum)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None))
                     {
                         retValue.AddChild(PopulateTreeDataStructFornewprojectRetention(item, treeNode, retainedDataNames, newProjectRetentionPolicy));
                     }
-                    else if (item.TreeNodeDetails.NodeType == API.Globals.NodeType.InstrumentLeafNode && (NewProjectRetentionValues)newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] != NewProjectRetentionValues.RetainNoneOfThem && (NewProjectRetentionValues)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectRetentionValues.RetainNoneOfThem)
+                    else if (item.TreeNodeDetails.NodeType == API.Globals.NodeType.InstrumentLeafNode && (NewProjectDataRetentionEnum)newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] != NewProjectDataRetentionEnum.None && (NewProjectDataRetentionEnum)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None)
                     {
                         retValue.AddChild(PopulateTreeDataStructFornewprojectRetention(item, treeNode, retainedDataNames, newProjectRetentionPolicy));
                     }

@@ -492,7 +492,7 @@ namespace MeasurePro.Wrappers
         {
             try
             {
-                Int32 detailSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(API.Globals.tagDeviceDetails));
+                Int32 detailSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(MeasurePro.Wrappers.tagDeviceDetails));
                 // The buffer has room for exactly two tagDeviceDetails entries. At most two are
                 // read back below.
                 IntPtr pDetails = System.Runtime.InteropServices.Marshal.AllocHGlobal(detailSize * 2);      // Pointer
@@ -503,19 +503,19 @@ namespace MeasurePro.Wrappers
                     LogError.logger.Error($"Get device details   ------>   {Marshal.PtrToStringAnsi(skGetErrorInfo(ret))}");
                     // An SDK failure and an exception both give an empty list, so callers cannot
                     // tell them apart by the result.
-                    return new List<API.Globals.tagDeviceDetails>();
+                    return new List<MeasurePro.Wrappers.tagDeviceDetails>();
                 }
                 Int32 detailCount = System.Runtime.InteropServices.Marshal.ReadInt32(pCount);
 
-                List<API.Globals.tagDeviceDetails> devices = new List<API.Globals.tagDeviceDetails>();
+                List<MeasurePro.Wrappers.tagDeviceDetails> devices = new List<MeasurePro.Wrappers.tagDeviceDetails>();
                 // The first entry is read and added whatever count the SDK reported.
-                devices.Add(Marshal.PtrToStructure<API.Globals.tagDeviceDetails>(pDetails));            // Add first one
+                devices.Add(Marshal.PtrToStructure<MeasurePro.Wrappers.tagDeviceDetails>(pDetails));            // Add first one
                 if (detailCount == 2)
                 {
                     // The second entry starts one struct size after the first. For example, if the
                     // struct size is 100 bytes, it is read from pDetails + 100.
                     IntPtr pDetails2 = new IntPtr(pDetails.ToInt64() + detailSize);
-                    devices.Add(Marshal.PtrToStructure<API.Globals.tagDeviceDetails>(pDetails2));       // Add second one
+                    devices.Add(Marshal.PtrToStructure<MeasurePro.Wrappers.tagDeviceDetails>(pDetails2));       // Add second one
                 }
                 Marshal.FreeHGlobal(pDetails);
                 Marshal.FreeHGlobal(pCount);
@@ -527,7 +527,7 @@ namespace MeasurePro.Wrappers
                 LogError.logger.Error($"Exception Message: {ex.Message}");
                 LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
             }
-            return new List<API.Globals.tagDeviceDetails>();
+            return new List<MeasurePro.Wrappers.tagDeviceDetails>();
         }
 
         /// <summary>
@@ -840,11 +840,11 @@ namespace MeasurePro.Wrappers
         /// Reads all marker points from the current project data handle, in two steps: count, then
         /// data.
         /// </summary>
-        public API.Globals.tagMarkPoint[] GetMarkPoints()
+        public MeasurePro.Wrappers.tagMarkPoint[] GetMarkPoints()
         {
             try
             {
-                API.Globals.tagMarkPoint[] points;
+                MeasurePro.Wrappers.tagMarkPoint[] points;
 
                 // Get count
                 IntPtr pCount = System.Runtime.InteropServices.Marshal.AllocHGlobal(4);
@@ -854,7 +854,7 @@ namespace MeasurePro.Wrappers
                 Int32 count = System.Runtime.InteropServices.Marshal.ReadInt32(pCount);
 
                 // Get points
-                Int32 pSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(API.Globals.tagMarkPoint));
+                Int32 pSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(MeasurePro.Wrappers.tagMarkPoint));
                 IntPtr ptr = System.Runtime.InteropServices.Marshal.AllocHGlobal(pSize * count);
                 // pCount is passed in again, and the SDK writes back the count it actually filled.
                 // That count is reread below rather than relying on the first one.
@@ -870,12 +870,12 @@ namespace MeasurePro.Wrappers
                 // The array is sized by the count from getMarkPointsData, which the buffer from
                 // the earlier count must be able to hold.
                 Int32 points_count = System.Runtime.InteropServices.Marshal.ReadInt32(pCount);
-                points = new API.Globals.tagMarkPoint[points_count];
+                points = new MeasurePro.Wrappers.tagMarkPoint[points_count];
                 for (int i = 0; i < points_count; i++)
                 {
                     // Each element is read at offset i × struct size. For example, element 2 of a
                     // 40-byte struct is read from ptr + 80.
-                    API.Globals.tagMarkPoint point = System.Runtime.InteropServices.Marshal.PtrToStructure<API.Globals.tagMarkPoint>(new IntPtr(ptr.ToInt64() + i * pSize));
+                    MeasurePro.Wrappers.tagMarkPoint point = System.Runtime.InteropServices.Marshal.PtrToStructure<MeasurePro.Wrappers.tagMarkPoint>(new IntPtr(ptr.ToInt64() + i * pSize));
                     // Each point is cloned so the returned array does not share data read from SDK
                     // memory.
                     points[i] = point.DeepClone();
@@ -895,11 +895,11 @@ namespace MeasurePro.Wrappers
         /// Reads all laser points from the current project data handle. It returns null on failure
         /// and an empty array when there are no points.
         /// </summary>
-        public API.Globals.tagLaserPoint[] GetLaserPoints()
+        public MeasurePro.Wrappers.tagLaserPoint[] GetLaserPoints()
         {
             try
             {
-                API.Globals.tagLaserPoint[] points;
+                MeasurePro.Wrappers.tagLaserPoint[] points;
 
                 // Get count
                 IntPtr pCount = System.Runtime.InteropServices.Marshal.AllocHGlobal(4);
@@ -909,7 +909,7 @@ namespace MeasurePro.Wrappers
                 Int32 count = System.Runtime.InteropServices.Marshal.ReadInt32(pCount);
 
                 // Get points
-                Int32 pSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(API.Globals.tagLaserPoint));
+                Int32 pSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(MeasurePro.Wrappers.tagLaserPoint));
                 IntPtr ptr = System.Runtime.InteropServices.Marshal.AllocHGlobal(pSize * count);
                 ret = getPointsData(pHandle, ptr, pCount);
                 if (ret != 0)
@@ -920,10 +920,10 @@ namespace MeasurePro.Wrappers
 
                 // Rereads the count the SDK wrote during the data call.
                 Int32 points_count = System.Runtime.InteropServices.Marshal.ReadInt32(pCount);
-                points = new API.Globals.tagLaserPoint[points_count];
+                points = new MeasurePro.Wrappers.tagLaserPoint[points_count];
                 for (int i = 0; i < points_count; i++)
                 {
-                    API.Globals.tagLaserPoint point = System.Runtime.InteropServices.Marshal.PtrToStructure<API.Globals.tagLaserPoint>(new IntPtr(ptr.ToInt64() + i * pSize));
+                    MeasurePro.Wrappers.tagLaserPoint point = System.Runtime.InteropServices.Marshal.PtrToStructure<MeasurePro.Wrappers.tagLaserPoint>(new IntPtr(ptr.ToInt64() + i * pSize));
                     points[i] = point.DeepClone();
                 }
 

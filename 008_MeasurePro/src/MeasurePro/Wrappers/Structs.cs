@@ -240,9 +240,10 @@ namespace MeasurePro.Wrappers
         public Point3 center;
         public Vector3 normal;
         /// <summary>
-        /// Only the first verticeSize entries are meaningful. With no MarshalAs attribute, this
-        /// array is not laid out inline for native calls.
+        /// Only the first verticeSize entries are meaningful. The native calls never read it; one
+        /// inline slot lets Mono marshal the struct (it cannot marshal a Point3[] field by pointer).
         /// </summary>
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
         public Point3[] vertices;
         public int verticeSize;
         public double xMax;

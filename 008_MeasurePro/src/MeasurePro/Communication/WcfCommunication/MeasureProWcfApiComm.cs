@@ -2,7 +2,6 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using API.Globals;
-using API.PublicBase.DataServices;
 using log4net;
 using MeasurePro;
 using MeasurePro.Utilities.ErrorHandle;

@@ -6,6 +6,7 @@ using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Generic;
 using System.Windows.Threading;
+using Globals = API.Globals;
 
 namespace MeasurePro.Hoops.Operators
 {

@@ -1,4 +1,5 @@
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using API.Globals;
 using MeasurePro.Models;
 using MeasurePro.Utilities.ErrorHandle;
 using System;

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using API.Globals;
 using HPS;
-using HPS.HandlesOperator;
 
 namespace MeasurePro.Hoops.Operators
 {

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Threading;
+using Globals = API.Globals;
 
 namespace MeasurePro.Hoops.Operators
 {

@@ -7,6 +7,7 @@ using MeasurePro.Models;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Utilities;
 using MeasurePro.Views;
+using Globals = API.Globals;
 
 namespace MeasurePro.Hoops.Operators
 {

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using API.Globals;
 using HPS;
-using HPS.HandlesOperator;
 using System.Windows.Forms;
 using System.Windows;
 

@@ -2,7 +2,7 @@ using System;
 using HPS;
 using MeasurePro.ViewModels;
 using MeasurePro.Models;
-using HPS.HandlesOperator;
+using static HPS.HandlesOperator;
 using MeasurePro.Utilities.ErrorHandle;
 using API.Globals;
 using Microsoft.Win32;

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Office.Interop.Excel;
 using MW = System.Windows.MessageBox;
-using hps_exchange = HpsSprkCs;
 using MeasurePro.Properties;
 using log4net;
 using System.Windows.Media.Media3D;

@@ -4,7 +4,6 @@ using System.Windows.Media.Media3D;
 
 
 using M3D = System.Windows.Media.Media3D;
-using SPKX = HpsSprkCs;
 
 namespace MeasurePro.Models.Instruments
 {

@@ -46,6 +46,15 @@ namespace MeasurePro.Utilities.ErrorHandle
             }
         }
 
+        /// <summary>
+        /// Logs a caught exception as every catch block of the program does: the message, then the stack trace.
+        /// </summary>
+        public static void MeasureProErrorHandler(Exception exception)
+        {
+            logger.Error("Exception Message: " + exception.Message);
+            logger.Error("Exception Stack Trace: " + exception.StackTrace);
+        }
+
         public static void SetLogPath(string newPath)
         {
             XmlConfigurator.Configure();

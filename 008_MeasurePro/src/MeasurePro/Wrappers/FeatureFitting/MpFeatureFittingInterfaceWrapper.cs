@@ -111,7 +111,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
             {
                 // The plane is always least squares with no iterations and no outlier rejection,
                 // whatever fitType and fOutlier the caller gave; those only reach the circle step.
-                FeatureDetails planeDetails = FitFeature(points, pSize, (int)MeasurePro.Hoops.FittingFeatureType.Plane, (int)FittingType.LeastSquare, 0, 0.0, -1.0);
+                FeatureDetails planeDetails = FitFeature(points, pSize, (int)MeasurePro.Hoops.FittingFeatureType.Plane, (int)FittingType.BestFit, 0, 0.0, -1.0);
 
                 HPS.Point orig = new HPS.Point((float)planeDetails.centerX, (float)planeDetails.centerY, (float)planeDetails.centerZ);
                 HPS.Vector normal = new HPS.Vector((float)planeDetails.directX, (float)planeDetails.directY, (float)planeDetails.directZ);
@@ -354,7 +354,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
             }
 
             // fitting 2D circle points
-            if (fitType == (int)FittingType.LeastSquare)
+            if (fitType == (int)FittingType.BestFit)
             {
                 // fitting using Chernov's code
                 CircleTubinFit2D(ptIn2Dplane, out circleR, out circleX, out circleY, out circleIteration);

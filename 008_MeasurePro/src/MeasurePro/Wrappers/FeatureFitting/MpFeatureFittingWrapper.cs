@@ -9,7 +9,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using API.Globals;
 using MathNet.Numerics;
 using System.Collections;
-using MeasurePro.Globals;
 
 namespace MeasurePro.Wrappers.FeatureFitting
 {

@@ -1,0 +1,143 @@
+// Stand-in for the HPS sprocket operators SelectOperator, SelectAreaOperator, HighlightOperator, ZoomBoxOperator, MouseWheelOperator, AnnotationOperator and HandlesOperator: they keep their options and act on the attached view's scene (nothing is drawn).
+using System;
+using System.Collections.Generic;
+
+namespace HPS
+{
+	public class SelectOperator : Operator
+	{
+		private SelectionOptionsKit options = new SelectionOptionsKit();
+		private SelectionResults active = new SelectionResults();
+
+		public SelectOperator(MouseButtons in_mouse_trigger, ModifierKeys in_modifier_trigger) : base(in_mouse_trigger, in_modifier_trigger) { }
+
+		public SelectOperator(MouseButtons in_mouse_trigger) : this(in_mouse_trigger, new ModifierKeys()) { }
+
+		public void SetSelectionOptions(SelectionOptionsKit in_options) { options = in_options.Copy(); }
+
+		public SelectionResults GetActiveSelection() { return active; }
+
+		/// <summary>Selects at the pointer in the attached view's window; true when something was selected.</summary>
+		public override bool OnMouseDown(MouseState in_state)
+		{
+			if (!IsMouseTriggered(in_state))
+				return false;
+			return SelectAt(in_state, in_state.GetLocation()) > 0;
+		}
+
+		public override bool OnMouseMove(MouseState in_state) { return false; }
+
+		internal ulong SelectAt(MouseState in_state, WindowPoint location)
+		{
+			Node window = in_state.Data.Source;
+			if (window == null)
+				return 0;
+			new SelectionControl(window).SelectByPoint(new Point(location.x, location.y, 0), options, out active);
+			return active.GetCount();
+		}
+	}
+
+	public class SelectAreaOperator : Operator
+	{
+		public SelectAreaOperator(MouseButtons in_mouse_trigger, ModifierKeys in_modifier_trigger) : base(in_mouse_trigger, in_modifier_trigger) { }
+	}
+
+	public class HighlightOperator : SelectOperator
+	{
+		public HighlightOperator(MouseButtons in_mouse_trigger, ModifierKeys in_modifier_trigger) : base(in_mouse_trigger, in_modifier_trigger) { }
+
+		/// <summary>Selects at the pointer and highlights the selection in the window.</summary>
+		public override bool OnMouseDown(MouseState in_state)
+		{
+			if (!base.OnMouseDown(in_state))
+				return false;
+			new HighlightControl(in_state.Data.Source).Highlight(GetActiveSelection(), new HighlightOptionsKit("highlight_style"));
+			return true;
+		}
+	}
+
+	public class ZoomBoxOperator : Operator
+	{
+		private WindowPoint? start;
+
+		public ZoomBoxOperator(MouseButtons in_mouse_trigger, ModifierKeys in_modifier_trigger) : base(in_mouse_trigger, in_modifier_trigger) { }
+
+		/// <summary>Starts the box at the pointer.</summary>
+		public override bool OnMouseDown(MouseState in_state)
+		{
+			if (!IsMouseTriggered(in_state))
+				return false;
+			start = in_state.GetLocation();
+			return true;
+		}
+	}
+
+	public class MouseWheelOperator : Operator
+	{
+		public enum ZoomType { Fast, Accurate }
+
+		private readonly ZoomType zoom;
+
+		public MouseWheelOperator(ZoomType in_default_type = ZoomType.Accurate) : base(new MouseButtons(), new ModifierKeys()) { zoom = in_default_type; }
+
+		/// <summary>Zooms the attached view's camera by one wheel step (a tenth of the field).</summary>
+		public override bool OnMouseWheel(MouseState in_state)
+		{
+			View view = GetAttachedView();
+			if (view == null)
+				return false;
+			CameraControl cam = view.GetSegmentKey().GetCameraControl();
+			CameraKit kit = view.Data.Segment.Inherited("Camera", out CameraKit c) ? c.Completed() : CameraKit.Default();
+			float factor = in_state.Data.WheelDelta > 0 ? 0.9f : 1 / 0.9f;
+			cam.SetField(kit.FieldWidth.Value * factor, kit.FieldHeight.Value * factor);
+			return true;
+		}
+	}
+
+	public class AnnotationOperator : Operator
+	{
+		public AnnotationOperator(MouseButtons in_mouse_trigger, ModifierKeys in_modifier_trigger) : base(in_mouse_trigger, in_modifier_trigger) { }
+	}
+
+	public class HandlesOperator : Operator
+	{
+		public HandlesOperator(MouseButtons in_mouse_trigger) : base(in_mouse_trigger, new ModifierKeys()) { }
+
+		/// <summary>Sent when the handles have moved geometry: the segment that was transformed.</summary>
+		public class GeometryTransformedEvent : Event
+		{
+			public GeometryTransformedEvent() : base(new GeometryTransformedData()) { }
+
+			public GeometryTransformedEvent(Event in_event) : base(in_event.Impl as GeometryTransformedData ?? new GeometryTransformedData()) { }
+
+			public SegmentKey segment_key
+			{
+				get { return new SegmentKey(((GeometryTransformedData)Impl).Segment); }
+				set { ((GeometryTransformedData)Impl).Segment = value.Node; }
+			}
+		}
+	}
+
+	internal sealed class GeometryTransformedData
+	{
+		internal Node Segment;
+	}
+
+	/// <summary>Stand-in for HPS.HighlightEvent: a highlight or unhighlight announced to event handlers.</summary>
+	public class HighlightEvent : Event
+	{
+		public enum Action { None, Highlight, Unhighlight }
+
+		public HighlightEvent() : this(Action.None, new SelectionResults(), new HighlightOptionsKit()) { }
+
+		public HighlightEvent(Action in_action, SelectionResults in_items, HighlightOptionsKit in_options)
+			: base(new HighlightData { Action = in_action, Items = new SelectionResults(in_items.Items), Options = in_options.Copy() }) { }
+	}
+
+	internal sealed class HighlightData
+	{
+		internal HighlightEvent.Action Action;
+		internal SelectionResults Items;
+		internal HighlightOptionsKit Options;
+	}
+}

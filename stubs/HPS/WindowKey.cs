@@ -1,0 +1,25 @@
+// Stand-in for HPS.WindowKey: the top segment of a window, with its selection, highlight and event controls.
+using System;
+
+namespace HPS
+{
+	public class WindowKey : SegmentKey
+	{
+		internal WindowKey(Node node) : base(node) { }
+
+		public WindowKey() { }
+
+		public SelectionControl GetSelectionControl() { return new SelectionControl(Must); }
+
+		public HighlightControl GetHighlightControl() { return new HighlightControl(Must); }
+
+		/// <summary>What the window shows; the stand-in draws nothing, so this is the window's colour (white unless set).</summary>
+		public bool ShowSnapshot(ref ImageKit out_kit)
+		{
+			RGBAColor back = Must.Attr("MaterialMapping.WindowColor", new RGBAColor(1, 1, 1));
+			// no window size reaches the stand-in: the snapshot has the renderer's default 640 x 480
+			out_kit = ImageKit.Filled(640, 480, back);
+			return true;
+		}
+	}
+}
