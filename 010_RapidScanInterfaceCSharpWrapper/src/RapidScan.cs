@@ -144,6 +144,15 @@ namespace RapidScanInterfaceCSharpWrapper
         }
     }
 
+    /// <summary>
+    /// Values of CameraInfo.temperature_status.
+    /// </summary>
+    public enum TemperatureStatus
+    {
+        Ok = 0,
+        Critical = 1,
+        Error = 2
+    };
 
     [Serializable]
     public struct CameraInfo

@@ -4,10 +4,14 @@ using System.Runtime.InteropServices;
 
 namespace HPS
 {
+	[Serializable]
 	public class Object : IDisposable
 	{
+		[NonSerialized]
 		protected HandleRef cptr;
+		[NonSerialized]
 		protected bool cMemOwn;
+		[NonSerialized]
 		private object impl;
 
 		internal Object(IntPtr cPtr, bool cMemoryOwn)

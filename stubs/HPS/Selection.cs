@@ -99,7 +99,7 @@ namespace HPS
 		{
 			float prox = in_options.Proximity;
 			out_results = Picker.Pick(Seg, in_options, (w, world) => Math.Abs(w.x - in_location.x) <= prox && Math.Abs(w.y - in_location.y) <= prox,
-				w => (float)Math.Sqrt((w.x - in_location.x) * (w.x - in_location.x) + (w.y - in_location.y) * (w.y - in_location.y)));
+				w => (float)Math.Sqrt((w.x - in_location.x) * (w.x - in_location.x) + (w.y - in_location.y) * (w.y - in_location.y)), in_location);
 			return out_results.GetCount();
 		}
 
@@ -135,19 +135,20 @@ namespace HPS
 	/// <summary>Walks what a window shows and tests the projected points of each selectable object.</summary>
 	internal static class Picker
 	{
-		internal static SelectionResults Pick(Node window, SelectionOptionsKit options, Func<Point, Point, bool> hit, Func<Point, float> distance)
+		/// <summary>Picks what the window shows; with a probe point, faces under the point are hit too.</summary>
+		internal static SelectionResults Pick(Node window, SelectionOptionsKit options, Func<Point, Point, bool> hit, Func<Point, float> distance, Point? probe = null)
 		{
 			var items = new List<SelectionItem>();
 			var roots = options.Scope != null && options.Scope.Length > 0 ? options.Scope.Where(n => n != null).Take(1) : new[] { window };
 			foreach (Node root in roots)
-				Visit(root, root.IsSegment ? root.Owner?.WorldMatrix() ?? MatrixKit.GetDefault() : MatrixKit.GetDefault(), Scene.PathCamera(new[] { root }), new List<Node>(), options, hit, distance, items, new HashSet<Node>());
+				Visit(root, root.IsSegment ? root.Owner?.WorldMatrix() ?? MatrixKit.GetDefault() : MatrixKit.GetDefault(), Scene.PathCamera(new[] { root }), new List<Node>(), options, hit, distance, probe, items, new HashSet<Node>());
 			IEnumerable<SelectionItem> sorted = options.Sorting == Selection.Sorting.ZSorting ? items.OrderBy(i => i.Depth) : items.OrderBy(i => i.Distance);
 			if (options.RelatedLimit > 0)
 				sorted = sorted.Take((int)options.RelatedLimit + 1);
 			return new SelectionResults(sorted);
 		}
 
-		private static void Visit(Node seg, MatrixKit parent, CameraKit cam, List<Node> path, SelectionOptionsKit options, Func<Point, Point, bool> hit, Func<Point, float> distance, List<SelectionItem> items, HashSet<Node> seen)
+		private static void Visit(Node seg, MatrixKit parent, CameraKit cam, List<Node> path, SelectionOptionsKit options, Func<Point, Point, bool> hit, Func<Point, float> distance, Point? probe, List<SelectionItem> items, HashSet<Node> seen)
 		{
 			if (!seen.Add(seg) || seg.Deleted)
 				return;
@@ -184,7 +185,9 @@ namespace HPS
 					if (g.Kind == HPS.Type.ShellKey)
 						item.Vertices.Add((ulong)i);
 				}
-				if (item != null && g.Data is ShellKit shell && item.Vertices.Count > 0)
+				if (item == null && probe.HasValue && g.Data is ShellKit probed)
+					item = FaceUnder(g, probed, m, cam, probe.Value, options, here, items);
+				else if (item != null && g.Data is ShellKit shell && item.Vertices.Count > 0)
 				{
 					var picked = new HashSet<ulong>(item.Vertices);
 					var faces = shell.Faces();
@@ -194,9 +197,41 @@ namespace HPS
 				}
 			}
 			foreach (Node s in seg.Segments)
-				Visit(s, m, cam, here, options, hit, distance, items, seen);
+				Visit(s, m, cam, here, options, hit, distance, probe, items, seen);
 			foreach (Node inc in seg.Includes)
-				Visit(inc, m, cam, here, options, hit, distance, items, seen);
+				Visit(inc, m, cam, here, options, hit, distance, probe, items, seen);
+		}
+
+		/// <summary>The nearest face of the shell whose projection contains the probe point (then the item's position is the face's centre).</summary>
+		private static SelectionItem FaceUnder(Node g, ShellKit shell, MatrixKit m, CameraKit cam, Point probe, SelectionOptionsKit options, List<Node> here, List<SelectionItem> items)
+		{
+			var faces = shell.Faces();
+			int best = -1;
+			float bestDepth = float.MaxValue;
+			Point bestCentre = default(Point);
+			for (int f = 0; f < faces.Count; f++)
+			{
+				Point[] world = faces[f].Select(v => m.Transform(shell.Points[v])).ToArray();
+				Point[] win = world.Select(p => Scene.WorldToWindow(cam, p)).ToArray();
+				if (win.Length < 3 || !Inside(win, probe))
+					continue;
+				float depth = win.Average(p => p.z);
+				if (depth < bestDepth)
+				{
+					best = f;
+					bestDepth = depth;
+					bestCentre = new Point(world.Average(p => p.x), world.Average(p => p.y), world.Average(p => p.z));
+				}
+			}
+			if (best < 0)
+				return null;
+			var item = new SelectionItem { Item = options.Level == Selection.Level.Segment ? g.Owner : g, Position = bestCentre, Distance = 0, Depth = bestDepth };
+			item.Path.Add(g);
+			item.Path.AddRange(Enumerable.Reverse(here));
+			item.Faces.Add((ulong)best);
+			item.Vertices.AddRange(faces[best].Select(v => (ulong)v));
+			items.Add(item);
+			return item;
 		}
 
 		/// <summary>Whether the options' selectability (else the segment's) lets this geometry be picked.</summary>

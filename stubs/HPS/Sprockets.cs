@@ -77,6 +77,16 @@ namespace HPS
 
 		/// <summary>Redraws the window (the stand-in draws nothing).</summary>
 		public void Update(Window.UpdateType in_type = Window.UpdateType.Default) { }
+
+		/// <summary>Detaches the layout and deletes the window.</summary>
+		public void Delete()
+		{
+			CanvasData d = Data;
+			if (d.Layout != null)
+				d.Layout.Canvases.Remove(d);
+			d.Layout = null;
+			d.Window.Delete();
+		}
 	}
 
 	public class Layout : Object
@@ -92,6 +102,27 @@ namespace HPS
 		public View GetAttachedView(ulong in_layer = 0) { return Data != null && in_layer < (ulong)Data.Views.Count ? new View(Data.Views[(int)in_layer]) : null; }
 
 		public IncludeKey GetAttachedViewIncludeLink(ulong in_layer = 0) { return new IncludeKey(Data?.Segment, GetAttachedView(in_layer)?.Data.Segment); }
+
+		/// <summary>Puts the view in a new front layer (layer 0) shown in the given window area.</summary>
+		public Layout AttachViewFront(View in_view, Rectangle in_position)
+		{
+			LayoutData d = Data;
+			d.Views.Insert(0, in_view.Data);
+			in_view.Data.Layouts.Add(d);
+			in_view.Data.Segment.Attributes["LayoutPosition"] = in_position;
+			d.Segment.Includes.Insert(0, in_view.Data.Segment);
+			return this;
+		}
+
+		public Layout DetachLayer(ulong in_layer)
+		{
+			LayoutData d = Data;
+			ViewData v = d.Views[(int)in_layer];
+			d.Views.RemoveAt((int)in_layer);
+			v.Layouts.Remove(d);
+			d.Segment.Includes.Remove(v.Segment);
+			return this;
+		}
 
 		public Canvas[] GetOwningCanvases() { return Data.Canvases.Select(c => new Canvas(c)).ToArray(); }
 	}

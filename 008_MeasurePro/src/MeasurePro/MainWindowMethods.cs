@@ -257,7 +257,7 @@ namespace MeasurePro
                                     // keeps a boolean argument from being cast to Visibility. Any
                                     // other argument falls through to the item loop, which only
                                     // reacts to the dynamic-collection value.
-                                    if((int)ltRibbonTabNames == (int)LTRibbonTabNames.RibbonButtonItotesting && inputDependingOnOperationAndRibbonButton[0] is Visibility)
+                                    if((int)ltRibbonTabNames == (int)LTRibbonTabNames.None && inputDependingOnOperationAndRibbonButton[0] is Visibility)
                                     {
                                         ribbonGroup.Visibility = (Visibility)inputDependingOnOperationAndRibbonButton[0];
                                         return;
@@ -288,7 +288,7 @@ namespace MeasurePro
                                 else if(lTRibbonTabGroupNames == LTRibbonTabGroupNames.RibbonGroupProbe)
                                 {//RibbonGroupProbe group
                                     // Same group-visibility switch as for the STS group.
-                                    if ((int)ltRibbonTabNames == (int)LTRibbonTabNames.RibbonButtonItotesting && inputDependingOnOperationAndRibbonButton[0] is Visibility)
+                                    if ((int)ltRibbonTabNames == (int)LTRibbonTabNames.None && inputDependingOnOperationAndRibbonButton[0] is Visibility)
                                     {
                                         ribbonGroup.Visibility = (Visibility)inputDependingOnOperationAndRibbonButton[0];
                                         return;
@@ -349,7 +349,7 @@ namespace MeasurePro
                                 else if(lTRibbonTabGroupNames == LTRibbonTabGroupNames.RibbonGroupIscan3D)
                                 {//RibbonGroupIscan3D group
                                     // Same group-visibility switch as for the STS group.
-                                    if ((int)ltRibbonTabNames == (int)LTRibbonTabNames.RibbonButtonItotesting && inputDependingOnOperationAndRibbonButton[0] is Visibility)
+                                    if ((int)ltRibbonTabNames == (int)LTRibbonTabNames.None && inputDependingOnOperationAndRibbonButton[0] is Visibility)
                                     {
                                         ribbonGroup.Visibility = (Visibility)inputDependingOnOperationAndRibbonButton[0];
                                         return;

@@ -1,4 +1,3 @@
-using MeasurePro.Controllers.MeasureProSetting;
 using MeasurePro.Controllers.TransformManager;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Models.NodeDatas;

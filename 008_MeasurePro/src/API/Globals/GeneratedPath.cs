@@ -183,7 +183,7 @@ namespace API.Globals
                     Paths[index].position.point.x = (float)point.X;
                     Paths[index].position.point.y = (float)point.Y;
                     Paths[index].position.point.z = (float)point.Z;
-                    Paths[index].action = ScanPathAction.PATH_ACTION_NONE;
+                    Paths[index].action = ScanPathAction.Jog;
                     Paths[index].is_scan = true;
                     index++;
                 }
@@ -227,7 +227,7 @@ namespace API.Globals
                 foreach (var point in Paths)
                 {
                     ScanPathPoint point2;
-                    if ((point2=point).action == ScanPathAction.PATH_ACTION_NONE)
+                    if ((point2=point).action == ScanPathAction.Jog)
                     {
                             points.Add(new Point3D(point2.position.point.x, point2.position.point.y, point2.position.point.z));
                     }
@@ -282,7 +282,7 @@ namespace API.Globals
                 // coordinates.
                 for (int i = 0; i < Paths.Length; i++)
                 {
-                    if (Paths[i].action == ScanPathAction.PATH_ACTION_NONE)
+                    if (Paths[i].action == ScanPathAction.Jog)
                     {
                         Point3D point;
                         if (inverseIFC)
@@ -305,7 +305,7 @@ namespace API.Globals
                         // used for the focus distance of the preceding focus-change entry.
                         distance += point.ToMathVector.Length;
                     }
-                    else if (Paths[i].action == ScanPathAction.PATH_ACTION_CHANGE_FOCUS_DISTANCE & setFocus)
+                    else if (Paths[i].action == ScanPathAction.SetFocus & setFocus)
                     {
                         // A focus change at index 0 only starts the first group and writes
                         // nothing.
@@ -343,7 +343,7 @@ namespace API.Globals
             {
                 for (int i = 0; i < Paths.Length; i++)
                 {
-                    if (Paths[i].action == ScanPathAction.PATH_ACTION_NONE)
+                    if (Paths[i].action == ScanPathAction.Jog)
                     {
                         // Only re-expresses the coordinates in coord through the Point3D
                         // constructor. Unlike UpdatePointsToFrame, it does not change

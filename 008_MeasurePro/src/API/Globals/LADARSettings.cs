@@ -307,7 +307,7 @@ namespace API.Globals
                 LDOmapIPSettings = "192.168.0.168";
                 LDFitSphereDuringScaleBarTest = false;
                 LDUseAreaFilter = false;
-                LDScanResolutionSettings = LadarInterfaceCSharpWrapper.LadarGuiSettings.ScanResolution.Semimask;
+                LDScanResolutionSettings = LadarInterfaceCSharpWrapper.LadarGuiSettings.ScanResolution.NoChange;
                 DeviceSerialNumber = "Default";
                 LDNumNNPointsSettings = 24;
                 LDPointDensityScaleSettings = 2.0f;

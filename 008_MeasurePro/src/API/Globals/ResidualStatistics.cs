@@ -337,7 +337,7 @@ namespace API.Globals
                             text = (string)table[i][j];
                         }
 
-                        AddLabelToGrid(grid, text, i, j, true, isHeader);
+                        grid.AddLabelToGrid(text, i, j, true, isHeader);
                         // Data cells are opened with <td> but never closed; the <tr> markup relies
                         // on the header text in ReportModel.TableHeader to open the table this
                         // closes.

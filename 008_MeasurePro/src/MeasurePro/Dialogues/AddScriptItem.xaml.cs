@@ -174,13 +174,13 @@ namespace MeasurePro.Dialogues
                     try
                     {
                         textboxArg = "";
-                        // ClearAllPointClouds records an empty string when no group name is typed,
-                        // so the parameter is never null.
+                        // "Clear All PointClouds" takes no argument, so a typed group name is not
+                        // recorded with it.
                         if(!string.IsNullOrEmpty(ScriptArgument.Text))
                         {
                             textboxArg = ScriptArgument.Text;
                         }
-                        MainWinM.ScriptHandle.RecordCommand(strComSelection, new object[] { textboxArg });
+                        MainWinM.ScriptHandle.RecordCommand("Clear All PointClouds");
                     }
                     catch (Exception ex)
                     {
@@ -205,7 +205,7 @@ namespace MeasurePro.Dialogues
                         if (MainWinM.RapidScanControl != null)
                         {
                             List<string> rsExpValueList = MainWinM.RapidScanControl.GetRSExposure();
-                            MainWinM.ScriptHandle.RecordCommand(strComSelection, new object[] { rsExpValueList });
+                            MainWinM.ScriptHandle.RecordCommand("Set Exposure", new object[] { rsExpValueList });
                         }
                         else
                         {
@@ -213,7 +213,7 @@ namespace MeasurePro.Dialogues
                             rsExpValueList.Add("1");
                             rsExpValueList.Add("1");
                             rsExpValueList.Add("1");
-                            MainWinM.ScriptHandle.RecordCommand(strComSelection, new object[] { rsExpValueList });
+                            MainWinM.ScriptHandle.RecordCommand("Set Exposure", new object[] { rsExpValueList });
                         }
                     }
                     catch (Exception ex)

@@ -74,7 +74,7 @@ public partial class InstrumentDetails {
                 foreach (var i in devPosList) InstrumentDPListBox.Items.Add(i);
             }
             else {
-                if (instrument.SupportingInstrumentType != InstrumentSubType.IST_NONE) {
+                if (instrument.SupportingInstrumentType != API.Globals.SupportingInstrumentType.None) {
                     InstrumentTypeTextBox.Text = instrument.SupportingInstrumentType.ToString();
                     InstrumentIsActiveLabel.Visibility = Visibility.Collapsed;
                     InstrumentIsActiveCheckBox.Visibility = Visibility.Collapsed;

@@ -14,7 +14,7 @@ using MeasurePro.Models;
 using MeasurePro.Properties;
 using MeasurePro.ResourceConverters;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasureProSetting;
+using static MeasurePro.DialoguesModels.MeasureProSetting;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;

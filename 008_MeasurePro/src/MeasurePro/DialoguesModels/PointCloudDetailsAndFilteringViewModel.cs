@@ -911,7 +911,7 @@ namespace MeasurePro.DialoguesModels
         /// The initial length comes from the visualisation settings. The setter only stores and
         /// logs the value and does not update the point cloud.
         /// </summary>
-        private float _NormalLinesLength = MeasurePro.MeasureProSetting.MPSettings.VisualizeSettings.NormalLinesVizLength;
+        private float _NormalLinesLength = MeasureProSetting.MPSettings.VisualizeSettings.NormalLinesVizLength;
         public float NormalLinesLength
         {
             get { return _NormalLinesLength; }

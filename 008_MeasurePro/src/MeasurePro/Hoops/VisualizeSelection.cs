@@ -6,7 +6,7 @@ using MeasurePro.MpRobotSimulation;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
-using MeasurePro.Views.ToolGrid;
+using static MeasurePro.Views.ToolGrid;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using MeasurePro.Simulation;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
-using MeasurePro.Views.ToolGrid;
+using static MeasurePro.Views.ToolGrid;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;

@@ -148,8 +148,8 @@ namespace MeasurePro.Hoops
                                 // example, 2 datums with a feature modifier and no datum modifier
                                 // give 21 + 5 + 2 = 28. Only the widest row wins.
                                 shift += 3 * (gdt.Datums.Count) - 1;
-                                shift += gdt.FeatureModifier != GDTModifier.NONE ? 2 : 0;
-                                shift += gdt.Datums[0].DatumModifier != GDTModifier.NONE ? 2 : 0;
+                                shift += gdt.FeatureModifier != MaterialConditionModifier.None ? 2 : 0;
+                                shift += gdt.Datums[0].DatumModifier != MaterialConditionModifier.None ? 2 : 0;
 
                                 if (shift > AnnotationFormat.controlsColumnWidth)
                                     AnnotationFormat.controlsColumnWidth = shift;

@@ -8,6 +8,7 @@ using System.Diagnostics;
 using API.Globals;
 using MeasurePro.Views;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.MVVMBase;
 using MeasurePro.Utilities;
 using MeasurePro.Models;

@@ -17,6 +17,7 @@ using MeasurePro.Interop.Metrology.Methods.Alignment;
 using MeasurePro.Hoops.Exchange;
 using MeasurePro.Interop.Metrology.Methods;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using System.IO;
 using System.Windows.Documents;
 using System.Windows.Threading;

@@ -64,11 +64,11 @@ namespace MeasurePro.Models
 
                             if (!LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning)
                             {
-                                scanParamsRectangle.direction = LadarInterfaceCSharpWrapper.ScanDirection.HORIZONTAL_SCAN_DIRECTION;
+                                scanParamsRectangle.direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                             }
                             else
                             {
-                                scanParamsRectangle.direction = LadarInterfaceCSharpWrapper.ScanDirection.VERTICAL_SCAN_DIRECTION;
+                                scanParamsRectangle.direction = LadarInterfaceCSharpWrapper.ScanDirection.Vertical;
                             }
 
                             // area_around_feature is never assigned in this overload, so the
@@ -139,11 +139,11 @@ namespace MeasurePro.Models
 
                         if (!LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning)
                         {
-                            scanParamsRectangle.direction = LadarInterfaceCSharpWrapper.ScanDirection.HORIZONTAL_SCAN_DIRECTION;
+                            scanParamsRectangle.direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                         }
                         else
                         {
-                            scanParamsRectangle.direction = LadarInterfaceCSharpWrapper.ScanDirection.VERTICAL_SCAN_DIRECTION;
+                            scanParamsRectangle.direction = LadarInterfaceCSharpWrapper.ScanDirection.Vertical;
                         }
                         // Unlike the corner-based overload, this one sets the margin around the
                         // feature from the settings.
@@ -231,11 +231,11 @@ namespace MeasurePro.Models
 
                         if (!LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning)
                         {
-                            scanParamsSlot.direction = LadarInterfaceCSharpWrapper.ScanDirection.HORIZONTAL_SCAN_DIRECTION;
+                            scanParamsSlot.direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                         }
                         else
                         {
-                            scanParamsSlot.direction = LadarInterfaceCSharpWrapper.ScanDirection.VERTICAL_SCAN_DIRECTION;
+                            scanParamsSlot.direction = LadarInterfaceCSharpWrapper.ScanDirection.Vertical;
                         }
                         MeasurePro.Utilities.ErrorHandle.LogError.logger.Info($"Parameters for feature generation: Center - {scanParamsSlot.centre.x}, {scanParamsSlot.centre.y}, {scanParamsSlot.centre.z}" +
                                                                                $" Width - {scanParamsSlot.width} Length - {scanParamsSlot.length} Axis - {scanParamsSlot.direction_vector.x}, {scanParamsSlot.direction_vector.y}, {scanParamsSlot.direction_vector.z}" +
@@ -305,11 +305,11 @@ namespace MeasurePro.Models
 
                         if (!LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning)
                         {
-                            scanParamsCylinder.direction = LadarInterfaceCSharpWrapper.ScanDirection.HORIZONTAL_SCAN_DIRECTION;
+                            scanParamsCylinder.direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                         }
                         else
                         {
-                            scanParamsCylinder.direction = LadarInterfaceCSharpWrapper.ScanDirection.VERTICAL_SCAN_DIRECTION;
+                            scanParamsCylinder.direction = LadarInterfaceCSharpWrapper.ScanDirection.Vertical;
                         }
 
                         MeasurePro.Utilities.ErrorHandle.LogError.logger.Info($"Parameters for feature generation: Center - {scanParamsCylinder.center.x}, {scanParamsCylinder.center.y}, {scanParamsCylinder.center.z}" +
@@ -370,13 +370,13 @@ namespace MeasurePro.Models
                         contourPathParams.line_spacing = LADARViewModel.LADARSettings.LADARPathGenerationSettings.ScanResolution;
                         // Vertical is only the default here. The settings check below turns it
                         // into horizontal unless vertical scanning is selected.
-                        contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.VERTICAL_SCAN_DIRECTION;
+                        contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.Vertical;
                         contourPathParams.depth_of_field_ratio = LADARViewModel.LADARSettings.LADARPathGenerationSettings.DepthOfFieldRatio;
                         contourPathParams.depth_of_field_overlap = LADARViewModel.LADARSettings.LADARPathGenerationSettings.DepthOfFieldOverlap;
 
                         if (!LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning)
                         {
-                            contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.HORIZONTAL_SCAN_DIRECTION;
+                            contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                         }
 
                         var sdkReturnedValue = laserRadarDevice.GeneratePlanarPathForContour(LT_vertices_list, NP, CADTessalationFaceLists, num_triangle_face_list, ref contourPathParams);
@@ -427,13 +427,13 @@ namespace MeasurePro.Models
                         var num_triangle_face_list = (uint)CADTessalationFaceLists.Length;
                         LadarInterfaceCSharpWrapper.ScanParamsContourDetailsCSharp contourPathParams = new LadarInterfaceCSharpWrapper.ScanParamsContourDetailsCSharp();
                         contourPathParams.line_spacing = LADARViewModel.LADARSettings.LADARPathGenerationSettings.ScanResolution;
-                        contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.VERTICAL_SCAN_DIRECTION;
+                        contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.Vertical;
                         contourPathParams.depth_of_field_ratio = LADARViewModel.LADARSettings.LADARPathGenerationSettings.DepthOfFieldRatio;
                         contourPathParams.depth_of_field_overlap = LADARViewModel.LADARSettings.LADARPathGenerationSettings.DepthOfFieldOverlap;
 
                         if (!LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning)
                         {
-                            contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.HORIZONTAL_SCAN_DIRECTION;
+                            contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                         }
 
                         var sdkReturnedValue = laserRadarDevice.GeneratePlanarPathForContour(LT_vertices_list, NP, CADTessalationFaceLists, num_triangle_face_list, ref contourPathParams);
@@ -579,11 +579,11 @@ namespace MeasurePro.Models
 
                     if (!LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning)
                     {
-                        scanParamsCircle.direction = LadarInterfaceCSharpWrapper.ScanDirection.HORIZONTAL_SCAN_DIRECTION;
+                        scanParamsCircle.direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                     }
                     else
                     {
-                        scanParamsCircle.direction = LadarInterfaceCSharpWrapper.ScanDirection.VERTICAL_SCAN_DIRECTION;
+                        scanParamsCircle.direction = LadarInterfaceCSharpWrapper.ScanDirection.Vertical;
                     }
 
                     var errorCode = laserRadarDevice.GeneratePlanarPathOfflineForCircle(scanParamsCircle, true, out LadarInterfaceCSharpWrapper.ScanPathPoint[] return_scan_path);
@@ -599,7 +599,7 @@ namespace MeasurePro.Models
                         {
                             for (int i = 0; i < return_scan_path.Length; i++)
                             {
-                                if (return_scan_path[i].action == LadarInterfaceCSharpWrapper.ScanPathAction.MOVE_AND_COLLECT)
+                                if (return_scan_path[i].action == LadarInterfaceCSharpWrapper.ScanPathAction.Jog)
                                 {
                                     API.Globals.Point3D Point = new API.Globals.Point3D(return_scan_path[i].position.point.x, return_scan_path[i].position.point.y, return_scan_path[i].position.point.z);
                                     MeasurePro.Utilities.MeasureProUtilities.StitchPoint(Point, this.DisplayName);

@@ -223,11 +223,11 @@ namespace MeasurePro.Models
                     // when vertical scanning is off.
                     if (LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning == false)
                     {
-                        scanParameter.direction = ScanDirection.SCAN_H;
+                        scanParameter.direction = ScanDirection.Horizontal;
                     }
                     else
                     {
-                        scanParameter.direction = ScanDirection.SCAN_V;
+                        scanParameter.direction = ScanDirection.Vertical;
                     }
                     scanParameter.area_around_feature = LADARViewModel.LADARSettings.LADARPathGenerationSettings.AreaAoundTheFeature;
                     ScanPathPoint[] path = null;
@@ -330,11 +330,11 @@ namespace MeasurePro.Models
                     scanParameter.line_spacing = LADARViewModel.LADARSettings.LADARPathGenerationSettings.ScanResolution;
                     if (LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning == false)
                     {
-                        scanParameter.direction = ScanDirection.SCAN_H;
+                        scanParameter.direction = ScanDirection.Horizontal;
                     }
                     else
                     {
-                        scanParameter.direction = ScanDirection.SCAN_V;
+                        scanParameter.direction = ScanDirection.Vertical;
                     }
                     ScanPathPoint[] path;
 
@@ -460,11 +460,11 @@ namespace MeasurePro.Models
                     
                     if (LADARViewModel.LADARSettings.LADARPathGenerationSettings.IsVerticalScanning == false)
                     {
-                        scanParameter.direction = ScanDirection.SCAN_H;
+                        scanParameter.direction = ScanDirection.Horizontal;
                     }
                     else
                     {
-                        scanParameter.direction = ScanDirection.SCAN_V;
+                        scanParameter.direction = ScanDirection.Vertical;
                     }
 
                     ScanPathPoint[] path;

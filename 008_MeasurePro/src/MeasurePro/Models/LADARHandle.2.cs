@@ -50,7 +50,7 @@ namespace MeasurePro.Models
                     $"Success: {task_result_.success},Error Code: {task_result_.error_code}");
                 LogError.logger.Info(debugMsg.ToString());
                 
-                if (task_result_.task == TaskMode.Connection)
+                if (task_result_.task == TaskMode.TaskMode_Connect)
                 {
 
                     LDTaskUpdateArgs ld_event_args_ = new LDTaskUpdateArgs(task_result_.success, DisplayName);
@@ -96,7 +96,7 @@ namespace MeasurePro.Models
                         // A nonzero result means the device information was not read; the
                         // connection still proceeds and the version fields keep their earlier
                         // values.
-                        int infoResult = laserRadarDevice.GetDeviceInformation(ref deviceInformation);
+                        int infoResult = laserRadarDevice.GetDeviceInformation(out deviceInformation);
                         if (infoResult == 0)
                         {
                             LadarSwHwInfo.SerialNumber = ReadToNull(deviceInformation.serial_number);
@@ -162,7 +162,7 @@ namespace MeasurePro.Models
                     ld_event_args_.LDUpdateEvent = LDUpdateEvent.Connection;
                     LadarTaskUpdateEvent?.Invoke(this, ld_event_args_);
                 }
-                else if (task_result_.task == TaskMode.Idle)
+                else if (task_result_.task == TaskMode.TaskMode_Idle)
                 {
                     if (task_result_.success)
                     {
@@ -172,7 +172,7 @@ namespace MeasurePro.Models
                     }
                     
                 }
-                else if (task_result_.task == TaskMode.StartScan)
+                else if (task_result_.task == TaskMode.TaskMode_Scan)
                 {
                     IsScanning = false;
                     // This counter goes down on every scan completion, whether or not the scan
@@ -194,7 +194,7 @@ namespace MeasurePro.Models
                         SetInstrumentErrorMessageForScript(task_result_.error_code);
                     }
                 }
-                else if (task_result_.task == TaskMode.GeneratePath)
+                else if (task_result_.task == TaskMode.TaskMode_GeneratePath)
                 {
 
                     if (task_result_.success)
@@ -217,7 +217,7 @@ namespace MeasurePro.Models
                     }
                 }
 
-                else if (task_result_.task == TaskMode.ToolballScan)
+                else if (task_result_.task == TaskMode.TaskMode_ToolBallScan)
                 {
                     if (task_result_.success == false)
                     {
@@ -243,7 +243,7 @@ namespace MeasurePro.Models
                         MainWinM.PointCloudCount = "!";
                     });
                 }
-                else if (task_result_.task == TaskMode.ToolballScanWithCenter)
+                else if (task_result_.task == TaskMode.TaskMode_ToolballScanWithCenter)
                 {
                     // Only on success are the center and radius parameters read; on failure
                     // task_parameters is not touched.
@@ -285,7 +285,7 @@ namespace MeasurePro.Models
                         MainWinM.PointCloudCount = "!";
                     });
                 }
-                else if (task_result_.task == TaskMode.Point)
+                else if (task_result_.task == TaskMode.TaskMode_GetPoint)
                 {
                     Vector3 retMeasuredPoint;
                     retMeasuredPoint = new Vector3();
@@ -302,7 +302,7 @@ namespace MeasurePro.Models
                     // command queue never waits on this task.
                     MeasureProCommandManager.CommandFinished("LD Get Point", task_result_.success);
                 }
-                else if (task_result_.task == TaskMode.UiCommand)
+                else if (task_result_.task == TaskMode.TaskMode_SetPoint)
                 {
                     // setting flag for sucess or error value from task_result.success
                     IsSetPointSuccessful = task_result_.success;
@@ -312,7 +312,7 @@ namespace MeasurePro.Models
                     // reset so that Point can be set 
                     getPointResetEvent.Reset();
                 }
-                else if (task_result_.task == TaskMode.VirtualLevel)
+                else if (task_result_.task == TaskMode.TaskMode_VirtualLevel)
                 {
                     LoadingAnimationModel.Instance.HideAnimation();
                     if (task_result_.success == false)
@@ -336,13 +336,13 @@ namespace MeasurePro.Models
                     // continues.
                     MeasureProCommandManager.CommandFinished("LD Virtual Level", task_result_.success);
                 }
-                else if (task_result_.task == TaskMode.MoveToPoint)
+                else if (task_result_.task == TaskMode.TaskMode_PointTo3d)
                 {
                     // This is set regardless of success, so a waiter on PointToDone learns only
                     // that the move ended.
                     PointToDone = true;
                 }
-                else if (task_result_.task == TaskMode.Home)
+                else if (task_result_.task == TaskMode.TaskMode_Home)
                 {
                     if (task_result_.success == false)
                     {
@@ -358,7 +358,7 @@ namespace MeasurePro.Models
                     MeasureProCommandManager.CommandFinished("LD Home", true);
                     
                 }
-                else if (task_result_.task == TaskMode.SearchFocus)
+                else if (task_result_.task == TaskMode.TaskMode_SearchFocus)
                 {
                     if (task_result_.success == false)
                     {
@@ -380,7 +380,7 @@ namespace MeasurePro.Models
                     // script error state above.
                     MeasureProCommandManager.CommandFinished("LD AutoFocus", task_result_.success);
                 }
-                else if (task_result_.task == TaskMode.SetFrontSightDataUpdateCallback)
+                else if (task_result_.task == TaskMode.TaskMode_SetLadarGuiSettings)
                 {
                     // GUI values are refreshed from the device only after the callback has been
                     // set up successfully.
@@ -390,7 +390,7 @@ namespace MeasurePro.Models
                         GetLRGuiSettigsAndUpdate();
                     }
                 }
-                else if (task_result_.task == TaskMode.LDBatchSinglePointMeasure)
+                else if (task_result_.task == TaskMode.TaskMode_BatchSinglePointMeasurement)
                 {
                     LDTaskUpdateArgs ld_event_args_ = new LDTaskUpdateArgs(task_result_.success, LDUpdateEvent.StaringStoringPoints, DisplayName);
                     LadarTaskUpdateEvent?.Invoke(this, ld_event_args_);
@@ -399,7 +399,7 @@ namespace MeasurePro.Models
                     MeasureProCommandManager.CommandFinished("LD Batch Single Point Measurement", commandArguments, task_result_.success);
                 }
 
-                else if (task_result_.task == TaskMode.SelfQVC)
+                else if (task_result_.task == TaskMode.TaskMode_QvcMeasurement)
                 {
                     IsQvcStepCompleted = task_result_.success;
                     // The result flag is written before QvcStepCompleted is set, so a thread woken
@@ -411,7 +411,7 @@ namespace MeasurePro.Models
                     }
                     QvcStepCompleted.Set();
                 }
-                else if (task_result_.task == TaskMode.QVCautomaticWithAlreadyFocussedTarget)
+                else if (task_result_.task == TaskMode.TaskMode_AutomaticQvcMeasurement)
                 {
                     IsQvcStepCompleted = task_result_.success;
                     if (task_result_.success == false)
@@ -425,7 +425,7 @@ namespace MeasurePro.Models
                     QvcStepCompleted.Set();
                 }
 
-                else if (task_result_.task == TaskMode.FSBSCalibration)
+                else if (task_result_.task == TaskMode.TaskMode_FrontSightBackSightVerification)
                 {
                     IsFSBSSuccessful = task_result_.success;
                     // FSBSCallBackReceived is set before the failure message box, so the waiting
@@ -441,7 +441,7 @@ namespace MeasurePro.Models
                         SetInstrumentErrorMessageForScript(task_result_.error_code);
                     }
                 }
-                else if (task_result_.task == TaskMode.FSBSCalibrationFlip)
+                else if (task_result_.task == TaskMode.TaskMode_FlipFSBS)
                 {
                     if (task_result_.success == false)
                     {
@@ -455,7 +455,7 @@ namespace MeasurePro.Models
                     MeasureProCommandManager.CommandFinished("LD Flip Frontsight Backsight", task_result_.success);
 
                 }
-                else if (task_result_.task == TaskMode.ScaleBarIfc)
+                else if (task_result_.task == TaskMode.TaskMode_InFieldCalibration)
                 {
                     // The IFC and verification tasks share one flag and one event, so only one of
                     // them should be awaited at a time.
@@ -470,7 +470,7 @@ namespace MeasurePro.Models
                     // IsScalebarCaliCompleted to tell them apart.
                     ScalebarCaliCompleted.Set();
                 }
-                else if (task_result_.task == TaskMode.ScaleBarVerification)
+                else if (task_result_.task == TaskMode.TaskMode_ScalebarVerification)
                 {
                     IsScalebarCaliCompleted = task_result_.success;
                     if (task_result_.success == false)

@@ -3,6 +3,7 @@ using HPS;
 using LadarInterfaceCSharpWrapper;
 using MeasurePro.CommandManager;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Models.Instruments;
 using MeasurePro.NetworkInterface;
@@ -327,11 +328,11 @@ namespace MeasurePro.Models
                     // other than meters is mapped to inches.
                     if (MeasureProSetting.MPSettings.LengthUnit == LengthUnit.Meters)
                     {
-                        LadarGUISettings.unit = MeasurementUnits.Meters;
+                        LadarGUISettings.unit = MeasurementUnits.Metric;
                     }
                     else
                     {
-                        LadarGUISettings.unit = MeasurementUnits.Inches;
+                        LadarGUISettings.unit = MeasurementUnits.US_Customary;
                     }
                     UpdateLRGuiSettigs();
                 }

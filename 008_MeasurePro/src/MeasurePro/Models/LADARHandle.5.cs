@@ -7,6 +7,7 @@ using MeasurePro.Controllers.ScanPointsInformation;
 using MeasurePro.Dialogues;
 using MeasurePro.DialoguesModels.LDWorkPlanes;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.LTMovements;
 using MeasurePro.Models.IDea;
 using MeasurePro.Models.Instruments;

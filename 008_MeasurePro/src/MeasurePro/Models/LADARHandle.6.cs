@@ -263,7 +263,7 @@ namespace MeasurePro.Models
                 RealTimeData rt_out = new RealTimeData();
                 // A return of zero from GetRealTimeData means success. On any other value point
                 // stays null and the method returns false.
-                if (laserRadarDevice.GetRealTimeData(out rt_out) == 0)
+                if (laserRadarDevice.GetRealTimeData(ref rt_out) == 0)
                 {
                     // Convert point from global/absolute to local frame.
                     point = new PointFeature(rt_out.x, rt_out.y, rt_out.z);
@@ -524,7 +524,7 @@ namespace MeasurePro.Models
                 // follows.
                 MeasureProUtilities.SendMessageToMainWindowBottomStatusBar($"QVC Calibration started. ", StatusBarMessage.Information, 50000, "StepByStepQVC");
 
-                IntRes = laserRadarDevice.PerformQvcMeasurement(QvcPositions.QvcPositionA, PositionA, LRToolBallRadiusValue);
+                IntRes = laserRadarDevice.PerformQvcMeasurement(QvcPositions.A, PositionA, LADARViewModel.LRToolBallRadiusValue);
                 if (IntRes != 0)
                 {
                     StringBuilder InstrumentErrorMessage = new(MAX_ERRORSTRING_LENGTH);
@@ -552,7 +552,7 @@ namespace MeasurePro.Models
                 // completion raised between the call and the wait is therefore still observed.
                 this.IsQvcStepCompleted = false;
                 QvcStepCompleted.Reset();
-                IntRes = laserRadarDevice.PerformQvcMeasurement(QvcPositions.QvcPositionB, PositionB, LRToolBallRadiusValue);
+                IntRes = laserRadarDevice.PerformQvcMeasurement(QvcPositions.B, PositionB, LADARViewModel.LRToolBallRadiusValue);
                 if (IntRes != 0)
                 {
                     StringBuilder InstrumentErrorMessage = new(MAX_ERRORSTRING_LENGTH);
@@ -570,7 +570,7 @@ namespace MeasurePro.Models
 
                 this.IsQvcStepCompleted = false;
                 QvcStepCompleted.Reset();
-                IntRes = laserRadarDevice.PerformQvcMeasurement(QvcPositions.QvcPositionC, PositionC, LRToolBallRadiusValue);
+                IntRes = laserRadarDevice.PerformQvcMeasurement(QvcPositions.C, PositionC, LADARViewModel.LRToolBallRadiusValue);
                 if (IntRes != 0)
                 {
                     StringBuilder InstrumentErrorMessage = new(MAX_ERRORSTRING_LENGTH);
@@ -588,7 +588,7 @@ namespace MeasurePro.Models
 
                 this.IsQvcStepCompleted = false;
                 QvcStepCompleted.Reset();
-                IntRes = laserRadarDevice.PerformQvcMeasurement(QvcPositions.QvcPositionD, PositionD, LRToolBallRadiusValue);
+                IntRes = laserRadarDevice.PerformQvcMeasurement(QvcPositions.D, PositionD, LADARViewModel.LRToolBallRadiusValue);
                 if (IntRes != 0)
                 {
                     StringBuilder InstrumentErrorMessage = new(MAX_ERRORSTRING_LENGTH);

@@ -400,10 +400,10 @@ namespace MeasurePro.Models
                             bool withinTolerance = false;
                             // The results are only logged; the return value reflects completion
                             // alone, not whether the measurement was within tolerance.
-                            laserRadarDevice.GetScaleBarVerificationResults(ref measuredLength,
-                                                                            ref measurementError,
-                                                                            ref tolerance,
-                                                                            ref withinTolerance);
+                            laserRadarDevice.GetScaleBarVerificationResults(out measuredLength,
+                                                                            out measurementError,
+                                                                            out tolerance,
+                                                                            out withinTolerance);
                             LogError.logger.Info("Verification Results: Measured Length - " + measuredLength.ToString()
                                 + " Measurement Error - " + measurementError.ToString()
                                 + " Tolerance - " + tolerance.ToString()

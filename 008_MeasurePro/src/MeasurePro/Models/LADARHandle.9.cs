@@ -80,7 +80,7 @@ namespace MeasurePro.Models
                                 int call = laserRadarDevice.SetVirtualLevelFrame(frame);
                                 // On an SDK error the message is passed to scripting and the frame
                                 // counts as not applied.
-                                if (call != (int)LadarSDK.NoError)
+                                if (call != 0)
                                 {
                                     LogError.logger.Info("SDK Returned: " + call);
                                     SetInstrumentErrorMessageForScript(call);
@@ -139,7 +139,7 @@ namespace MeasurePro.Models
                                     frame[i] = float.Parse(frameData[i]);
                                 }
                                 int call = laserRadarDevice.SetVirtualLevelFrame(frame);
-                                if (call != (int)LadarSDK.NoError)
+                                if (call != 0)
                                 {
                                     LogError.logger.Info("SDK Returned: " + call);
                                     SetInstrumentErrorMessageForScript(call);
@@ -191,9 +191,9 @@ namespace MeasurePro.Models
             {
                 if ((laserRadarDevice != null) && IsDeviceConnected)
                 {
-                    call = laserRadarDevice.GetLadarGuiSettings(ref guiSettings);
+                    call = laserRadarDevice.GetLadarGuiSettings(out guiSettings);
 
-                    if (call != (int)LadarSDK.NoError)
+                    if (call != 0)
                     {
                         SetInstrumentErrorMessageForScript(call);
                     }
@@ -365,7 +365,7 @@ namespace MeasurePro.Models
                                 // 360 frame available, stitch target points into reference frame
                                 for (int n = 0; n < array.Length; n++)
                                 {
-                                    if (array[n].action == ScanPathAction.Target)
+                                    if (array[n].action == ScanPathAction.Jog)
                                     {
                                         Point3D getp = new Point3D(array[n].position.point.x, array[n].position.point.y, array[n].position.point.z);
 
@@ -480,7 +480,7 @@ namespace MeasurePro.Models
                         // unlike the feature-based overloads.
                         call = laserRadarDevice.GeneratePlanarPathForCircle(ref circle_scan_params);
 
-                        if (call != (int)LadarSDK.NoError)
+                        if (call != 0)
                         {
                             SetInstrumentErrorMessageForScript(call);
                         }
@@ -539,7 +539,7 @@ namespace MeasurePro.Models
                         SaveGeneratedPaths = savePath;
                         int call = laserRadarDevice.GeneratePlanarPathForCircle(ref circle_scan_params);
 
-                        if (call != (int)LadarSDK.NoError)
+                        if (call != 0)
                         {
                             SetInstrumentErrorMessageForScript(call);
                         }
@@ -627,7 +627,7 @@ namespace MeasurePro.Models
                         SaveGeneratedPaths = savePath;
                         call = laserRadarDevice.GeneratePlanarPathForCylinder(ref cylinderScanParams);
 
-                        if (call != (int)LadarSDK.NoError)
+                        if (call != 0)
                         {
                             SetInstrumentErrorMessageForScript(call);
                         }
@@ -667,7 +667,7 @@ namespace MeasurePro.Models
                         SaveGeneratedPaths = savePath;
                         int call = laserRadarDevice.GenerateSpiralPath(ref sphere_scan_params);
 
-                        if (call != (int)LadarSDK.NoError)
+                        if (call != 0)
                         {
                             SetInstrumentErrorMessageForScript(call);
                         }
@@ -731,7 +731,7 @@ namespace MeasurePro.Models
                         SaveGeneratedPaths = savePath;
                         call = laserRadarDevice.GenerateSpiralPath(ref sphere_scan_params);
 
-                        if (call != (int)LadarSDK.NoError)
+                        if (call != 0)
                         {
                             SetInstrumentErrorMessageForScript(call);
                         }

@@ -519,11 +519,11 @@ namespace MeasurePro.Models
                 if (MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.LengthUnit == Enumerations.Length.M)
                 {
 
-                    LadarGUISettings.unit = LadarGuiSettings.MeasurementUnits.Meters;
+                    LadarGUISettings.unit = LadarGuiSettings.MeasurementUnits.Metric;
                 }
                 else
                 {
-                    LadarGUISettings.unit = LadarGuiSettings.MeasurementUnits.Feet;
+                    LadarGUISettings.unit = LadarGuiSettings.MeasurementUnits.US_Customary;
                 }
                 UpdateLRGuiSettigs();
 

@@ -5,7 +5,7 @@ using log4net;
 using MathNet.Numerics.LinearAlgebra.Double;
 using MathNet.Numerics.LinearAlgebra.Factorization;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.Dialogues.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Dialogues.SelectInstrAndTarget;
 using MeasurePro.Hoops;
 using MeasurePro.NgdMeasCore.MeasComponents;
@@ -30,7 +30,6 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using Timer = System.Timers.Timer;
-using MeasurePro.Models.MeasureProSettings;
 using System.ServiceModel.Channels;
 
 namespace MeasurePro.Models

@@ -38,7 +38,6 @@ using MeasurePro.Views;
 using MeasurePro.Views.TreeView;
 using MeasurePro.Wrappers;
 using Microsoft.Win32;
-using static MeasurePro.Hoops.VisualizeUtilities.AnnotationFormat;
 
 namespace MeasurePro.Models
 {
@@ -188,8 +187,8 @@ namespace MeasurePro.Models
                 // The previous scale is kept and passed to ScaleAllAnnotations after currentScale
                 // changes. For example, with sizeScale 2 and GeometryControlsScale 0.5, showing
                 // the controls moves the scale from 2 to 1, and hiding them moves it back to 2.
-                float temp = currentScale;
-                currentScale = sizeScale * (GeometryControlsVisible ? GeometryControlsScale : 1);
+                float temp = AnnotationFormat.currentScale;
+                AnnotationFormat.currentScale = AnnotationFormat.sizeScale * (GeometryControlsVisible ? GeometryControlsScale : 1);
                 TreeModel.ScaleAllAnnotations(temp);
 
                 ret_val = MPError.ErrorCode.MP_TASK_SUCCESS;

@@ -373,7 +373,7 @@ namespace MeasurePro.Models
                 }
 
                 RapidScanInterfaceCSharpWrapper.ConfigurationParameters configParams = new();
-                if (RapidScanControl.RapidScanDevice.GetConfigurationParameters(ref configParams) != (int)RapidScanInterfaceCSharpWrapper.RapidScannerErrorCode.RAPIDSCAN_SUCCESS)
+                if (RapidScanControl.RapidScanDevice.GetConfigurationParameters(ref configParams) != (int)MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     MeasureProCommandManager.CommandFinished("GetRapidScanSettingsParametersSDK", false);
                     return ret;

@@ -61,7 +61,7 @@ namespace MeasurePro.Models
         private ICommand _stopProbing;
         /// <summary>
         /// Created lazily on first read and then reused, so every caller binding to StopProbing
-        /// shares one StopProbingCommand built around this.ViewModel.
+        /// shares one StopProbingCommand built around the tree model's FeatureProbingViewModel.
         /// </summary>
         public ICommand StopProbing
         {
@@ -69,7 +69,7 @@ namespace MeasurePro.Models
             {
                 if (_stopProbing == null)
                 {
-                    _stopProbing = new StopProbingCommand(this.ViewModel);
+                    _stopProbing = new StopProbingCommand(TreeModel.FeatureProbingViewModel);
                 }
                 return _stopProbing;
             }

@@ -10,7 +10,7 @@ using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views.Dashboard;
 using MeasurePro.Views.Globals;
 using MeasurePro.Views.Modals;
-using MeasurePro.Views.ToolGrid;
+using static MeasurePro.Views.ToolGrid;
 using MeasurePro.Views.Tree;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Interop.Word;

@@ -265,6 +265,9 @@ namespace MeasurePro.Models
                 // Measurement".
                 MethodDictionary.Register("LT iScan3D Stop Scanning", LaserTrackerStopAllProbingCommandFuncDelegate);
                 MethodDictionary.Register("LT Set iScan Exposure", LaserTrackerSetiScan3DExposureDelegate);
+                // The ribbon's Reset Teach button sends this name with false.
+                MethodDictionary.ErrorBlDel LaserTrackerResetTeachDelegate = LaserTrackerResetTeach;
+                MethodDictionary.Register("LT Reset Teach", LaserTrackerResetTeachDelegate);
 
                 //RS
                 MethodDictionary.ErrorDel RSConnectDelegate = RSConnect;
@@ -1242,6 +1245,10 @@ namespace MeasurePro.Models
                 
                 MethodDictionary.Register("Fit View Of Segment", AutoFitDelegate);
                 MethodDictionary.Register("Export Data", ExportPointCloudsOrFeaturesDelegate);
+                // Recorded by the Add Script Item dialog ("Export Features"); the handler reports
+                // "Export All Features" through CommandFinished itself.
+                MethodDictionary.VoidDel ExportAllFeaturesDelegate = TreeModel.ExportAllFeaturesFromScript;
+                MethodDictionary.Register("Export All Features", ExportAllFeaturesDelegate);
                 MethodDictionary.Register("Show or Hide Normals", ShowOrHideNormalsDelegate);
                 MethodDictionary.Register("Change Pointcloud Color", ChangePointCloudColorDelegate);
                 MethodDictionary.Register("Voxel Downsample", VoxelDownSampleDelegate);
@@ -1374,6 +1381,36 @@ namespace MeasurePro.Models
             }
         }
 
-
+        /// <summary>
+        /// "LT Reset Teach": ends the part being taught in tracker teach mode. The part number goes
+        /// back to "None", which the RapidScan reconstruction reads as "no part loaded", so the next
+        /// tracker measurement in teach mode needs the part number again; the step count of the
+        /// part starts over. The flag is what the senders pass (false from the ribbon); the reset
+        /// is the same for both values.
+        /// </summary>
+        private MPError.ErrorCode LaserTrackerResetTeach(bool tube)
+        {
+            try
+            {
+                LaserTrackerHandle ltHandle = GetActiveLaserTracker();
+                if (ltHandle == null)
+                {
+                    return MPError.ErrorCode.MP_INSTRUMENT_NOT_FOUND;
+                }
+                ltHandle.LaserTrackerViewModel.TrackerPartNumber = "None";
+                if (RapidScanControl != null)
+                {
+                    RapidScanControl.PartIDLoaded = -1;
+                    RapidScanControl.StepIDLoaded = 0;
+                }
+                return MPError.ErrorCode.MP_TASK_SUCCESS;
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error($"Exception Message: {ex.Message}");
+                LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
+                return MPError.ErrorCode.MP_TASK_FAILED;
+            }
+        }
     }
 }

@@ -5,6 +5,7 @@ using MeasurePro.CommandManager.Commands.IntrumentCommands;
 using MeasurePro.CommandManager.ICommands;
 using MeasurePro.Communication.WcfCommunication;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;
 using MeasurePro.InstrumentHandles;

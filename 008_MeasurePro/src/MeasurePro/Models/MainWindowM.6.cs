@@ -345,7 +345,7 @@ namespace MeasurePro.Models
                         MeasurePro.Utilities.RapidScanUtility.GetOpenFolder(dialog.FileNames[0], "Point");
 
                         TreeModel.ImportAllData(dialog.FileNames.ToList());
-                        MeasureProCommandManager.CommandFinished("Import Pointcloud File", new object[] { strFileDir }, true);
+                        MeasureProCommandManager.CommandFinished("Import Pointcloud", new object[] { strFileDir }, true);
                         return;
                     }
                 }
@@ -354,7 +354,7 @@ namespace MeasurePro.Models
                     if (System.IO.File.Exists(strFileDir))
                     {
                         TreeModel.ImportAllData(new List<string>() { strFileDir });
-                        MeasureProCommandManager.CommandFinished("Import Pointcloud File", new object[] { strFileDir }, true);
+                        MeasureProCommandManager.CommandFinished("Import Pointcloud", new object[] { strFileDir }, true);
                         return;
                     }
                 }
@@ -364,7 +364,7 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Message: " + err.Message);
                 LogError.logger.Error("Exception Stack Trace: " + err.StackTrace);
             }
-            MeasureProCommandManager.CommandFinished("Import Pointcloud File", false);
+            MeasureProCommandManager.CommandFinished("Import Pointcloud", false);
         }
 
         public async Task<MPError.ErrorCode> NewProject(string folder_path = "", bool ask_for_save_location_ = true)

@@ -432,7 +432,7 @@ namespace MeasurePro.Models
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSReconstructAlone", bActivateWindow: true);
                     // When the method refuses to start, completion is reported here, because the
                     // thread will never run.
-                    MeasureProCommandManager.CommandFinished("RSReconstructAlone", false);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Alone", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
                 // The controls are turned off before the task starts.
@@ -448,7 +448,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                MeasureProCommandManager.CommandFinished("RSReconstructAlone", false);
+                MeasureProCommandManager.CommandFinished("Reconstruct Alone", false);
             }
             return ret;
         }
@@ -485,7 +485,7 @@ namespace MeasurePro.Models
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSReconstructIxtevio", bActivateWindow: true);
-                    MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", false);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
                 RapidScanEnable = false;
@@ -500,7 +500,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", false);
+                MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", false);
             }
             return eRet;
         }
@@ -846,7 +846,7 @@ namespace MeasurePro.Models
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationImageCapture", bActivateWindow: true);
-                    MeasureProCommandManager.CommandFinished("RSCalibration Image Capture", false);
+                    MeasureProCommandManager.CommandFinished("Calibration Capture", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
 
@@ -869,7 +869,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                MeasureProCommandManager.CommandFinished("RSCalibration Image Capture", false);
+                MeasureProCommandManager.CommandFinished("Calibration Capture", false);
             }
             return eRet;
         }
@@ -882,7 +882,7 @@ namespace MeasurePro.Models
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationReconstruct", bActivateWindow: true);
-                    MeasureProCommandManager.CommandFinished("RSCalibration Reconstruct", false);
+                    MeasureProCommandManager.CommandFinished("Calibration Reconstruct", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
                 if (RSCalibration == null)
@@ -901,7 +901,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                MeasureProCommandManager.CommandFinished("RSCalibration Reconstruct", false);
+                MeasureProCommandManager.CommandFinished("Calibration Reconstruct", false);
             }
             return eRet;
         }
@@ -914,7 +914,7 @@ namespace MeasurePro.Models
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationMeasureSinglePoint", bActivateWindow: true);
-                    MeasureProCommandManager.CommandFinished("RSCalibration Measure Single Point", false);
+                    MeasureProCommandManager.CommandFinished("Calibration Measure Single Point", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
 
@@ -933,7 +933,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                MeasureProCommandManager.CommandFinished("RSCalibration Measure Single Point", false);
+                MeasureProCommandManager.CommandFinished("Calibration Measure Single Point", false);
             }
             return eRet;
         }

@@ -525,7 +525,7 @@ namespace MeasurePro.Models
                 /// </summary>
                 this._RobotGoHomeCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("Go Home", null);
+                    ExecuteUICommand("RB Go Home", null);
                 });
 
                 /// <summary>
@@ -588,7 +588,7 @@ namespace MeasurePro.Models
                 /// </summary>
                 this._GetRobotFrameCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("Get Robot Frame", null);
+                    ExecuteUICommand("RB Get Robot Frame", null);
                 });
 
                 /// <summary>
@@ -596,7 +596,7 @@ namespace MeasurePro.Models
                 /// </summary>
                 this._GetRobotJointsCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("Get Robot Joints", null);
+                    ExecuteUICommand("RB Get Robot Joints", null);
                 });
 
                 /// <summary>
@@ -604,7 +604,7 @@ namespace MeasurePro.Models
                 /// </summary>
                 this._GetRobotLocRotCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("Get Robot Rotation", null);
+                    ExecuteUICommand("RB Get Robot Rotation", null);
                 });
 
                 /// <summary>

@@ -2,6 +2,7 @@ using log4net;
 using MeasurePro.Dialogues;
 using MeasurePro.CommandManager;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
@@ -93,13 +94,13 @@ namespace MeasurePro.Models
                 {
                     MainWindowM.CalibIndexSelected = CalibrationIndex.ToString();
                 }
-                MeasureProCommandManager.CommandFinished("RSCalibration Image Capture", iResult == 0);
+                MeasureProCommandManager.CommandFinished("Calibration Capture", iResult == 0);
             }
             catch (Exception ex)
             {
                 LogError.logger.Error($"Exception Message: {ex.Message}");
                 LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
-                MeasureProCommandManager.CommandFinished("RSCalibration Image Capture", false);
+                MeasureProCommandManager.CommandFinished("Calibration Capture", false);
             }
         }
 
@@ -117,13 +118,13 @@ namespace MeasurePro.Models
                 if (!System.IO.Directory.Exists(strCalibrationDirectory))
                     System.IO.Directory.CreateDirectory(strCalibrationDirectory);
                 iResult = MainWindowM.RapidScanControl.RapidScanCalibrationCapture(strCalibrationDirectory);
-                MeasureProCommandManager.CommandFinished("RSCalibration Reconstruct", iResult == 0);
+                MeasureProCommandManager.CommandFinished("Calibration Reconstruct", iResult == 0);
             }
             catch (Exception ex)
             {
                 LogError.logger.Error($"Exception Message: {ex.Message}");
                 LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
-                MeasureProCommandManager.CommandFinished("RSCalibration Reconstruct", false);
+                MeasureProCommandManager.CommandFinished("Calibration Reconstruct", false);
             }
         }
         /// <summary>
@@ -142,7 +143,7 @@ namespace MeasurePro.Models
                 LogError.logger.Error($"Exception Message: {ex.Message}");
                 LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
             }
-            MeasureProCommandManager.CommandFinished("RSCalibration Measure Single Point", false);
+            MeasureProCommandManager.CommandFinished("Calibration Measure Single Point", false);
         }
         /// <summary>
         /// Starts a fresh session: the index goes back to 1, and new timestamped root, SMR and

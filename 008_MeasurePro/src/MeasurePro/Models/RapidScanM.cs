@@ -511,7 +511,7 @@ namespace MeasurePro.Models
                     {
                         this.MainWinM.RapidScanEnable = true;
                     });
-                    MeasureProCommandManager.CommandFinished("RSReconstructAlone", false);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Alone", false);
                     return;
                 }
                 if (!RapidScanDevice.IsDeviceConnected())
@@ -521,7 +521,7 @@ namespace MeasurePro.Models
                     {
                         this.MainWinM.RapidScanEnable = true;
                     });
-                    MeasureProCommandManager.CommandFinished("RSReconstructAlone", false);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Alone", false);
                     return;
                 }
                 LogError.logger.Debug("Start");
@@ -549,13 +549,13 @@ namespace MeasurePro.Models
                 if (still_picture_ret != 0)
                 {
                     LogError.logger.Warn("Start Scan failed with error: " + still_picture_ret.ToString());
-                    MeasureProCommandManager.CommandFinished("RSReconstructAlone", false);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Alone", false);
                 }
                 else
                 {
                     this.iTotalReconstructionWaiting++;
                     UpdateReconstructInfo();
-                    MeasureProCommandManager.CommandFinished("RSReconstructAlone", true);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Alone", true);
 
                     this.ExpItem = (int)API.Globals.RSExposureItem.All;
                     this.ProjectionMode = 0;
@@ -574,7 +574,7 @@ namespace MeasurePro.Models
                 });
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                MeasureProCommandManager.CommandFinished("RSReconstructAlone", false);
+                MeasureProCommandManager.CommandFinished("Reconstruct Alone", false);
                 this.ISRapidScanCapturing = false;
             }
         }
@@ -595,7 +595,7 @@ namespace MeasurePro.Models
                         this.MainWinM.RapidScanEnable = true;
                     });
                     LogError.logger.Warn("RapidScanDevice is Null");
-                    MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", ret);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", ret);
                     return;
                 }
                 if (!RapidScanDevice.IsDeviceConnected())
@@ -606,7 +606,7 @@ namespace MeasurePro.Models
                         this.MainWinM.RapidScanEnable = true;
                     });
                     LogError.logger.Warn("RapidScanDevice not connected.");
-                    MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", false);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", false);
                     return;
                 }
 
@@ -625,7 +625,7 @@ namespace MeasurePro.Models
                     {
                         this.MainWinM.RapidScanEnable = true;
                     });
-                    MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", false);
+                    MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", false);
                     return;
                 }
 
@@ -665,7 +665,7 @@ namespace MeasurePro.Models
                                 });
                                 LogError.logger.Error("Exception Message: " + ex.Message);
                                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                                MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", ret);
+                                MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", ret);
                                 return;
 
                             }
@@ -762,7 +762,7 @@ namespace MeasurePro.Models
 
                     if (still_picture_ret != 0)
                     {
-                        MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", false);
+                        MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", false);
                         LogError.logger.Warn("RS Capture Returned: " + still_picture_ret.ToString());
                         return;
                     }
@@ -801,7 +801,7 @@ namespace MeasurePro.Models
             {
                     StepIDLoaded++;
             }
-                MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", ret);
+                MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", ret);
                 LogError.logger.Debug("Completed");
 
             }
@@ -811,7 +811,7 @@ namespace MeasurePro.Models
                 {
                     this.MainWinM.RapidScanEnable = true;
                 });
-                MeasureProCommandManager.CommandFinished("RSReconstructIxtevio", false);
+                MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", false);
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
@@ -1308,7 +1308,7 @@ namespace MeasurePro.Models
         {
             try
             {
-                if (task_result_.task == TaskMode.Reconstruct)
+                if (task_result_.task == TaskMode.Reconstruction)
                 {
                     // Decremented for every reconstruct result, failed or not, so it mirrors the
                     // increments made when StartScan returns 0.

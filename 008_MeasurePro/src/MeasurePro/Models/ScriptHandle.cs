@@ -3391,7 +3391,7 @@ namespace MeasurePro.Models
             try
             {
                 ParentList = new List<string> { "Loop Start", "If", "Elif", "Else", "Error Handle", "Foreach Loop" };
-                EndChildList = new List<string> { "Loop End", "End If", "End ErrorHandle", "Foreach End" };
+                EndChildList = new List<string> { "Loop End", "End If", "End Error Handle", "Foreach End" };
                 VariablePassList = new List<string> { "If", "Elif", "Increment Variable", "Decrement Variable", "Error Handle", "Append List Variable", "Foreach Loop" };
                 TreeViewGroupList = new List<string> { "Point Clouds", "Points", "CADs", "LADAR Paths", "Features", "Instruments", "Mesh Data", "Reports", "Relationships", "Color Maps" };
 

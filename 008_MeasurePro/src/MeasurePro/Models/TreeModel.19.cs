@@ -366,13 +366,13 @@ namespace MeasurePro.Models
                 if (MeshDataContainer == null || MeshDataContainer.Count < 1)
                 {
                     LogError.logger.Warn("No MeshData available");
-                    MeasureProCommandManager.CommandFinished("Delete MeshData", false);
+                    MeasureProCommandManager.CommandFinished("Delete Mesh", false);
                     return MPError.ErrorCode.MP_NOT_ENOUGH_DATA_TO_PERFORM_OPERATION;
                 }
                 if (segment_names == null || segment_names.Count < 1)
                 {
                     LogError.logger.Warn("Input list is null or size is zero.");
-                    MeasureProCommandManager.CommandFinished("Delete MeshData", false);
+                    MeasureProCommandManager.CommandFinished("Delete Mesh", false);
                     return MPError.ErrorCode.MP_INPUTS_INVALID_PARAMETER;
                 }
                 LogError.logger.Info("Input Details: Names: " + segment_names.ToString2(","));
@@ -390,7 +390,7 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
                 LoadingAnimationModel.Instance.HideAnimation();
-                MeasureProCommandManager.CommandFinished("Delete MeshData", false);
+                MeasureProCommandManager.CommandFinished("Delete Mesh", false);
                 return MPError.ErrorCode.MP_THREW_EXCEPTION;
             }
         }
@@ -457,7 +457,7 @@ namespace MeasurePro.Models
             LoadingAnimationModel.Instance.HideAnimation();
             // The arguments are passed along with the result so that CommandFinished gets the
             // inputs of this command.
-            MeasureProCommandManager.CommandFinished("Delete MeshData", new object[] { segment_names, UpdateProjectDirectory }, (hr == 0));
+            MeasureProCommandManager.CommandFinished("Delete Mesh", new object[] { segment_names, UpdateProjectDirectory }, (hr == 0));
             return hr;
         }
 
@@ -473,13 +473,13 @@ namespace MeasurePro.Models
                 if (MeshDataContainer == null || MeshDataContainer.Count < 1)
                 {
                     LogError.logger.Warn("No MeshData available");
-                    MeasureProCommandManager.CommandFinished("Delete MeshData", false);
+                    MeasureProCommandManager.CommandFinished("Delete Mesh", false);
                     return MPError.ErrorCode.MP_NOT_ENOUGH_DATA_TO_PERFORM_OPERATION;
                 }
                 if (segment_names == null || segment_names.Count < 1)
                 {
                     LogError.logger.Warn("Input list is null or size is zero.");
-                    MeasureProCommandManager.CommandFinished("Delete MeshData", false);
+                    MeasureProCommandManager.CommandFinished("Delete Mesh", false);
                     return MPError.ErrorCode.MP_INPUTS_INVALID_PARAMETER;
                 }
                 LogError.logger.Info("Input Details: Names: " + segment_names.ToString2(","));

@@ -170,7 +170,7 @@ namespace MeasurePro.Models
 
             try
             {
-                if (newProjectRetentionPolicy != null && (DeviceType)newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] == DeviceType.Instrument && newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] == API.Globals.NewProjectDataRetentionEnum.Nominal)
+                if (newProjectRetentionPolicy != null && newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] == API.Globals.NewProjectDataRetentionEnum.Nominal && newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] == API.Globals.NewProjectDataRetentionEnum.Nominal)
                 {
                     return MPError.ErrorCode.MP_INPUTS_INVALID_PARAMETER;
                 }

@@ -21,7 +21,6 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using MeasurePro.Views;
-using MeasurePro.hps.cs_sprk_exchange;
 using MeasurePro.WPFControl;
 using RobotInterface;
 using System.Windows.Input;

@@ -2,6 +2,7 @@ using API;
 using API.Globals;
 using MeasurePro.CommandManager;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Hoops.Functions;
 using MeasurePro.ObjectVisualization;

@@ -359,7 +359,7 @@ namespace MeasurePro.Models
 
         /// <summary>
         /// Checks its inputs and then runs the extraction of all features on a background task. It
-        /// returns MP_TASK_STARTED at once, and the real result comes through the "Extracted All
+        /// returns MP_TASK_STARTED at once, and the real result comes through the "Extract All
         /// Measured" command.
         /// </summary>
         public Utilities.ErrorHandle.MPError.ErrorCode AutoFeatureExtractionAllFeatures(string cadName, API.Globals.ExtractFeaturesEnum extractFeaturesEnum)
@@ -370,7 +370,7 @@ namespace MeasurePro.Models
                 if (CadContainer == null)
                 {
                     Utilities.ErrorHandle.LogError.logger.Warn("No CAD available or " + cadName + " not found.");
-                    CommandManager.MeasureProCommandManager.CommandFinished("Extracted All Measured", false);
+                    CommandManager.MeasureProCommandManager.CommandFinished("Extract All Measured", false);
                     return Utilities.ErrorHandle.MPError.ErrorCode.MP_PROJECT_INPUT_NOT_EXIST;
                 }
 
@@ -381,7 +381,7 @@ namespace MeasurePro.Models
                 if (PointCloudContainer == null || PointCloudContainer.Count < 1)
                 {
                     Utilities.MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name, Properties.Resources.NoPointCloudsAvailable, Properties.Resources.PopUpMeasureProFeatureExtractionHandle, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand, false, "AutoFeatureExtractionAllFeatures", true);
-                    CommandManager.MeasureProCommandManager.CommandFinished("Extracted All Measured", false);
+                    CommandManager.MeasureProCommandManager.CommandFinished("Extract All Measured", false);
                     return Utilities.ErrorHandle.MPError.ErrorCode.MP_PROJECT_NOT_ENOUGH_DATA;
                 }
 
@@ -395,7 +395,7 @@ namespace MeasurePro.Models
             {
                 Utilities.ErrorHandle.LogError.logger.Error("Exception Message: " + ex.Message);
                 Utilities.ErrorHandle.LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                CommandManager.MeasureProCommandManager.CommandFinished("Extracted All Measured", false);
+                CommandManager.MeasureProCommandManager.CommandFinished("Extract All Measured", false);
             }
             return failureReason;
         }
@@ -412,7 +412,7 @@ namespace MeasurePro.Models
                 if (CadContainer == null || !CadContainer.IsDataPresent(cadName))
                 {
                     Utilities.ErrorHandle.LogError.logger.Warn("No CAD available or " + cadName + " not found.");
-                    CommandManager.MeasureProCommandManager.CommandFinished("Extracted All Measured", false);
+                    CommandManager.MeasureProCommandManager.CommandFinished("Extract All Measured", false);
                     return failureReason;
                 }
                 Views.LoadingAnimationModel.Instance.ShowAnimation(false);
@@ -493,7 +493,7 @@ namespace MeasurePro.Models
 
             // Run after the try and catch, so completion, popups, the animation and view updates
             // are always restored.
-            CommandManager.MeasureProCommandManager.CommandFinished("Extracted All Measured", new object[] { cadName, extractFeaturesEnum }, failureReason == 0);
+            CommandManager.MeasureProCommandManager.CommandFinished("Extract All Measured", new object[] { cadName, extractFeaturesEnum }, failureReason == 0);
             Utilities.MeasureProUtilities.HidePopups = false;
             Views.LoadingAnimationModel.Instance.HideAnimation();
             Hoops.VisualizeUtilities.EnableHoopsViewUpdate = true;

@@ -15,7 +15,7 @@ using MeasurePro.Simulation;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
-using MeasurePro.Views.ToolGrid;
+using static MeasurePro.Views.ToolGrid;
 using MeasurePro.Wrappers.LadarMapper;
 using MeasurePro.Wrappers.PointCloudProcessor;
 using MessagePack;

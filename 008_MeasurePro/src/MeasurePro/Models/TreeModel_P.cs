@@ -29,6 +29,7 @@ using API;
 using Markdig.Helpers;
 using System.Windows.Threading;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Dialogues;
 using MeasurePro.Views;
 using AvalonDock;
@@ -315,7 +316,7 @@ namespace MeasurePro.Models
                 LoadingAnimationModel.Instance.HideAnimation();
                 // The command is reported as finished on the UI thread both here and in the catch,
                 // and in both places the result passed is true.
-                MeasureProUtilities.InvokeUIAction(new System.Action(() => MeasureProCommandManager.CommandFinished("ExtractPointFeaturesFromPC", new object[] { segment_name }, true)));
+                MeasureProUtilities.InvokeUIAction(new System.Action(() => MeasureProCommandManager.CommandFinished("Extract Point Features From PC", new object[] { segment_name }, true)));
             }
             catch (Exception e)
             {
@@ -323,7 +324,7 @@ namespace MeasurePro.Models
                 MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Message: " + e.Message);
                 MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
                 LoadingAnimationModel.Instance.HideAnimation();
-                MeasureProUtilities.InvokeUIAction(new System.Action(() => MeasureProCommandManager.CommandFinished("ExtractPointFeaturesFromPC", new object[] { segment_name }, true)));
+                MeasureProUtilities.InvokeUIAction(new System.Action(() => MeasureProCommandManager.CommandFinished("Extract Point Features From PC", new object[] { segment_name }, true)));
             }
         }
       

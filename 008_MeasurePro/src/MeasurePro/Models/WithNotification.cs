@@ -20,5 +20,13 @@ namespace MeasurePro.Models
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        /// <summary>
+        /// RaisedPropertyChanged for the property whose setter calls it (the compiler fills in its name).
+        /// </summary>
+        protected void NotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
+        {
+            RaisedPropertyChanged(propertyName);
+        }
     }
 }

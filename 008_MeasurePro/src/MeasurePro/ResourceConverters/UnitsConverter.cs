@@ -56,10 +56,17 @@ namespace MeasurePro.ResourceConverters
         }
 
         /// <summary>
+        /// Extension forms (value.ConvertToSelected...UnitAndToString()) of the object overloads below.
+        /// </summary>
+        public static string ConvertToSelectedLengthUnitAndToString(this double value) => ConvertToSelectedLengthUnitAndToString((object)value);
+        public static string ConvertToSelectedLengthUnitAndToString(this float value) => ConvertToSelectedLengthUnitAndToString((object)value);
+        public static string ConvertToSelectedAngleUnitAndToString(this double value) => ConvertToSelectedAngleUnitAndToString((object)value);
+
+        /// <summary>
         /// Name: ConvertToSelectedLengthUnitAndToString
         /// Functionality: Converts the value to the selected display length unit from settings and converts the value to string.
         /// </summary>
-        public static string ConvertToSelectedLengthUnitAndToString(this object value)
+        public static string ConvertToSelectedLengthUnitAndToString(object value)
         {
             // Null gives an empty string here, while the other string methods call GetType on
             // value and throw on null.
@@ -101,7 +108,7 @@ namespace MeasurePro.ResourceConverters
         /// Name: ConvertToSelectedLengthUnitAndToString
         /// Functionality: Converts the value to the selected display length unit from settings and converts the value to string for that object it is converting.
         /// </summary>
-        public static string ConvertToSelectedLengthUnitAndToString(this object value, string precision)
+        public static string ConvertToSelectedLengthUnitAndToString(object value, string precision)
         {
             double coefficient = 1;
 
@@ -157,7 +164,7 @@ namespace MeasurePro.ResourceConverters
         /// Name: ConvertToSelectedAngleUnitAndToString
         /// Functionality: Converts the value to the selected display Angle unit from settings and converts the value to string.
         /// </summary>
-        public static string ConvertToSelectedAngleUnitAndToString(this object value)
+        public static string ConvertToSelectedAngleUnitAndToString(object value)
         {
             double coefficient = 1;
 
@@ -192,7 +199,7 @@ namespace MeasurePro.ResourceConverters
         /// Name: ConvertToSelectedAngleUnitAndToString
         /// Functionality: Converts the value to the selected display Angle unit from settings and converts the value to string but using the precision that is given to the function.
         /// </summary>
-        public static string ConvertToSelectedAngleUnitAndToString(this object value, string precision)
+        public static string ConvertToSelectedAngleUnitAndToString(object value, string precision)
         {
             double coefficient = 1;
 

@@ -1268,11 +1268,11 @@ namespace MeasurePro.ViewModels
                 // Parking is sent to the device as the GUI setting enum, not as a bool.
                 if (LDParkAfterScan)
                 {
-                    ladarHandle.LadarGUISettings.automatic_parking = LadarGuiSettings.AutomaticParking.ON;
+                    ladarHandle.LadarGUISettings.automatic_parking = LadarGuiSettings.AutomaticParking.Enable;
                 }
                 else
                 {
-                    ladarHandle.LadarGUISettings.automatic_parking = LadarGuiSettings.AutomaticParking.OFF;
+                    ladarHandle.LadarGUISettings.automatic_parking = LadarGuiSettings.AutomaticParking.Disable;
                 }
 
                 // The GUI settings, including parking and resolution, are pushed to the device
@@ -1344,16 +1344,16 @@ namespace MeasurePro.ViewModels
                 // Paranoid 60. Any other value falls back to 5.
                 switch (LADARSettings.LDScanResolutionSettings)
                 {
-                    case LadarGuiSettings.ScanResolution.High:
+                    case LadarGuiSettings.ScanResolution.Level1:
                         LRGroupAVerageValue = 5;
                         break;
-                    case LadarGuiSettings.ScanResolution.Medium:
+                    case LadarGuiSettings.ScanResolution.Level2:
                         LRGroupAVerageValue = 10;
                         break;
-                    case LadarGuiSettings.ScanResolution.Low:
+                    case LadarGuiSettings.ScanResolution.Level3:
                         LRGroupAVerageValue = 20;
                         break;
-                    case LadarGuiSettings.ScanResolution.Paranoid:
+                    case LadarGuiSettings.ScanResolution.Level4:
                         LRGroupAVerageValue = 60;
                         break;
                     default:

@@ -406,7 +406,7 @@ namespace MeasurePro.ViewModels
             {
                 // Spherical display relabels X/Y/Z as Az/El/D. Example: Az is the X column in that
                 // mode.
-                if (MeasureProSetting.MPSettings.CoordinateSystem == CoordSystem.CARTESIAN)
+                if (MeasureProSetting.MPSettings.CoordinateSystem == API.Globals.CoordinateSystem.Cartesian)
                 {
                     TrackerXAxisLabel = "X";
                     TrackerYAxisLabel = "Y";
@@ -547,7 +547,7 @@ namespace MeasurePro.ViewModels
                 // previous DRO text and font colour stay on screen.
                 if (TkrInfoData.is_measurement_valid && TkrInfoData.is_tracking)
                 {
-                    if (MeasureProSetting.MPSettings.CoordinateSystem == CoordSystem.CARTESIAN)
+                    if (MeasureProSetting.MPSettings.CoordinateSystem == API.Globals.CoordinateSystem.Cartesian)
                     {
                         Point3D TempPoint = new Point3D(TkrInfoData.x, TkrInfoData.y, TkrInfoData.z);
 
@@ -1483,7 +1483,7 @@ namespace MeasurePro.ViewModels
             {
                 // Invalid addresses are silently ignored and no change notification fires, so a
                 // bound text box can keep showing text that was not stored.
-                if (MeasureProUtilities.IsIPAddressValid(value) == IPValidation.Valid)
+                if (MeasureProUtilities.IsIPAddressValid(value) == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     _LaserTrackerIP = value;
                     RaisedPropertyChanged("LaserTrackerIP");
@@ -1872,7 +1872,7 @@ namespace MeasurePro.ViewModels
             {
                 // Invalid addresses are ignored without notifying, so the stored ixteVio IP keeps
                 // its previous value.
-                if (MeasureProUtilities.IsIPAddressValid(value) == IPValidation.Valid)
+                if (MeasureProUtilities.IsIPAddressValid(value) == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     _LaserTrackerixteVioIP = value;
                     RaisedPropertyChanged("LaserTrackerixteVioIP");

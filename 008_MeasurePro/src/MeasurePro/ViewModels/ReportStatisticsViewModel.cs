@@ -1427,7 +1427,7 @@ namespace MeasurePro.ViewModels
                     case ReportItemProperty.Distance:
                         // A failed distance calculation falls through to return null, so that item
                         // adds a name but no value.
-                        if (feature.DistanceTo(secondFeat, out double distance) == RobotErrorCodes.NoError)
+                        if (feature.DistanceTo(secondFeat, out double distance) == MPError.ErrorCode.MP_TASK_SUCCESS)
                             return [(UnitsConverter.ConvertLengthToDisplay(distance))];
                         break;
                     case ReportItemProperty.RMS:

@@ -1,5 +1,6 @@
 using API.Globals;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
+using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System;

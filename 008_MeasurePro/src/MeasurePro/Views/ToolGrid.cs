@@ -1,0 +1,264 @@
+using API.Globals;
+using MeasurePro.Hoops.Operators;
+using MeasurePro.Models;
+using MeasurePro.Utilities.ErrorHandle;
+using MeasurePro.ViewModels;
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Shapes;
+
+namespace MeasurePro.Views
+{
+    /// <summary>
+    /// The 3-D scene as HPS builds it for the viewer: canvas -> layout -> view -> model. The model's
+    /// segment is the root every visualised item is put under (ToolGrid.RootSegmentKey).
+    /// </summary>
+    public class SprocketControl
+    {
+        public HPS.Canvas Canvas { get; }
+        public HPS.SegmentKey RootSegmentKey { get; }
+
+        public SprocketControl(IntPtr windowHandle, string name)
+        {
+            Canvas = HPS.Factory.CreateCanvas(windowHandle, name);
+            HPS.View view = HPS.Factory.CreateView(name + "View");
+            HPS.Model model = HPS.Factory.CreateModel(name + "Model");
+            view.AttachModel(model);
+            Canvas.AttachViewAsLayout(view);
+            RootSegmentKey = model.GetSegmentKey();
+        }
+    }
+
+    /// <summary>
+    /// The visualisation panel of the main window: hosts the scene (HoopsSprocketControl), the
+    /// overlay where area / polygon selections and the brush are drawn (ShowSelectPanel), the
+    /// orientation axes of the active frame, and the extra point cloud / CAD views of best-fit
+    /// picking. Key presses in it are passed on through ToolGridKeyboardPressEvent.
+    /// </summary>
+    public class ToolGrid : Grid
+    {
+        public static SprocketControl HoopsSprocketControl { get; private set; }
+        public static HPS.SegmentKey RootSegmentKey => HoopsSprocketControl?.RootSegmentKey;
+
+        /// <summary>Model point under the mouse, kept by the hover and pick operators.</summary>
+        public static HPS.Point MouseHoverPoint { get; set; }
+
+        public static event ToolGridKeyboardPresDelegate ToolGridKeyboardPressEvent;
+
+        /// <summary>Overlay for the selection shapes and the brush outline.</summary>
+        public Canvas ShowSelectPanel { get; } = new Canvas { IsHitTestVisible = false, Background = Brushes.Transparent };
+
+        /// <summary>Corners of the polygon being drawn by the polygon selection.</summary>
+        public PointCollection PolygonSelectionPoints { get; set; } = new PointCollection();
+
+        /// <summary>Diameter of the selection brush in pixels.</summary>
+        public float selectScale = 120;
+
+        /// <summary>Width and height of the view in pixels (UpdateHoopsViewBoxDimensions).</summary>
+        public float borderW = 1;
+        public float borderH = 1;
+
+        public TransformItemsOperator TransformItemsOperator { get; }
+
+        private readonly Ellipse brush = new Ellipse { Stroke = Brushes.Yellow, StrokeThickness = 1, Visibility = Visibility.Collapsed };
+        private const string AxisSegmentName = "ACTIVE_FRAME_AXES";
+
+        public ToolGrid(MainWindowM mainWinM)
+        {
+            Focusable = true;
+            Background = Brushes.Black;
+            HoopsSprocketControl = new SprocketControl(IntPtr.Zero, "MeasureProCanvas");
+            ShowSelectPanel.Children.Add(brush);
+            Children.Add(ShowSelectPanel);
+            TransformItemsOperator = new TransformItemsOperator(HPS.MouseButtons.ButtonLeft(), new HPS.ModifierKeys(), mainWinM);
+            SizeChanged += (s, e) => UpdateHoopsViewBoxDimensions();
+            MouseMove += (s, e) => MoveBrush(e.GetPosition(ShowSelectPanel));
+            CreateAxes();
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            ToolGridKeyboardPressEvent?.Invoke(this, new ToolGridKeyboardPressArgs(e));
+        }
+
+        public void UpdateHoopsViewBoxDimensions()
+        {
+            borderW = (float)Math.Max(ActualWidth, 1);
+            borderH = (float)Math.Max(ActualHeight, 1);
+        }
+
+        public void SetCursorShape(WindowCursors windowCursors)
+        {
+            brush.Visibility = Visibility.Collapsed;
+            switch (windowCursors)
+            {
+                case WindowCursors.Pen:
+                    Cursor = Cursors.Pen;
+                    break;
+                case WindowCursors.Cross:
+                    Cursor = Cursors.Cross;
+                    break;
+                default:
+                    Cursor = Cursors.Arrow;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The mouse becomes a circle of the given diameter (the brush of the circular selection).
+        /// </summary>
+        public void CreateCursorForEllipse(int size)
+        {
+            selectScale = size;
+            brush.Width = size;
+            brush.Height = size;
+            brush.Visibility = Visibility.Visible;
+            Cursor = Cursors.None;
+        }
+
+        private void MoveBrush(Point position)
+        {
+            Canvas.SetLeft(brush, position.X - brush.Width / 2);
+            Canvas.SetTop(brush, position.Y - brush.Height / 2);
+        }
+
+        /// <summary>
+        /// Three unit lines (X red, Y green, Z blue) showing the orientation of the active frame.
+        /// </summary>
+        private void CreateAxes()
+        {
+            HPS.SegmentKey axes = RootSegmentKey.Subsegment(AxisSegmentName);
+            axes.Subsegment("X").InsertLine(new HPS.Point(0, 0, 0), new HPS.Point(1, 0, 0));
+            axes.Subsegment("X").GetMaterialMappingControl().SetLineColor(new HPS.RGBAColor(1, 0, 0));
+            axes.Subsegment("Y").InsertLine(new HPS.Point(0, 0, 0), new HPS.Point(0, 1, 0));
+            axes.Subsegment("Y").GetMaterialMappingControl().SetLineColor(new HPS.RGBAColor(0, 1, 0));
+            axes.Subsegment("Z").InsertLine(new HPS.Point(0, 0, 0), new HPS.Point(0, 0, 1));
+            axes.Subsegment("Z").GetMaterialMappingControl().SetLineColor(new HPS.RGBAColor(0, 0, 1));
+        }
+
+        /// <summary>
+        /// Turns the axes to the rotation of the active coordinate frame (translation left out).
+        /// </summary>
+        public void RotateAxisControlToActiveCoord()
+        {
+            try
+            {
+                CoordinateFrame frame = TreeModel.ActiveCoordinateFrame;
+                if (frame == null)
+                    return;
+                double[] m = frame.GetTransformationMatrix();
+                float[] rotation = new float[16];
+                for (int row = 0; row < 3; row++)
+                    for (int col = 0; col < 3; col++)
+                        rotation[row * 4 + col] = (float)m[row * 4 + col];
+                rotation[15] = 1;
+                RootSegmentKey.Subsegment(AxisSegmentName).SetModellingMatrix(new HPS.MatrixKit(rotation));
+                HoopsSprocketControl.Canvas.Update();
+            }
+            catch (Exception ex)
+            {
+                LogError.MeasureProErrorHandler(ex);
+            }
+        }
+
+        public static void Unhighlight()
+        {
+            HoopsSprocketControl.Canvas.GetWindowKey().GetHighlightControl().UnhighlightEverything();
+        }
+
+        /// <summary>
+        /// Releases the scene when the program closes.
+        /// </summary>
+        public void Destroy()
+        {
+            HoopsSprocketControl?.Canvas.GetFrontView()?.Delete();
+            HoopsSprocketControl?.Canvas.Delete();
+            HoopsSprocketControl = null;
+        }
+
+        #region Best-fit picking views
+
+        /// <summary>
+        /// Puts two views in front of the main one for best-fit picking: layer 0 shows the point cloud
+        /// (left half), layer 1 the CAD (right half); the main view becomes layer 2.
+        /// </summary>
+        public static void CreateViews(MainWindowM mainWindowM, string pointCloudName, string cadName)
+        {
+            HPS.Layout layout = HoopsSprocketControl.Canvas.GetAttachedLayout();
+            layout.AttachViewFront(PickingView("BestFitCAD", FindSegment(HoopsSegmentKeyIdentifier.CAD_MODEL, cadName)), new HPS.Rectangle(0, 1, -1, 1));
+            layout.AttachViewFront(PickingView("BestFitPointCloud", FindSegment(HoopsSegmentKeyIdentifier.POINT_CLOUD, pointCloudName)), new HPS.Rectangle(-1, 0, -1, 1));
+        }
+
+        private static HPS.View PickingView(string name, HPS.SegmentKey shown)
+        {
+            HPS.View view = HPS.Factory.CreateView(name);
+            HPS.Model model = HPS.Factory.CreateModel(name + "Model");
+            view.AttachModel(model);
+            if (shown != null)
+                model.GetSegmentKey().IncludeSegment(shown);
+            view.FitWorld();
+            return view;
+        }
+
+        /// <summary>
+        /// The segment of the named item under a root group (CAD_MODEL, POINT_CLOUD ...), searched
+        /// through the group's subsegments; the whole group when no segment has that name.
+        /// </summary>
+        private static HPS.SegmentKey FindSegment(HoopsSegmentKeyIdentifier group, string name)
+        {
+            HPS.SegmentKey groupKey = RootSegmentKey.Subsegment(group.ToString());
+            HPS.SegmentKey found = FindByName(groupKey, name);
+            return found ?? groupKey;
+        }
+
+        private static HPS.SegmentKey FindByName(HPS.SegmentKey parent, string name)
+        {
+            parent.ShowSubsegments(out HPS.SegmentKey[] children);
+            foreach (HPS.SegmentKey child in children ?? new HPS.SegmentKey[0])
+            {
+                if (child.Name() == name)
+                    return child;
+                HPS.SegmentKey deeper = FindByName(child, name);
+                if (deeper != null)
+                    return deeper;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Removes the picking views again, leaving the main view alone in the layout.
+        /// </summary>
+        public static void DistroyViews(MainWindowM mainWindowM)
+        {
+            HPS.Layout layout = HoopsSprocketControl.Canvas.GetAttachedLayout();
+            while (layout.GetLayerCount() > 1)
+            {
+                HPS.View view = layout.GetAttachedView(0);
+                layout.DetachLayer(0);
+                view.Delete();
+            }
+            HoopsSprocketControl.Canvas.Update();
+        }
+
+        /// <summary>
+        /// Deletes the points inserted while picking (those at the collected point cloud and CAD picks).
+        /// </summary>
+        public static void DistroyInsertPoints(MainWindowM mainWindowM)
+        {
+            var picks = BestFitAlignmentViewModel.pcPointsCollected.Concat(BestFitAlignmentViewModel.cadPointsCollected).ToList();
+            foreach (string name in mainWindowM.TreeModel.GetAllPointName())
+            {
+                PointFeature point = mainWindowM.TreeModel.GetPointFeature(name);
+                if (point != null && picks.Any(p => p.DistanceTo(point.Center) < 1e-6))
+                    mainWindowM.TreeModel.DeletePoints(name);
+            }
+        }
+
+        #endregion
+    }
+}
