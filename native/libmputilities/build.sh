@@ -3,6 +3,7 @@
 # the Poisson meshing stand-in from stubs/PoissonReconstruction goes into the same library.
 set -e
 cd "$(dirname "$0")"
-gcc -c -fPIC -O2 -Wall -o poisson.o ../../stubs/PoissonReconstruction/poisson.c
-g++ -std=c++17 -shared -fPIC -O2 -Wall -isystem /usr/include/eigen3 -o libmputilities.so mputilities.cpp poisson.o
-rm -f poisson.o
+tmp=$(mktemp -d)
+gcc -c -fPIC -O2 -Wall -o "$tmp/poisson.o" ../../stubs/PoissonReconstruction/poisson.c
+g++ -std=c++17 -shared -fPIC -O2 -Wall -isystem /usr/include/eigen3 -o libmputilities.so mputilities.cpp "$tmp/poisson.o"
+rm -rf "$tmp"

@@ -1,5 +1,7 @@
 // Stand-in for AvalonDock.DockingManager (AvalonDock docking library): shows a LayoutRoot as split panels of tabbed panes.
 using System;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -34,22 +36,43 @@ namespace AvalonDock
                     }
                     return grid;
                 case LayoutAnchorablePane anchorables:
-                    var anchorTabs = new TabControl();
-                    foreach (LayoutAnchorable item in anchorables.Children)
-                    {
-                        TabItem tab = Tab(item);
-                        tab.SetBinding(UIElement.VisibilityProperty, new Binding(nameof(LayoutAnchorable.IsVisible)) { Source = item, Converter = new BooleanToVisibilityConverter() });
-                        anchorTabs.Items.Add(tab);
-                    }
-                    return anchorTabs;
+                    return Pane(anchorables.Children);
                 case LayoutDocumentPane documents:
-                    var documentTabs = new TabControl();
-                    foreach (LayoutDocument item in documents.Children)
-                        documentTabs.Items.Add(Tab(item));
-                    return documentTabs;
+                    return Pane(documents.Children);
                 default:
                     throw new ArgumentException("Unknown layout element " + element?.GetType().Name);
             }
+        }
+
+        /// <summary>A tab per content; contents added to or removed from the pane later add or remove their tabs.</summary>
+        private static TabControl Pane<T>(ObservableCollection<T> children) where T : LayoutContent
+        {
+            var tabs = new TabControl();
+            foreach (T item in children)
+                tabs.Items.Add(Tab(item));
+            children.CollectionChanged += (sender, e) =>
+            {
+                if (e.Action == NotifyCollectionChangedAction.Reset)
+                {
+                    while (tabs.Items.Count > 0) Release(tabs, 0);
+                    foreach (T item in children) tabs.Items.Add(Tab(item));
+                    return;
+                }
+                if (e.OldItems != null)
+                    for (int i = 0; i < e.OldItems.Count; i++) Release(tabs, e.OldStartingIndex);
+                if (e.NewItems != null)
+                    for (int i = 0; i < e.NewItems.Count; i++) tabs.Items.Insert(e.NewStartingIndex + i, Tab((T)e.NewItems[i]));
+            };
+            return tabs;
+        }
+
+        /// <summary>Removes a tab and lets go of its content, so the content can be shown elsewhere.</summary>
+        private static void Release(TabControl tabs, int index)
+        {
+            var tab = (TabItem)tabs.Items[index];
+            tabs.Items.RemoveAt(index);
+            BindingOperations.ClearAllBindings(tab);
+            tab.Content = null;
         }
 
         private static TabItem Tab(LayoutContent content)
@@ -57,6 +80,9 @@ namespace AvalonDock
             var tab = new TabItem();
             tab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding(nameof(LayoutContent.Title)) { Source = content });
             tab.SetBinding(ContentControl.ContentProperty, new Binding(nameof(LayoutContent.Content)) { Source = content });
+            tab.SetBinding(TabItem.IsSelectedProperty, new Binding(nameof(LayoutContent.IsActive)) { Source = content, Mode = BindingMode.TwoWay });
+            if (content is LayoutAnchorable)
+                tab.SetBinding(UIElement.VisibilityProperty, new Binding(nameof(LayoutAnchorable.IsVisible)) { Source = content, Converter = new BooleanToVisibilityConverter() });
             return tab;
         }
     }

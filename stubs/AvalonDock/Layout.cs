@@ -27,6 +27,20 @@ namespace AvalonDock.Layout
     public class LayoutAnchorablePane : ILayoutPanelElement
     {
         public ObservableCollection<LayoutAnchorable> Children { get; } = new ObservableCollection<LayoutAnchorable>();
+
+        public LayoutAnchorablePane()
+        {
+            // Each anchorable knows the pane that holds it, so that Close can take it out.
+            Children.CollectionChanged += (sender, e) =>
+            {
+                if (e.OldItems != null)
+                    foreach (LayoutAnchorable item in e.OldItems)
+                        if (item.Pane == this) item.Pane = null;
+                if (e.NewItems != null)
+                    foreach (LayoutAnchorable item in e.NewItems)
+                        item.Pane = this;
+            };
+        }
     }
 
     /// <summary>A tabbed pane of documents.</summary>
@@ -40,10 +54,18 @@ namespace AvalonDock.Layout
     {
         private string title;
         private object content;
+        private bool isActive;
         public event PropertyChangedEventHandler PropertyChanged;
 
         public string Title { get => title; set { title = value; OnPropertyChanged(); } }
         public object Content { get => content; set { content = value; OnPropertyChanged(); } }
+
+        /// <summary>The content whose tab is in front of its pane; setting it true brings the tab to the front.</summary>
+        public bool IsActive { get => isActive; set { if (isActive == value) return; isActive = value; OnPropertyChanged(); } }
+
+        /// <summary>The size the content takes when it floats in a window of its own.</summary>
+        public double FloatingWidth { get; set; }
+        public double FloatingHeight { get; set; }
 
         protected void OnPropertyChanged([CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
     }
@@ -55,6 +77,12 @@ namespace AvalonDock.Layout
     {
         private bool isVisible = true;
         public event EventHandler<CancelEventArgs> Hiding;
+
+        /// <summary>The pane that holds this anchorable (null once it is closed).</summary>
+        internal LayoutAnchorablePane Pane { get; set; }
+
+        /// <summary>Takes the anchorable out of the layout; unlike Hide it cannot be shown again.</summary>
+        public void Close() => Pane?.Children.Remove(this);
 
         public bool IsVisible
         {

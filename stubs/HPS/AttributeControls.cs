@@ -1,4 +1,4 @@
-// Stand-in for HPS.DrawingAttributeControl, TextAttributeControl, LineAttributeControl, EdgeAttributeControl, MarkerAttributeControl, SphereAttributeControl, CurveAttributeControl, CullingControl, BoundingControl, TransformMaskControl, VisualEffectsControl, PerformanceControl, SelectabilityControl and SubwindowControl: settings kept on a segment.
+// Stand-in for HPS.DrawingAttributeControl, DebuggingControl, TextAttributeControl, LineAttributeControl, EdgeAttributeControl, MarkerAttributeControl, SphereAttributeControl, CurveAttributeControl, CullingControl, BoundingControl, TransformMaskControl, VisualEffectsControl, PerformanceControl, SelectabilityControl and SubwindowControl: settings kept on a segment.
 namespace HPS
 {
 	public class DrawingAttributeControl : Control
@@ -18,7 +18,7 @@ namespace HPS
 	{
 		internal TextAttributeControl(Node segment) : base(segment) { }
 
-		public TextAttributeControl SetAlignment(Text.Alignment in_alignment, Text.ReferenceFrame in_reference_frame = Text.ReferenceFrame.WorldAligned, Text.Justification in_justification = Text.Justification.Left)
+		public TextAttributeControl SetAlignment(Text.Alignment in_alignment, Text.ReferenceFrame in_reference_frame = Text.ReferenceFrame.WorldAligned, Text.Justification in_justification = Text.Justification.Center)
 		{
 			Put("Alignment", in_alignment);
 			Put("ReferenceFrame", in_reference_frame);
@@ -189,6 +189,19 @@ namespace HPS
 			Kit.Values.Clear();
 			Kit.Values["Everything"] = in_value;
 			return this;
+		}
+	}
+
+	public class DebuggingControl : Control
+	{
+		internal DebuggingControl(Node window) : base(window) { }
+
+		public DebuggingControl SetResourceMonitor(bool in_display) { Put("ResourceMonitor", in_display); return this; }
+
+		public bool ShowResourceMonitor(out bool out_display)
+		{
+			bool set = Get("ResourceMonitor", out out_display);
+			return set;
 		}
 	}
 

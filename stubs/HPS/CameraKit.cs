@@ -36,7 +36,7 @@ namespace HPS
 
 		public CameraKit SetField(float in_width, float in_height) { FieldWidth = in_width; FieldHeight = in_height; return this; }
 
-		public CameraKit SetProjection(Camera.Projection in_projection) { Projection = in_projection; return this; }
+		internal CameraKit SetProjection(Camera.Projection in_projection) { Projection = in_projection; return this; }
 
 		public bool ShowPosition(out Point out_position) { out_position = Position ?? default(Point); return Position.HasValue; }
 
@@ -51,7 +51,7 @@ namespace HPS
 			return FieldWidth.HasValue;
 		}
 
-		public bool ShowProjection(out Camera.Projection out_projection)
+		internal bool ShowProjection(out Camera.Projection out_projection)
 		{
 			out_projection = Projection ?? Camera.Projection.Perspective;
 			return Projection.HasValue;

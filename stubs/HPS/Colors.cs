@@ -12,8 +12,6 @@ namespace HPS
 
 		/// <summary>A grey.</summary>
 		public RGBColor(float gray) : this(gray, gray, gray) { }
-
-		public override string ToString() { return red + " " + green + " " + blue; }
 	}
 
 	[Serializable]
@@ -22,7 +20,5 @@ namespace HPS
 		public float red, green, blue, alpha;
 
 		public RGBAColor(float r, float g, float b, float a = 1) { red = r; green = g; blue = b; alpha = a; }
-
-		public override string ToString() { return red + " " + green + " " + blue + " " + alpha; }
 	}
 }

@@ -55,13 +55,11 @@ namespace HPS
 		[Flags]
 		public enum ComponentType : uint
 		{
-			None = 0,
 			ExchangeModelFile = 1,
 			ExchangeProductOccurrence = 2,
-			ExchangeRepresentationItem = 4,
-			ExchangeRIBRepModel = 8,
 			ExchangeRIPolyBRepModel = 16,
-			ExchangeRepresentationItemMask = ExchangeRepresentationItem | ExchangeRIBRepModel | ExchangeRIPolyBRepModel
+			/// <summary>Every kind of representation item (values 4, 8 and 16).</summary>
+			ExchangeRepresentationItemMask = 4 | 8 | 16
 		}
 
 		internal Component(ComponentData data) : base(data) { }
@@ -104,7 +102,6 @@ namespace HPS
 
 		public CADModel() : this(new ComponentData { Model = new ModelData() }) { }
 
-		public CADModel(CADModel in_that) : base(in_that.Data) { }
 
 		public Model GetModel() { return new Model(Data.Model); }
 

@@ -1,27 +1,27 @@
 // Stand-in for the HPS classes that only hold enumerations: Cylinder, Shell, Edge, Window, Camera, Text, Marker, Line, Material, Glyph, LinePattern, Performance, Rendering, Drawing, Coordinate, Selectability, Grid, Subwindow, Selection.
 namespace HPS
 {
-	public class Cylinder { public enum Capping { None, First, Last, Both } }
+	public static class Cylinder { public enum Capping { Both } }
 
-	public class Shell { public enum Component { Faces, Edges, Vertices } }
+	public static class Shell { public enum Component { Vertices } }
 
-	public class Edge { public enum SizeUnits { ScaleFactor, Pixels, World } }
+	public static class Edge { public enum SizeUnits { ScaleFactor, Pixels, World } }
 
-	public class Line { public enum SizeUnits { ScaleFactor, Pixels, World } }
+	public static class Line { public enum SizeUnits { ScaleFactor, Pixels, World } }
 
-	public class Marker
+	public static class Marker
 	{
 		public enum SizeUnits { ScaleFactor, Pixels, WorldSpace }
 
-		public enum DrawingPreference { Fastest, Nicest }
+		public enum DrawingPreference { Nicest }
 	}
 
-	public class Window { public enum UpdateType { Default, Complete, Refresh, Manual } }
+	public static class Window { public enum UpdateType { Default, Complete, Refresh, Manual } }
 
 	/// <summary>Holds the projections; an instance is the camera of a view.</summary>
 	public class Camera
 	{
-		public enum Projection { Default, Perspective, Orthographic, Stretched }
+		public enum Projection { Perspective, Orthographic, Stretched }
 
 		internal readonly CameraKit Kit;
 
@@ -33,58 +33,58 @@ namespace HPS
 		}
 	}
 
-	public class Text
+	public static class Text
 	{
 		public enum SizeUnits { Object, ObjectSpace, SubscreenRelative, Points, Pixels }
 
-		public enum Alignment { TopLeft, TopCenter, TopRight, CenterLeft, Center, CenterCenter, CenterRight, BottomLeft, BottomCenter, BottomRight }
+		public enum Alignment { TopLeft, Center, CenterCenter, CenterRight, BottomLeft }
 
-		public enum ReferenceFrame { WorldAligned, PathAligned }
+		public enum ReferenceFrame { WorldAligned }
 
-		public enum Justification { Left, Right, Center }
+		public enum Justification { Center }
 
-		public enum LeaderLineSpace { Object, World }
+		public enum LeaderLineSpace { World }
 
-		public enum RegionAlignment { RegionTop, RegionCenter, RegionBottom, Left }
+		public enum RegionAlignment { RegionCenter, Left }
 
 		public enum RegionFitting { Left, Auto, FitAll }
 	}
 
-	public class Material { public enum Type { None, RGBColor, RGBAColor, MaterialIndex, TextureName } }
+	public static class Material { public enum Type { None, RGBColor, MaterialIndex } }
 
-	public class Glyph { public enum Default { Plus, BlackTriangle, SolidTriangleLeft, SolidTriangleRight } }
+	public static class Glyph { public enum Default { Plus, BlackTriangle, SolidTriangleLeft, SolidTriangleRight } }
 
-	public class LinePattern
+	public static class LinePattern
 	{
-		public enum Default { Solid, Dashed }
+		public enum Default { Dashed }
 
-		public enum Join { Mitre, Round, Bevel }
+		public enum Join { Bevel }
 
-		public enum InsetBehavior { Overlap, Trim, Inline }
+		public enum InsetBehavior { Trim }
 
-		public enum SizeUnits { ScaleFactor, Pixels, World }
+		public enum SizeUnits { Pixels }
 	}
 
-	public class Performance { public enum StaticModel { None, Attribute } }
+	public static class Performance { public enum StaticModel { None, Attribute } }
 
-	public class Rendering { public enum Mode { Phong, Wireframe } }
+	public static class Rendering { public enum Mode { Phong, Wireframe } }
 
-	public class Drawing
+	public static class Drawing
 	{
-		public enum Overlay { None, Default, InPlace }
+		public enum Overlay { Default, InPlace }
 
-		public enum Handedness { Left, Right }
+		public enum Handedness { Left }
 	}
 
-	public class Coordinate { public enum Space { Object, World, Window, Normalized } }
+	public static class Coordinate { public enum Space { Object, World, Window, Normalized } }
 
-	public class Selectability { public enum Value { Off, On } }
+	public static class Selectability { public enum Value { Off, On } }
 
-	public class Grid { public enum Type { Quadrilateral, Radial } }
+	public static class Grid { public enum Type { Quadrilateral } }
 
-	public class Subwindow { public enum Background { SolidColor, GradientRightToLeft } }
+	public static class Subwindow { public enum Background { GradientRightToLeft } }
 
-	public class Selection
+	public static class Selection
 	{
 		public enum Level { Segment, Entity, Subentity }
 

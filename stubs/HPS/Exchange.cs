@@ -5,19 +5,19 @@ using System.IO;
 
 namespace HPS
 {
-	public class Exchange
+	public static class Exchange
 	{
-		public enum BRepMode { Hidden, TessellationOnly, BRepAndTessellation }
+		public enum BRepMode { Hidden, BRepAndTessellation }
 
-		public enum AnnotationCaptureFitting { Fit, ModelAndPMI, Content }
+		public enum AnnotationCaptureFitting { Fit, ModelAndPMI }
 
-		public enum Units { Unknown, Millimeter, Centimeter, Meter, Inches, Feet }
+		public enum Units { Inches }
 
-		public class Tessellation
+		public static class Tessellation
 		{
-			public enum Level { ExtraLow, Low, Medium, High, ExtraHigh, Custom }
+			public enum Level { ExtraLow, ExtraHigh }
 
-			public enum Accuracy { Standard, Accurate, Fixed }
+			public enum Accuracy { Standard, Fixed }
 		}
 
 		public class ImportOptionsKit : Kit
@@ -86,7 +86,7 @@ namespace HPS
 		{
 			internal CADModel(ComponentData data) : base(data) { }
 
-			public CADModel(CADModel in_that) : base(in_that) { }
+			public CADModel(CADModel in_that) : base(in_that.Data) { }
 		}
 
 		public class Component : HPS.Component
@@ -120,15 +120,12 @@ namespace HPS
 
 		public static class File
 		{
-			public enum Format { Unsupported, ACIS, CATIAV4, CATIAV5, CreoProE, IGES, Inventor, JT, NX, Parasolid, SolidEdge, SolidWorks, STEP, StereoLithography, ThreeDXML, VDAFS, VRML, WavefrontObject }
+			/// <summary>The formats the stand-in tells apart: STL, which it reads, and CATIA V4, which has configurations; the rest need the CAD reader.</summary>
+			public enum Format { Unsupported, CATIAV4, StereoLithography }
 
 			private static readonly Dictionary<string, Format> byExtension = new Dictionary<string, Format>(StringComparer.OrdinalIgnoreCase)
 			{
-				[".sat"] = Format.ACIS, [".sab"] = Format.ACIS, [".model"] = Format.CATIAV4, [".catpart"] = Format.CATIAV5, [".catproduct"] = Format.CATIAV5,
-				[".prt"] = Format.CreoProE, [".asm"] = Format.CreoProE, [".igs"] = Format.IGES, [".iges"] = Format.IGES, [".ipt"] = Format.Inventor, [".iam"] = Format.Inventor,
-				[".jt"] = Format.JT, [".x_t"] = Format.Parasolid, [".x_b"] = Format.Parasolid, [".par"] = Format.SolidEdge, [".psm"] = Format.SolidEdge,
-				[".sldprt"] = Format.SolidWorks, [".sldasm"] = Format.SolidWorks, [".stp"] = Format.STEP, [".step"] = Format.STEP, [".stl"] = Format.StereoLithography,
-				[".3dxml"] = Format.ThreeDXML, [".vda"] = Format.VDAFS, [".wrl"] = Format.VRML, [".obj"] = Format.WavefrontObject
+				[".model"] = Format.CATIAV4, [".exp"] = Format.CATIAV4, [".stl"] = Format.StereoLithography
 			};
 
 			/// <summary>The format named by the file's extension.</summary>

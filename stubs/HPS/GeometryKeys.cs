@@ -105,7 +105,7 @@ namespace HPS
 
 		public TextKey SetSize(float in_size, Text.SizeUnits in_units) { Kit.SetSize(in_size, in_units); return this; }
 
-		public TextKey SetLeaderLine(Point in_position, Text.LeaderLineSpace in_space = Text.LeaderLineSpace.Object)
+		public TextKey SetLeaderLine(Point in_position, Text.LeaderLineSpace in_space = Text.LeaderLineSpace.World)
 		{
 			Kit.LeaderLine = in_position;
 			Kit.LeaderLineSpace = in_space;
@@ -159,8 +159,6 @@ namespace HPS
 	public class CircleKey : GeometryKey
 	{
 		internal CircleKey(Node node) : base(node) { }
-
-		public CircleKey() { }
 	}
 
 	public class CircularArcKey : GeometryKey

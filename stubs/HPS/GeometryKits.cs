@@ -100,15 +100,15 @@ namespace HPS
 	}
 
 	[Serializable]
-	public class LineKit : Kit
+	internal class LineKit : Kit
 	{
 		internal Point[] Points = new Point[0];
 
-		public LineKit() { }
+		internal LineKit() { }
 
 		protected override void DeepenCopy() { Points = Kits.Copy(Points); }
 
-		public LineKit SetPoints(Point[] in_points) { Points = Kits.Copy(in_points); return this; }
+		internal LineKit SetPoints(Point[] in_points) { Points = Kits.Copy(in_points); return this; }
 	}
 
 	[Serializable]

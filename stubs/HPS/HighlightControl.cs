@@ -67,8 +67,6 @@ namespace HPS
 			return Remove(new[] { in_key.Node }, in_options);
 		}
 
-		public HighlightControl Unhighlight(KeyPath in_path, HighlightOptionsKit in_options) { return Remove(in_path.Nodes.Take(1), in_options); }
-
 		public HighlightControl Unhighlight(SelectionResults in_items, HighlightOptionsKit in_options) { return Remove(in_items.Items.Select(i => i.Item), in_options); }
 
 		public HighlightControl UnhighlightEverything() { Highlights.Clear(); return this; }

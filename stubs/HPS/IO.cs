@@ -24,7 +24,7 @@ namespace HPS
 	{
 		public IOResult result;
 
-		public IOException(string message, IOResult in_result) : base(message) { result = in_result; }
+		internal IOException(string message, IOResult in_result) : base(message) { result = in_result; }
 	}
 
 	/// <summary>An import or export that has already run; Wait returns at once.</summary>
@@ -49,7 +49,7 @@ namespace HPS
 	/// <summary>A status as the code keeps it.</summary>
 	public struct ReturnValue
 	{
-		public IOResult Result;
+		internal IOResult Result;
 
 		public static implicit operator ReturnValue(IOResult in_result) { return new ReturnValue { Result = in_result }; }
 	}

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace HPS
 {
-	public class Image
+	public static class Image
 	{
 		public enum Format { RGB, RGBA, Png }
 

@@ -11,7 +11,7 @@ namespace HPS
 
 		public Key() : this((Node)null) { }
 
-		public Key(Key in_that) : this(in_that?.Node) { }
+		internal Key(Key in_that) : this(in_that?.Node) { }
 
 		/// <summary>The database object, or null once deleted.</summary>
 		internal Node Node
@@ -75,9 +75,9 @@ namespace HPS
 	{
 		internal GeometryKey(Node node) : base(node) { }
 
-		public GeometryKey() { }
+		internal GeometryKey() { }
 
-		public GeometryKey(Key in_that) : base(in_that) { }
+		internal GeometryKey(Key in_that) : base(in_that) { }
 
 		public GeometryKey UnsetAllUserData()
 		{

@@ -13,11 +13,7 @@ namespace HPS
 
 		internal KeyPath(IEnumerable<Node> nodes) : this() { Nodes.AddRange(nodes); }
 
-		public KeyPath(KeyPath in_that) : this(in_that.Nodes) { }
-
 		public KeyPath(Key[] in_keys) : this(in_keys.Select(k => k.Node)) { }
-
-		public override bool Empty() { return Nodes.Count == 0; }
 
 		public KeyPath SetKeys(Key[] in_keys)
 		{
@@ -40,12 +36,6 @@ namespace HPS
 		public KeyPath PushBack(Key[] in_keys)
 		{
 			Nodes.AddRange(in_keys.Select(k => k.Node));
-			return this;
-		}
-
-		public KeyPath PushBack(KeyPath in_path)
-		{
-			Nodes.AddRange(in_path.Nodes);
 			return this;
 		}
 

@@ -19,8 +19,6 @@ namespace HPS
 
 		/// <summary>Replaces the copied references to arrays and lists with copies.</summary>
 		protected virtual void DeepenCopy() { }
-
-		public override bool Empty() { return false; }
 	}
 
 	internal static class Kits

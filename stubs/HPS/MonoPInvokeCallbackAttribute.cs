@@ -6,8 +6,7 @@ namespace HPS
 	[AttributeUsage(AttributeTargets.Method)]
 	public sealed class MonoPInvokeCallbackAttribute : Attribute
 	{
-		public MonoPInvokeCallbackAttribute(System.Type type) { DelegateType = type; }
-
-		public System.Type DelegateType { get; }
+		/// <summary>The delegate type the method is handed to the renderer as.</summary>
+		public MonoPInvokeCallbackAttribute(System.Type type) { }
 	}
 }

@@ -11,7 +11,7 @@ namespace HPS
 
 		public WindowPoint GetLocation() { return Data.Location; }
 
-		public MouseButtons GetButtons() { return Data.Buttons; }
+		internal MouseButtons GetButtons() { return Data.Buttons; }
 
 		public ModifierKeys GetModifierKeys() { return Data.Modifiers; }
 

@@ -74,7 +74,7 @@ namespace HPS
 
 	public class MouseWheelOperator : Operator
 	{
-		public enum ZoomType { Fast, Accurate }
+		public enum ZoomType { Accurate }
 
 		private readonly ZoomType zoom;
 
@@ -113,7 +113,6 @@ namespace HPS
 			public SegmentKey segment_key
 			{
 				get { return new SegmentKey(((GeometryTransformedData)Impl).Segment); }
-				set { ((GeometryTransformedData)Impl).Segment = value.Node; }
 			}
 		}
 	}
@@ -126,9 +125,7 @@ namespace HPS
 	/// <summary>Stand-in for HPS.HighlightEvent: a highlight or unhighlight announced to event handlers.</summary>
 	public class HighlightEvent : Event
 	{
-		public enum Action { None, Highlight, Unhighlight }
-
-		public HighlightEvent() : this(Action.None, new SelectionResults(), new HighlightOptionsKit()) { }
+		public enum Action { Highlight }
 
 		public HighlightEvent(Action in_action, SelectionResults in_items, HighlightOptionsKit in_options)
 			: base(new HighlightData { Action = in_action, Items = new SelectionResults(in_items.Items), Options = in_options.Copy() }) { }

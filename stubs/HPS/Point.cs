@@ -16,8 +16,6 @@ namespace HPS
 
 		public static Vector operator -(Point a, Point b) { return new Vector(a.x - b.x, a.y - b.y, a.z - b.z); }
 
-		public static Point operator +(Point a, Point b) { return new Point(a.x + b.x, a.y + b.y, a.z + b.z); }
-
 		public static Point operator +(Point a, Vector b) { return new Point(a.x + b.x, a.y + b.y, a.z + b.z); }
 
 		public static Point operator -(Point a, Vector b) { return new Point(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -26,12 +24,8 @@ namespace HPS
 
 		public static Point operator /(Point a, float s) { return new Point(a.x / s, a.y / s, a.z / s); }
 
-		public static explicit operator Point(Vector v) { return new Point(v.x, v.y, v.z); }
-
 		public static explicit operator Point(WorldPoint p) { return new Point(p.x, p.y, p.z); }
 
 		public static explicit operator Point(WindowPoint p) { return new Point(p.x, p.y, p.z); }
-
-		public override string ToString() { return x + " " + y + " " + z; }
 	}
 }

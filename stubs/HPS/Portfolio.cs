@@ -8,8 +8,6 @@ namespace HPS
 	{
 		internal PortfolioKey(Node node) : base(node) { }
 
-		public PortfolioKey() { }
-
 		private PortfolioKey Define(string kind, string name, object definition)
 		{
 			Must.UserData[kind + ":" + name] = definition;

@@ -8,6 +8,6 @@ namespace HPS
 	{
 		public float w, x, y, z;
 
-		public Quaternion(float in_w, float in_x, float in_y, float in_z) { w = in_w; x = in_x; y = in_y; z = in_z; }
+		internal Quaternion(float in_w, float in_x, float in_y, float in_z) { w = in_w; x = in_x; y = in_y; z = in_z; }
 	}
 }

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace HPS
 {
-	public class STL
+	public static class STL
 	{
 		public class ImportOptionsKit : Kit
 		{

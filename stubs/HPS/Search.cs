@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace HPS
 {
-	public class Search
+	public static class Search
 	{
 		[Flags]
 		public enum Type : long
@@ -87,7 +87,7 @@ namespace HPS
 
 		internal SearchResults(List<Node> nodes) : base(nodes) { found = nodes; }
 
-		public ulong GetCount() { return (ulong)found.Count; }
+		internal ulong GetCount() { return (ulong)found.Count; }
 
 		public SearchResultsIterator GetIterator() { return new SearchResultsIterator(found); }
 	}

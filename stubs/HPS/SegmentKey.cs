@@ -59,7 +59,7 @@ namespace HPS
 		public IncludeKey IncludeSegment(SegmentKey in_segment)
 		{
 			Must.Includes.Add(in_segment.Must);
-			return new IncludeKey(Must, in_segment.Must);
+			return new IncludeKey(Must);
 		}
 
 		// geometry
@@ -232,13 +232,9 @@ namespace HPS
 		public PortfolioControl GetPortfolioControl() { return new PortfolioControl(Must); }
 	}
 
-	/// <summary>Stand-in for HPS.IncludeKey: the link that includes one segment in another.</summary>
+	/// <summary>Stand-in for HPS.IncludeKey: the link that includes one segment in another (owned by the including segment).</summary>
 	public class IncludeKey : Key
 	{
-		private readonly Node target;
-
-		internal IncludeKey(Node includer, Node included) : base(includer) { target = included; }
-
-		public override void Delete() { Node?.Includes.Remove(target); Reset(); }
+		internal IncludeKey(Node includer) : base(new Node(HPS.Type.IncludeKey, null) { Owner = includer }) { }
 	}
 }

@@ -44,7 +44,7 @@ namespace HPS
 
 		public Layout GetAttachedLayout() { return new Layout(Data.Layout); }
 
-		public IncludeKey GetAttachedLayoutIncludeLink() { return new IncludeKey(Data.Window, Data.Layout?.Segment); }
+		public IncludeKey GetAttachedLayoutIncludeLink() { return new IncludeKey(Data.Window); }
 
 		/// <summary>Makes a one-layer layout holding the view and attaches it to the window.</summary>
 		public Canvas AttachViewAsLayout(View in_view)
@@ -101,7 +101,7 @@ namespace HPS
 
 		public View GetAttachedView(ulong in_layer = 0) { return Data != null && in_layer < (ulong)Data.Views.Count ? new View(Data.Views[(int)in_layer]) : null; }
 
-		public IncludeKey GetAttachedViewIncludeLink(ulong in_layer = 0) { return new IncludeKey(Data?.Segment, GetAttachedView(in_layer)?.Data.Segment); }
+		public IncludeKey GetAttachedViewIncludeLink(ulong in_layer = 0) { return new IncludeKey(Data.Segment); }
 
 		/// <summary>Puts the view in a new front layer (layer 0) shown in the given window area.</summary>
 		public Layout AttachViewFront(View in_view, Rectangle in_position)
@@ -137,15 +137,13 @@ namespace HPS
 
 		internal ViewData Data { get { return (Impl as Ref)?.Target as ViewData; } }
 
-		public override bool Empty() { return Data == null || Data.Deleted; }
-
 		public SegmentKey GetSegmentKey() { return new SegmentKey(Data?.Segment); }
 
 		public PortfolioKey GetPortfolioKey() { return new PortfolioKey(Data?.Portfolio); }
 
 		public Model GetAttachedModel() { return Data?.Model == null ? null : new Model(Data.Model); }
 
-		public IncludeKey GetAttachedModelIncludeLink() { return new IncludeKey(Data?.Segment, Data?.Model?.Segment); }
+		public IncludeKey GetAttachedModelIncludeLink() { return new IncludeKey(Data.Segment); }
 
 		public Layout[] GetOwningLayouts() { return Data.Layouts.Select(l => new Layout(l)).ToArray(); }
 
@@ -232,23 +230,8 @@ namespace HPS
 
 	public class SprocketPath : Object
 	{
-		internal readonly List<Node> Nodes = new List<Node>();
-
-		/// <summary>The path from the canvas's front view's model up through the view and layout to the window.</summary>
-		public SprocketPath(Canvas in_canvas) : base(in_canvas.Data)
-		{
-			CanvasData c = in_canvas.Data;
-			ViewData v = c.Layout?.Views.FirstOrDefault();
-			if (v?.Model != null)
-				Nodes.Add(v.Model.Segment);
-			if (v != null)
-				Nodes.Add(v.Segment);
-			if (c.Layout != null)
-				Nodes.Add(c.Layout.Segment);
-			Nodes.Add(c.Window);
-		}
-
-		public KeyPath GetKeyPath() { return new KeyPath(Nodes); }
+		/// <summary>The path of the canvas's front view (window, layout, view, model).</summary>
+		public SprocketPath(Canvas in_canvas) : base(in_canvas.Data) { }
 	}
 
 	/// <summary>Stand-in for HPS.Factory: creates canvases, views and models.</summary>

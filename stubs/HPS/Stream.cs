@@ -6,7 +6,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 namespace HPS
 {
-	public class Stream
+	public static class Stream
 	{
 		[Serializable]
 		public class ImportOptionsKit : Kit

@@ -6,7 +6,7 @@ namespace HPS
 	[Serializable]
 	public struct GlyphPoint
 	{
-		public sbyte x, y;
+		internal sbyte x, y;
 
 		public GlyphPoint(sbyte in_x, sbyte in_y) { x = in_x; y = in_y; }
 	}
@@ -32,14 +32,10 @@ namespace HPS
 	public class SolidLinePatternElement
 	{
 		internal RGBAColor Color;
-		internal float Weight;
-		internal LinePattern.SizeUnits Units;
 
 		public SolidLinePatternElement() { }
 
 		public SolidLinePatternElement SetColor(RGBAColor in_color) { Color = in_color; return this; }
-
-		public SolidLinePatternElement SetWeight(float in_weight, LinePattern.SizeUnits in_units) { Weight = in_weight; Units = in_units; return this; }
 	}
 
 	[Serializable]

@@ -102,10 +102,11 @@ namespace HPS
 					for (int i = 0; i + 1 < c.Points.Length; i++)
 						for (int j = 0; j < Facets; j++)
 							faces.AddRange(new[] { 4, i * Facets + j, i * Facets + (j + 1) % Facets, (i + 1) * Facets + (j + 1) % Facets, (i + 1) * Facets + j });
-					if (c.Points.Length > 1 && (c.Caps == Cylinder.Capping.First || c.Caps == Cylinder.Capping.Both))
+					if (c.Points.Length > 1 && c.Caps == Cylinder.Capping.Both)
+					{
 						faces.AddRange(new[] { Facets }.Concat(Enumerable.Range(0, Facets).Reverse()));
-					if (c.Points.Length > 1 && (c.Caps == Cylinder.Capping.Last || c.Caps == Cylinder.Capping.Both))
 						faces.AddRange(new[] { Facets }.Concat(Enumerable.Range((c.Points.Length - 1) * Facets, Facets)));
+					}
 					break;
 				case CircleKit ci:
 					points.AddRange(Ring(ci.Center, ci.Normal, ci.Radius, Facets * 2));

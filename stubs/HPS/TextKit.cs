@@ -41,7 +41,7 @@ namespace HPS
 
 		public TextKit SetSize(float in_size, HPS.Text.SizeUnits in_units) { Size = in_size; SizeUnits = in_units; return this; }
 
-		public TextKit SetAlignment(HPS.Text.Alignment in_alignment, HPS.Text.ReferenceFrame in_reference_frame = HPS.Text.ReferenceFrame.WorldAligned, HPS.Text.Justification in_justification = HPS.Text.Justification.Left)
+		public TextKit SetAlignment(HPS.Text.Alignment in_alignment, HPS.Text.ReferenceFrame in_reference_frame = HPS.Text.ReferenceFrame.WorldAligned, HPS.Text.Justification in_justification = HPS.Text.Justification.Center)
 		{
 			Alignment = in_alignment;
 			ReferenceFrame = in_reference_frame;

@@ -21,6 +21,7 @@ namespace HPS
 		NURBSCurveKey,
 		GridKey,
 		DistantLightKey,
+		IncludeKey,
 		DrawingAttributeControl,
 		Metadata_String
 	}

@@ -61,16 +61,10 @@ namespace HPS
 
 		public static Vector operator -(Vector a, Vector b) { return new Vector(a.x - b.x, a.y - b.y, a.z - b.z); }
 
-		public static Vector operator -(Vector a) { return new Vector(-a.x, -a.y, -a.z); }
-
 		public static Vector operator *(Vector a, float s) { return new Vector(a.x * s, a.y * s, a.z * s); }
 
 		public static Vector operator *(float s, Vector a) { return a * s; }
 
 		public static Vector operator /(Vector a, float s) { return new Vector(a.x / s, a.y / s, a.z / s); }
-
-		public static explicit operator Vector(Point p) { return new Vector(p.x, p.y, p.z); }
-
-		public override string ToString() { return x + " " + y + " " + z; }
 	}
 }

@@ -6,7 +6,7 @@ namespace HPS
 	[Serializable]
 	public struct Rectangle
 	{
-		public float left, right, bottom, top;
+		internal float left, right, bottom, top;
 
 		public Rectangle(float in_left, float in_right, float in_bottom, float in_top) { left = in_left; right = in_right; bottom = in_bottom; top = in_top; }
 
@@ -19,8 +19,8 @@ namespace HPS
 	[Serializable]
 	public struct SimpleSphere
 	{
-		public Point center;
-		public float radius;
+		internal Point center;
+		internal float radius;
 
 		public SimpleSphere(Point in_center, float in_radius) { center = in_center; radius = in_radius; }
 	}
@@ -28,7 +28,7 @@ namespace HPS
 	[Serializable]
 	public struct SimpleCuboid
 	{
-		public Point min, max;
+		internal Point min, max;
 
 		public SimpleCuboid(Point in_min, Point in_max) { min = in_min; max = in_max; }
 

@@ -7,11 +7,11 @@ namespace HPS
 	{
 		internal WindowKey(Node node) : base(node) { }
 
-		public WindowKey() { }
-
 		public SelectionControl GetSelectionControl() { return new SelectionControl(Must); }
 
 		public HighlightControl GetHighlightControl() { return new HighlightControl(Must); }
+
+		public DebuggingControl GetDebuggingControl() { return new DebuggingControl(Must); }
 
 		/// <summary>What the window shows; the stand-in draws nothing, so this is the window's colour (white unless set).</summary>
 		public bool ShowSnapshot(ref ImageKit out_kit)

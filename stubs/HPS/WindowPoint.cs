@@ -9,7 +9,5 @@ namespace HPS
 		public float x, y, z;
 
 		public WindowPoint(float in_x, float in_y, float in_z = 0) { x = in_x; y = in_y; z = in_z; }
-
-		public static explicit operator WindowPoint(Point p) { return new WindowPoint(p.x, p.y, p.z); }
 	}
 }

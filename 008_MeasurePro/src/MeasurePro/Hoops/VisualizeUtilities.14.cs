@@ -773,5 +773,54 @@ namespace MeasurePro.Hoops
             }
             return false;
         }
+
+        /// <summary>
+        /// Shows or hides the annotations of every feature under the given segment groups (feature
+        /// points directly under the root, the other kinds under FEATURES).
+        /// </summary>
+        public static bool ShowAllAnnotations(List<HoopsSegmentKeyIdentifier> iTypes, bool ShowOrHide)
+        {
+            try
+            {
+                foreach (HoopsSegmentKeyIdentifier iType in iTypes.Distinct())
+                {
+                    SegmentKey group = ToolGrid.RootSegmentKey;
+                    if (iType != HoopsSegmentKeyIdentifier.FEATURE_POINT)
+                        group = group.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString(), false);
+                    group = group.Subsegment(iType.ToString(), false);
+                    if (group == null || group.Type() == Type.None)
+                        continue;
+                    group.ShowSubsegments(out SegmentKey[] features);
+                    List<string> names = (features ?? new SegmentKey[0]).Select(feature => feature.Name()).ToList();
+                    ShowOrHideFeatureAnnotations(Enumerable.Repeat(iType, names.Count).ToList(), names, ShowOrHide);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Shows or hides the annotations of all feature points and all features.
+        /// </summary>
+        public static bool ShowAllAnnotations(bool ShowOrHide)
+        {
+            List<HoopsSegmentKeyIdentifier> iTypes = new List<HoopsSegmentKeyIdentifier> { HoopsSegmentKeyIdentifier.FEATURE_POINT };
+            SegmentKey features = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString(), false);
+            if (features != null && features.Type() != Type.None)
+            {
+                features.ShowSubsegments(out SegmentKey[] groups);
+                foreach (SegmentKey group in groups ?? new SegmentKey[0])
+                {
+                    if (Enum.TryParse(group.Name(), out HoopsSegmentKeyIdentifier iType))
+                        iTypes.Add(iType);
+                }
+            }
+            return ShowAllAnnotations(iTypes, ShowOrHide);
+        }
     }
 }

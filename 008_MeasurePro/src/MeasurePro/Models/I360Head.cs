@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using MeasurePro.Communication;
+using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System.Text.RegularExpressions;
 

@@ -470,6 +470,25 @@ namespace MeasurePro.Models
             }
         }
 
+        /// <summary>
+        /// Shows (or hides) the laser radar menus once a LADAR instrument is added (removed).
+        /// </summary>
+        public void UpdateLADARInstrumentGUI(bool visible = true)
+        {
+            try
+            {
+                MeasureProUtilities.InvokeUIAction(() =>
+                {
+                    LaserRadarMenuVisibility = visible ? Visibility.Visible : Visibility.Collapsed;
+                });
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+        }
+
         public void UpdateRotaryTableInstrumentGUI(bool visible = true)
         {
             try

@@ -61,7 +61,7 @@ namespace MeasurePro.Models
                 if (_RapidScanEnable != value)
                 {
                     _RapidScanEnable = value;
-                    NotifyPropertyChanged();
+                    RaisedPropertyChanged();
                 }
             }
         }
@@ -78,7 +78,7 @@ namespace MeasurePro.Models
                 if (_RSConnectionImage != value)
                 {
                     _RSConnectionImage = value;
-                    NotifyPropertyChanged();
+                    RaisedPropertyChanged();
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace MeasurePro.Models
                 if (_RSConnectionLabel != value)
                 {
                     _RSConnectionLabel = value;
-                    NotifyPropertyChanged();
+                    RaisedPropertyChanged();
                 }
             }
         }
@@ -114,7 +114,7 @@ namespace MeasurePro.Models
                 if (_RSColor != value)
                 {
                     _RSColor = value;
-                    NotifyPropertyChanged();
+                    RaisedPropertyChanged();
                 }
             }
         }

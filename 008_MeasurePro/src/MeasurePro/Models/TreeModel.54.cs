@@ -517,7 +517,7 @@ namespace MeasurePro.Models
                         return success;
                     }
 
-                    names_toReset = ColorMapContainer.ToListKeys();
+                    names_toReset = ColorMapContainer.Keys.ToList();
                 }
                 else
                 {

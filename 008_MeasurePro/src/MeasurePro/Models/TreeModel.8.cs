@@ -495,7 +495,7 @@ namespace MeasurePro.Models
                     // A supporting instrument with a concrete supporting type owns no device
                     // positions and is skipped. One whose supporting type is NONE is still
                     // handled.
-                    if (instr.InstrumentType == Instrument.e_InstrumentType.SUPPORTING && instr.SupportingInstrumentType != Instrument.e_SupportingInstrumentType.NONE)
+                    if (instr.InstrumentType == InstrumentType.SupportingInstrument && instr.SupportingInstrumentType != SupportingInstrumentType.None)
                     {
                         LogError.logger.Info("Skipping This Instrument. Name: " + instr.DisplayName + ", InstrumentType: " + instr.InstrumentType.ToString() + ", SupportingInstrumentType: " + instr.SupportingInstrumentType.ToString());
                         continue;

@@ -13,20 +13,12 @@ namespace MeasurePro.Models
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Pass the exact property name so bindings match; nothing is raised when there are no
-        /// subscribers.
+        /// Pass the exact property name so bindings match (called without one, the calling
+        /// property's name is used); nothing is raised when there are no subscribers.
         /// </summary>
-        protected void RaisedPropertyChanged(string propertyName)
+        protected void RaisedPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-
-        /// <summary>
-        /// RaisedPropertyChanged for the property whose setter calls it (the compiler fills in its name).
-        /// </summary>
-        protected void NotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            RaisedPropertyChanged(propertyName);
         }
     }
 }

@@ -174,19 +174,19 @@ namespace MeasurePro.ViewModels
             ContextMenu myMenu = new ContextMenu();
             try
             {
-                MenuItem show = new MenuItem() { Header = Resources.TreeShowSelected };
+                MenuItem show = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeShowSelected };
                 show.Click += new RoutedEventHandler(ShowSelected);
 
-                MenuItem hide = new MenuItem() { Header = Resources.TreeHideSelected };
+                MenuItem hide = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeHideSelected };
                 hide.Click += new RoutedEventHandler(HideSelected);
 
-                MenuItem delete = new MenuItem() { Header = Resources.TreeDeleteSelected };
+                MenuItem delete = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeDeleteSelected };
                 delete.Click += new RoutedEventHandler(DeleteSelected);
 
-                MenuItem group = new MenuItem() { Header = Resources.TreeGroupSelected };
+                MenuItem group = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeGroupSelected };
                 group.Click += new RoutedEventHandler(GroupSelected);
 
-                MenuItem exportSelectedData = new MenuItem() { Header = Resources.TreeExportSelected };
+                MenuItem exportSelectedData = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeExportSelected };
                 exportSelectedData.Click += new RoutedEventHandler(ExportAllSelectedNodeData);
 
                 myMenu.Items.Add(show);
@@ -199,10 +199,10 @@ namespace MeasurePro.ViewModels
                     myMenu.Items.Add(exportSelectedData);
                 }
                 // The report submenu is built here but not added to myMenu.
-                MenuItem report = new MenuItem() { Header = Resources.Report };
-                MenuItem addSelectedToActiveReport = new MenuItem() { Header = Resources.TreeAddSelectedToActiveReport };
+                MenuItem report = new MenuItem() { Header = MeasurePro.Properties.Resources.Report };
+                MenuItem addSelectedToActiveReport = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeAddSelectedToActiveReport };
                 addSelectedToActiveReport.Click += (object sender, RoutedEventArgs e) => { AddSelectedToReport(e); };
-                MenuItem addSelectedToNewReport = new MenuItem() { Header = Resources.TreeCreateNewAndAddSelectedToReport };
+                MenuItem addSelectedToNewReport = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddSelectedToReport };
                 addSelectedToNewReport.Click += (object sender, RoutedEventArgs e) => { AddSelectedToReport(e, false); };
                 report.Items.Add(addSelectedToActiveReport);
                 report.Items.Add(addSelectedToNewReport);
@@ -292,7 +292,7 @@ namespace MeasurePro.ViewModels
                     {
                         // Passing popup false skips the confirmation and goes straight to
                         // clearing.
-                        result = MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpAreYouSureYouWantToClearAllDataInThisGroupThisOperationCannotBeUndone, Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, false, "ClearAll");
+                        result = MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpAreYouSureYouWantToClearAllDataInThisGroupThisOperationCannotBeUndone, MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, false, "ClearAll");
                     }
                     if (result == MessageBoxResult.Yes)
                     {
@@ -954,7 +954,7 @@ namespace MeasurePro.ViewModels
                 RenamePopUpDialog dialog = new RenamePopUpDialog();
                 dialog.ResponseText = TreeNodeDetails.DisplayName;
                 dialog.ResponseTextBox.SelectAll();
-                dialog.SetHeadlineText(Resources.EnterNewName);
+                dialog.SetHeadlineText(MeasurePro.Properties.Resources.EnterNewName);
                 string new_name = "";
                 string old_name = TreeNodeDetails.DisplayName;
                 // Cancelling the dialog leaves new_name empty, and the empty check below then ends
@@ -980,7 +980,7 @@ namespace MeasurePro.ViewModels
                 else if (string.Equals(old_name, new_name, StringComparison.CurrentCultureIgnoreCase))
                 {
                     LogError.logger.Info("Old name: " + old_name + ", New Name: " + new_name + " are same.");
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpMeasureProDoesntSupportSameNameWithDIfferentCasesPleaseRenameAgain, Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, "RenameCurrentNode");
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpMeasureProDoesntSupportSameNameWithDIfferentCasesPleaseRenameAgain, MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, "RenameCurrentNode");
                     return;
                 }
                 // The display name changes before the model call, so the request passes the new
@@ -1070,7 +1070,7 @@ namespace MeasurePro.ViewModels
                 // zero children, deletion goes ahead without asking.
                 if (Items.Count > 1)
                 {
-                    var result = MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpAreYouSureYouWantToClearAllDataInThisGroupThisOperationCannotBeUndone, Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, false, "ClearAllNodes");
+                    var result = MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpAreYouSureYouWantToClearAllDataInThisGroupThisOperationCannotBeUndone, MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, false, "ClearAllNodes");
                     if (result == MessageBoxResult.No)
                     {
                         return;
@@ -1217,7 +1217,7 @@ namespace MeasurePro.ViewModels
             {
                 if (TreeViewModel.SelectedNodes.Count > 1)
                 {
-                    var result = MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpAreYouSureYouWantToClearAllDataInThisGroupThisOperationCannotBeUndone, Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, false, "DeleteSelected");
+                    var result = MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpAreYouSureYouWantToClearAllDataInThisGroupThisOperationCannotBeUndone, MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, false, "DeleteSelected");
                     if (result == MessageBoxResult.No)
                     {
                         return;
@@ -1270,7 +1270,7 @@ namespace MeasurePro.ViewModels
             {
                 RenamePopUpDialog dialog = new RenamePopUpDialog();
                 dialog.ResponseText = TreeNodeDetails.DisplayName;
-                dialog.SetHeadlineText(Resources.EnterNewName);
+                dialog.SetHeadlineText(MeasurePro.Properties.Resources.EnterNewName);
                 string new_name = "";
                 string old_name = TreeNodeDetails.DisplayName;
                 if (dialog.ShowDialog() == true)

@@ -88,7 +88,7 @@ namespace MeasurePro.ViewModels
             ContextMenu contextMenu = new ContextMenu();
             try
             {
-                MenuItem showContextMenuItem = new MenuItem { Header = Resources.Show };
+                MenuItem showContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.Show };
                 // The single entry toggles: a disabled (hidden) node offers Show, an enabled node
                 // offers Hide, so only one handler is ever attached.
                 if (TreeNodeDetails.IsNodeEnabled == false)
@@ -97,53 +97,53 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    showContextMenuItem.Header = Resources.Hide;
+                    showContextMenuItem.Header = MeasurePro.Properties.Resources.Hide;
                     showContextMenuItem.Click += Hide;
                 }
 
-                MenuItem fitViewContextMenuItem = new MenuItem() { Header = Resources.FitView };
+                MenuItem fitViewContextMenuItem = new MenuItem() { Header = MeasurePro.Properties.Resources.FitView };
                 fitViewContextMenuItem.Click += FitViewThisSegment;
-                MenuItem deleteNodeContextMenuItem = new MenuItem { Header = Resources.Delete };
+                MenuItem deleteNodeContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.Delete };
                 deleteNodeContextMenuItem.Click += DeleteNodeClick;
-                MenuItem renameNodeContextMenuItem = new MenuItem { Header = Resources.Rename };
+                MenuItem renameNodeContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.Rename };
                 renameNodeContextMenuItem.Click += RenameCurrentNode;
-                MenuItem extractFeatures = new MenuItem { Header = Resources.TreeExtractFeatures };
-                MenuItem sphere = new MenuItem { Header = Resources.Spheres };
+                MenuItem extractFeatures = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExtractFeatures };
+                MenuItem sphere = new MenuItem { Header = MeasurePro.Properties.Resources.Spheres };
                 sphere.Click += ExtractSphereFeature;
-                MenuItem circle = new MenuItem { Header = Resources.Circles };
+                MenuItem circle = new MenuItem { Header = MeasurePro.Properties.Resources.Circles };
                 circle.Click += ExtractCircleFeature;
-                MenuItem cylinder = new MenuItem { Header = Resources.Cylinders };
+                MenuItem cylinder = new MenuItem { Header = MeasurePro.Properties.Resources.Cylinders };
                 cylinder.Click += ExtractCylinderFeature;
-                MenuItem slot = new MenuItem { Header = Resources.Slots };
+                MenuItem slot = new MenuItem { Header = MeasurePro.Properties.Resources.Slots };
                 slot.Click += ExtractSlotFeature;
-                MenuItem rectangle = new MenuItem { Header = Resources.Polygons };
+                MenuItem rectangle = new MenuItem { Header = MeasurePro.Properties.Resources.Polygons };
                 rectangle.Click += ExtractPolygonFeature;
-                MenuItem plane = new MenuItem { Header = Resources.Plane };
+                MenuItem plane = new MenuItem { Header = MeasurePro.Properties.Resources.Plane };
                 plane.Click += ExtractPlaneFeature;
-                MenuItem extractAll = new MenuItem { Header = Resources.All };
+                MenuItem extractAll = new MenuItem { Header = MeasurePro.Properties.Resources.All };
                 extractAll.Click += ExtractAllFeature;
 
                 // The automatic submenu lists the same feature types as the manual one, with an
                 // All entry last, so the two stay in step.
-                MenuItem autoExtractFeatures = new MenuItem { Header = Resources.TreeAutoExtractFromPointClouds };
-                MenuItem autoExtractSphere = new MenuItem { Header = Resources.Spheres };
+                MenuItem autoExtractFeatures = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAutoExtractFromPointClouds };
+                MenuItem autoExtractSphere = new MenuItem { Header = MeasurePro.Properties.Resources.Spheres };
                 autoExtractSphere.Click += AutoExtractSphereFeature;
-                MenuItem autoExtractCircle = new MenuItem { Header = Resources.Circles };
+                MenuItem autoExtractCircle = new MenuItem { Header = MeasurePro.Properties.Resources.Circles };
                 autoExtractCircle.Click += AutoExtractCircleFeature;
-                MenuItem autoExtractCylinder = new MenuItem { Header = Resources.Cylinders };
+                MenuItem autoExtractCylinder = new MenuItem { Header = MeasurePro.Properties.Resources.Cylinders };
                 autoExtractCylinder.Click += AutoExtractCylinderFeature;
-                MenuItem autoExtractSlot = new MenuItem { Header = Resources.Slots };
+                MenuItem autoExtractSlot = new MenuItem { Header = MeasurePro.Properties.Resources.Slots };
                 autoExtractSlot.Click += AutoExtractSlotFeature;
-                MenuItem autoExtractRectangle = new MenuItem { Header = Resources.Polygons };
+                MenuItem autoExtractRectangle = new MenuItem { Header = MeasurePro.Properties.Resources.Polygons };
                 autoExtractRectangle.Click += AutoExtractPolygonFeature;
-                MenuItem autoExtractPlane = new MenuItem { Header = Resources.Planes };
+                MenuItem autoExtractPlane = new MenuItem { Header = MeasurePro.Properties.Resources.Planes };
                 autoExtractPlane.Click += AutoExtractPlaneFeature;
-                MenuItem autoExtractAll = new MenuItem { Header = Resources.All };
+                MenuItem autoExtractAll = new MenuItem { Header = MeasurePro.Properties.Resources.All };
                 autoExtractAll.Click += AutoExtractAllFeatureClick;
 
-                MenuItem createcolorMap = new MenuItem { Header = Resources.TreeCreateColormapFromPointCloud };
+                MenuItem createcolorMap = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateColormapFromPointCloud };
                 createcolorMap.Click += Create_ColorMap;
-                MenuItem generateContourPath = new MenuItem { Header = Resources.TreeGeneratePath };
+                MenuItem generateContourPath = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGeneratePath };
                 generateContourPath.Click += GenerateContourPathEvent;
 
                 // Submenu entries are added in a fixed order: spheres, circles, cylinders, slots,
@@ -177,7 +177,7 @@ namespace MeasurePro.ViewModels
                 // the common entries.
                 if (MainWindow.APIInternalMode)
                 {
-                    MenuItem exportCadToHsfContextMenuItem = new MenuItem { Header = Resources.TreeExportCADToHSFFile };
+                    MenuItem exportCadToHsfContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExportCADToHSFFile };
                     exportCadToHsfContextMenuItem.Click += ExportCADToHSF_Click;
                     contextMenu.Items.Add(exportCadToHsfContextMenuItem);
                 }
@@ -208,7 +208,7 @@ namespace MeasurePro.ViewModels
             ContextMenu contextMenu = new ContextMenu();
             try
             {
-                MenuItem showContextMenuItem = new MenuItem { Header = Resources.TreeShowAll };
+                MenuItem showContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowAll };
                 // The same toggle as the leaf menu, with the whole-tree captions.
                 if (TreeNodeDetails.IsNodeEnabled == false)
                 {
@@ -216,14 +216,14 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    showContextMenuItem.Header = Resources.TreeHideAll;
+                    showContextMenuItem.Header = MeasurePro.Properties.Resources.TreeHideAll;
                     showContextMenuItem.Click += Hide;
                 }
 
-                MenuItem fitViewContextMenuItem = new MenuItem() { Header = Resources.FitView };
+                MenuItem fitViewContextMenuItem = new MenuItem() { Header = MeasurePro.Properties.Resources.FitView };
                 fitViewContextMenuItem.Click += FitViewThisSegment;
 
-                MenuItem clearAllContextMenuItem = new MenuItem() { Header = Resources.ClearAll };
+                MenuItem clearAllContextMenuItem = new MenuItem() { Header = MeasurePro.Properties.Resources.ClearAll };
                 clearAllContextMenuItem.Click += ClearAllNodes;
 
                 contextMenu.Items.Add(showContextMenuItem);
@@ -249,19 +249,19 @@ namespace MeasurePro.ViewModels
             ContextMenu contextMenu = new ContextMenu();
             try
             {
-                MenuItem showSelectedContextMenuItem = new MenuItem { Header = Resources.TreeShowSelected };
+                MenuItem showSelectedContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowSelected };
                 showSelectedContextMenuItem.Click += ShowSelected;
 
-                MenuItem hideSelectedContextMenuItem = new MenuItem { Header = Resources.TreeHideSelected };
+                MenuItem hideSelectedContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeHideSelected };
                 hideSelectedContextMenuItem.Click += HideSelected;
 
-                MenuItem deleteSelectedContextMenuItem = new MenuItem { Header = Resources.TreeDeleteSelected };
+                MenuItem deleteSelectedContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeDeleteSelected };
                 deleteSelectedContextMenuItem.Click += DeleteSelected;
 
-                MenuItem renameSelectedContextMenuItem = new MenuItem { Header = Resources.TreeRenameSelected };
+                MenuItem renameSelectedContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeRenameSelected };
                 renameSelectedContextMenuItem.Click += RenameSelectedNodes;
 
-                MenuItem mergeToSingleCADContextMenuItem = new MenuItem { Header = Resources.TreeMergeToSingleCAD };
+                MenuItem mergeToSingleCADContextMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeMergeToSingleCAD };
                 mergeToSingleCADContextMenuItem.Click += MergeToSingleCADs_Click;
 
                 contextMenu.Items.Add(showSelectedContextMenuItem);

@@ -65,7 +65,7 @@ namespace MeasurePro.ViewModels
 			{
 				MenuItem showMenu = new MenuItem
 				{
-					Header = Resources.Show
+					Header = MeasurePro.Properties.Resources.Show
 				};
 				// The single toggle item reflects the current state. A disabled node offers Show
 				// and an enabled node offers Hide, and only one handler is attached.
@@ -75,18 +75,18 @@ namespace MeasurePro.ViewModels
 				}
 				else
 				{
-					showMenu.Header = Resources.Hide;
+					showMenu.Header = MeasurePro.Properties.Resources.Hide;
 					showMenu.Click += Hide;
 				}
 
 				MenuItem deleteMenu = new MenuItem
 				{
-					Header = Resources.Delete
+					Header = MeasurePro.Properties.Resources.Delete
 				};
 				deleteMenu.Click += DeleteNodeClick;
 				MenuItem renameMenu = new MenuItem()
 				{
-					Header = Resources.Rename
+					Header = MeasurePro.Properties.Resources.Rename
 				};
 				renameMenu.Click += RenameCurrentNode;
 
@@ -113,7 +113,7 @@ namespace MeasurePro.ViewModels
 				{
 					MenuItem clearAllMenu = new MenuItem
 					{
-						Header = Resources.ClearAll
+						Header = MeasurePro.Properties.Resources.ClearAll
 					};
 					clearAllMenu.Click += ClearAllNodes;
 					contextMenu.Items.Add(clearAllMenu);
@@ -134,12 +134,12 @@ namespace MeasurePro.ViewModels
 				{
 					MenuItem deleteSelectedMenu = new MenuItem
 					{
-						Header = Resources.TreeDeleteSelected
+						Header = MeasurePro.Properties.Resources.TreeDeleteSelected
 					};
 					deleteSelectedMenu.Click += DeleteSelected;
 					MenuItem groupSelectedMenu = new MenuItem
 					{
-						Header = Resources.TreeGroupSelected
+						Header = MeasurePro.Properties.Resources.TreeGroupSelected
 					};
 					groupSelectedMenu.Click += GroupSelected;
 					contextMenu.Items.Add(deleteSelectedMenu);

@@ -92,21 +92,21 @@ namespace MeasurePro.ViewModels
 
             try
             {
-                MenuItem showOrHideMenu = new MenuItem() { Header = Resources.Show };
+                MenuItem showOrHideMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.Show };
                 if (!TreeNodeDetails.IsNodeEnabled)
                 {
                     showOrHideMenu.Click += Show;
                 }
                 else
                 {
-                    showOrHideMenu.Header = Resources.Hide;
+                    showOrHideMenu.Header = MeasurePro.Properties.Resources.Hide;
                     showOrHideMenu.Click += Hide;
                 }
 
-                MenuItem deleteMenu = new MenuItem() { Header = Resources.Delete };
+                MenuItem deleteMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.Delete };
                 deleteMenu.Click += DeleteNodeClick;
 
-                MenuItem renameMenu = new MenuItem() { Header = Resources.Rename };
+                MenuItem renameMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.Rename };
                 renameMenu.Click += RenameCurrentNode;
 
                 cm.Items.Add(showOrHideMenu);
@@ -115,28 +115,28 @@ namespace MeasurePro.ViewModels
                 // Export, report and reset-to-identity are offered only on frame nodes.
                 if (this.TreeNodeDetails.NodeType == Globals.NodeType.DevicePositionEndNode)
                 {
-                    MenuItem exportData = new MenuItem() { Header = Resources.TreeExportData };
+                    MenuItem exportData = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeExportData };
                     exportData.Click += ExportNodeData;
                     cm.Items.Add(exportData);
 
-                    MenuItem report = new MenuItem() { Header = Resources.Report };
-                    MenuItem insertTopLevel = new MenuItem() { Header = Resources.TreeAddToActiveReport };
+                    MenuItem report = new MenuItem() { Header = MeasurePro.Properties.Resources.Report };
+                    MenuItem insertTopLevel = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeAddToActiveReport };
                     // true adds to the active report; false creates a new report and adds to that
                     // one.
                     insertTopLevel.Click += (sender, e) => AddToReport(e, true);
-                    MenuItem inserNew = new MenuItem() { Header = Resources.TreeCreateNewAndAddToReport };
+                    MenuItem inserNew = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddToReport };
                     inserNew.Click += (sender, e) => AddToReport(e, false);
                     report.Items.Add(insertTopLevel);
                     report.Items.Add(inserNew);
 
                     cm.Items.Add(report);
 
-                    MenuItem resetFrameToIdentity = new MenuItem() { Header = Resources.TreeResetToIdentity };
+                    MenuItem resetFrameToIdentity = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeResetToIdentity };
                     resetFrameToIdentity.Click += ResetToIdentity_Click;
                     cm.Items.Add(resetFrameToIdentity);
                 }
 
-                MenuItem setActiveMenu = new MenuItem() { Header = Resources.TreeSetActive };
+                MenuItem setActiveMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeSetActive };
                 setActiveMenu.Click += SetActive_Click;
 
                 // A node that is already active is not offered Set Active again.
@@ -164,18 +164,18 @@ namespace MeasurePro.ViewModels
 
             try
             {
-                MenuItem showOrHideMenu = new MenuItem() { Header = Resources.TreeShowAll };
+                MenuItem showOrHideMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeShowAll };
                 if (!TreeNodeDetails.IsNodeEnabled)
                 {
                     showOrHideMenu.Click += Show;
                 }
                 else
                 {
-                    showOrHideMenu.Header = Resources.TreeHideAll;
+                    showOrHideMenu.Header = MeasurePro.Properties.Resources.TreeHideAll;
                     showOrHideMenu.Click += Hide;
                 }
 
-                MenuItem clearAllMenu = new MenuItem() { Header = Resources.ClearAll };
+                MenuItem clearAllMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.ClearAll };
                 clearAllMenu.Click += ClearAll_Click;
 
                 cm.Items.Add(showOrHideMenu);
@@ -184,11 +184,11 @@ namespace MeasurePro.ViewModels
                 // only show or hide all.
                 if (this.TreeNodeDetails.NodeType == Globals.NodeType.DevicePositionLeafNode)
                 {
-                    MenuItem deleteMenu = new MenuItem() { Header = Resources.Delete };
+                    MenuItem deleteMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.Delete };
                     deleteMenu.Click += DeleteNodeClick;
                     cm.Items.Add(deleteMenu);
 
-                    MenuItem addFrameMenu = new MenuItem() { Header = Resources.AddFrame };
+                    MenuItem addFrameMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.AddFrame };
                     addFrameMenu.Click += AddFrameClick;
                     // Frames can be added only under the active device position.
                     if (this.TreeNodeDetails.IsThisNodeActive)
@@ -196,7 +196,7 @@ namespace MeasurePro.ViewModels
                         cm.Items.Add(addFrameMenu);
                     }
 
-                    MenuItem setActiveMenu = new MenuItem() { Header = Resources.TreeSetActive };
+                    MenuItem setActiveMenu = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeSetActive };
                     setActiveMenu.Click += SetActive_Click;
 
                     if (this.TreeNodeDetails.IsThisNodeActive == false)
@@ -223,16 +223,16 @@ namespace MeasurePro.ViewModels
 
             try
             {
-                MenuItem renameSelected = new MenuItem() { Header = Resources.TreeRenameSelected };
+                MenuItem renameSelected = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeRenameSelected };
                 renameSelected.Click += RenameSelectedNodes;
 
-                MenuItem showSelected = new MenuItem() { Header = Resources.TreeShowSelected };
+                MenuItem showSelected = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeShowSelected };
                 showSelected.Click += ShowSelected;
 
-                MenuItem hideSelected = new MenuItem() { Header = Resources.TreeHideSelected };
+                MenuItem hideSelected = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeHideSelected };
                 hideSelected.Click += HideSelected;
 
-                MenuItem deleteSelected = new MenuItem() { Header = Resources.TreeDeleteSelected };
+                MenuItem deleteSelected = new MenuItem() { Header = MeasurePro.Properties.Resources.TreeDeleteSelected };
                 deleteSelected.Click += DeleteSelected;
 
                 cm.Items.Add(showSelected);
@@ -845,8 +845,8 @@ namespace MeasurePro.ViewModels
                 // current mode first.
                 if (TreeModel.MPCurrentOperationMode != 0)
                 {
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpPleaseExitFromCurrentModeBeforeSettingActive,
-                        Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Information);
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpPleaseExitFromCurrentModeBeforeSettingActive,
+                        MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Information);
                     return;
                 }
 
@@ -948,7 +948,7 @@ namespace MeasurePro.ViewModels
                     return;
                 }
                 RenamePopUpDialog renamePopUpDialog = new RenamePopUpDialog();
-                renamePopUpDialog.SetHeadlineText(Resources.EnterNewName);
+                renamePopUpDialog.SetHeadlineText(MeasurePro.Properties.Resources.EnterNewName);
                 renamePopUpDialog.ResponseText = TreeNodeDetails.DisplayName;
 
                 string respone = "";
@@ -1075,7 +1075,7 @@ namespace MeasurePro.ViewModels
 
                 // Confirmation is asked only when this node has more than one child; answering No
                 // cancels everything.
-                if (this.Items.Count > 1 && MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpAreYouSureYouWantToClearAllDataInThisGroupThisOperationCannotBeUndone, Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo,
+                if (this.Items.Count > 1 && MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpAreYouSureYouWantToClearAllDataInThisGroupThisOperationCannotBeUndone, MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo,
                     MessageBoxImage.Question) == MessageBoxResult.No)
                 {
                     return;

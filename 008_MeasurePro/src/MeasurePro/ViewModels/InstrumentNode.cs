@@ -111,7 +111,7 @@ namespace MeasurePro.ViewModels
             {
                 MenuItem showMenu = new MenuItem
                 {
-                    Header = Resources.Show
+                    Header = MeasurePro.Properties.Resources.Show
                 };
 
                 // The menu offers the opposite of the current state: Show when disabled, Hide when
@@ -122,27 +122,27 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    showMenu.Header = Resources.Hide;
+                    showMenu.Header = MeasurePro.Properties.Resources.Hide;
                     showMenu.Click += Hide;
                 }
 
                 MenuItem setActive = new MenuItem
                 {
-                    Header = Resources.TreeSetActive
+                    Header = MeasurePro.Properties.Resources.TreeSetActive
                 };
 
                 setActive.Click += SetActive_Click;
 
                 MenuItem deleteMenu = new MenuItem
                 {
-                    Header = Resources.Delete
+                    Header = MeasurePro.Properties.Resources.Delete
                 };
 
                 deleteMenu.Click += DeleteNodeClick;
 
                 MenuItem renameMenu = new MenuItem
                 {
-                    Header = Resources.Rename
+                    Header = MeasurePro.Properties.Resources.Rename
                 };
 
                 renameMenu.Click += RenameCurrentNode;
@@ -155,7 +155,7 @@ namespace MeasurePro.ViewModels
                 {
                     rangeInfo = new MenuItem
                     {
-                        Header = Resources.TreeHideRangeInfo
+                        Header = MeasurePro.Properties.Resources.TreeHideRangeInfo
                     };
 
                     rangeInfo.Click += HideRangeInfo;
@@ -164,7 +164,7 @@ namespace MeasurePro.ViewModels
                 {
                     rangeInfo = new MenuItem
                     {
-                        Header = Resources.TreeShowRangeInfo
+                        Header = MeasurePro.Properties.Resources.TreeShowRangeInfo
                     };
 
                     rangeInfo.Click += ShowRangeInfo;
@@ -172,7 +172,7 @@ namespace MeasurePro.ViewModels
 
                 MenuItem moveInstrument = new MenuItem
                 {
-                    Header = Resources.TreeMoveInstrument
+                    Header = MeasurePro.Properties.Resources.TreeMoveInstrument
                 };
 
                 moveInstrument.Click += MoveInstrument_Click;
@@ -205,7 +205,7 @@ namespace MeasurePro.ViewModels
             {
                 MenuItem showMenu = new MenuItem
                 {
-                    Header = Resources.TreeShowAll
+                    Header = MeasurePro.Properties.Resources.TreeShowAll
                 };
 
                 if (!this.TreeNodeDetails.IsNodeEnabled)
@@ -214,13 +214,13 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    showMenu.Header = Resources.TreeHideAll;
+                    showMenu.Header = MeasurePro.Properties.Resources.TreeHideAll;
                     showMenu.Click += Hide;
                 }
 
                 MenuItem clearAllMenu = new MenuItem
                 {
-                    Header = Resources.ClearAll
+                    Header = MeasurePro.Properties.Resources.ClearAll
                 };
 
                 clearAllMenu.Click += ClearAllNodes;
@@ -229,7 +229,7 @@ namespace MeasurePro.ViewModels
                 // instrument leaf below it.
                 MenuItem connectMenu = new MenuItem
                 {
-                    Header = Resources.ConnectAll
+                    Header = MeasurePro.Properties.Resources.ConnectAll
                 };
                 connectMenu.Click += ConnectAll_Click;
 
@@ -663,7 +663,7 @@ namespace MeasurePro.ViewModels
                 // first.
                 if ((ushort)TreeModel.MPCurrentOperationMode != 0)
                 {
-                    MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name, Resources.PopUpPleaseExitFromCurrentModeBeforeSettingActive, Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Asterisk, false, "SetActive_Click", true);
+                    MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpPleaseExitFromCurrentModeBeforeSettingActive, MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Asterisk, false, "SetActive_Click", true);
                     return;
                 }
 

@@ -72,7 +72,7 @@ namespace MeasurePro.ViewModels
             ContextMenu menu = new ContextMenu();
             try
             {
-                MenuItem show = new MenuItem { Header = Resources.Show };
+                MenuItem show = new MenuItem { Header = MeasurePro.Properties.Resources.Show };
                 // One item toggles. When the node is hidden it offers Show, otherwise it offers
                 // Hide with the Hide handler.
                 if (!TreeNodeDetails.IsNodeEnabled)
@@ -81,63 +81,63 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    show.Header = Resources.Hide;
+                    show.Header = MeasurePro.Properties.Resources.Hide;
                     show.Click += Hide;
                 }
 
-                MenuItem fitview = new MenuItem { Header = Resources.FitView };
+                MenuItem fitview = new MenuItem { Header = MeasurePro.Properties.Resources.FitView };
                 fitview.Click += FitViewThisSegment;
 
-                MenuItem delete = new MenuItem { Header = Resources.Delete };
+                MenuItem delete = new MenuItem { Header = MeasurePro.Properties.Resources.Delete };
                 delete.Click += DeleteNodeClick;
 
-                MenuItem select_all = new MenuItem { Header = Resources.TreeSelectAllPointsInThisPointClouds };
+                MenuItem select_all = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSelectAllPointsInThisPointClouds };
                 select_all.Click += SelectAllClick;
 
-                MenuItem rename = new MenuItem { Header = Resources.Rename };
+                MenuItem rename = new MenuItem { Header = MeasurePro.Properties.Resources.Rename };
                 rename.Click += RenameCurrentNode;
 
-                MenuItem ExportData = new MenuItem { Header = Resources.TreeExportData };
+                MenuItem ExportData = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExportData };
                 ExportData.Click += ExportNodeData;
 
-                MenuItem calculateNormal = new MenuItem { Header = Resources.TreeCalculateNormalVector };
+                MenuItem calculateNormal = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCalculateNormalVector };
                 calculateNormal.Click += CalculateNormal;
 
-                MenuItem showNormal = new MenuItem { Header = Resources.TreeShowNormals };
+                MenuItem showNormal = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowNormals };
                 // The header follows IsNormalVisualized. ShowHideNormalClick reads the same flag,
                 // so label and action stay in step.
                 if (this.TreeNodeDetails.IsNormalVisualized)
                 {
-                    showNormal.Header = Resources.TreeHideNormals;
+                    showNormal.Header = MeasurePro.Properties.Resources.TreeHideNormals;
                 }
                 showNormal.Click += ShowHideNormalClick;
 
-                MenuItem changeColor = new MenuItem { Header = Resources.TreeChangeColor };
+                MenuItem changeColor = new MenuItem { Header = MeasurePro.Properties.Resources.TreeChangeColor };
                 changeColor.Click += ChangeColor;
 
-                MenuItem extractPointFeatures = new MenuItem { Header = Resources.TreeExtractPointFeatures };
+                MenuItem extractPointFeatures = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExtractPointFeatures };
                 extractPointFeatures.Click += ExtractPointFeatures;
 
-                MenuItem voxelDownsample = new MenuItem { Header = Resources.TreeDownSample };
+                MenuItem voxelDownsample = new MenuItem { Header = MeasurePro.Properties.Resources.TreeDownSample };
                 voxelDownsample.Click += VoxelDownsample;
 
-                MenuItem triangleMeshing = new MenuItem { Header = Resources.TreeCreateTriangleMesh };
+                MenuItem triangleMeshing = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateTriangleMesh };
                 triangleMeshing.Click += CreateTriangleMeshing;
 
-                MenuItem removeOutlier = new MenuItem { Header = Resources.TreeRemoveOutliers };
+                MenuItem removeOutlier = new MenuItem { Header = MeasurePro.Properties.Resources.TreeRemoveOutliers };
                 removeOutlier.Click += RemoveOutlier;
 
-                MenuItem setAsNominal = new MenuItem { Header = Resources.TreeSetNominal };
+                MenuItem setAsNominal = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetNominal };
                 setAsNominal.Click += SetAsNominal;
 
-                MenuItem setAsMeasured = new MenuItem { Header = Resources.TreeSetMeasured };
+                MenuItem setAsMeasured = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetMeasured };
                 setAsMeasured.Click += SetAsMeasured;
 
 
-                MenuItem sendToPW = new MenuItem { Header = Resources.TreeSendToPolyWorks };
+                MenuItem sendToPW = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSendToPolyWorks };
                 sendToPW.Click += SendToPolyworks;
 
-                MenuItem calculateMesh = new MenuItem { Header = Resources.TreeCalculateMesh };
+                MenuItem calculateMesh = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCalculateMesh };
                 calculateMesh.Click += CalculateMesh_Click;
 
                 menu.Items.Add(show);
@@ -156,12 +156,12 @@ namespace MeasurePro.ViewModels
 
                 // Calculate and Show/Hide normals are grouped under one submenu rather than added
                 // to the top level.
-                MenuItem normalMenu = new MenuItem { Header = Resources.Normals };
+                MenuItem normalMenu = new MenuItem { Header = MeasurePro.Properties.Resources.Normals };
                 normalMenu.Items.Add(calculateNormal);
                 normalMenu.Items.Add(showNormal);
                 menu.Items.Add(normalMenu);
 
-                MenuItem mirrorPointCloud = new MenuItem { Header = Resources.TreeMirrorPointCloud };
+                MenuItem mirrorPointCloud = new MenuItem { Header = MeasurePro.Properties.Resources.TreeMirrorPointCloud };
                 mirrorPointCloud.Click += MirrorPC_Click;
                 menu.Items.Add(mirrorPointCloud);
 
@@ -173,10 +173,10 @@ namespace MeasurePro.ViewModels
                 {
                     // These handlers are not defined in this file, so they come from the base
                     // class.
-                    MenuItem createDuplicateNode = new MenuItem { Header = Resources.TreeCreateDuplicateNode };
+                    MenuItem createDuplicateNode = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateDuplicateNode };
                     createDuplicateNode.Click += CreateADuplicateNode;
 
-                    MenuItem assignNewDevicePosition = new MenuItem { Header = Resources.TreeAssignNewDevicePosition };
+                    MenuItem assignNewDevicePosition = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAssignNewDevicePosition };
                     assignNewDevicePosition.Click += ReassignNewDevicePosition;
 
                     menu.Items.Add(createDuplicateNode);
@@ -202,7 +202,7 @@ namespace MeasurePro.ViewModels
             ContextMenu menu = new ContextMenu();
             try
             {
-                MenuItem show = new MenuItem { Header = Resources.TreeShowAll };
+                MenuItem show = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowAll };
 
                 if (!TreeNodeDetails.IsNodeEnabled)
                 {
@@ -210,22 +210,22 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    show.Header = Resources.TreeHideAll;
+                    show.Header = MeasurePro.Properties.Resources.TreeHideAll;
                     show.Click += Hide;
                 }
-                MenuItem fitview = new MenuItem { Header = Resources.FitView };
+                MenuItem fitview = new MenuItem { Header = MeasurePro.Properties.Resources.FitView };
                 fitview.Click += FitViewThisSegment;
 
-                MenuItem clearAll = new MenuItem { Header = Resources.ClearAll };
+                MenuItem clearAll = new MenuItem { Header = MeasurePro.Properties.Resources.ClearAll };
                 clearAll.Click += ClearAllNodes;
 
-                MenuItem exportAll = new MenuItem { Header = Resources.TreeExportAll };
+                MenuItem exportAll = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExportAll };
                 exportAll.Click += ExportAllNodeData;
 
-                MenuItem mergeAll = new MenuItem { Header = Resources.TreeMergeAll };
+                MenuItem mergeAll = new MenuItem { Header = MeasurePro.Properties.Resources.TreeMergeAll };
                 mergeAll.Click += MergePoincloud;
 
-                MenuItem sendToPWAll = new MenuItem { Header = Resources.TreeSendAllToPolyWorks };
+                MenuItem sendToPWAll = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSendAllToPolyWorks };
                 // The section and multi-selection menus reuse the single-node SendToPolyworks
                 // handler. It sends this node plus all its descendants, so on the parent that
                 // means the whole section.
@@ -254,26 +254,26 @@ namespace MeasurePro.ViewModels
             ContextMenu menu = new ContextMenu();
             try
             {
-                MenuItem showSelected = new MenuItem { Header = Resources.TreeShowSelected };
+                MenuItem showSelected = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowSelected };
 
                 showSelected.Click += ShowSelected;
 
-                MenuItem hideSelected = new MenuItem { Header = Resources.TreeHideSelected };
+                MenuItem hideSelected = new MenuItem { Header = MeasurePro.Properties.Resources.TreeHideSelected };
                 hideSelected.Click += HideSelected;
 
-                MenuItem deleteSelected = new MenuItem { Header = Resources.TreeDeleteSelected };
+                MenuItem deleteSelected = new MenuItem { Header = MeasurePro.Properties.Resources.TreeDeleteSelected };
                 deleteSelected.Click += DeleteSelected;
 
-                MenuItem groupSelected = new MenuItem { Header = Resources.TreeGroupSelected };
+                MenuItem groupSelected = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGroupSelected };
                 groupSelected.Click += GroupSelected;
 
-                MenuItem exportAllSelected = new MenuItem { Header = Resources.TreeExportSelected };
+                MenuItem exportAllSelected = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExportSelected };
                 exportAllSelected.Click += ExportAllSelectedNodeData;
 
-                MenuItem mergePointcloudSelected = new MenuItem { Header = Resources.TreeMergeAll };
+                MenuItem mergePointcloudSelected = new MenuItem { Header = MeasurePro.Properties.Resources.TreeMergeAll };
                 mergePointcloudSelected.Click += MergePoincloud;
 
-                MenuItem sendToPWAll = new MenuItem { Header = Resources.TreeSendAllToPolyWorks };
+                MenuItem sendToPWAll = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSendAllToPolyWorks };
                 sendToPWAll.Click += SendToPolyworks;
 
                 menu.Items.Add(showSelected);
@@ -290,12 +290,12 @@ namespace MeasurePro.ViewModels
                 }
 
 
-                MenuItem report = new MenuItem { Header = Resources.Report };
-                MenuItem addSelectedToRa = new MenuItem { Header = Resources.TreeAddSelectedToActiveReport };
+                MenuItem report = new MenuItem { Header = MeasurePro.Properties.Resources.Report };
+                MenuItem addSelectedToRa = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAddSelectedToActiveReport };
                 // True adds the selection to the active report, false creates a new report first.
                 addSelectedToRa.Click += (sender, e) => AddSelectedToReport(e, true);
 
-                MenuItem createANewRaAndAddToThis = new MenuItem { Header = Resources.TreeCreateNewAndAddSelectedToReport };
+                MenuItem createANewRaAndAddToThis = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddSelectedToReport };
                 createANewRaAndAddToThis.Click += (sender, e) => AddSelectedToReport(e, false);
 
                 report.Items.Add(addSelectedToRa);

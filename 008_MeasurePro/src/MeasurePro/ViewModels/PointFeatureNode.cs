@@ -75,7 +75,7 @@ namespace MeasurePro.ViewModels
             try
             {
                 //Show/Hide        
-                var menuItem = new MenuItem { Header = Resources.Show };
+                var menuItem = new MenuItem { Header = MeasurePro.Properties.Resources.Show };
 
                 // The same item toggles between showing and hiding based on the current enabled
                 // state.
@@ -85,12 +85,12 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    menuItem.Header = Resources.Hide;
+                    menuItem.Header = MeasurePro.Properties.Resources.Hide;
                     menuItem.Click += Hide;
                 }
 
                 //Show/Hide Annotation
-                var menuItem2 = new MenuItem { Header = Resources.TreeShowAnnotation };
+                var menuItem2 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowAnnotation };
 
                 if (!TreeNodeDetails.IsAnnotationVisible)
                 {
@@ -98,76 +98,76 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    menuItem2.Header = Resources.TreeHideAnnotation;
+                    menuItem2.Header = MeasurePro.Properties.Resources.TreeHideAnnotation;
                     menuItem2.Click += (sender, e) => ShowHideAnnotation(e, false);
                 }
 
                 //FitView 
-                var menuItem3 = new MenuItem { Header = Resources.FitView };
+                var menuItem3 = new MenuItem { Header = MeasurePro.Properties.Resources.FitView };
                 menuItem3.Click += FitViewThisSegment;
 
                 //Delete
-                var menuItem4 = new MenuItem { Header = Resources.Delete };
+                var menuItem4 = new MenuItem { Header = MeasurePro.Properties.Resources.Delete };
                 menuItem4.Click += DeleteNodeClick;
 
                 //Rename 
-                var menuItem5 = new MenuItem { Header = Resources.Rename };
+                var menuItem5 = new MenuItem { Header = MeasurePro.Properties.Resources.Rename };
                 menuItem5.Click += RenameCurrentNode;
 
                 //ExportData 
-                var menuItem6 = new MenuItem { Header = Resources.TreeExportData };
+                var menuItem6 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExportData };
                 menuItem6.Click += ExportNodeData;
 
                 //AutoExtractMeasuredFeature
-                var menuItem8 = new MenuItem { Header = Resources.TreeAutoExtractMeasuredFeature };
+                var menuItem8 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAutoExtractMeasuredFeature };
                 menuItem8.Click += AutoExtractMeasuredFeature;
 
                 //PointTo
-                var menuItem12 = new MenuItem { Header = Resources.TreePointTo };
+                var menuItem12 = new MenuItem { Header = MeasurePro.Properties.Resources.TreePointTo };
                 menuItem12.Click += PointTo;
 
-                var menuItem13 = new MenuItem { Header = Resources.LadarCaps };
-                var menuItem13SubMenu = new MenuItem { Header = Resources.LaserTracker };
+                var menuItem13 = new MenuItem { Header = MeasurePro.Properties.Resources.LadarCaps };
+                var menuItem13SubMenu = new MenuItem { Header = MeasurePro.Properties.Resources.LaserTracker };
                 //LTToolBallScan
-                var menuItem20 = new MenuItem { Header = Resources.TreeStartToolBallScan };
+                var menuItem20 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeStartToolBallScan };
                 menuItem20.Click += LRToolBallScan;
 
                 //SetAsLADARPoint
-                var menuItem21 = new MenuItem { Header = Resources.TreeSetAsLADARPoint };
+                var menuItem21 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetAsLADARPoint };
                 menuItem21.Click += SetAsLaserRadarPoint;
 
                 //SetAsLaserTrackerPoint
-                var menuItem22 = new MenuItem { Header = Resources.TreeSetAsLaserTrackerPoint };
+                var menuItem22 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetAsLaserTrackerPoint };
                 menuItem22.Click += SetAsLaserTrackerPoint;
 
                 //SetAsNominal
-                var menuItem25 = new MenuItem { Header = Resources.TreeSetNominal };
+                var menuItem25 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetNominal };
                 menuItem25.Click += SetAsNominal;
 
                 //SetAsMeasured
-                var menuItem26 = new MenuItem { Header = Resources.TreeSetMeasured };
+                var menuItem26 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetMeasured };
                 menuItem26.Click += SetAsMeasured;
 
                 //ToPC
-                var menuItem27 = new MenuItem { Header = Resources.TreeGroupToPointClouds };
+                var menuItem27 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGroupToPointClouds };
                 menuItem27.Click += CreatePCFromSelectedPoints;
 
                 //Path
-                var menuItem28 = new MenuItem { Header = Resources.TreeGeneratePath };
+                var menuItem28 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGeneratePath };
                 menuItem28.Click += GeneratePath;
 
                 //Path and scan
-                var menuItem29 = new MenuItem { Header = Resources.TreeGeneratePathAndScan };
+                var menuItem29 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGeneratePathAndScan };
                 menuItem29.Click += GeneratePathAndScan;
 
-                var menuItem31 = new MenuItem { Header = Resources.Properties };
+                var menuItem31 = new MenuItem { Header = MeasurePro.Properties.Resources.Properties };
                 menuItem31.Click += ShowFeatureProperties;
 
-                var menuItem32 = new MenuItem { Header = Resources.TreeSetAsDatum};
+                var menuItem32 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetAsDatum};
                 menuItem32.Click += SetAsDatum;
-                var menuItem33 = new MenuItem { Header = Resources.TreeEditDatumName };
+                var menuItem33 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeEditDatumName };
                 menuItem33.Click += EditDatum;
-                var menuItem34 = new MenuItem { Header = Resources.TreeRemoveDatum };
+                var menuItem34 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeRemoveDatum };
                 menuItem34.Click += RemoveDatum;             
           
                 context.Items.Add(menuItem);
@@ -191,7 +191,7 @@ namespace MeasurePro.ViewModels
                         // unlink action.
                         if (ParentNode.TreeNodeDetails.NodeType == TreeNodeDetails.NodeType)
                         {
-                            var unlinkMeasuredFromNominalMenuItem = new MenuItem { Header = Resources.TreeUnlinkFromNominal };
+                            var unlinkMeasuredFromNominalMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeUnlinkFromNominal };
                             unlinkMeasuredFromNominalMenuItem.Click += UnLinkMeasuredFromNominalSelected;
                             context.Items.Add(unlinkMeasuredFromNominalMenuItem);
                         }
@@ -245,24 +245,24 @@ namespace MeasurePro.ViewModels
                 // linked under a nominal.
                 if (Items.Count < 1 && ParentNode.TreeNodeDetails.NodeType != NodeType.PointsLeafNode && TreeNodeDetails.FeatureNominalType == FeatureNominalType.Measured)
                 {
-                    var createDupMenuItem = new MenuItem { Header = Resources.TreeCreateDuplicateNode };
+                    var createDupMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateDuplicateNode };
                     createDupMenuItem.Click += CreateADuplicateNode;
-                    var recomputeDeviceN = new MenuItem { Header = Resources.TreeAssignNewDevicePosition };
+                    var recomputeDeviceN = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAssignNewDevicePosition };
                     recomputeDeviceN.Click += ReassignNewDevicePosition;
                     context.Items.Add(createDupMenuItem);
                     context.Items.Add(recomputeDeviceN);
 
-                    var mirrorPoint = new MenuItem { Header = Resources.TreeMirrorThis };
+                    var mirrorPoint = new MenuItem { Header = MeasurePro.Properties.Resources.TreeMirrorThis };
                     mirrorPoint.Click += MirrorData_Click;
                     context.Items.Add(mirrorPoint);
                 }
-                var menuItem35 = new MenuItem { Header = Resources.TreeEditAnnotationProperties };
+                var menuItem35 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeEditAnnotationProperties };
                 menuItem35.Click += EditAnnotation;
                 context.Items.Add(menuItem35);
-                var menuItem36 = new MenuItem { Header = Resources.Report};
-                var menuItem37 = new MenuItem { Header = Resources.TreeAddToActiveReport };
+                var menuItem36 = new MenuItem { Header = MeasurePro.Properties.Resources.Report};
+                var menuItem37 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAddToActiveReport };
                 menuItem37.Click += (sender, e) => AddToReport(e, true, false);
-                var menuItem38 = new MenuItem { Header = Resources.TreeCreateNewAndAddToReport };
+                var menuItem38 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddToReport };
                 menuItem38.Click += (sender, e) => AddToReport(e, false, false);
                 menuItem36.Items.Add(menuItem37);
                 menuItem36.Items.Add(menuItem38);
@@ -286,7 +286,7 @@ namespace MeasurePro.ViewModels
             try
             {
                 //Show/Hide  Point Feature Nodes      
-                var menuItem = new MenuItem { Header = Resources.TreeShowAll };
+                var menuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowAll };
 
                 if (!TreeNodeDetails.IsNodeEnabled)
                 {
@@ -294,12 +294,12 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    menuItem.Header = Resources.TreeHideAll;
+                    menuItem.Header = MeasurePro.Properties.Resources.TreeHideAll;
                     menuItem.Click += Hide;
                 }
 
                 //Show/Hide Annotations visibility in point feature Nodes
-                var menuItem2 = new MenuItem { Header = Resources.TreeShowAllAnnotations};
+                var menuItem2 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowAllAnnotations};
 
                 if (!TreeNodeDetails.IsAnnotationVisible)
                 {
@@ -307,22 +307,22 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    menuItem2.Header = Resources.TreeHideAllAnnotations;
+                    menuItem2.Header = MeasurePro.Properties.Resources.TreeHideAllAnnotations;
                     menuItem2.Click += (sender, e) => ShowHideAnnotationAll(e, false);
                 }
 
                 //FitView
-                var menuItem3 = new MenuItem { Header = Resources.FitView };
+                var menuItem3 = new MenuItem { Header = MeasurePro.Properties.Resources.FitView };
                 menuItem3.Click += FitViewThisSegment;
 
-                var menuItem5 = new MenuItem { Header = Resources.ClearAll };
+                var menuItem5 = new MenuItem { Header = MeasurePro.Properties.Resources.ClearAll };
                 menuItem5.Click += ClearAllNodes;
 
-                var menuItem6 = new MenuItem { Header = Resources.TreeExportAll };
+                var menuItem6 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExportAll };
                 menuItem6.Click += ExportAllNodeData;
 
                 //ToPC
-                var menuItem7 = new MenuItem { Header = Resources.TreeGroupToPointClouds };
+                var menuItem7 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGroupToPointClouds };
                 menuItem7.Click += CreatePCFromPoints;
 
                 context.Items.Add(menuItem);
@@ -332,20 +332,20 @@ namespace MeasurePro.ViewModels
                 context.Items.Add(menuItem6);
                 context.Items.Add(menuItem7);
 
-                var menuItem9 = new MenuItem { Header = Resources.TreeSetNominal };
+                var menuItem9 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetNominal };
                 menuItem9.Click += SetAsNominalList;
 
                 //Generate Measured Feature
-                var menuItem10 = new MenuItem { Header = Resources.TreeSetMeasured };
+                var menuItem10 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetMeasured };
                 menuItem10.Click += SetAsMeasuredList;
 
                 context.Items.Add(menuItem9);
                 context.Items.Add(menuItem10);
 
-                var Report = new MenuItem { Header = Resources.Report };
-                var menuItem11 = new MenuItem { Header = Resources.TreeAddAllToActiveReport };
+                var Report = new MenuItem { Header = MeasurePro.Properties.Resources.Report };
+                var menuItem11 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAddAllToActiveReport };
                 menuItem11.Click += (sender, e) => AddToReport(e, true, true);
-                var menuItem12 = new MenuItem { Header = Resources.TreeCreateNewAndAddAllToReport };
+                var menuItem12 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddAllToReport };
                 menuItem12.Click += (sender, e) => AddToReport(e, false, true);
 
                 Report.Items.Add(menuItem11);
@@ -370,60 +370,60 @@ namespace MeasurePro.ViewModels
             try
             {
                 //Show/Hide  Point Feature Nodes      
-                 var menuItem = new MenuItem { Header = Resources.TreeShowSelected};
+                 var menuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowSelected};
                 menuItem.Click += ShowSelected;
 
-                var menuItem2 = new MenuItem { Header = Resources.TreeHideSelected };
+                var menuItem2 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeHideSelected };
                 menuItem2.Click += HideSelected;
 
 
                 //Show/Hide Annotations visibility in point feature Nodes
-                var menuItem3 = new MenuItem { Header = Resources.TreeShowSelectedAnnotations };
+                var menuItem3 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeShowSelectedAnnotations };
                 menuItem3.Click += (sender, e) => ShowHideSelectedAnnotations(e, true);
 
-                var menuItem4 = new MenuItem { Header = Resources.TreeHideSelectedAnnotations };
+                var menuItem4 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeHideSelectedAnnotations };
                 menuItem4.Click += (sender, e) => ShowHideSelectedAnnotations(e, false);
 
 
                 //Delete
-                var menuItem5 = new MenuItem { Header = Resources.TreeDeleteSelected };
+                var menuItem5 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeDeleteSelected };
                 menuItem5.Click += DeleteSelected;
                 //Group
-                var menuItem6 = new MenuItem { Header = Resources.TreeGroupSelected };
+                var menuItem6 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGroupSelected };
                 menuItem6.Click += GroupSelected;
 
-                var menuItem7 = new MenuItem { Header = Resources.TreeRenameSelected };
+                var menuItem7 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeRenameSelected };
                 menuItem7.Click += RenameSelectedNodes;
 
                 //ToPC
-                var menuItem8 = new MenuItem { Header = Resources.TreeGroupToPointClouds };
+                var menuItem8 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGroupToPointClouds };
                 menuItem8.Click += CreatePCFromSelectedPoints;
 
 
-                var menuItem10 = new MenuItem { Header = Resources.TreeLDScalebarCalibration };
+                var menuItem10 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeLDScalebarCalibration };
                 menuItem10.Click += ldScalbarCaliTestFunc;
 
 
                 //ExtractFeatures
-                var menuItem12 = new MenuItem { Header = Resources.TreeExtractFeatures };
+                var menuItem12 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExtractFeatures };
                 menuItem12.Click += ExtractFromSelected;
 
 
 
                 //Save
-                var menuItem11 = new MenuItem { Header = Resources.TreeExportSelected };
+                var menuItem11 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeExportSelected };
                 menuItem11.Click += ExportAllSelectedNodeData;
 
-                var menuItem27 = new MenuItem { Header = Resources.TreeSetNominal };
+                var menuItem27 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetNominal };
                 menuItem27.Click += SetAsNominalSelected;
-                var menuItem28 = new MenuItem { Header = Resources.TreeSetMeasured };      
+                var menuItem28 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetMeasured };      
                 menuItem28.Click += SetAsMeasuredSelected;
 
-                var menuItem29 = new MenuItem { Header = Resources.TreeGeneratePathAndScan };
+                var menuItem29 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeGeneratePathAndScan };
                 menuItem29.Click += GeneratePathAndScan;
 
                 //Batch SinglePositionMeasurement
-                var menuItem15 = new MenuItem { Header = Resources.TreeBatchSinglePointMeasurement };
+                var menuItem15 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeBatchSinglePointMeasurement };
                 menuItem15.Click += BatchSinglePointMeasurementSelectedNodeData;
 
                 context.Items.Add(menuItem);
@@ -460,15 +460,15 @@ namespace MeasurePro.ViewModels
                 // target.
                 if (TreeViewModel.SelectedNodes.Count>1 && CheckIfSelectedNodesContainOneNomianlAndOthersMeasured())
                 {
-                    var linkMeasuredToNominalMenuItem = new MenuItem { Header = Resources.TreeLinkMeasuredToNominal };
+                    var linkMeasuredToNominalMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeLinkMeasuredToNominal };
                     linkMeasuredToNominalMenuItem.Click += LinkMeasuredToNominalSelected_Click;
                     context.Items.Add(linkMeasuredToNominalMenuItem);
                 }
 
 
-                var menuItem9 = new MenuItem { Header = Resources.TreeSetAsLADARPoint };
+                var menuItem9 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetAsLADARPoint };
                 menuItem9.Click += SetAsLaserRadarPointSelectedNodeData;
-                var menuItem13 = new MenuItem { Header = Resources.TreeSetAsLaserTrackerPoint };
+                var menuItem13 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeSetAsLaserTrackerPoint };
                 menuItem13.Click += SetAsLaserTrackerPointSelectedNodeData;
                 // The instrument items are the reverse of the current type, so all-LADAR
                 // selections can switch to laser tracker and all-tracker selections to LADAR. Any
@@ -487,10 +487,10 @@ namespace MeasurePro.ViewModels
                     context.Items.Add(menuItem9);
                 }
 
-                var report = new MenuItem { Header = Resources.Report };
-                var menuItem17 = new MenuItem { Header = Resources.TreeAddSelectedToActiveReport };
+                var report = new MenuItem { Header = MeasurePro.Properties.Resources.Report };
+                var menuItem17 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAddSelectedToActiveReport };
                 menuItem17.Click += (sender, e) => AddSelectedToReport(e, true);
-                var menuItem18 = new MenuItem { Header = Resources.TreeCreateNewAndAddSelectedToReport };
+                var menuItem18 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddSelectedToReport };
                 menuItem18.Click += (sender, e) => AddSelectedToReport(e, false);
                 report.Items.Add(menuItem17);
                 report.Items.Add(menuItem18);
@@ -520,8 +520,8 @@ namespace MeasurePro.ViewModels
                 }
                 if (isAllSelectedLadar)
                 {                    
-                    var menuItem32 = new MenuItem { Header = Resources.LadarCaps };
-                    var menuItem20 = new MenuItem { Header = Resources.TreeStartToolBallScan };
+                    var menuItem32 = new MenuItem { Header = MeasurePro.Properties.Resources.LadarCaps };
+                    var menuItem20 = new MenuItem { Header = MeasurePro.Properties.Resources.TreeStartToolBallScan };
                     menuItem20.Click += LRToolBallScanAll;
                     menuItem32.Items.Add(menuItem20);
                     menuItem32.Items.Add(menuItem29);
@@ -544,13 +544,13 @@ namespace MeasurePro.ViewModels
                 }
                 if (isAllSelectedLaserTracker)
                 {
-                    var menuItem33 = new MenuItem { Header = Resources.LaserTracker };
+                    var menuItem33 = new MenuItem { Header = MeasurePro.Properties.Resources.LaserTracker };
                     // SMR collection for the LADAR and laser tracker transformation needs exactly
                     // three selected points, all measured. With any other count, the laser tracker
                     // submenu is not added at all.
                     if (TreeViewModel.SelectedNodes.Count == 3 && CheckIfSelectedAreSameNominalMeasuredType(FeatureNominalType.Measured))
                     {
-                        var collectSMRsForLDLTTransformationMenuItem = new MenuItem { Header = Resources.TreeCollectSMRsForLDLTTransformation };
+                        var collectSMRsForLDLTTransformationMenuItem = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCollectSMRsForLDLTTransformation };
                         collectSMRsForLDLTTransformationMenuItem.Click += CollectSMRsForLDLTTransformation_Click;
                         menuItem33.Items.Add(collectSMRsForLDLTTransformationMenuItem);
                         context.Items.Add(menuItem33);

@@ -79,7 +79,7 @@ namespace MeasurePro.ViewModels
             {
                 MenuItem ShowHideMenuItem = new MenuItem
                 {
-                    Header = Resources.Show
+                    Header = MeasurePro.Properties.Resources.Show
                 };
                 // The label and handler are chosen from the state at the time the menu is built.
                 // The menu is rebuilt on every right-click, so the item always offers the opposite
@@ -90,13 +90,13 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    ShowHideMenuItem.Header = Resources.Hide;
+                    ShowHideMenuItem.Header = MeasurePro.Properties.Resources.Hide;
                     ShowHideMenuItem.Click += new RoutedEventHandler(Hide);
                 }
 
                 MenuItem changeAnnotationVisibilityMenuItem = new MenuItem
                 {
-                    Header = Resources.TreeShowAnnotation
+                    Header = MeasurePro.Properties.Resources.TreeShowAnnotation
                 };
                 // The flag passed to ShowHideAnnotation is the state to switch to: true shows,
                 // false hides. It is always the inverse of IsAnnotationVisible when the menu is
@@ -110,7 +110,7 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    changeAnnotationVisibilityMenuItem.Header = Resources.TreeHideAnnotation;
+                    changeAnnotationVisibilityMenuItem.Header = MeasurePro.Properties.Resources.TreeHideAnnotation;
                     changeAnnotationVisibilityMenuItem.Click += (object sender, RoutedEventArgs e) =>
                     {
                         ShowHideAnnotation(e, false);
@@ -119,25 +119,25 @@ namespace MeasurePro.ViewModels
 
                 MenuItem DeleteMenuItem = new MenuItem
                 {
-                    Header = Resources.Delete
+                    Header = MeasurePro.Properties.Resources.Delete
                 };
                 DeleteMenuItem.Click += new RoutedEventHandler(DeleteNodeClick);
 
                 MenuItem RenameMenuItem = new MenuItem
                 {
-                    Header = Resources.Rename
+                    Header = MeasurePro.Properties.Resources.Rename
                 };
                 RenameMenuItem.Click += new RoutedEventHandler(RenameCurrentNode);
 
                 MenuItem Export = new MenuItem
                 {
-                    Header = Resources.TreeExportData
+                    Header = MeasurePro.Properties.Resources.TreeExportData
                 };
                 Export.Click += new RoutedEventHandler(ExportNodeData);
 
                 MenuItem EditAnnontationMenuItem = new MenuItem
                 {
-                    Header = Resources.TreeEditAnnotationProperties
+                    Header = MeasurePro.Properties.Resources.TreeEditAnnotationProperties
                 };
                 EditAnnontationMenuItem.Click += new RoutedEventHandler(EditAnnotation);
 
@@ -150,15 +150,15 @@ namespace MeasurePro.ViewModels
 
                 MenuItem reportMenu = new MenuItem
                 {
-                    Header = Resources.Report
+                    Header = MeasurePro.Properties.Resources.Report
                 };
-                MenuItem addToReport = new MenuItem { Header = Resources.TreeAddToActiveReport };
+                MenuItem addToReport = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAddToActiveReport };
                 // The first flag picks the report target: true adds to the active report, false
                 // creates a new one. The second flag is false here, so only this node is added.
                 // The section menu passes true to add all nodes.
                 addToReport.Click += (object sender, RoutedEventArgs e) => { AddToReport(e, true, false); };
 
-                MenuItem addToReportCreateNew = new MenuItem { Header = Resources.TreeCreateNewAndAddToReport };
+                MenuItem addToReportCreateNew = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddToReport };
                 addToReportCreateNew.Click += (object sender, RoutedEventArgs e) => { AddToReport(e, false, false); };
 
                 reportMenu.Items.Add(addToReport);
@@ -184,7 +184,7 @@ namespace MeasurePro.ViewModels
             {
                 MenuItem ShowHideAllMenuItem = new MenuItem
                 {
-                    Header = Resources.TreeShowAll
+                    Header = MeasurePro.Properties.Resources.TreeShowAll
                 };
                 if (!TreeNodeDetails.IsNodeEnabled)
                 {
@@ -192,13 +192,13 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    ShowHideAllMenuItem.Header = Resources.TreeHideAll;
+                    ShowHideAllMenuItem.Header = MeasurePro.Properties.Resources.TreeHideAll;
                     ShowHideAllMenuItem.Click += new RoutedEventHandler(Hide);
                 }
 
                 MenuItem changeAnnotationVisibilityMenuItem = new MenuItem
                 {
-                    Header = Resources.TreeShowAllAnnotations
+                    Header = MeasurePro.Properties.Resources.TreeShowAllAnnotations
                 };
                 if (!TreeNodeDetails.IsAnnotationVisible)
                 {
@@ -209,7 +209,7 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    changeAnnotationVisibilityMenuItem.Header = Resources.TreeHideAllAnnotations;
+                    changeAnnotationVisibilityMenuItem.Header = MeasurePro.Properties.Resources.TreeHideAllAnnotations;
                     changeAnnotationVisibilityMenuItem.Click += (object sender, RoutedEventArgs e) =>
                     {
                         ShowHideAnnotationAll(e, false);
@@ -218,13 +218,13 @@ namespace MeasurePro.ViewModels
 
                 MenuItem ClearAllMenuItem = new MenuItem
                 {
-                    Header = Resources.ClearAll
+                    Header = MeasurePro.Properties.Resources.ClearAll
                 };
                 ClearAllMenuItem.Click += new RoutedEventHandler(ClearAllNodes);
 
                 MenuItem Export = new MenuItem
                 {
-                    Header = Resources.TreeExportAll
+                    Header = MeasurePro.Properties.Resources.TreeExportAll
                 };
                 Export.Click += new RoutedEventHandler(ExportAllNodeData);
 
@@ -235,14 +235,14 @@ namespace MeasurePro.ViewModels
 
                 MenuItem reportMenu = new MenuItem
                 {
-                    Header = Resources.Report
+                    Header = MeasurePro.Properties.Resources.Report
                 };
-                MenuItem addToReport = new MenuItem { Header = Resources.TreeAddAllToActiveReport };
+                MenuItem addToReport = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAddAllToActiveReport };
                 // The second flag is true, so every relationship under this section is added, not
                 // just the parent node.
                 addToReport.Click += (object sender, RoutedEventArgs e) => { AddToReport(e, true, true); };
 
-                MenuItem addToReportCreateNew = new MenuItem { Header = Resources.TreeCreateNewAndAddAllToReport };
+                MenuItem addToReportCreateNew = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddAllToReport };
                 addToReportCreateNew.Click += (object sender, RoutedEventArgs e) => { AddToReport(e, false, true); };
                 reportMenu.Items.Add(addToReport);
                 reportMenu.Items.Add(addToReportCreateNew);
@@ -268,19 +268,19 @@ namespace MeasurePro.ViewModels
             {
                 MenuItem Show = new MenuItem
                 {
-                    Header = Resources.TreeShowSelected
+                    Header = MeasurePro.Properties.Resources.TreeShowSelected
                 };
                 Show.Click += ShowSelected;
 
                 MenuItem Hide = new MenuItem
                 {
-                    Header = Resources.TreeHideSelected
+                    Header = MeasurePro.Properties.Resources.TreeHideSelected
                 };
                 Hide.Click += HideSelected;
 
                 MenuItem changeAnnotationVisibilityMenuItem = new MenuItem
                 {
-                    Header = Resources.TreeShowSelectedAnnotations
+                    Header = MeasurePro.Properties.Resources.TreeShowSelectedAnnotations
                 };
                 changeAnnotationVisibilityMenuItem.Click += (object sender, RoutedEventArgs e) =>
                 {
@@ -289,7 +289,7 @@ namespace MeasurePro.ViewModels
 
                 MenuItem changeAnnotationVisibilityHideMenuItem = new MenuItem
                 {
-                    Header = Resources.TreeHideSelectedAnnotations
+                    Header = MeasurePro.Properties.Resources.TreeHideSelectedAnnotations
                 };
                 changeAnnotationVisibilityHideMenuItem.Click += (object sender, RoutedEventArgs e) =>
                 {
@@ -298,19 +298,19 @@ namespace MeasurePro.ViewModels
 
                 MenuItem DeleteSelected = new MenuItem
                 {
-                    Header = Resources.TreeDeleteSelected
+                    Header = MeasurePro.Properties.Resources.TreeDeleteSelected
                 };
                 DeleteSelected.Click += this.DeleteSelected;
 
                 MenuItem GroupSelected = new MenuItem
                 {
-                    Header = Resources.TreeGroupSelected
+                    Header = MeasurePro.Properties.Resources.TreeGroupSelected
                 };
                 GroupSelected.Click += this.GroupSelected;
 
                 MenuItem Export = new MenuItem
                 {
-                    Header = Resources.TreeExportSelected
+                    Header = MeasurePro.Properties.Resources.TreeExportSelected
                 };
                 // Export for a selection uses the same handler as "export all" on the section.
                 // That handler has to work out from the selection which nodes to export.
@@ -326,14 +326,14 @@ namespace MeasurePro.ViewModels
 
                 MenuItem reportMenu = new MenuItem
                 {
-                    Header = Resources.Report
+                    Header = MeasurePro.Properties.Resources.Report
                 };
-                MenuItem addToReport = new MenuItem { Header = Resources.TreeAddSelectedToActiveReport };
+                MenuItem addToReport = new MenuItem { Header = MeasurePro.Properties.Resources.TreeAddSelectedToActiveReport };
                 // The flag picks the active report (true) or a new report (false) for the current
                 // selection.
                 addToReport.Click += (object sender, RoutedEventArgs e) => { AddSelectedToReport(e, true); };
 
-                MenuItem addToReportCreateNew = new MenuItem { Header = Resources.TreeCreateNewAndAddSelectedToReport };
+                MenuItem addToReportCreateNew = new MenuItem { Header = MeasurePro.Properties.Resources.TreeCreateNewAndAddSelectedToReport };
                 addToReportCreateNew.Click += (object sender, RoutedEventArgs e) => { AddSelectedToReport(e, false); };
 
                 reportMenu.Items.Add(addToReport);

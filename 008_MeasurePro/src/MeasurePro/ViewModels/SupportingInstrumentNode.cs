@@ -102,7 +102,7 @@ namespace MeasurePro.ViewModels
                 // Show
                 MenuItem showMenuItem = new MenuItem
                 {
-                    Header = Resources.Show
+                    Header = MeasurePro.Properties.Resources.Show
                 };
 
                 // The single show/hide entry swaps its label and handler according to the current
@@ -113,28 +113,28 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    showMenuItem.Header = Resources.Hide;
+                    showMenuItem.Header = MeasurePro.Properties.Resources.Hide;
                     showMenuItem.Click += this.Hide;
                 }
 
                 // Active
                 MenuItem activeMenuItem = new MenuItem
                 {
-                    Header = Resources.TreeSetActive
+                    Header = MeasurePro.Properties.Resources.TreeSetActive
                 };
                 activeMenuItem.Click += SetActive_Click;
 
                 // Delete
                 MenuItem deleteMenuItem = new MenuItem
                 {
-                    Header = Resources.Delete
+                    Header = MeasurePro.Properties.Resources.Delete
                 };
                 deleteMenuItem.Click += DeleteNodeClick;
 
                 // Rename
                 MenuItem renameMenuItem = new MenuItem
                 {
-                    Header = Resources.Rename
+                    Header = MeasurePro.Properties.Resources.Rename
                 };
                 renameMenuItem.Click += RenameCurrentNode;
 
@@ -162,7 +162,7 @@ namespace MeasurePro.ViewModels
                 // Show
                 MenuItem showMenuItem = new MenuItem
                 {
-                    Header = Resources.TreeShowAll
+                    Header = MeasurePro.Properties.Resources.TreeShowAll
                 };
 
                 if (TreeNodeDetails.IsNodeEnabled == false)
@@ -171,21 +171,21 @@ namespace MeasurePro.ViewModels
                 }
                 else
                 {
-                    showMenuItem.Header = Resources.TreeHideAll;
+                    showMenuItem.Header = MeasurePro.Properties.Resources.TreeHideAll;
                     showMenuItem.Click += this.Hide;
                 }
 
                 // Clear
                 MenuItem clearMenuItem = new MenuItem
                 {
-                    Header = Resources.ClearAll
+                    Header = MeasurePro.Properties.Resources.ClearAll
                 };
                 clearMenuItem.Click += this.ClearAllNodes;
 
                 // Connect All
                 MenuItem connectAllMenuItem = new MenuItem
                 {
-                    Header = Resources.ConnectAll,
+                    Header = MeasurePro.Properties.Resources.ConnectAll,
                 };
                 connectAllMenuItem.Click += this.ConnectAll_Click;
                 
@@ -316,7 +316,7 @@ namespace MeasurePro.ViewModels
                 {
                     TreeNodeToTreemodelOperationHandle operationHandle = new TreeNodeToTreemodelOperationHandle(this.TreeNodeDetails.NodeType,
                         ClickEventIdentifier.GroupActive, this.TreeNodeDetails.InternalName, this.TreeNodeDetails.DisplayName, (object)parentNodeName);
-                    this.TreeViewModel.TreeNodeRightClickHandle(operationHandle);
+                    TreeViewModel.TreeNodeRightClickHandle(operationHandle);
                 }
             }
             catch (Exception e)
@@ -449,7 +449,7 @@ namespace MeasurePro.ViewModels
                     TreeNodeToTreemodelOperationHandle operationHandle = new TreeNodeToTreemodelOperationHandle(
                         this.TreeNodeDetails.NodeType, ClickEventIdentifier.DisplayInstrumentDetails, this.TreeNodeDetails.InternalName,
                         this.TreeNodeDetails.DisplayName, (List<object>)null);
-                    this.TreeViewModel.TreeNodeRightClickHandle(operationHandle);
+                    TreeViewModel.TreeNodeRightClickHandle(operationHandle);
                 }
             }
             catch (Exception ex)
@@ -493,7 +493,7 @@ namespace MeasurePro.ViewModels
                 // SetNodeActive sends the parent's DisplayName instead.
                 TreeNodeToTreemodelOperationHandle operationHandle = new TreeNodeToTreemodelOperationHandle(this.TreeNodeDetails.NodeType,
                         ClickEventIdentifier.GroupActive, this.TreeNodeDetails.InternalName, this.TreeNodeDetails.DisplayName, (object)parentNodeName);
-                this.TreeViewModel.TreeNodeRightClickHandle(operationHandle);
+                TreeViewModel.TreeNodeRightClickHandle(operationHandle);
             }
             catch (Exception ex)
             {
@@ -514,7 +514,7 @@ namespace MeasurePro.ViewModels
                 TreeNodeToTreemodelOperationHandle operationHandle = new TreeNodeToTreemodelOperationHandle(
                         this.TreeNodeDetails.NodeType, ClickEventIdentifier.HideInstrumentRangeInfo, this.TreeNodeDetails.InternalName,
                         this.TreeNodeDetails.DisplayName, (List<object>)null);
-                this.TreeViewModel.TreeNodeRightClickHandle(operationHandle);
+                TreeViewModel.TreeNodeRightClickHandle(operationHandle);
             }
             catch (Exception ex)
             {
@@ -547,7 +547,7 @@ namespace MeasurePro.ViewModels
                 TreeNodeToTreemodelOperationHandle operationHandle = new TreeNodeToTreemodelOperationHandle(
                         this.TreeNodeDetails.NodeType, eventIdentifier, this.TreeNodeDetails.InternalName,
                         this.TreeNodeDetails.DisplayName, (object)childInstrumentList);
-                this.TreeViewModel.TreeNodeRightClickHandle(operationHandle);
+                TreeViewModel.TreeNodeRightClickHandle(operationHandle);
             }
             catch (Exception ex)
             {

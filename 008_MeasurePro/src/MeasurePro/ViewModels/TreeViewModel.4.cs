@@ -442,7 +442,7 @@ namespace MeasurePro.ViewModels
                 }
                 if (isPointCloudPresent == false)
                 {
-                    point = new PointCloudNode(Resources.TreePointClouds, this, NodeType.PointCloudsParentNode);
+                    point = new PointCloudNode(MeasurePro.Properties.Resources.TreePointClouds, this, NodeType.PointCloudsParentNode);
 
                     // A new Point Clouds parent is placed at index 4, its fixed place among the
                     // top-level nodes. With 4 or fewer items it is appended, so it may end up
@@ -513,7 +513,7 @@ namespace MeasurePro.ViewModels
                     }
                     if (isPointCloudPresent == false)
                     {
-                        point = new PointCloudNode(Resources.TreePointClouds, this, NodeType.PointCloudsParentNode);
+                        point = new PointCloudNode(MeasurePro.Properties.Resources.TreePointClouds, this, NodeType.PointCloudsParentNode);
 
                         if (Items.Count > 4)
                         {
@@ -578,7 +578,7 @@ namespace MeasurePro.ViewModels
                 }
                 if (isPointCloudPresent == false)
                 {
-                    point = new PointCloudNode(Resources.TreePointClouds, this, NodeType.PointCloudsParentNode);
+                    point = new PointCloudNode(MeasurePro.Properties.Resources.TreePointClouds, this, NodeType.PointCloudsParentNode);
                     if (Items.Count > 4)
                     {
                         Items.Insert(4, point);
@@ -632,7 +632,7 @@ namespace MeasurePro.ViewModels
                 {
                     // The Frames parent is always the first top-level node, so a newly created one
                     // is inserted at index 0.
-                    frame = new CoordinateFrameNode(Resources.TreeFrames, this, NodeType.CoordinateFrameParentNode);
+                    frame = new CoordinateFrameNode(MeasurePro.Properties.Resources.TreeFrames, this, NodeType.CoordinateFrameParentNode);
                     if (Items.Count > 0)
                     {
                         Items.Insert(0, frame);
@@ -697,7 +697,7 @@ namespace MeasurePro.ViewModels
                 }
                 if (isFrameProsent == false)
                 {
-                    frame = new CoordinateFrameNode(Resources.TreeFrames, this, NodeType.CoordinateFrameParentNode);
+                    frame = new CoordinateFrameNode(MeasurePro.Properties.Resources.TreeFrames, this, NodeType.CoordinateFrameParentNode);
                     if (Items.Count > 0)
                     {
                         Items.Insert(0, frame);
@@ -787,7 +787,7 @@ namespace MeasurePro.ViewModels
                 // is created when missing.
                 if (isFeatures == false)
                 {
-                    point = new PointFeatureNode(Resources.TreePoints, this, NodeType.PointsParentNode);
+                    point = new PointFeatureNode(MeasurePro.Properties.Resources.TreePoints, this, NodeType.PointsParentNode);
                     // A new Points parent takes index 7 among the top-level nodes, or is appended
                     // when there are 7 or fewer items.
                     if (Items.Count > 7)
@@ -870,7 +870,7 @@ namespace MeasurePro.ViewModels
                 // under a parent that is not in the tree.
                 if (isFeatures == false)
                 {
-                    point = new PointFeatureNode(Resources.TreePoints, this, NodeType.PointsParentNode);
+                    point = new PointFeatureNode(MeasurePro.Properties.Resources.TreePoints, this, NodeType.PointsParentNode);
                 }
                 retVal = point.CreateNew(name, featureNominalType, instrumentType, datumName);
             }

@@ -933,6 +933,29 @@ namespace MeasurePro.ViewModels
         }
 
         /// <summary>
+        /// Records the instrument type the nodes of the given type and name (internal or display name)
+        /// come from, so navigating the tree offline knows their source.
+        /// </summary>
+        public void UpdateNodeSourceType(NodeType nodeType, string name, InstrumentType instrumentType)
+        {
+            try
+            {
+                foreach (TreeNodeDetails details in GetAllTreeNodeDetails())
+                {
+                    if (details.NodeType == nodeType && (details.InternalName == name || details.DisplayName == name))
+                    {
+                        details.InstrumentType = instrumentType;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
         /// get tree structure from the project 
         /// </summary>
         /// <returns></returns>
