@@ -8,7 +8,7 @@ namespace HPS
 {
 	public static class Image
 	{
-		public enum Format { RGB, RGBA, Png }
+		public enum Format { RGBA, Png }
 
 		public static class File
 		{

@@ -1,10 +1,12 @@
 /* Stand-in for the laser radar driver liblddeviceexports.dll that 004_LadarInterfaceCSharpWrapper (Ladar.cs) imports:
    a connected device per device index that keeps what it is sent (settings, pointing, paths) and reports it back. */
 #include <math.h>
+#include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <unistd.h>
 
 typedef struct { float x, y, z; } Vector3;
 typedef struct { struct { Vector3 point; float focus_distance; } position; uint8_t is_scan, action; } ScanPathPoint;
@@ -72,10 +74,43 @@ static ScanPathPoint *offline_path; static int offline_size;
 static Device *get(int i) { return (i >= 0 && i < MAX_DEV) ? &devices[i] : NULL; }
 #define CONNECTED(d, idx) Device *d = get(idx); if (!d) return E_INDEX; if (!d->connected) return E_NOT_CONNECTED;
 
+/* Task results are reported as a device does: from a thread of their own, in order, a little after the call that
+   started the task has returned, to the callback of a device that is still connected by then. */
+#define REPORT_DELAY_US 20000
+typedef struct Report { struct Report *next; Device *d; TaskResult r; float params[]; } Report;
+static Report *queue_head, *queue_tail;
+static pthread_mutex_t queue_lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t queue_ready = PTHREAD_COND_INITIALIZER;
+static pthread_once_t reporter_once = PTHREAD_ONCE_INIT;
+
+static void *reporter(void *unused)
+{
+    for (;;) {
+        pthread_mutex_lock(&queue_lock);
+        while (!queue_head) pthread_cond_wait(&queue_ready, &queue_lock);
+        Report *q = queue_head;
+        queue_head = q->next; if (!queue_head) queue_tail = NULL;
+        pthread_mutex_unlock(&queue_lock);
+        usleep(REPORT_DELAY_US);
+        q->r.task_parameters = q->r.task_parameters_size ? q->params : NULL;
+        if (q->d->connected && q->d->task_cb) q->d->task_cb(&q->r, q->d->task_caller);
+        free(q);
+    }
+    return NULL;
+}
+static void start_reporter(void) { pthread_t t; pthread_create(&t, NULL, reporter, NULL); pthread_detach(t); }
+
 static void report(Device *d, uint16_t task, int error, float *params, int nparams)
 {
-    TaskResult r = { task, error == 0, error, nparams, params };
-    if (d->task_cb) d->task_cb(&r, d->task_caller);
+    Report *q = calloc(1, sizeof *q + nparams * sizeof *params);
+    q->d = d; q->r = (TaskResult){ task, error == 0, error, nparams, NULL };
+    if (nparams > 0) memcpy(q->params, params, nparams * sizeof *params);
+    pthread_once(&reporter_once, start_reporter);
+    pthread_mutex_lock(&queue_lock);
+    if (queue_tail) queue_tail->next = q; else queue_head = q;
+    queue_tail = q;
+    pthread_cond_signal(&queue_ready);
+    pthread_mutex_unlock(&queue_lock);
 }
 static Vector3 beam_point(Device *d)
 {

@@ -1,14 +1,8 @@
 using log4net;
 using MeasurePro.Communication.APICommunication;
-using MeasurePro.CuttingEdge.RAPIDScan.RapidScan;
 using MeasurePro.Dialogues;
-using MeasurePro.FoundationCommon.CoordinateSystem;
-using MeasurePro.FoundationCommon.Plugin;
-using MeasurePro.PluginAPI;
 using MeasurePro.ProjectManagement;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.ErrorHandleUtilities;
-using MeasurePro.VisualizationTools.ViewportControl;
 using Microsoft.Owin;
 using Owin;
 using Unity;

@@ -1,16 +1,9 @@
 using API;
 using API.Globals;
 using MathNet.Numerics;
-using MeasurePro.Manager;
 using MeasurePro.Models;
-using MeasurePro.Models.AscensionTracker;
-using MeasurePro.Models.AT_HelperClass;
-using MeasurePro.Models.Catalog;
-using MeasurePro.Models.SPRK_Models;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.Loaders;
-using MeasurePro.Utilities.Plots;
 using MeasurePro.ViewModels;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Interop.Word;

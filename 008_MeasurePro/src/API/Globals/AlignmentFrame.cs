@@ -1,4 +1,3 @@
-using MeasurePro.UIElements;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Utilities;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using MeasurePro.DialoguesModels;
-using MeasurePro.Models.Nodes;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System;

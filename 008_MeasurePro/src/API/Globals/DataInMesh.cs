@@ -1,8 +1,4 @@
-using MeasurePro.Controllers.TransformManager;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.Models.NodeDatas;
-using MeasurePro.Models.NodeDatas.ModelReadOnlyDatas;
-using MeasurePro.Utilities.Logger;
 using MeasurePro.Wrappers;
 using MessagePack;
 using Microsoft.SqlServer.Server;

@@ -1,4 +1,3 @@
-using MeasurePro.Commands;
 using MeasurePro.CommandManager;
 using MeasurePro.Utilities;
 using MeasurePro.Wrappers.FeatureFitting;
@@ -10,7 +9,6 @@ using System.Runtime.InteropServices;
 using MeasurePro.Models;
 using MeasurePro.Properties;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.View;
 using MeasurePro.Wrappers;
 using Point3 = MeasurePro.Wrappers.Point3;
 using Quaternion = MeasurePro.Wrappers.Quaternion;

@@ -18,7 +18,6 @@ using static API.Globals.Constants;
 using Microsoft.Win32;
 using System.Diagnostics.Eventing.Reader;
 using MeasurePro.Utilities;
-using MeasurePro.Utilities.LAGIT;
 using static MeasurePro.Utilities.MeasureProUtilities;
 using MeasurePro.Utilities.ErrorHandle;
 

@@ -1,4 +1,3 @@
-using MeasurePro.Layers.ToolboxMenuView.AlignmentView;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

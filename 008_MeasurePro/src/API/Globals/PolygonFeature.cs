@@ -1,8 +1,6 @@
 using MeasurePro.DialoguesModels;
 using MeasurePro.Hoops;
 using MeasurePro.Models;
-using MeasurePro.ModelData;
-using MeasurePro.RCCsShareMemoryDLL;
 using MeasurePro.ResourceConverters;
 using MeasurePro.Utilities.ErrorHandle;
 using MessagePack;

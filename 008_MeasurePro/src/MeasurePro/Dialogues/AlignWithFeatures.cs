@@ -4,7 +4,6 @@ using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Models;
 using MeasurePro.Models.Instruments;
-using MeasurePro.Models.Releasables;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

@@ -1,9 +1,7 @@
 using API.Globals;
-using MeasurePro.Controls;
 using MeasurePro.Dialogues;
 using MeasurePro.Models;
 using MeasurePro.Models.Instruments;
-using MeasurePro.Models.Instruments.HexaGon;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System;

@@ -1,7 +1,6 @@
 using API;
 using API.Globals;
 using MeasurePro.Models;
-using MeasurePro.Services;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using System;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Unity;
 using API.Globals;
-using MeasurePro.Handlers.PositionHandle;
 using MeasurePro.Utilities;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 
-using MeasurePro.MVVM.Models;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using API.Globals;

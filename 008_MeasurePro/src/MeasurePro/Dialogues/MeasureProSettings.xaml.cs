@@ -11,7 +11,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Models;
 using System.IO;
 using static MeasurePro.Utilities.GlobalUtilities;
-using MeasurePro.DataModels;
 using MeasurePro.Properties;
 using System.Reflection;
 

@@ -1,8 +1,5 @@
 using API;
 using API.Globals;
-using MeasurePro.DialogAbstracts;
-using MeasurePro.Dialogues.BaseClasses;
-using MeasurePro.Elements;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;

@@ -1,4 +1,3 @@
-using MeasurePro.Enums;
 using MeasurePro.Models;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;

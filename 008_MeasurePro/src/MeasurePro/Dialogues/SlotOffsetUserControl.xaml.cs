@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using API.Globals;
-using MeasurePro.Dialogues.CreateFeaturesUserControl.Features.GeometryFrame;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 

@@ -1,6 +1,4 @@
-using MeasurePro.DialoguesModels.MeasurementSettings;
 using MeasurePro.Models;
-using MeasurePro.Tools.CoordinateSystem;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System;
@@ -10,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Text.RegularExpressions;
-using MeasurePro.Objects;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using System.Diagnostics;
 using static MeasurePro.Utilities.ErrorHandle.LogError;

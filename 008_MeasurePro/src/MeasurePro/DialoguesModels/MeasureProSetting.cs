@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System;
 using API.Globals;
-using MeasurePro.Names;
 using System.Reflection;
 
 

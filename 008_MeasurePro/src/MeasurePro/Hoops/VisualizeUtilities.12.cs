@@ -7,9 +7,7 @@ using log4net;
 using MathNet.Numerics.LinearAlgebra;
 
 using MeasurePro.DialoguesModels;
-using MeasurePro.DialoguesViewModels;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.UserInterface;
 using MeasurePro.Views;
 
 

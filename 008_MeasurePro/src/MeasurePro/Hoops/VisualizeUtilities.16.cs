@@ -1,16 +1,8 @@
 using HPS;
 using MeasurePro.DialoguesModels;
-using MeasurePro.FeaturesData;
-using MeasurePro.FeaturesData.PMIData;
-using MeasurePro.ManagersAPI.Viewpoints;
-using MeasurePro.Shapes;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Views.Result;
 using static MeasurePro.Views.ToolGrid;
-using MeasurePro.Wrappers.DatumCreator;
-using MeasurePro.Wrappers.DimFeatureCreator;
-using MeasurePro.Wrappers.FeatureManager;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

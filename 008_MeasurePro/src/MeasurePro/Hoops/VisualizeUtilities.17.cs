@@ -1,7 +1,6 @@
 using API.Globals;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.LinearAlgebra.Double;
-using MeasurePro.DataAccess;
 using MeasurePro.DialoguesModels;
 using System;
 using System.Collections.Concurrent;

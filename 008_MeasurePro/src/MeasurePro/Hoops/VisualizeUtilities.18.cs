@@ -14,7 +14,6 @@ using System.Threading;
 using System.Windows;
 using Point = HPS.Point;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.DialoguesModels.MenuContent;
 using MeasurePro.Models;
 
 namespace MeasurePro.Hoops

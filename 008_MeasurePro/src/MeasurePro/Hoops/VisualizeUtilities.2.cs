@@ -1,21 +1,15 @@
-using MeasurePro.MultiBeam;
 using MeasurePro.Views;
 using System;
 using System.Collections.Generic;
 using HPS;
 using API.Globals;
 using MeasurePro.Utilities;
-using MeasurePro.Models.Features;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Models;
 using System.Windows;
 using System.Windows.Interop;
 using static MeasurePro.Models.Features.SettingModel;
-using MeasurePro.Python;
 using System.Diagnostics;
-using MeasurePro.LaserTracker;
-using MeasurePro.MultipleRobot.Drivers;
-using MeasurePro.MultipleRobot;
 
 namespace MeasurePro.Hoops
 {

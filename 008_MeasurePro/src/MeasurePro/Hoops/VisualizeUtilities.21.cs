@@ -1,6 +1,5 @@
 using HPS;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.Model.SensorModel;
 using MeasurePro.Simulation;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

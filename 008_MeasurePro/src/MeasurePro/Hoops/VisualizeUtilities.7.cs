@@ -9,13 +9,11 @@ using API.Globals;
 using MeasurePro.Views;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.MVVMBase;
 using MeasurePro.Utilities;
 using MeasurePro.Models;
 using MeasurePro.Utilities.ErrorHandle;
 using IxMilia.Iges;
 using IxMilia.Iges.Entities;
-using MeasurePro.ToolManager;
 using static MeasurePro.ToolManager.NumericsToMeasureUtilities;
 
 

@@ -12,10 +12,6 @@ using MeasurePro.ResourceConverters;
 using System.Windows.Media.Media3D;
 using System.Windows;
 
-using MeasurePro.Interop.Metrology.Instrument;
-using MeasurePro.Interop.Metrology.Methods.Alignment;
-using MeasurePro.Hoops.Exchange;
-using MeasurePro.Interop.Metrology.Methods;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using System.IO;

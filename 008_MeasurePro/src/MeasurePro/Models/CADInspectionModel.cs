@@ -4,7 +4,6 @@ using System.Linq;
 using API.Globals;
 using HPS;
 using LadarInterfaceCSharpWrapper;
-using MeasurePro.DevicesManagement.Wrappers.HexagonVantage;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
 using MeasurePro.Properties;

@@ -8,9 +8,7 @@ using MeasurePro.Hoops;
 using MeasurePro.Wrappers.FeatureFitting;
 
 using System.IO;
-using MeasurePro.Wrappers.Struths;
 using MeasurePro.Utilities;
-using MeasurePro.Views.Calibration;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Threading;

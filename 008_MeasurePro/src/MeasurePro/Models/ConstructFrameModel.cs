@@ -10,10 +10,7 @@ using System.Windows.Threading;
 using MeasurePro.Dialogues;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.Hotkeys;
-using MeasurePro.Views.Viz;
 using MeasurePro.Wrappers;
-using MeasurePro.WrappersWithAPI;
 
 using API.Globals;
 using FeatureType = API.Globals.FeatureType;

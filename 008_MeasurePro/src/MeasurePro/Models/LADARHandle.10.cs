@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MeasurePro.Model.Service.Feature;
-using MeasurePro.Model.Service.Algorithms.Geometry.GeometryTypes;
 using MeasurePro.Utilities;
 using System.Windows;
 using System.ComponentModel;
@@ -13,7 +11,6 @@ using System.Reflection;
 using MeasurePro.Properties;
 using MeasurePro.Simulation;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Model.Service.Feature.Features;
 
 namespace MeasurePro.Models
 {

@@ -5,7 +5,6 @@ using Vector3D = API.Globals.Vector3D;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.TreeDataModels;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

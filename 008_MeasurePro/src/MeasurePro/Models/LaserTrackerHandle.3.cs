@@ -1,7 +1,6 @@
 using API.Globals;
 using api_csharp.lt;
 using MeasurePro.CommandManager;
-using MeasurePro.Configuration;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;
 using MeasurePro.Models.Instruments;

@@ -14,7 +14,6 @@ using System.Collections.ObjectModel;
 using MeasurePro.Dialogues;
 using System.Windows;
 using MeasurePro.Properties;
-using MeasurePro.CommandManager.Commands;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using MeasurePro.ViewModels;

@@ -5,7 +5,6 @@ using api_csharp.lt;
 using MeasurePro.Hoops;
 using API.Globals;
 using MeasurePro.Models.Instruments;
-using MeasurePro.Models.Trees;
 using MeasurePro.Utilities;
 using System.Reflection;
 using MeasurePro.Utilities.ErrorHandle;

@@ -9,19 +9,11 @@ using System.Threading.Tasks;
 using MeasurePro.Utilities;
 using MeasurePro.Dialogues;
 using MeasurePro.ViewModels;
-using MeasurePro.Parameters;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Views;
-using MeasurePro.Commands;
 using MeasurePro.CommandManager;
-using MeasurePro.Utilities.Files;
-using MeasurePro.Auxiliaries;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.Interfaces;
-using MeasurePro.Dialogues.Instruments.LaserTrackerDlgs;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.DialoguesModels.Instruments.LaserTrackerDlgsModels;
-using MeasurePro.Utilities.Settings;
 
 using API.Globals;
 
@@ -44,7 +36,6 @@ using Microsoft.Office.Interop.Excel;
 using System.ServiceModel.PeerResolvers;
 using System.IdentityModel;
 using static MeasurePro.Dialogues.ProgressDialog;
-using MeasurePro.Utilities.SchemaCsvUtils;
 using System.Drawing;
 using System.Management.Instrumentation;
 

@@ -13,13 +13,7 @@ using API;
 using System.Collections;
 using System.ServiceModel;
 using Microsoft.Win32;
-using MeasurePro.ServiceReference1;
 using System.Windows.Controls.Ribbon;
-using MeasurePro.Dialogues.FeatureWindow;
-using MeasurePro.Features;
-using MeasurePro.Dialogues.PCDetailsWindow;
-using MeasurePro.Dialogues.PCAlignmentWindow;
-using MeasurePro.Dialogues.MeshDetailsWindow;
 namespace MeasurePro.Models
 {
     public partial class MainWindowM : WithNotification

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Markup;
 using MeasurePro.CommandManager;
-using MeasurePro.Helpers;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

@@ -1,6 +1,5 @@
 using MeasurePro.CommandManager;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.MathFunctions.InstrumentControlMath;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using System;
@@ -23,33 +22,26 @@ using Newtonsoft.Json;
 using System.Dynamic;
 using RapidScanInterfaceCSharpWrapper;
 using System.Windows.Controls;
-using MeasurePro.Dialoges;
 
 using System.Drawing.Imaging;
 using System.Diagnostics;
 using System.Windows.Threading;
 using static MeasurePro.Models.SprkToMeasurePro;
-using MeasurePro.DialoguesModels.Reports;
 using MeasurePro.Dialogues;
-using MeasurePro.Utilities.BackUp;
 using static Microsoft.Office.Interop.Word.WdSaveFormat;
 using System.Windows.Interop;
 using static MeasurePro.Models.TreeModel;
 using Unity;
-using MeasurePro.Services;
 using static MeasurePro.Models.RapidScanSettingsModel;
-using MeasurePro.Enumerations;
 using static MeasurePro.Utilities.BackUp.SourceClass.myCollection<MeasurePro.Models.TreeItemM>;
 using System.Resources;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Automation.Peers;
 using static MeasurePro.Utilities.MeasureProUtilities;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
-using MeasurePro.PC_Processing;
 using System.Data.Common;
 using Globals = API.Globals;
 using System.Web.Http;
-using MeasurePro.WebAPI.Controllers;
 using System.Security.Claims;
 
 namespace MeasurePro.Models

@@ -7,16 +7,12 @@ using System.Runtime.CompilerServices;
 using MeasurePro.CommandManager;
 using MeasurePro.Utilities.ErrorHandle;
 using System;
-using MeasurePro.Projects;
 using System.Windows.Threading;
 using System.Collections.Generic;
 using API.Globals;
 using System.Windows.Controls;
 using System.Diagnostics;
-using MeasurePro.FreeCAD;
 using System.Windows.Controls.Primitives;
-using MeasurePro.DataIO;
-using MeasurePro.MP2PO.TestSystemDataExport.Tracker;
 
 
 namespace MeasurePro.Models

@@ -1,16 +1,9 @@
 using IxMilia.Iges;
 using MeasurePro.CommandManager;
-using MeasurePro.Controls;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Dialogues;
-using MeasurePro.Dialogues.AdditionalInstrumentsWindows.LaserTracker;
-using MeasurePro.Dialogues.AdditionalInstrumentsWindows.Metris;
-using MeasurePro.Dialogues.AdditionalInstrumentsWindows.RapidScan;
-using MeasurePro.Enums;
-using MeasurePro.Options;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.ErrorHandle.ExceptionHandling;
 using MeasurePro.ViewModels;
 using Microsoft.Win32;
 using System;
@@ -32,15 +25,10 @@ using MeasurePro.Wrappers;
 using static MeasurePro.Options.FeatureProbing;
 using static MeasurePro.Options.FeatureProbingViewModel;
 using System.Security.Policy;
-using MeasurePro.Options.AdditionalOptionsTreeViewModels;
-using MeasurePro.Options.AdditionalOptionsTreeViewModels.MeasurePro.ViewModels;
 using static MeasurePro.Options.AdditionalOptionsTreeViewModels.TestWorkspaceViewModel;
-using MeasurePro.Options.TestWindows.RapidScan.RapidScanOptions.Data;
-using MeasurePro.Options.Training_new;
 using OPS = MeasurePro.Options;
 using API.Globals;
 using System.Net.Sockets;
-using MeasurePro.Options.RapidScanOption;
 using RapidScanInterfaceCSharpWrapper;
 
 namespace MeasurePro.Models

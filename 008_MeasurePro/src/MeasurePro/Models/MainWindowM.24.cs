@@ -18,8 +18,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using MeasurePro.Views;
-using MeasurePro.GUIContext;
-using MeasurePro.Services.GUIServices;
 
 namespace MeasurePro.Models
 {

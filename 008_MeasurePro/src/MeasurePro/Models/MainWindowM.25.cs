@@ -4,12 +4,10 @@ using System.Threading.Tasks;
 using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
-using MeasurePro.Geometries;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
-using MeasurePro.Utilities.OpsExchangeUtilities.OpsExchange;
 
 
 namespace MeasurePro.Models

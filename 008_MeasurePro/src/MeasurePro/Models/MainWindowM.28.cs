@@ -1,8 +1,4 @@
-using MeasurePro.Visualize.Services;
 using MeasurePro.ViewModels;
-using MeasurePro.ViewModels.Robot;
-using MeasurePro.Views.DialogSettingViews;
-using MeasurePro.Views.ScriptManagement;
 using MeasurePro.Utilities;
 using System;
 using System.Collections.Generic;
@@ -11,8 +7,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using RobotInterface;
-using MeasurePro.Data;
-using MeasurePro.Models.ConfigurationModels;
 using System.Windows.Input;
 using Globals = API.Globals;
 

@@ -12,14 +12,12 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using MathNet.Numerics.LinearAlgebra;
 using MeasurePro.DialoguesModels;
-using MeasurePro.Threads;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using Microsoft.Win32;
 using static MeasurePro.Utilities.ChangeUserUtilities;
 using MeasurePro.Dialogues;
 using System.Xml.Linq;
-using MeasurePro.Unknown1;
 using MeasurePro.Hoops;
 
 using UserBoundayNameType = System.String;
@@ -30,17 +28,13 @@ using log4net.Repository.Hierarchy;
 using System.Diagnostics;
 using System.Windows.Interop;
 using static MeasurePro.GlobalConstants;
-using MeasurePro.Dialogues.CalibrattionDialogues;
 using System.ServiceModel.Channels;
 using Unity;
-using MeasurePro.Dialogues.DebugDialogs;
 using System.Windows.Forms;
 using MessagePack;
 
 
 using MessageBox = System.Windows.MessageBox;
-using MeasurePro.Models.MachineSetup;
-using MeasurePro.Dialogues.LinearRail;
 
 namespace MeasurePro.Models
 {

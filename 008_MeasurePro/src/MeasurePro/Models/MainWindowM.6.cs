@@ -1,7 +1,5 @@
  using MeasurePro.Dialogues;
-using MeasurePro.Menu;
 using MeasurePro.Properties;
-using MeasurePro.Ribbon;
 using MeasurePro.Utilities;
 using System;
 using System.Collections;
@@ -26,29 +24,21 @@ using RobotInterface;
 using Globals = API.Globals;
 using Excel = Microsoft.Office.Interop.Excel;
 using Word = Microsoft.Office.Interop.Word;
-using MeasurePro.Utilities.ImportExport;
 using MeasurePro.CommandManager;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.Utilities.LaserTracker;
 using System.ServiceModel.Channels;
 using System.IO.Compression;
 using static MeasurePro.RapidScan.RapidScanControlM;
 using System.Runtime.Serialization.Json;
 using MeasurePro.Views;
 using Newtonsoft.Json;
-using MeasurePro.Hardware.DynamicRobots;
 using MeasurePro.Hoops;
 using System.Runtime.CompilerServices;
-using MeasurePro.Hardware.StaticRobots;
 using System.Web.Http;
 using MeasurePro.Utilities.ErrorHandle;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 using static MeasurePro.Automation.Remote.ResourceProvider;
 using static MeasurePro.MpRobotSimulation.MpRobotModel;
-using MeasurePro.Dialogues.PointCorresponder;
-using MeasurePro.Dialogues.PointCloudProp;
-using MeasurePro.Menu.ToolsRibbonGalleryItems;
-using MeasurePro.Automation;
 
 namespace MeasurePro.Models
 {

@@ -10,10 +10,7 @@ using System.Windows.Threading;
 using MeasurePro.Utilities.ErrorHandle;
 using API.Globals;
 using MeasurePro.Utilities;
-using MeasurePro.InstrumentModels.Interfaces;
-using MeasurePro.InstrumentModels.Factory;
 using MeasurePro.Views;
-using MeasurePro.InstrumentModels;
 
 namespace MeasurePro.Models
 {

@@ -1,11 +1,8 @@
 using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
-using MeasurePro.ExceptionHandling;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.RapidSan;
-using MeasurePro.Utilities.XCLink;
 using MeasurePro.Views;
 using RapidScanInterfaceCSharpWrapper;
 using System;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using MeasurePro.Functionality;
 using MeasurePro.Properties;
 using System.Runtime.Remoting.Messaging;
 using System.Security.Cryptography;

@@ -15,12 +15,10 @@ using Microsoft.Win32;
 using MeasurePro.Hoops;
 using MeasurePro.Views;
 using MeasurePro.Dialogues;
-using MeasurePro.Application;
 using MeasurePro.Hoops.Operators;
 using static MeasurePro.MP_ContextMenuBase;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.CommandManager;
-using MeasurePro.Views.PropertiesWrappers;
 
 using Cursors = System.Windows.Input.Cursors;
 using PixelFormat = System.Windows.Media.PixelFormat;

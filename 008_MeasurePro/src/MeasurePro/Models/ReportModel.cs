@@ -1,5 +1,4 @@
 using API.Globals;
-using MeasurePro.Collections;
 using MeasurePro.Dialogues;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Hoops;

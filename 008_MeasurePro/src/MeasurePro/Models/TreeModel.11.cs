@@ -1,17 +1,9 @@
 using API.Globals;
 using Globals = API.Globals;
-using MeasurePro.Config;
 using MeasurePro.Hoops;
-using MeasurePro.Hoops.DisplayDataModel;
-using MeasurePro.Infrastructure;
 using MeasurePro.Models.Instruments;
-using MeasurePro.Models.Reports;
 using MeasurePro.Utilities;
-using MeasurePro.Utilities.Converters;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.HoopsDashConverter;
-using MeasurePro.Utilities.JsonHandler;
-using MeasurePro.Utilities.XmlHandler;
 using MeasurePro.ViewModels;
 using Microsoft.Win32;
 using Newtonsoft.Json;

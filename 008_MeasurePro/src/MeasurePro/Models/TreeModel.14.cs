@@ -1,11 +1,7 @@
 using log4net.Repository.Hierarchy;
 using MeasurePro.DialoguesModels;
-using MeasurePro.GeometriesManager;
 using MeasurePro.Hoops;
 using MeasurePro.Models;
-using MeasurePro.Projects;
-using MeasurePro.SaveProject;
-using MeasurePro.Tolerance;
 using MeasurePro.Utilities;
 using MeasurePro.ViewModels;
 using MeasurePro.Views;

@@ -1,11 +1,8 @@
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;
-using MeasurePro.Measurements;
-using MeasurePro.Models.MeasureModels;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.Interface;
 using MeasurePro.Views;
 using MeasurePro.Wrappers;
 using MeasurePro.Wrappers.PointCloudProcessor;

@@ -1,12 +1,7 @@
 using API.Globals;
-using MeasurePro.CADModels;
 using MeasurePro.DialoguesModels;
-using MeasurePro.HelperClasses;
 using MeasurePro.Hoops;
 using MeasurePro.Models;
-using MeasurePro.Parsers.Heeds;
-using MeasurePro.Parsers.RDB;
-using MeasurePro.ScanPaths;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;

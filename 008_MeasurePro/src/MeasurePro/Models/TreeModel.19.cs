@@ -1,12 +1,7 @@
 using API.Globals;
-using MeasurePro.CalculationsAndTests;
 using MeasurePro.CommandManager;
 using MeasurePro.Hoops;
-using MeasurePro.Modules.LaserTrackerModule;
-using MeasurePro.Modules.LadarModule;
-using MeasurePro.Modules.RapidModule;
 using MeasurePro.Utilities;
-using MeasurePro.Utilities.CSVParser;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using MeasurePro.Wrappers;
@@ -24,8 +19,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using System.Xml.Serialization;
-using MeasurePro.Modules.KMeasureModule;
-using MeasurePro.StructureInGUI;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 
 namespace MeasurePro.Models

@@ -1,16 +1,7 @@
 using MeasurePro.CommandManager;
-using MeasurePro.Cueros;
 using MeasurePro.Hoops;
-using MeasurePro.Services.HTTP;
-using MeasurePro.Tools;
-using MeasurePro.UC;
-using MeasurePro.UC.Features;
-using MeasurePro.UC.Json;
-using MeasurePro.UC.Measurements;
-using MeasurePro.UC.ProjectBrowser;
 using MeasurePro.ViewModels;
 using MeasurePro.Utilities;
-using MeasurePro.Visualize;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
@@ -28,7 +19,6 @@ using System.Net.Sockets;
 using System.Xaml.Schema;
 using RapidScanInterfaceCSharpWrapper;
 using ScottPlot;
-using MeasurePro.Wrapper.Completed;
 using static MeasurePro.MainWindow;
 using System.Windows.Forms;
 using API.Globals;
@@ -42,7 +32,6 @@ using System.Runtime.Remoting.Contexts;
 using System.Runtime.CompilerServices;
 using System.Windows.Media.TextFormatting;
 using System.Security.Policy;
-using MeasurePro.Services.ROS.Messages.Std;
 
 namespace MeasurePro.Models
 {

@@ -12,7 +12,6 @@ using System.Windows.Input;
 using HPS;
 using System.Net.Mime;
 using System.Diagnostics;
-using MeasurePro.Models.Instruments.Actuator;
 using Cursors = System.Windows.Input.Cursors;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,11 +1,9 @@
 using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Hoops;
-using MeasurePro.MPReporting;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
-using MeasurePro.w3datasourceWS2;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RobotInterface;

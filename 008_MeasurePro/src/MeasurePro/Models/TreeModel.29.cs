@@ -10,9 +10,7 @@ using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Dialogues;
 using MeasurePro.Properties;
 using MeasurePro.ViewModels;
-using MeasurePro.Interfaces;
 using MeasurePro.CommandManager;
-using MeasurePro.Classes;
 
 namespace MeasurePro.Models
 {

@@ -2,7 +2,6 @@ using API.Globals;
 using MeasurePro.DialoguesModels;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;
-using MeasurePro.Models.Utilities;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;

@@ -1,17 +1,10 @@
 using API.Globals;
 using MeasurePro.CommandManager;
-using MeasurePro.Communications;
 using MeasurePro.Dialogues;
-using MeasurePro.DLL_Wrappers;
 using MeasurePro.Hoops;
-using MeasurePro.Messages_DataStructures;
 using MeasurePro.Properties;
-using MeasurePro.Ribbon;
-using MeasurePro.ScriptModules;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.FileHandling;
-using MeasurePro.Utilities.QCirTables;
 using MeasurePro.ViewModels;
 using MeasurePro.Views;
 using Microsoft.Win32;

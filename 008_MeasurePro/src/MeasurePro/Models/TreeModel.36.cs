@@ -18,8 +18,6 @@ using HPS;
 using MeasurePro;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Widgets.FormFeatures;
-using MeasurePro.Widgets;
 using MeasurePro.Hoops;
 
 namespace MeasurePro.Models

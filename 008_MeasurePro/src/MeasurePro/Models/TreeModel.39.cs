@@ -9,7 +9,6 @@ using API.Globals;
 using HPS;
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
-using MeasurePro.FeatResults;
 using MeasurePro.Hoops;
 using MeasurePro.ResourceConverters;
 using MeasurePro.ViewModels;

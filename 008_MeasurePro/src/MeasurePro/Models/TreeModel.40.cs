@@ -5,18 +5,13 @@ using HPS;
 using RobotInterface;
 using log4net;
 using MeasurePro.CommandManager;
-using MeasurePro.Control;
-using MeasurePro.FiducialImplentation;
 using MeasurePro.Hoops;
-using MeasurePro.Reporting;
 using MeasurePro.ResourceConverters;
-using MeasurePro.Serialization;
 using MeasurePro.Simulation;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
 using static MeasurePro.Views.ToolGrid;
-using MeasurePro.Wrappers.LadarMapper;
 using MeasurePro.Wrappers.PointCloudProcessor;
 using MessagePack;
 using MessagePack.Resolvers;
@@ -26,7 +21,6 @@ using System.Linq;
 
 using System.Management;
 using System.Windows;
-using MeasurePro.Views.Controls;
 using System.Text;
 using Exception = System.Exception;
 using Frame3d = API.Globals.Frame3d;
@@ -43,7 +37,6 @@ using MeasurePro.Properties;
 using MeasurePro.Communication;
 using System.Reflection;
 using System.Xml.Linq;
-using MeasurePro.Database;
 using System.Windows.Media.TextFormatting;
 
 namespace MeasurePro.Models

@@ -9,7 +9,6 @@ using System.Threading;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using System.Windows;
-using MeasurePro.UserSettings;
 
 namespace MeasurePro.Models
 {

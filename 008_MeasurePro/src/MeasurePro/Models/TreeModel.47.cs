@@ -4,13 +4,8 @@ using log4net;
 using log4net.Util;
 using MeasurePro.Dialogues;
 using MeasurePro.Models.Instruments;
-using MeasurePro.UserControls;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.Menus.Structures;
-using MeasurePro.Utilities.Menus.Tasks;
-using MeasurePro.Utilities.Menus;
-using MeasurePro.View_Model;
 using MeasurePro.ViewModels;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Win32;
@@ -33,7 +28,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Threading;
 using System.Windows.Media.Media3D;
-using MeasurePro.Utilities.Menus.Reports;
 using System.Windows.Documents;
 namespace MeasurePro.Models
 {

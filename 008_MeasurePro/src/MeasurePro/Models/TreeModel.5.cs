@@ -1,7 +1,5 @@
 using API.Globals;
-using MeasurePro.API_CS_CLR.Filters;
 using MeasurePro.DialoguesModels;
-using MeasurePro.DialoguesModels.AddDialogues;
 using MeasurePro.Hoops;
 using MeasurePro.Utilities;
 using MeasurePro.Views;
@@ -27,7 +25,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using MeasurePro.Dialogues;
-using MeasurePro.Relationship.ViewModels;
 using System.Linq.Expressions;
 
 namespace MeasurePro.Models

@@ -1,12 +1,7 @@
 using API.Globals;
-using MeasurePro.Export.Features.Relationship;
 using MeasurePro.Hoops;
-using MeasurePro.Import.ProjectElements;
-using MeasurePro.Import.Project;
-using MeasurePro.Models.Features.BaseClasses;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;
-using MeasurePro.Utilities.DataUtilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
 using System;

@@ -1,18 +1,9 @@
 using API.Globals;
 using MeasurePro.DialoguesModels;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
-using MeasurePro.DialoguesViews;
 using MeasurePro.Hoops;
-using MeasurePro.Nodes;
-using MeasurePro.PartInspection;
-using MeasurePro.PartInspection.DataObjects;
-using MeasurePro.RTCodeDev;
-using MeasurePro.SCRIPT;
-using MeasurePro.Services.FileExchange;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.GridEnums;
-using MeasurePro.Utilities.XmlReadWrite.CAD_Models;
 using MeasurePro.CommandManager;
 using MeasurePro.Views;
 using Newtonsoft.Json;
@@ -43,11 +34,7 @@ using TreeView = System.Windows.Controls.TreeView;
 using ComboBox = System.Windows.Controls.ComboBox;
 using Newtonsoft.Json.Serialization;
 using System.ServiceModel;
-using MeasurePro.Hoops.VisualizeFeatures;
-using MeasurePro.Command.Selections;
-using MeasurePro.Utilities.ProjectFileProcessing;
 using System.Runtime;
-using MeasurePro.Utilities.Performance;
 using System.Runtime.ExceptionServices;
 
 

@@ -1,6 +1,4 @@
-using MeasurePro.Commands;
 using MeasurePro.CommandManager;
-using MeasurePro.Utilities.Transformation;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using API.Globals;
@@ -8,12 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MeasurePro.Utilities;
-using MeasurePro.Utilities.ApiCommunication;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.MVVM.ViewModels.DialogViewModels;
-using MeasurePro.Utilities.Gears;
-using MeasurePro.MVVM.ViewModels.InspectionPageViewModels;
-using MeasurePro.Utilities.ModelManager;
 
 namespace MeasurePro.Models
 {

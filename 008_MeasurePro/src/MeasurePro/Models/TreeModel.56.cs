@@ -11,7 +11,6 @@ using static MeasurePro.Utilities.ErrorHandle.MPError;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Models.IxdaVia;
 using MeasurePro.CommandManager;
-using MeasurePro.DialogLayouts.Behaviors;
 
 namespace MeasurePro.Models
 {

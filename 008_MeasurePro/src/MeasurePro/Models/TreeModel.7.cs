@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
 using API.Globals;
-using MeasurePro.GUI_Forms;
 using MeasurePro.Hoops;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

@@ -5,14 +5,12 @@ using System.Windows.Controls;
 using MeasurePro;
 using API.Globals;
 using MeasurePro.CommandManager;
-using MeasurePro.MACAddressManager;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Models;
 using System.Windows;
 using System.Windows.Media.Animation;
 using ScottPlot.Plottables;
-using MeasurePro.Resources.LanguageControl;
 
 namespace MeasurePro.Models
 {

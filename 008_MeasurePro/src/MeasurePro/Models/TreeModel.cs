@@ -1,15 +1,9 @@
 using API.Globals;
-using MeasurePro.Core;
 using MeasurePro.Dialogues;
 using MeasurePro.DialoguesModels;
-using MeasurePro.Enums;
-using MeasurePro.Exceptions;
-using MeasurePro.JsonGenerationModule;
-using MeasurePro.Models.DistanceInstruments;
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.MessageHandle;
 using MeasurePro.ViewModels;
 using MeasurePro.Views;
 using Microsoft.Win32;
@@ -26,7 +20,6 @@ using UIListView = System.Windows.Controls.ListView;
 using UIWindow = System.Windows.Window;
 using UsedEvents = MeasurePro.Utilities.UsedEvents;
 using ProjectNotification = MeasurePro.Notification;
-using MeasurePro.Models.Instruments.ProbingModels;
 using System.ComponentModel.Design;
 using MeasurePro.Wrappers.PointCloudProcessor;
 

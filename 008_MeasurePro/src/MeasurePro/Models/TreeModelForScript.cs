@@ -1,14 +1,7 @@
 using API.Globals;
 using MeasurePro.CommandManager;
-using MeasurePro.File;
-using MeasurePro.Scripting.Utilities;
-using MeasurePro.UIModel;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.View;
-using MeasurePro.ViewModel;
-using MeasurePro.ViewModel.Backstage;
-using MeasurePro.ViewModel.Metadata;
 using System;
 using System.Collections.Generic;
 using System.Linq;

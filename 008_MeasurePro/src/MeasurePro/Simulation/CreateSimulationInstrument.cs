@@ -4,13 +4,11 @@ using System;
 using System.Collections.Generic;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Hoops;
-using MeasurePro.Global;
 using MeasurePro.Models;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
 using System.Linq;
-using MeasurePro.Managers.SpectrumMonitoring;
 using System.Threading;
 
 namespace MeasurePro.Simulation

@@ -7,7 +7,6 @@ using HPS;
 using System.Diagnostics;
 using Unity;
 using MeasurePro.Simulation;
-using MeasurePro.ProbeCalbration;
 using MathNet.Numerics.Statistics;
 using MeasurePro.Utilities;
 

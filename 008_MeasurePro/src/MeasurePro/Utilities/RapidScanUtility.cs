@@ -1,4 +1,3 @@
-using MeasurePro.Controller;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

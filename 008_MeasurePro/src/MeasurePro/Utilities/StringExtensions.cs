@@ -7,7 +7,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using System.Collections.Generic;
 using System.Text;
 using System.Collections.ObjectModel;
-using MeasurePro.ViewModels.GL3DVisualizationViewModel;
 
 namespace MeasurePro.Utilities
 {

@@ -1,5 +1,4 @@
 using MeasurePro.Dialogues;
-using MeasurePro.Interfaces;
 using MeasurePro.Models;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;

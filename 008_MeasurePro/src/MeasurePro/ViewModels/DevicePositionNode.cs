@@ -13,7 +13,6 @@ using Globals = API.Globals;
 using MeasurePro.Dialogues;
 using MeasurePro.Views;
 using System.Windows.Media.TextFormatting;
-using MeasurePro.Controls;
 using System.Reflection;
 
 namespace MeasurePro.ViewModels

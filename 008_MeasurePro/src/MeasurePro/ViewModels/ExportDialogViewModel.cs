@@ -1,5 +1,4 @@
 using API.Globals;
-using MeasurePro.CommandClasses;
 using MeasurePro.Models;
 using MeasurePro.ResourceConverters;
 using MeasurePro.Utilities;

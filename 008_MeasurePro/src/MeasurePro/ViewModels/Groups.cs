@@ -11,7 +11,6 @@ using System.Windows.Input;
 using log4net;
 using LadarInterfaceCSharpWrapper;
 
-using MeasurePro.ViewModels.DataModel;
 using MeasurePro.Dialogues;
 using MeasurePro.ViewModels;
 using MeasurePro.Utilities;

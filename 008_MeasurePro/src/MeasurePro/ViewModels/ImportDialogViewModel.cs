@@ -1,10 +1,8 @@
 using API.Globals;
 using LadarInterfaceCSharpWrapper;
 using MeasurePro.DialoguesModels;
-using MeasurePro.Presentor;
 using MeasurePro.Properties;
 using MeasurePro.ResourceConverters;
-using MeasurePro.UI_and_Dialogues;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using Newtonsoft.Json;

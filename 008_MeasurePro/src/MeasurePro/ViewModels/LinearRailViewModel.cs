@@ -8,7 +8,6 @@ using System.Windows.Input;
 using MeasurePro.Models;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.Helpers;
 using API.Globals;
 using static MeasurePro.Models.MainWindowM;
 using System.Windows.Media;

@@ -4,11 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using API.Globals;
-using MeasurePro.Commands;
 using MeasurePro.Models;
 using MeasurePro.Properties;
-using MeasurePro.ViewModels.FirstOrderObjects;
-using MeasurePro.Windows;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
 
 namespace MeasurePro.ViewModels

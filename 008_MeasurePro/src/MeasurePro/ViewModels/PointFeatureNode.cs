@@ -1,7 +1,6 @@
 using API.Globals;
 using MeasurePro.Models;
 using MeasurePro.Properties;
-using MeasurePro.ViewModels.TreeNodeData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,6 @@ using MeasurePro.Properties;
 using MeasurePro.ResourceConverters;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.PiecewiseLinear1D;
 using ScottPlot;
 using ScottPlot.Plottables;
 using ScottPlot.TickGenerators;
@@ -21,7 +20,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using MeasurePro.Controls.DisplayControls;
 
 namespace MeasurePro.ViewModels
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using LadarInterfaceCSharpWrapper;
-using MeasurePro.Pages.AllPages;
 using System.ComponentModel;
 using API.Globals;
 using Globals = API.Globals;

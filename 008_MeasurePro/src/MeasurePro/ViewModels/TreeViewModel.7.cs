@@ -1,13 +1,6 @@
 using API.Globals;
 using Globals = API.Globals;
-using MeasurePro.Commands;
-using MeasurePro.DataModel;
-using MeasurePro.DataTypes;
-using MeasurePro.DataTypes.NonDeletageClasses;
-using MeasurePro.Features;
-using MeasurePro.Instruments;
 using MeasurePro.Models;
-using MeasurePro.Primitives;
 using MeasurePro.ViewModels;
 using MeasurePro.Utilities;
 using System.Collections;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using API;
 using API.Globals;
-using MeasurePro.Commands;
 using MeasurePro.Hoops;
 using MeasurePro.Hoops.Operators;
 using MeasurePro.Models;

@@ -6,13 +6,9 @@ using MeasurePro.Models;
 using MeasurePro.Utilities;
 
 
-using MeasurePro.Widgets;
 
-using MeasurePro.ModelsSpru;
 using Line = MeasurePro.Models.Line;
-using MeasurePro.Controllers;
 using System.ServiceModel.PeerResolvers;
-using MeasurePro.DataSource;
 
 namespace MeasurePro.Views
 {

@@ -10,10 +10,7 @@ using MeasurePro.Models;
 using MeasurePro.Utilities;
 using Microsoft.Win32;
 
-using MeasurePro.Widgets;
-using MeasurePro.ModelsSpru;
 using Line = MeasurePro.Models.Line;
-using MeasurePro.Controllers;
 
 namespace MeasurePro.Views
 {

@@ -1,4 +1,3 @@
-using MeasurePro.Tool;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
-using MeasurePro.Utilities.Math;
 using API.Globals;
 using System.Linq;
 

@@ -11,7 +11,6 @@ using HPS;
 using MeasurePro.Views;
 using System.Media;
 using Point = HPS.Point;
-using MeasurePro.Utilities.MPMessageBox;
 
 
 namespace MeasurePro.Hoops.Operators

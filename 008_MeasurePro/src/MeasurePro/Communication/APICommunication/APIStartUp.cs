@@ -1,7 +1,3 @@
-using MeasurePro.FileTransfer;
-using MeasurePro.Messages;
-using MeasurePro.Tracker;
-using MeasurePro.Units;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MessagePack;
@@ -53,7 +49,8 @@ namespace MeasurePro.Communication.APICommunication
                 // Binds UDP port 16230 on all interfaces for discovery requests.
                 UdpClient udpClient = new UdpClient();
                 udpClient.Client.Bind(new IPEndPoint(IPAddress.Any, port));
-                udpClient.Client.IOControl((IOControlCode)SIO_UDP_CONNRESET, new byte[4], null);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT) // Winsock only; other systems reject the code and report no reset
+                    udpClient.Client.IOControl((IOControlCode)SIO_UDP_CONNRESET, new byte[4], null);
 
                 IPEndPoint from = new IPEndPoint(0, 0);
                 // Runs forever on a pool thread. Exceptions thrown inside it are not caught by the

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using MeasurePro.Utilities;
 using API.Globals;
-using MeasurePro.Communication.CommandInterface;
 using static API.Globals.RadianRealTimeDataForDisplay;
 
 namespace MeasurePro.Communication.APICommunication

@@ -6,7 +6,6 @@ using log4net;
 using MeasurePro;
 using MeasurePro.Utilities.ErrorHandle;
 using System.Windows;
-using MeasurePro.Utilities.Trackers;
 
 namespace MeasurePro.Communication.WcfCommunication
 {

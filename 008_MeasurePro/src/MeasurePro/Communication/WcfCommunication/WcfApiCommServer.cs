@@ -1,7 +1,6 @@
 using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Utilities.ErrorHandle;
-using MeasurePro.Utilities.LogManager;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

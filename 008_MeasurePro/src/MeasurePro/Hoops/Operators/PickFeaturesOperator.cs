@@ -1,4 +1,3 @@
-using MeasurePro.Global;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Models;

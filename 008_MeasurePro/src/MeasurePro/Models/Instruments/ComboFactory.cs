@@ -10,7 +10,6 @@ using static MeasurePro.Models.VCI;
 using System.Windows.Media.Media3D;
 using API.Globals;
 using MeasurePro.Utilities;
-using MeasurePro.Utilities.Mathematics.Linear_Algebra;
 using MeasurePro.Simulation;
 using static MeasurePro.GlobalData;
 

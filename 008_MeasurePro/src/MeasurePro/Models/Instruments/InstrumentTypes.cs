@@ -1,6 +1,4 @@
 using API.Globals;
-using MeasurePro.DevicesMeasurementsToolsMainHandlers;
-using MeasurePro.DevicesMeasurementsToolsMainHandlers.RadianHandler;
 using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Linq;
 
 using System.Windows;
-using MeasurePro.Services;
 using MeasurePro.Utilities.ErrorHandle;
 using API.Globals;
 using MathNet.Numerics;

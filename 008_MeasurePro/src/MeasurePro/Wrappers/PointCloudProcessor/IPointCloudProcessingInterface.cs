@@ -1,5 +1,4 @@
 using API.Globals;
-using MeasurePro.Utilities.AppInfo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
