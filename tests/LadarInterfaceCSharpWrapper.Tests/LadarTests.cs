@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace LadarInterfaceCSharpWrapper.Tests
@@ -17,11 +18,14 @@ namespace LadarInterfaceCSharpWrapper.Tests
 
         public LadarTests()
         {
-            taskCallBack = (ref TaskResult result, IntPtr caller) => tasks.Add(result);
+            taskCallBack = (ref TaskResult result, IntPtr caller) => { lock (tasks) tasks.Add(result); };
             Assert.Equal(0, Device.ConnectDevice(taskCallBack, IntPtr.Zero, Path.GetTempPath(), "127.0.0.1", Path.GetTempPath()));
         }
 
         public void Dispose() => Device.DisconnectDevice();
+
+        // The device reports a task from a thread of its own after the call that started it has returned.
+        bool Reported(TaskMode task) => SpinWait.SpinUntil(() => { lock (tasks) return tasks.Exists(t => t.task == task && t.success); }, 5000);
 
         static void Near(Vector3 expected, Vector3 actual)
         {
@@ -34,7 +38,7 @@ namespace LadarInterfaceCSharpWrapper.Tests
         public void ConnectDevice_ConnectsAndReportsTheConnectTask()
         {
             Assert.NotEqual(0, Device.IsDeviceConnected());
-            Assert.Contains(tasks, t => t.task == TaskMode.TaskMode_Connect && t.success);
+            Assert.True(Reported(TaskMode.TaskMode_Connect));
             Assert.Equal(0, Device.GetDeviceInformation(out DeviceInformation info));
             Assert.Equal("127.0.0.1", new string(info.connected_ip_address).TrimEnd('\0'));
         }
@@ -78,10 +82,11 @@ namespace LadarInterfaceCSharpWrapper.Tests
             Near(target, measured);
             var second = new Vector3(800f, 600f, -100f);
             Assert.Equal(0, Device.PointTo3d(second));
+            Assert.True(Reported(TaskMode.TaskMode_PointTo3d));
             Assert.Equal(0, Device.GetPoint(10));
             Assert.Equal(0, Device.GetMeasuredPoint(ref measured));
             Near(second, measured);
-            Assert.Contains(tasks, t => t.task == TaskMode.TaskMode_GetPoint && t.success);
+            Assert.True(Reported(TaskMode.TaskMode_GetPoint));
         }
 
         [Fact]

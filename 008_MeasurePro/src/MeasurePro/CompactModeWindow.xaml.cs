@@ -100,7 +100,7 @@ namespace MeasurePro
 
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name,
                         "Compact Window Cannot Be Closed. Please Open Main UI and Close.", "MeasurePro Compact Mode",
-                        MessageBoxButton.OK, MessageBoxImage.Stop, anchor: "Window_Closing", checkAnchorStatus: true);
+                        MessageBoxButton.OK, MessageBoxImage.Stop, functionName: "Window_Closing", waitForCompletion: true);
                 }
             }
             catch (Exception ex)

@@ -74,6 +74,8 @@ namespace MeasurePro
         public MainWindow()
         {
             _instance = this;
+            // The settings of the last run (MPConfig.config; written back on closing) before anything reads them.
+            DialoguesModels.MeasureProSetting.ReadConfigFile();
             InitializeComponent();
             // EnableDisableRibbonTab finds the fixed tabs by name, as an x:Name would give it.
             HomeTab.Name = nameof(HomeTab);
@@ -99,6 +101,8 @@ namespace MeasurePro
             Closing += MainWinM.OnWindowClosing;
             // The model listens for licence updates from its constructor on, so the check starts after it.
             APILicense.Initialise(DialoguesModels.MeasureProSetting.MPSettings.MPLanguage.ToEnumString(), APIInternalMode);
+            // The start check: without a valid licence the UI is disabled and shows the licence message.
+            MainWinM.EnableDisableUI(APILicense.IsLicenseValid());
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)

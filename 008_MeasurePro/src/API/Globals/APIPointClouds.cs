@@ -2090,7 +2090,7 @@ namespace API.Globals
                         Mirrored = !Mirrored;
                     }
                     //Update the the mirroring data
-                    MirroredPlane = MeasurePro.Wrappers.DeepCopyAClass.DeepClone(plane);
+                    MirroredPlane = DeepCopyAClass.DeepClone(plane);
                 }
                 else
                 {

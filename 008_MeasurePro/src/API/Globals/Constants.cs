@@ -46,13 +46,13 @@ namespace API.Globals
         public static string MPSupportFilesTempDirectory = Path.Combine(Path.GetTempPath(), "MPSupportFiles");
 
         /// <summary>
-        /// CAD file extensions (lower case, without the dot) that are imported through HOOPS Exchange.
+        /// CAD file extensions (lower case, without the dot) that are imported through HOOPS Exchange (hsf: the HPS stream).
         /// </summary>
         public static readonly HashSet<string> HoopsExchangeSupportedCADFormats = new HashSet<string>
         {
             "step", "stp", "iges", "igs", "catpart", "catproduct", "cgr", "sldprt", "sldasm", "prt", "asm",
             "x_t", "x_b", "xmt_txt", "jt", "sat", "sab", "3dxml", "ifc", "stl", "obj", "vda", "model",
-            "par", "psm", "ipt", "iam", "3dm", "dwg", "dxf", "u3d", "prc", "wrl", "vrml",
+            "par", "psm", "ipt", "iam", "3dm", "dwg", "dxf", "u3d", "prc", "wrl", "vrml", "hsf",
         };
 
         public static readonly Dictionary<ImportExportFileKind, string> ImportKindImageDict = new Dictionary<ImportExportFileKind, string>

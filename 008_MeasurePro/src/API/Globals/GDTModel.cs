@@ -11,7 +11,6 @@ using MeasurePro.Properties;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Wrappers;
 using Point3 = MeasurePro.Wrappers.Point3;
-using Quaternion = MeasurePro.Wrappers.Quaternion;
 using Vector3 = MeasurePro.Wrappers.Vector3;
 
 namespace API.Globals
@@ -1419,7 +1418,7 @@ namespace API.Globals
                         break;
                 }
 
-                if (res2 == (int)FittingResult.Success)
+                if (res2 == (int)MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     return refittedFeat;
                 }
@@ -1513,7 +1512,7 @@ namespace API.Globals
                         break;
                 }
 
-                if (res2 == (int)FittingResult.Success)
+                if (res2 == (int)MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     return mcFeat;
                 }

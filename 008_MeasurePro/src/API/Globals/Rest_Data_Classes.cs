@@ -1,6 +1,7 @@
 #nullable enable
 using MeasurePro;
 using MeasurePro.Utilities.ErrorHandle;
+using ResourceConverters = MeasurePro.ResourceConverters;
 using MeasurePro.ViewModels;
 using Newtonsoft.Json;
 using System;

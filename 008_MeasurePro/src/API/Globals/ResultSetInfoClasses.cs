@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
-using static MeasurePro.Utilities.LaserTrackerStatisticsExtensions;
 namespace API.Globals
 {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
-using static MeasurePro.Connectors.RobotControlConnector;
 
 namespace MeasurePro.Wrappers
 {

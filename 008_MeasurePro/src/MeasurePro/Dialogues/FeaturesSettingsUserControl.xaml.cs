@@ -1,4 +1,4 @@
-using LineCollection = MeasurePro.Graphics.Wpf.Graphics.Model.LineCollection;
+using System;
 
 namespace MeasurePro.Dialogues;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Runtime.Remoting.Messaging;
 using System.Windows;
 using System.Windows.Controls;
-using static MeasurePro.Utilities.StaticLists;
 
 namespace MeasurePro.Dialogues
 {

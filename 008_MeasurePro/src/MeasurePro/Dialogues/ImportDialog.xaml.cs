@@ -1,6 +1,13 @@
-using LineCollection = MeasurePro.Graphics.Wpf.Graphics.Model.LineCollection;
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
 using LadarInterfaceCSharpWrapper;
 using API.Globals;
+using MeasurePro.Utilities;
+using MeasurePro.ViewModels;
+using static MeasurePro.Utilities.ErrorHandle.MPError;
 
 namespace MeasurePro.Dialogues;
 

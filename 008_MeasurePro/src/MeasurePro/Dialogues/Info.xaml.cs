@@ -1,4 +1,5 @@
-using LineCollection = MeasurePro.Graphics.Wpf.Graphics.Model.LineCollection;
+using System.ComponentModel;
+using System.Reflection;
 
 namespace MeasurePro.Dialogues;
 

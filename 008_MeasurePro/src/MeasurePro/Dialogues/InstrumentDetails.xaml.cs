@@ -1,5 +1,8 @@
-using LineCollection = MeasurePro.Graphics.Wpf.Graphics.Model.LineCollection;
+using System;
+using System.Linq;
+using System.Windows;
 using API.Globals;
+using MeasurePro.Models.Instruments;
 
 namespace MeasurePro.Dialogues;
 

@@ -81,14 +81,14 @@ namespace MeasurePro.Dialogues
         }
 
         /// <summary>
-        /// The text always comes from the status code. Only the colour differs: green for NO_ERROR,
+        /// The text always comes from the status code. Only the colour differs: green for LICENSE_VALID,
         /// red for any other code.
         /// </summary>
         public void UpdateDongleStatusText(LicenseErrorCodes status)
         {
             try
             {
-                if (status == LicenseErrorCodes.NO_ERROR)
+                if (status == LicenseErrorCodes.LICENSE_VALID)
                 {
                     DongleStatus.Text = API.LicenseHandle.Models.Constants.ToEnumString(status);
                     DongleStatus.Foreground = Brushes.Green;
@@ -110,12 +110,12 @@ namespace MeasurePro.Dialogues
         {
             try
             {
-                // The dongle is checked again on each click. The dialog closes only on NO_ERROR
+                // The dongle is checked again on each click. The dialog closes only on LICENSE_VALID
                 // and otherwise stays open with no change to its text.
                 LicenseErrorCodes licenseErrorcode = APILicense.IsDongleAccessible();
                 LogError.logger.Info("IsDongleAccessible " + licenseErrorcode.ToString());
 
-                if (licenseErrorcode == LicenseErrorCodes.NO_ERROR)
+                if (licenseErrorcode == LicenseErrorCodes.LICENSE_VALID)
                 {
                     CloseClicked = true;
                     Close();

@@ -10,7 +10,6 @@ using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Models;
 using System.IO;
-using static MeasurePro.Utilities.GlobalUtilities;
 using MeasurePro.Properties;
 using System.Reflection;
 

@@ -1,5 +1,3 @@
-using LineCollection = MeasurePro.Graphics.Wpf.Graphics.Model.LineCollection;
-
 namespace MeasurePro.Dialogues;
 
 /// <summary>

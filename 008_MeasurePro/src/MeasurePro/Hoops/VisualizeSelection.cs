@@ -2750,43 +2750,43 @@ namespace MeasurePro.Hoops
 									(featureType == API.Globals.ExtractFeaturesEnum.Circle || 
 									featureType == API.Globals.ExtractFeaturesEnum.All))
 								{
-									result = tree.AddCircleFeatureFromCADNew(Id, name, showBalloon: false);
+									result = tree.AddCircleFeatureFromCADNew(Id, name, check_hidden_before_add: false);
 								}
 								else if (name.Contains("Sphere") &&
 									(featureType == API.Globals.ExtractFeaturesEnum.Sphere ||
 									featureType == API.Globals.ExtractFeaturesEnum.All))
 								{
-									result = tree.AddSphereFeatureFromCADNew(Id, name, showBalloon: false);
+									result = tree.AddSphereFeatureFromCADNew(Id, name, check_hidden_before_add: false);
 								}
 								else if (name.Contains("Cylinder") &&
 									(featureType == API.Globals.ExtractFeaturesEnum.Cylinder ||
 									featureType == API.Globals.ExtractFeaturesEnum.All))
 								{
-									result = tree.AddCylinderFeatureFromCADNew(Id, name, showBalloon: false);
+									result = tree.AddCylinderFeatureFromCADNew(Id, name, check_hidden_before_add: false);
 								}
 								else if (name.Contains("Slot") &&
 									(featureType == API.Globals.ExtractFeaturesEnum.Slot ||
 									featureType == API.Globals.ExtractFeaturesEnum.All))
 								{
-									result = tree.AddSlotFeatureFromCADNew(Id, name, showBalloon: false);
+									result = tree.AddSlotFeatureFromCADNew(Id, name, check_hidden_before_add: false);
 								}
 								else if (name.Contains("Rectangle") &&
 									(featureType == API.Globals.ExtractFeaturesEnum.Rectangle ||
 									featureType == API.Globals.ExtractFeaturesEnum.All))
 								{
-									result = tree.AddPolygonFeatureFromCADNew(Id, name, showBalloon: false);
+									result = tree.AddPolygonFeatureFromCADNew(Id, name, check_hidden_before_add: false);
 								}
 								else if (name.Contains("Cone") &&
 									(featureType == API.Globals.ExtractFeaturesEnum.Cone ||
 									featureType == API.Globals.ExtractFeaturesEnum.All))
 								{
-									result = tree.AddConeFeatureFromCADNew(Id, name, showBalloon: false);
+									result = tree.AddConeFeatureFromCADNew(Id, name, check_hidden_before_add: false);
 								}
 								else if (name.Contains("Plane") &&
 									(featureType == API.Globals.ExtractFeaturesEnum.Plane ||
 									featureType == API.Globals.ExtractFeaturesEnum.All))
 								{
-									result = tree.AddPlaneFeatureFromCADNew(Id, name, showBalloon: false);
+									result = tree.AddPlaneFeatureFromCADNew(Id, name, check_hidden_before_add: false);
 								}
 							}
 							if( result == 0)

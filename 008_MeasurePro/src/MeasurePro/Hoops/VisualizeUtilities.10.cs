@@ -64,11 +64,11 @@ namespace MeasurePro.Hoops
 
                         // apply transformation only if not 0
                         if (instrumentCoord != null && instrumentAlignmentFrame != null)
-                            ApplyAlignmentAndCoordToInstrument(instrumentName, instrumentAlignmentFrame.GetTransformationMatrixTranspose(), instrumentCoord.GetTransformationMatrixTranspose(), ignoreMM: false);
+                            ApplyAlignmentAndCoordToInstrument(instrumentName, instrumentAlignmentFrame.GetTransformationMatrixTranspose(), instrumentCoord.GetTransformationMatrixTranspose(), fitVizThisSegment: false);
                         else if (instrumentCoord != null)
-                            ApplyMatrixToItem(HoopsSegmentKeyIdentifier.INSTRUMENTS, instrumentName, instrumentCoord.GetTransformationMatrixTranspose(), ignoreMM: false, onlyTranslate: false);
+                            ApplyMatrixToItem(HoopsSegmentKeyIdentifier.INSTRUMENTS, instrumentName, instrumentCoord.GetTransformationMatrixTranspose(), move_all_: false, fitVizToThisSegment: false);
                         else if (instrumentAlignmentFrame != null)
-                            ApplyMatrixToItem(HoopsSegmentKeyIdentifier.INSTRUMENTS, instrumentName, instrumentAlignmentFrame.GetTransformationMatrixTranspose(), ignoreMM: false, onlyTranslate: false);
+                            ApplyMatrixToItem(HoopsSegmentKeyIdentifier.INSTRUMENTS, instrumentName, instrumentAlignmentFrame.GetTransformationMatrixTranspose(), move_all_: false, fitVizToThisSegment: false);
 
                         // hide edges by default
                         if (subSegKeys != null && subSegKeys.Type() != HPS.Type.None)
@@ -109,7 +109,7 @@ namespace MeasurePro.Hoops
                     LogError.logger.Error("HPS IOException Stack Trace: " + e.StackTrace);
                     return false;
                 }
-                catch (HPS.Exception e)
+                catch (System.Exception e)
                 {
 
                     LogError.logger.Error("HPS Exception Message: " + e.Message);
@@ -731,7 +731,7 @@ namespace MeasurePro.Hoops
                         {
                             var pln = new Plane3d(new FeatureDetails("NominalPlane_", FeatureType.Plane, FeatureNominalType.Nominal), plane);
                             var planeName = cad.AddExtractedPlane("NominalPlane_", pln);
-                            AddPlane(cad.ExtractedPlanesFeature[planeName], planeName, displayColor: defaultDisplayColor);
+                            AddPlane(cad.ExtractedPlanesFeature[planeName], planeName, inDeviceFrame: defaultDisplayColor);
 
                         }
 

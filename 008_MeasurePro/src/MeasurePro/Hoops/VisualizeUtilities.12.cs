@@ -615,7 +615,7 @@ namespace MeasurePro.Hoops
                     // Deep clones are passed so that the annotation and normal-vector code cannot
                     // change the caller's feature.
                     InsertAnnotation(planeFeatureMeiMeiSegment, DeepCopyAClass.DeepClone<Plane3d>(planeFeature));
-                    AddNormalVectorViz(DeepCopyAClass.DeepClone<Plane3d>(planeFeature), planeFeatureMeiMeiSegment, isChanged: false);
+                    AddNormalVectorViz(DeepCopyAClass.DeepClone<Plane3d>(planeFeature), planeFeatureMeiMeiSegment, invert: false);
                 }
                 else
                 {
@@ -756,7 +756,7 @@ namespace MeasurePro.Hoops
                     var temp = circleFeatureMeiMeiSegment.GetVisibilityControl().SetFaces(false).SetEdges(true).SetLights(false);
 
                     InsertAnnotation(circleFeatureMeiMeiSegment, DeepCopyAClass.DeepClone<Circle3d>(circleFeature));
-                    AddNormalVectorViz(DeepCopyAClass.DeepClone<Circle3d>(circleFeature), circleFeatureMeiMeiSegment, isChanged: false);
+                    AddNormalVectorViz(DeepCopyAClass.DeepClone<Circle3d>(circleFeature), circleFeatureMeiMeiSegment, invert: false);
                 }
                 else
                 {

@@ -422,7 +422,7 @@ namespace MeasurePro.Hoops
                     // The normal-vector visual is added only for saved slots and polygons, not for
                     // CAD-extracted ones.
                     AddNormalVectorViz(slotFeature.DeepClone<SlotFeature>(),
-                    scbt, vectorIsLineSegment: false);
+                    scbt, invert: false);
                 }
                 else
                 {
@@ -803,7 +803,7 @@ namespace MeasurePro.Hoops
                     InsertAnnotation(scbt, polygonFeature.DeepClone<PolygonFeature>());
 
                     AddNormalVectorViz(polygonFeature.DeepClone<PolygonFeature>(),
-                    scbt, vectorIsLineSegment: false);
+                    scbt, invert: false);
                 }
                 else
                 {

@@ -255,7 +255,7 @@ namespace MeasurePro.Hoops
                         RefreshHoopsView(HPS.Window.UpdateType.Refresh);
                     }
                 }
-                catch (HPS.Exception ex)
+                catch (System.Exception ex)
                 {
                     LogError.logger.Error("Exception Message: " + ex.Message);
                     LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);

@@ -735,7 +735,7 @@ namespace MeasurePro.Hoops
                                 }
                             }
                         }
-                        catch (HPS.Exception ex)
+                        catch (System.Exception ex)
                         {
                             LogError.logger.Error("HPS.Exception Message: " + ex.Message);
                             LogError.logger.Error("HPS.Exception Stack Trace: " + ex.StackTrace);

@@ -8,7 +8,6 @@ using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Models;
 using System.Windows;
 using System.Windows.Interop;
-using static MeasurePro.Models.Features.SettingModel;
 using System.Diagnostics;
 
 namespace MeasurePro.Hoops

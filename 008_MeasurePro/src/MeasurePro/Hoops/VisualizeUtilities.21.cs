@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Media.Imaging;
 using static System.Net.Mime.MediaTypeNames;
-using UnityHelper = MeasurePro.Utilities.UnityRegistry.UnityHelper;
 using API.Globals;
 
 namespace MeasurePro.Hoops

@@ -14,7 +14,6 @@ using MeasurePro.Models;
 using MeasurePro.Utilities.ErrorHandle;
 using IxMilia.Iges;
 using IxMilia.Iges.Entities;
-using static MeasurePro.ToolManager.NumericsToMeasureUtilities;
 
 
 

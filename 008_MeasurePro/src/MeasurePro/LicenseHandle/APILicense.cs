@@ -90,9 +90,9 @@ namespace MeasurePro.LicenseHandle
                     return;
 
                 LogError.logger.Debug("LicenseUpdated event triggered");
-                if (e.LicenseType == API.LicenseHandle.Models.LicenseType.LocalLicense) //DONGLE
+                if (e.LicenseType == API.LicenseHandle.Models.LicenseType.LICENSE_DONGLE) //DONGLE
                 {
-                    if(e.LicenseUpdate == API.LicenseHandle.Models.LicenseUpdate.LicensesNotFound)
+                    if(e.LicenseUpdate == API.LicenseHandle.Models.LicenseUpdate.LICENSEUPDATE_DONGLE_PLUGGED_OUT)
                     {
                         //PopUp License Not found
                         PopUpLicenseNotFound();
@@ -108,7 +108,7 @@ namespace MeasurePro.LicenseHandle
                         // failed probe leaves it open and reports invalid.
                         if (licenseDongleUpdateDialog != null)
                         {
-                            if (errorCode == API.LicenseHandle.Models.LicenseErrorCodes.Success)
+                            if (errorCode == API.LicenseHandle.Models.LicenseErrorCodes.LICENSE_VALID)
                             {
                                 //Close LicenseDongleUpdateDialog
                                 MeasureProUtilities.InvokeUIAction(() =>
@@ -125,7 +125,7 @@ namespace MeasurePro.LicenseHandle
                         }
                         else
                         {
-                            if (errorCode == API.LicenseHandle.Models.LicenseErrorCodes.Success)
+                            if (errorCode == API.LicenseHandle.Models.LicenseErrorCodes.LICENSE_VALID)
                             {
                                 //Dongle License was validated and MP License Information to be updated
                                 LogError.logger.Info("Dongle License was validated.");
@@ -135,14 +135,14 @@ namespace MeasurePro.LicenseHandle
 
                         //Inform StatusBarSetup
                         LicenseUpdate licenseUpdate = new LicenseUpdate(validated);
-                        // Raised on every dongle update other than LicensesNotFound, carrying true
+                        // Raised on every dongle update other than a plug-out, carrying true
                         // or false.
                         LicenseUpdateEvent?.Invoke(licenseUpdate);
                     }                    
                 }
                 else {
                     //CLOUD License Success, else failure will be handled for an pop-up
-                    if(e.LicenseErrorCodes == API.LicenseHandle.Models.LicenseErrorCodes.Success)
+                    if(e.LicenseErrorCodes == API.LicenseHandle.Models.LicenseErrorCodes.LICENSE_VALID)
                     {
                         LicenseUpdate licenseUpdate = new LicenseUpdate(true);
                         LicenseUpdateEvent?.Invoke(licenseUpdate);
@@ -214,7 +214,7 @@ namespace MeasurePro.LicenseHandle
                 // A dongle that still answers Success means the not-found report is stale, so no
                 // dialog and no event follow.
                 LicenseErrorCodes checkDongle = IsDongleAccessible();
-                if (checkDongle == API.LicenseHandle.Models.LicenseErrorCodes.Success)
+                if (checkDongle == API.LicenseHandle.Models.LicenseErrorCodes.LICENSE_VALID)
                 {
                     return;
                 }
@@ -281,7 +281,7 @@ namespace MeasurePro.LicenseHandle
             try
             {
                 if (APIInternalMode)
-                    return LicenseErrorCodes.Success;
+                    return LicenseErrorCodes.LICENSE_VALID;
 
                 return license_handle_.IsDongleAccessible();
             }
@@ -289,9 +289,9 @@ namespace MeasurePro.LicenseHandle
             {
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
-                // Any exception is reported as Unknown_Failure, which callers treat as an
+                // Any exception is reported as LICENSE_INVALID, which callers treat as an
                 // inaccessible dongle.
-                return LicenseErrorCodes.Unknown_Failure;
+                return LicenseErrorCodes.LICENSE_INVALID;
             }
         }
         #endregion

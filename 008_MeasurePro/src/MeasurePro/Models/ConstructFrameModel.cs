@@ -1078,7 +1078,7 @@ namespace MeasurePro.Models
                     return false;
                 }
 
-                MPError.ErrorCode insertCoordFrameErrCode = mainWindow.TreeModel.InsertCoordinateFrame(TransformationMatrix, new AlignmentInfo(FrameNameTextBox, false, AddToReportCheckBox, MakeThisActiveFrameCheckBox, save_corrected_points: true));
+                MPError.ErrorCode insertCoordFrameErrCode = mainWindow.TreeModel.InsertCoordinateFrame(TransformationMatrix, new AlignmentInfo(FrameNameTextBox, false, AddToReportCheckBox, MakeThisActiveFrameCheckBox, addToTree: true));
                 if (insertCoordFrameErrCode == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     return true;

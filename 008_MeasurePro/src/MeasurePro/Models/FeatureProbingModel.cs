@@ -255,7 +255,7 @@ namespace MeasurePro.Models
                 if (!isDeviceFound)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpNoApplicableInstrumentFoundCannotBeginProcess,
-                                                          Resources.PopUpMeasureProFeatureProbingHandle, messageIcon: System.Windows.MessageBoxImage.Information);
+                                                          Resources.PopUpMeasureProFeatureProbingHandle, image: System.Windows.MessageBoxImage.Information);
                 }
             }
             catch (Exception e)
@@ -338,7 +338,7 @@ namespace MeasurePro.Models
                 if (!isDeviceFound)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpNoApplicableInstrumentFoundCannotEndProcess,
-                                                          Resources.PopUpMeasureProFeatureProbingHandle, messageIcon: System.Windows.MessageBoxImage.Information);
+                                                          Resources.PopUpMeasureProFeatureProbingHandle, image: System.Windows.MessageBoxImage.Information);
                 }
             }
             catch (Exception e)
@@ -451,7 +451,7 @@ namespace MeasurePro.Models
                                             // and no further prompts appear until
                                             // EndDataCollection clears it.
                                             if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeleteTheLastCollectedPoint,
-                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                             {
                                                 List<string> remove_pointuid = new List<string>();
                                                 remove_pointuid.Add(FittingInfo[FittingInfo.Count - 1]);
@@ -507,7 +507,7 @@ namespace MeasurePro.Models
                                         if (!StopPointDeletionMessage)
                                         {
                                             if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeleteTheLastCollectedPoint,
-                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                             {
                                                 List<string> remove_pointuid = new List<string>();
                                                 remove_pointuid.Add(FittingInfo[FittingInfo.Count - 1]);
@@ -547,7 +547,7 @@ namespace MeasurePro.Models
                                         if (!StopPointDeletionMessage)
                                         {
                                             if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeleteTheLastCollectedPoint,
-                                                                                    Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                    Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                             {
                                                 List<string> remove_pointuid = new List<string>();
                                                 remove_pointuid.Add(FittingInfo[FittingInfo.Count - 1]);
@@ -581,7 +581,7 @@ namespace MeasurePro.Models
                                         if (!StopPointDeletionMessage)
                                         {
                                             if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeleteTheLastCollectedPoint,
-                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                             {
                                                 List<string> remove_pointuid = new List<string>();
                                                 remove_pointuid.Add(FittingInfo[FittingInfo.Count - 1]);
@@ -621,7 +621,7 @@ namespace MeasurePro.Models
                                         if (!StopPointDeletionMessage)
                                         {
                                             if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeleteTheLastCollectedPoint,
-                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                             {
                                                 List<string> remove_pointuid = new List<string>();
                                                 remove_pointuid.Add(FittingInfo[FittingInfo.Count - 1]);
@@ -661,7 +661,7 @@ namespace MeasurePro.Models
                                         if (!StopPointDeletionMessage)
                                         {
                                             if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeleteTheLastCollectedPoint,
-                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                             {
                                                 List<string> remove_pointuid = new List<string>();
                                                 remove_pointuid.Add(FittingInfo[FittingInfo.Count - 1]);
@@ -705,7 +705,7 @@ namespace MeasurePro.Models
                                         if (!StopPointDeletionMessage)
                                         {
                                             if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeleteTheLastCollectedPoint,
-                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                             {
                                                 List<string> remove_pointuid = new List<string>();
                                                 remove_pointuid.Add(FittingInfo[FittingInfo.Count - 1]);
@@ -798,7 +798,7 @@ namespace MeasurePro.Models
                                                 if (!StopPointDeletionMessage)
                                                 {
                                                     if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeletePointsCollectedSinceTheLastFitting,
-                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                                     {
                                                         // WaitOne(1000) blocks for at most one second on the
                                                         // point cloud append mutex. Its result is not
@@ -883,7 +883,7 @@ namespace MeasurePro.Models
                                                 if (!StopPointDeletionMessage)
                                                 {
                                                     if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeletePointsCollectedSinceTheLastFitting,
-                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                                     {
                                                         // This is a second WaitOne on the same mutex inside
                                                         // the block that already holds it. Its single
@@ -940,7 +940,7 @@ namespace MeasurePro.Models
                                                 if (!StopPointDeletionMessage)
                                                 {
                                                     if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeletePointsCollectedSinceTheLastFitting,
-                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                                     {
                                                         mainWindow.TreeModel.append_pointcloud_lock_.WaitOne(1000);
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
@@ -983,7 +983,7 @@ namespace MeasurePro.Models
                                                 if (!StopPointDeletionMessage)
                                                 {
                                                     if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeletePointsCollectedSinceTheLastFitting,
-                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                                     {
                                                         mainWindow.TreeModel.append_pointcloud_lock_.WaitOne(1000);
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
@@ -1032,7 +1032,7 @@ namespace MeasurePro.Models
                                                 if (!StopPointDeletionMessage)
                                                 {
                                                     if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeletePointsCollectedSinceTheLastFitting,
-                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                                     {
                                                         mainWindow.TreeModel.append_pointcloud_lock_.WaitOne(1000);
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
@@ -1080,7 +1080,7 @@ namespace MeasurePro.Models
                                                 if (!StopPointDeletionMessage)
                                                 {
                                                     if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeletePointsCollectedSinceTheLastFitting,
-                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                                     {
                                                         mainWindow.TreeModel.append_pointcloud_lock_.WaitOne(1000);
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
@@ -1134,7 +1134,7 @@ namespace MeasurePro.Models
                                                 if (!StopPointDeletionMessage)
                                                 {
                                                     if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpFitGDTIsOutOfToleranceWouldYouLikeToDeletePointsCollectedSinceTheLastFitting,
-                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, messageIcon: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
+                                                                                        Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                                     {
                                                         mainWindow.TreeModel.append_pointcloud_lock_.WaitOne(1000);
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
@@ -1201,7 +1201,7 @@ namespace MeasurePro.Models
 						{
                         ViewModels.FeatureNode featureNode = new ViewModels.FeatureNode(previousFeature.FeatureDetails.FeatureName);
 						previousFeature.FeatureDetails.FeatureName = featureNode.TreeNodeDetails.DisplayName;
-					}, waitResult: true);
+					}, waitForCompletion: true);
 
 
                         mainWindow.TreeModel.CreateFeatureVisually(previousFeature);
@@ -1390,7 +1390,7 @@ namespace MeasurePro.Models
                         if (FittingInfo.Count != 0 && mainWindow.TreeModel.GetPointFeature(FittingInfo[0]).FeatureProperties.Offsets.RadialOffset * 2 != trackerHandle.ProbeStylusDetails.diameter)
                         {
                             MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpDataAlreadyCollectedCannotSwitchDevicesMidCollection,
-                                                                  Resources.PopUpMeasureProFeatureProbingHandle, messageIcon: System.Windows.MessageBoxImage.Information);
+                                                                  Resources.PopUpMeasureProFeatureProbingHandle, image: System.Windows.MessageBoxImage.Information);
                             // Probing is stopped on the instrument named "LaserTracker1", not on
                             // LTDisplayName.
                             mainWindow.LaserTrackerStopProbingFunc("LaserTracker1");
@@ -1414,7 +1414,7 @@ namespace MeasurePro.Models
                         if (FittingInfo.Count != 0 && mainWindow.TreeModel.GetPointFeature(FittingInfo[0]).FeatureProperties.Offsets.RadialOffset != offset)
                         {
                             MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpDataAlreadyCollectedCannotSwitchDevicesMidCollection,
-                                                                  Resources.PopUpMeasureProFeatureProbingHandle, messageIcon: System.Windows.MessageBoxImage.Information);
+                                                                  Resources.PopUpMeasureProFeatureProbingHandle, image: System.Windows.MessageBoxImage.Information);
                             mainWindow.LaserTrackerStopProbingFunc("LaserTracker1");
                         }
                     }

@@ -523,7 +523,7 @@ namespace MeasurePro.Models
             catch (Exception ex)
             {
                 MeasurePro.Utilities.MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, $"Laser Radar Path Generation Exception: {ex.Message}",
-                    Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK, MessageBoxImage.Hand, isRepeated: false, uniqueID: "PlaneEstimationAnimation");
+                    Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK, MessageBoxImage.Hand, OverrideDisablePopUp: false, functionName: "PlaneEstimationAnimation");
                 MeasurePro.Utilities.ErrorHandle.LogError.logger.Error($"Exception Message: {ex.Message}");
                 MeasurePro.Utilities.ErrorHandle.LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
             }
@@ -627,7 +627,7 @@ namespace MeasurePro.Models
                             }
 
                             MainWinM.ScriptHandle.StoreVariable("PathName", internal_name);
-                        }, isRepeated: true, dispatcherPriority: System.Windows.Threading.DispatcherPriority.Normal);
+                        }, waitForCompletion: true, dispatcherPriority: System.Windows.Threading.DispatcherPriority.Normal);
 
                         var NPNumber = return_scan_path.Length;
                         // The simulation spans from path entry 1 to the last entry, so entry 0 is

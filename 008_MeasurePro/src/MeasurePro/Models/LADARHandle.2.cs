@@ -282,7 +282,7 @@ namespace MeasurePro.Models
                         laserRadarDevice.GetMeasuredPoint(ref retMeasuredPoint);
                     }
 
-                    AddGetPointFromLDSDK(retMeasuredPoint,success:task_result_.success);
+                    AddGetPointFromLDSDK(retMeasuredPoint,taskSuccess:task_result_.success);
                     // The command manager is told the command finished in every case, so the
                     // command queue never waits on this task.
                     MeasureProCommandManager.CommandFinished("LD Get Point", task_result_.success);

@@ -12,7 +12,6 @@ using System.Text;
 using System.Threading;
 using System.Timers;
 using System.Windows;
-using static MeasurePro.Models.LADARViewModel;
 using Color = System.Drawing.Color;
 using Application = System.Windows.Application;
 using Timer = System.Timers.Timer;

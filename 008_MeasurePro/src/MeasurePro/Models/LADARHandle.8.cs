@@ -1,4 +1,5 @@
 using MeasurePro.CommandManager;
+using MeasurePro.Hoops;
 using MeasurePro.Views;
 using Microsoft.Win32;
 using System;
@@ -258,7 +259,7 @@ namespace MeasurePro.Models
                 // A fresh queue means lines left over from this scan cannot leak into the next
                 // one.
                 scannedPointCloudsQueue = new System.Collections.Concurrent.ConcurrentQueue<ScanLine>();
-                LoadingAnimationModel.Instance.ShowAnimation(visualizing:false);
+                LoadingAnimationModel.Instance.ShowAnimation(disable_ribbon:false);
 
                 //Update scan status to file even if it is finished
                 UpdateScanningStatusToFile(0);
@@ -673,7 +674,7 @@ namespace MeasurePro.Models
                     }
                     vl = vl.TrimEnd(',');
                     // The key is per serial number, so each instrument keeps its own level frame.
-                    var regltPathFl = @"SOFTWARE\ExampleVendor\VirtualLevel\" + LadarSwHwInfo.SerialNumber;
+                    var regltPathFl = @"SOFTWARE\TorneFen\VirtualLevel\" + LadarSwHwInfo.SerialNumber;
                     var RegKeyFl = Registry.CurrentUser.OpenSubKey(regltPathFl, true);
                     if (RegKeyFl != null)
                     {

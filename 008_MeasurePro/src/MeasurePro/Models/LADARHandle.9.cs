@@ -61,7 +61,7 @@ namespace MeasurePro.Models
                                 // The dialog runs on the UI thread and its result is read back
                                 // through the captured button_pressed. A "No" falls through to the
                                 // "Registry key not found" warning and returns false.
-                                button_pressed = MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpPersistenceVirtualLevelFrameFoundDoYouWantToApply, Properties.Resources.PopUpMeasureProLADARHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxButtonResult: "CheckIfPersistanceVirtualLevelFrameSaved") ==
+                                button_pressed = MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpPersistenceVirtualLevelFrameFoundDoYouWantToApply, Properties.Resources.PopUpMeasureProLADARHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, functionName: "CheckIfPersistanceVirtualLevelFrameSaved") ==
                                         MessageBoxResult.Yes;
                             });
 
@@ -409,7 +409,7 @@ namespace MeasurePro.Models
                         {
                             MeasureProUtilities.InvokeUIAction(() =>
                             {
-                                MeasureProUtilities.DisplayMessageBox($"{MethodBase.GetCurrentMethod().Name}", $"{Properties.Resources.PopUpLADARPathGenerationFailedPleaseCheckIfSearchFocusHasBeenCompleted}", $"{Properties.Resources.PopUpMeasureProLADARHandle}", MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxButtonResult: "AddGeneratedPath");
+                                MeasureProUtilities.DisplayMessageBox($"{MethodBase.GetCurrentMethod().Name}", $"{Properties.Resources.PopUpLADARPathGenerationFailedPleaseCheckIfSearchFocusHasBeenCompleted}", $"{Properties.Resources.PopUpMeasureProLADARHandle}", MessageBoxButton.OK, MessageBoxImage.Information, functionName: "AddGeneratedPath");
                             });
                             // Mark action as Failed
                             data.Sucess = false;

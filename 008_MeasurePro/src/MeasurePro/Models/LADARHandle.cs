@@ -20,9 +20,6 @@ using API.Globals;
 using Globals = API.Globals;
 using static API.Globals.Constants;
 
-using static MeasurePro.Utilities.GlobalHelperFunctions.ComboScanLogHelper;
-using static MeasurePro.Resources.MPMessageBoxShow;
-using static MeasurePro.Cmd.CommandMethods;
 
 
 using static MeasurePro.DialoguesModels.MeasureProSetting;

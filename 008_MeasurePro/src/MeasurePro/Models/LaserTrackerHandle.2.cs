@@ -10,6 +10,7 @@ using MeasurePro.Hoops;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
+using static MeasurePro.Utilities.ErrorHandle.MPError;
 using MeasurePro.Views;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -262,7 +263,7 @@ namespace MeasurePro.Models
                                                        Resources.PopUpMeasureProTrackerHandle,
                                                        MessageBoxButton.OK,
                                                        MessageBoxImage.Error,
-                                                       errorCode: "ConnectDevice");
+                                                       functionName: "ConnectDevice");
                     SetInstrumentErrorMessageForScript(sdkRet);
                     return ErrorCode.MP_INSTR_SDK_FAILED;
                 }
@@ -279,7 +280,7 @@ namespace MeasurePro.Models
                                                        Resources.PopUpMeasureProTrackerHandle,
                                                        MessageBoxButton.OK,
                                                        MessageBoxImage.Error,
-                                                       errorCode: "ConnectDevice");
+                                                       functionName: "ConnectDevice");
                 }
                 // This single check covers both a timeout and a signal that arrived without a
                 // connection. An example is the cancel path in HandleIfProbePRMNotFound, which
@@ -404,7 +405,7 @@ namespace MeasurePro.Models
                 if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name,
                     Resources.PopUpAccessoryPRMFileNotFoundDoYouWantToImportNow,
                     Resources.PopUpMeasureProTrackerHandle,
-                    MessageBoxButton.YesNo, MessageBoxImage.Error, errorCode: "HandleIfProbePRMNotFound") == MessageBoxResult.Yes)
+                    MessageBoxButton.YesNo, MessageBoxImage.Error, functionName: "HandleIfProbePRMNotFound") == MessageBoxResult.Yes)
                 {
                     string file_location = string.Empty;
                     MeasureProUtilities.InvokeUIAction(() => { file_location = CFileHandle.OpenFileDialogGetFullFileLocation("Choose vProbe PRM File.", "File(*..prm)|*.prm|All files (*.*)|*.*"); });
@@ -418,7 +419,7 @@ namespace MeasurePro.Models
                             LogError.logger.Info("Disconnect SDK Returned: " + sdkRet.ToString());
                             Thread.Sleep(500);
                             ConnectionResetEvent.Reset();
-                            LoadingAnimationModel.Instance.ShowAnimation(isCancel: false);
+                            LoadingAnimationModel.Instance.ShowAnimation(disable_ribbon: false);
                             // The PRM file is picked up only by a fresh connection, so the session
                             // is dropped and ConnectDevice runs again from the start. The short
                             // sleep gives the SDK time between disconnect and reconnect. The event
@@ -517,7 +518,7 @@ namespace MeasurePro.Models
                     return ErrorCode.MP_LT_NOT_CONNECTED;
                 }
 
-                LoadingAnimationModel.Instance.ShowAnimation(isCancel: false);
+                LoadingAnimationModel.Instance.ShowAnimation(disable_ribbon: false);
                 trackerInterface.GetRealTimeData(out RealTimeInfo realTimeInfo);
                 // Homing is refused until the tracker reports it has warmed up. The status bar
                 // message stays for three minutes (180000 ms).
@@ -528,7 +529,7 @@ namespace MeasurePro.Models
                                                        Resources.PopUpMeasureProTrackerHandle,
                                                        MessageBoxButton.OK,
                                                        MessageBoxImage.Error,
-                                                       errorCode: "Home");
+                                                       functionName: "Home");
                     MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("Tracker Warming Up. Please Wait.", StatusBarMessage.Information, 180000, "Home");
                     return ErrorCode.MP_TASK_FAILED;
                 }
@@ -559,7 +560,7 @@ namespace MeasurePro.Models
                                                        Resources.PopUpMeasureProTrackerHandle,
                                                        MessageBoxButton.OK,
                                                        MessageBoxImage.Error,
-                                                       errorCode: "Home");
+                                                       functionName: "Home");
                     return ErrorCode.MP_INSTR_SDK_FAILED;
                 }
                 // A successful call means homing has started, not that it has finished.
@@ -656,7 +657,7 @@ namespace MeasurePro.Models
                                 Resources.PopUpPersistenceVirtualLevelFrameFoundDoYouWantToApply,
                                 Resources.PopUpMeasureProTrackerHandle,
                                 MessageBoxButton.YesNo,
-                                MessageBoxImage.Question, errorCode: "VirtualLevel");
+                                MessageBoxImage.Question, functionName: "VirtualLevel");
                                 // OK is accepted as well as Yes, so the outcome is the same if the
                                 // box is shown with OK only.
                                 ret_messagbebox = (result == MessageBoxResult.Yes || result == MessageBoxResult.OK) ? true : false;
@@ -685,7 +686,7 @@ namespace MeasurePro.Models
                                                                        Resources.PopUpMeasureProTrackerHandle,
                                                                        MessageBoxButton.OK,
                                                                        MessageBoxImage.Error,
-                                                                       errorCode: "VirtualLevel");
+                                                                       functionName: "VirtualLevel");
                                     SetInstrumentErrorMessageForScript(sdkRet);
                                     // Both outcomes of applying the saved frame signal
                                     // ConnectionResetEvent, the same event that ConnectDevice
@@ -705,7 +706,7 @@ namespace MeasurePro.Models
                         MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, "Performing Virtual Level",
                                                Resources.PopUpMeasureProTrackerHandle,
                                                MessageBoxButton.OK,
-                                               MessageBoxImage.Asterisk, errorCode: "VirtualLevel");
+                                               MessageBoxImage.Asterisk, functionName: "VirtualLevel");
                     }
                 }
                 else
@@ -713,7 +714,7 @@ namespace MeasurePro.Models
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, "Performing Virtual Level",
                                            Resources.PopUpMeasureProTrackerHandle,
                                            MessageBoxButton.OK,
-                                           MessageBoxImage.Asterisk, errorCode: "VirtualLevel");
+                                           MessageBoxImage.Asterisk, functionName: "VirtualLevel");
                 }
 
                 // A fresh level only starts here. MP_TASK_STARTED means completion is reported
@@ -727,7 +728,7 @@ namespace MeasurePro.Models
                                                        Resources.PopUpMeasureProTrackerHandle,
                                                         MessageBoxButton.OK,
                                                        MessageBoxImage.Error,
-                                                       errorCode: "VirtualLevel");
+                                                       functionName: "VirtualLevel");
                     SetInstrumentErrorMessageForScript(sdkRet);
                     return ErrorCode.MP_INSTR_SDK_FAILED;
                 }

@@ -273,6 +273,7 @@ namespace MeasurePro.Models
         {
             try
             {
+                Communication.WcfCommunication.MeasureProWcfApiComm.ApiClient.SendBackPointCloudsStruct(points, name);
             }
             catch (Exception e)
             {
@@ -285,6 +286,7 @@ namespace MeasurePro.Models
         {
             try
             {
+                Communication.WcfCommunication.MeasureProWcfApiComm.ApiClient.UpdatePointClouds(operation, names);
             }
             catch (Exception e)
             {

@@ -13,7 +13,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.Media3D;
-using ControlItemList = MeasurePro.Models.UIM.RS.UserControlM.ControlDropDownItemList;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
 
 namespace MeasurePro.Models

@@ -31,7 +31,6 @@ using Newtonsoft.Json.Linq;
 using Owin;
 using RapidScanInterfaceCSharpWrapper;
 using SuperSimpleTcp;
-using static MeasurePro.Macroing.MpMacroFile;
 using Action = System.Action;
 using Application = System.Windows.Application;
 using Binding = System.Windows.Data.Binding;

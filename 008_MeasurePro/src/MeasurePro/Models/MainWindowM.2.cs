@@ -194,6 +194,7 @@ namespace MeasurePro.Models
                 // The API is started after the script handle and compact mode model exist, since
                 // it receives this instance and may route calls to them.
                 MeasurePro.Communication.APICommunication.APIStartUp.InitAPI(this);
+                MeasurePro.Communication.WcfCommunication.MeasureProWcfApiComm.InitCommHost(this);
                 StartStopIScanChecked = false;
                 RapidScanColor = "Red";
                 RobotColor = "Red";

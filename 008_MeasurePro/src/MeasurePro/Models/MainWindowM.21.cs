@@ -12,21 +12,9 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
-using static MeasurePro.Dialogues.SelectionPopUp;
 using static MeasurePro.Models.TreeModel;
-using static MeasurePro.Options.ModedOperation;
-using static MeasurePro.Options.ProbingTable;
-using static MeasurePro.Options.ProbingViewModel;
-using static MeasurePro.Options.Training;
-using static MeasurePro.Options.Training_New;
-using static MeasurePro.Options.WaitingProbingSetup;
-using static MeasurePro.Options.WaitingProbingSetup.WaitingParameterOverlay;
 using MeasurePro.Wrappers;
-using static MeasurePro.Options.FeatureProbing;
-using static MeasurePro.Options.FeatureProbingViewModel;
 using System.Security.Policy;
-using static MeasurePro.Options.AdditionalOptionsTreeViewModels.TestWorkspaceViewModel;
-using OPS = MeasurePro.Options;
 using API.Globals;
 using System.Net.Sockets;
 using RapidScanInterfaceCSharpWrapper;
@@ -191,7 +179,7 @@ namespace MeasurePro.Models
             try
             {
                 // Alignments built here are never sub-alignments.
-                API.Globals.AlignmentInfo alignmentInfo = new API.Globals.AlignmentInfo(alignmentName, isSubAlignment: false, addToReport, makeActive, addToTree);
+                API.Globals.AlignmentInfo alignmentInfo = new API.Globals.AlignmentInfo(alignmentName, moveCadInsteadOfPointClouds: false, addToReport, makeActive, addToTree);
                 // A true X or Y flag flips that axis with a sign of -1; unset flags keep +1. The Z
                 // sign is always +1. For example, X=true and Y=false give signs (-1, 1, 1).
                 int xAxisSign = 1;
@@ -248,7 +236,7 @@ namespace MeasurePro.Models
                 // Resolution and area are narrowed from double to float. The last two settings are
                 // fixed at 0.8 and 1 for every script call.
                 API.Globals.LADARPathGenerationSettings pathGenerationSettings = new API.Globals.LADARPathGenerationSettings((float)resolution, (float)area, vertical, 0.8f, 1f);
-                val = TreeModel.GenerateScanPathFromFeatureAndScan(featureNames, pathGenerationSettings, instrumentName, savePath, ContourPath: false);
+                val = TreeModel.GenerateScanPathFromFeatureAndScan(featureNames, pathGenerationSettings, instrumentName, savePath, contourPath: false);
             }
             catch (Exception ex)
             {
@@ -267,7 +255,7 @@ namespace MeasurePro.Models
                 // call match for equal inputs.
                 API.Globals.LADARPathGenerationSettings pathGenerationSettings = new API.Globals.LADARPathGenerationSettings((float)resolution, (float)area, vertical, 0.8f, 1f);
 
-                TreeModel.GenerateScanPathFromFeature(featureNames, pathGenerationSettings, instrumentName, contourPath: true, ContourPath: false);
+                TreeModel.GenerateScanPathFromFeature(featureNames, pathGenerationSettings, instrumentName, savePath: true, contourPath: false);
 
                 // Success is returned whenever path generation does not throw, because its result
                 // is not read.
@@ -348,7 +336,7 @@ namespace MeasurePro.Models
             MPError.ErrorCode mPError = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                API.Globals.AlignmentInfo alignmentInfo = new API.Globals.AlignmentInfo(alignementName, isSubAlignment: false, addToReport, makeActive, addToTree);
+                API.Globals.AlignmentInfo alignmentInfo = new API.Globals.AlignmentInfo(alignementName, moveCadInsteadOfPointClouds: false, addToReport, makeActive, addToTree);
                 mPError = TreeModel.AlignFeatures(nominalFeatures, measuredFeatures, alignmentInfo, devicePositionNames);
             }
             catch (Exception ex)
@@ -528,7 +516,7 @@ namespace MeasurePro.Models
             MPError.ErrorCode mPError = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                API.Globals.AlignmentInfo alignmentInfo = new API.Globals.AlignmentInfo(alignmentName, isSubAlignment: false, addToReport, makeActive, addToTree);
+                API.Globals.AlignmentInfo alignmentInfo = new API.Globals.AlignmentInfo(alignmentName, moveCadInsteadOfPointClouds: false, addToReport, makeActive, addToTree);
                 // Each entry is parsed with the current culture, so a decimal comma or point is
                 // read by machine settings. A bad entry throws, and the whole call fails before
                 // any frame is added. The list length is passed on unchecked.
@@ -550,7 +538,7 @@ namespace MeasurePro.Models
             {
                 // Any mode already running is exited before probing starts, so two operation modes
                 // are never active together when the model is set up below.
-                ExitCurrentModeFunc(chekedForStart: true);
+                ExitCurrentModeFunc(waitForEnd: true);
                 if (FeatureProbingModel == null)
                 {
                     FeatureProbingModel = new FeatureProbingModel(this);
@@ -672,7 +660,7 @@ namespace MeasurePro.Models
             {
                 // Pause and resume share one call and differ only by the resume flag. The error
                 // code comes from the probing model itself.
-                mPError = FeatureProbingModel.ResumePauseCollection(resume: false);
+                mPError = FeatureProbingModel.ResumePauseCollection(PauseOrBegin: false);
             }
             catch (Exception ex)
             {
@@ -687,7 +675,7 @@ namespace MeasurePro.Models
             MPError.ErrorCode mPError = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                mPError = FeatureProbingModel.ResumePauseCollection(resume: true);
+                mPError = FeatureProbingModel.ResumePauseCollection(PauseOrBegin: true);
             }
             catch (Exception ex)
             {

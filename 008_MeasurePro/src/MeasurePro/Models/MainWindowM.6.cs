@@ -28,7 +28,6 @@ using MeasurePro.CommandManager;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using System.ServiceModel.Channels;
 using System.IO.Compression;
-using static MeasurePro.RapidScan.RapidScanControlM;
 using System.Runtime.Serialization.Json;
 using MeasurePro.Views;
 using Newtonsoft.Json;
@@ -37,7 +36,6 @@ using System.Runtime.CompilerServices;
 using System.Web.Http;
 using MeasurePro.Utilities.ErrorHandle;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
-using static MeasurePro.Automation.Remote.ResourceProvider;
 using static MeasurePro.MpRobotSimulation.MpRobotModel;
 
 namespace MeasurePro.Models

@@ -35,7 +35,7 @@ public partial class MainWindowM : WithNotification
             {
                 ExitCurrentModeVisibility = Visibility.Visible;
                 ConstructFrameModel = new ConstructFrameModel(this);
-            }, showWaitCursor: false, DispatcherPriority.Normal);
+            }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)
@@ -55,7 +55,7 @@ public partial class MainWindowM : WithNotification
             MeasureProUtilities.InvokeUIAction(delegate
             {
                 TreeModel.ConstructFrameWithMatrix();
-            }, showWaitCursor: false, DispatcherPriority.Normal);
+            }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)
@@ -144,7 +144,7 @@ public partial class MainWindowM : WithNotification
                     Owner = MainWindow.Instance
                 }.ShowDialog();
 
-            }, showWaitCursor: false, DispatcherPriority.Normal);
+            }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)
@@ -208,7 +208,7 @@ public partial class MainWindowM : WithNotification
                 MeasureProUtilities.InvokeUIAction(delegate
                 {
                     TreeModel.TreeViewModel.HideOnlyTreeNodeByName(hideCads);
-                }, showWaitCursor: false, DispatcherPriority.Normal);
+                }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
             }
             // The selected CAD is made visible after the others are hidden, so it ends up shown
             // even if it was hidden before.
@@ -222,7 +222,7 @@ public partial class MainWindowM : WithNotification
                 MeasureProUtilities.InvokeUIAction(delegate
                 {
                     ExitCurrentModeVisibility = System.Windows.Visibility.Visible;
-                }, showWaitCursor: false, DispatcherPriority.Normal);
+                }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
 
             }
             else
@@ -274,7 +274,7 @@ public partial class MainWindowM : WithNotification
                 if (deviation == 0)
                     deviation = Convert.ToDouble(MPSettings.ScaleBarTestDeviationValue);
                 ScaleBarCheckWindow.SetDeviation(deviation);
-            }, showWaitCursor: true, DispatcherPriority.Normal);
+            }, showWaitCursor: true, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)
@@ -301,7 +301,7 @@ public partial class MainWindowM : WithNotification
                     ScaleBarCheckWindow.ExportDataReport();
                 ScaleBarCheckWindow.Close();
 
-            }, showWaitCursor: true, DispatcherPriority.Normal);
+            }, showWaitCursor: true, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)
@@ -322,7 +322,7 @@ public partial class MainWindowM : WithNotification
             MeasureProUtilities.InvokeUIAction(delegate
             {
                 TreeModel.EditReportControlTemplate();
-            }, showWaitCursor: false, DispatcherPriority.Normal);
+            }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)
@@ -340,7 +340,7 @@ public partial class MainWindowM : WithNotification
             MeasureProUtilities.InvokeUIAction(delegate
             {
                 TreeModel.EditDefaultReportDetails();
-            }, showWaitCursor: false, DispatcherPriority.Normal);
+            }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)
@@ -358,7 +358,7 @@ public partial class MainWindowM : WithNotification
             MeasureProUtilities.InvokeUIAction(delegate
             {
                 TreeModel.OpenReportStatAnalysis();
-            }, showWaitCursor: false, DispatcherPriority.Normal);
+            }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)
@@ -384,7 +384,7 @@ public partial class MainWindowM : WithNotification
                 var msg = new Dialogues.FitPointClouds(this);
 
                 msg.ShowDialog();
-            }, showWaitCursor: false, DispatcherPriority.Normal);
+            }, showWaitCursor: false, dispatcherPriority: DispatcherPriority.Normal);
             errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
         }
         catch (Exception ex)

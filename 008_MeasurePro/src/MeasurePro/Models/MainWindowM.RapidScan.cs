@@ -302,7 +302,7 @@ namespace MeasurePro.Models
                 // IsRSDeviceConnected used in RSDisconnect.
                 if (RapidScanControl == null || (RapidScanControl.RapidScanDevice.IsDeviceConnected() == false))
                 {
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSSetting", bActivateWindow: true);
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSSetting", waitForCompletion: true);
                     eRet = MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                     return eRet;
                 }
@@ -426,7 +426,7 @@ namespace MeasurePro.Models
                 // missing controller.
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSReconstructAlone", bActivateWindow: true);
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSReconstructAlone", waitForCompletion: true);
                     // When the method refuses to start, completion is reported here, because the
                     // thread will never run.
                     MeasureProCommandManager.CommandFinished("Reconstruct Alone", false);
@@ -481,7 +481,7 @@ namespace MeasurePro.Models
                 // MP_INSTRUMENT_NOT_CONNECTED.
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSReconstructIxtevio", bActivateWindow: true);
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSReconstructIxtevio", waitForCompletion: true);
                     MeasureProCommandManager.CommandFinished("Reconstruct Ixtevio", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
@@ -842,7 +842,7 @@ namespace MeasurePro.Models
             {
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationImageCapture", bActivateWindow: true);
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationImageCapture", waitForCompletion: true);
                     MeasureProCommandManager.CommandFinished("Calibration Capture", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
@@ -878,7 +878,7 @@ namespace MeasurePro.Models
             {
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationReconstruct", bActivateWindow: true);
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationReconstruct", waitForCompletion: true);
                     MeasureProCommandManager.CommandFinished("Calibration Reconstruct", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
@@ -910,7 +910,7 @@ namespace MeasurePro.Models
             {
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationMeasureSinglePoint", bActivateWindow: true);
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationMeasureSinglePoint", waitForCompletion: true);
                     MeasureProCommandManager.CommandFinished("Calibration Measure Single Point", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
@@ -942,7 +942,7 @@ namespace MeasurePro.Models
             {
                 if (RapidScanControl == null || RapidScanControl.RapidScanDevice.IsDeviceConnected() == false)
                 {
-                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationResetIndexAndDirectory", bActivateWindow: true);
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpGenericPleaseConnect + "RapidScan", Properties.Resources.PopUpMeasureProRapidScanHandle, MessageBoxButton.OK, MessageBoxImage.Hand, functionName: "RSCalibrationResetIndexAndDirectory", waitForCompletion: true);
                     MeasureProCommandManager.CommandFinished("RSCalibration Reset Index", false);
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }

@@ -16,7 +16,6 @@ using MeasurePro.Hoops;
 using MeasurePro.Views;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops.Operators;
-using static MeasurePro.MP_ContextMenuBase;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.CommandManager;
 

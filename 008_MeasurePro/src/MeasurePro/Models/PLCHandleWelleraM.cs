@@ -100,7 +100,7 @@ namespace MeasurePro.Models
                 if((pingErrorCode = MeasureProUtilities.PingHost(PLCViewModel.PLCSettings.IPAddress)) != ErrorCode.MP_TASK_SUCCESS)
                 {
                     if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, $"{MeasureProUtilities.ToEnumString(pingErrorCode)} {PLCViewModel.PLCSettings.IPAddress}.  Do you wish to continue?", Resources.PopUpMeasureProPLCHandle,
-                        MessageBoxButton.YesNo, MessageBoxImage.Hand, false, nameof(ConnectDevice), show: true) == MessageBoxResult.No)
+                        MessageBoxButton.YesNo, MessageBoxImage.Hand, false, nameof(ConnectDevice), waitForCompletion: true) == MessageBoxResult.No)
                         return connectErrorCode;
                 }
 

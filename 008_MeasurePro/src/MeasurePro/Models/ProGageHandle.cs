@@ -18,7 +18,6 @@ using MeasurePro.Views;
 using MeasurePro.Wrappers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using static MeasurePro.Utilities.LogManager;
 
 namespace MeasurePro.Models
 {
@@ -766,7 +765,7 @@ namespace MeasurePro.Models
 
                             for (int i = 0; i < scanPointList.PointNums; i++)
                             {
-                                this.pc_data_to_add.Add(new PointInPointCloud(new Point3D(scanPointList.Lines[i].x, scanPointList.Lines[i].y, scanPointList.Lines[i].z), normalDirection: normalVec));
+                                this.pc_data_to_add.Add(new PointInPointCloud(new Point3D(scanPointList.Lines[i].x, scanPointList.Lines[i].y, scanPointList.Lines[i].z), normal: normalVec));
                             }
                             this.scanned_line_point_counts.Add(scanPointList.PointNums);
 

@@ -887,7 +887,7 @@ namespace MeasurePro.Models
                     MeasureProUtilities.InvokeUIAction(() =>
                     {
                         this.MainWinM.RapidScanEnable = true;
-                    }, showBusyIndicator: true);
+                    }, showWaitCursor: true);
                     return -1;
                 }
 
@@ -1515,9 +1515,9 @@ namespace MeasurePro.Models
 
                             // Stitching happens before the cloud is created, so the tree holds
                             // points in the tracker frame when stitching is on.
-                            tree_internal_name = MainWinM.TreeModel.CreatePointCloudWithoutViz(points, "Surface", "", this.DisplayName, PointCloudType.PointCloudType_Surface, isMeasureproGeneratedPointCloud: false, activeInstrument: InstrumentType.None);
+                            tree_internal_name = MainWinM.TreeModel.CreatePointCloudWithoutViz(points, "Surface", "", this.DisplayName, PointCloudType.PointCloudType_Surface, isnormalpresent: false, instrument: InstrumentType.None);
                             internal_names.Add(tree_internal_name);
-                            MainWinM.TreeModel.FinishScanAndUpdate(tree_internal_name, bRSPointCloudLite: true);
+                            MainWinM.TreeModel.FinishScanAndUpdate(tree_internal_name, calculateNormals: true);
 
                             if (surface_point_cloud_stitch != null)
                                 list_task.Add(surface_point_cloud_stitch);
@@ -1542,9 +1542,9 @@ namespace MeasurePro.Models
                                 this.StitchPointClouds(ref points, transformation_matrix);
                             }
 
-                            tree_internal_name = MainWinM.TreeModel.CreatePointCloudWithoutViz(points, "Boundary", "", this.DisplayName, PointCloudType.PointCloudType_Boundary, isMeasureproGeneratedPointCloud: false, activeInstrument: InstrumentType.None);
+                            tree_internal_name = MainWinM.TreeModel.CreatePointCloudWithoutViz(points, "Boundary", "", this.DisplayName, PointCloudType.PointCloudType_Boundary, isnormalpresent: false, instrument: InstrumentType.None);
                             internal_names.Add(tree_internal_name);
-                            MainWinM.TreeModel.FinishScanAndUpdate(tree_internal_name, bRSPointCloudLite: true);
+                            MainWinM.TreeModel.FinishScanAndUpdate(tree_internal_name, calculateNormals: true);
 
                             if (boundary_point_cloud_stitch != null)
                                 list_task.Add(boundary_point_cloud_stitch);

@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using static MeasurePro.DialoguesModels.ToleranceViewModel;
 using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using LogError = MeasurePro.Utilities.ErrorHandle.LogError;
 

@@ -46,7 +46,7 @@ namespace MeasurePro.Models
                 // Read before any processing, so normals already stored on the cloud are kept and
                 // only the mesh is computed.
                 bool calculateNormals = !PointCloudContainer.GetData(segmentName).IsNormalCalculated;
-                LoadingAnimationModel.Instance.ShowAnimation(false, persistent: false);
+                LoadingAnimationModel.Instance.ShowAnimation(false, disableDataTree: false);
                 var totalstopwatch = Stopwatch.StartNew();
 
                 var seg = PointCloudContainer.GetData(segmentName).Points;
@@ -442,7 +442,7 @@ namespace MeasurePro.Models
 
                 if (count == pcNames.Count())
                 {
-                    LoadingAnimationModel.Instance.ShowAnimation(false, persistent: false);
+                    LoadingAnimationModel.Instance.ShowAnimation(false, disableDataTree: false);
                     string uniqueKey = string.Empty;
                     if(pointclouds.Count>0)
                     {
@@ -548,7 +548,7 @@ namespace MeasurePro.Models
                         }
                         else
                         {
-                            LoadingAnimationModel.Instance.ShowAnimation(false , persistent: false);
+                            LoadingAnimationModel.Instance.ShowAnimation(false , disableDataTree: false);
                             Task task = new Task(() =>
                             {
                                 MirrorPointCloudsTh(segment_names, planeName, CreateANewOneOrUpdateThis);
@@ -563,7 +563,7 @@ namespace MeasurePro.Models
                 {
                     // A plane name supplied by the caller is not checked here. If the plane is
                     // missing, the failure surfaces in the worker.
-                    LoadingAnimationModel.Instance.ShowAnimation(false, persistent: false);
+                    LoadingAnimationModel.Instance.ShowAnimation(false, disableDataTree: false);
                     Task task = new Task(() =>
                     {
                         MirrorPointCloudsTh(segment_names, planeName, CreateANewOneOrUpdateThis);
@@ -620,7 +620,7 @@ namespace MeasurePro.Models
                     }
                     else
                     {
-                        VisualizeUtilities.RereshPointClouds(currentPointCloud: originalPointCloud, point_size: 0.1f);
+                        VisualizeUtilities.RereshPointClouds(pointClouds: originalPointCloud, pointSize: 0.1f);
                         MainWindowModel.ScriptHandle.StoreVariable("Pointcloud Name", originalPointCloud.DisplayName);
                        
                     }
@@ -671,7 +671,7 @@ namespace MeasurePro.Models
             try
             {
 
-                LoadingAnimationModel.Instance.ShowAnimation(false, persistent: false);
+                LoadingAnimationModel.Instance.ShowAnimation(false, disableDataTree: false);
                 Task task = new Task(() =>
                 {
                     MovePointCloudsTh(pointCloudName, referencePoint, nominalPoint, CreateANewOneOrUpdateThis);
@@ -745,7 +745,7 @@ namespace MeasurePro.Models
                         m.MovePointCloudsToFrame(f);
                         //added this for clarity while making it a script.
                         MainWindowModel.ScriptHandle.StoreVariable("Pointcloud Name", uniqueOutName);
-                        VisualizeUtilities.RereshPointClouds(currentPointCloud: m, point_size: 0.1f);
+                        VisualizeUtilities.RereshPointClouds(pointClouds: m, pointSize: 0.1f);
                         ret = true;
                     }
                     else
@@ -761,7 +761,7 @@ namespace MeasurePro.Models
                         m.MovePointCloudsToFrame(f);
                         //added this for clarity while making it a script.
                         MainWindowModel.ScriptHandle.StoreVariable("Pointcloud Name", pointCloudName);
-                        VisualizeUtilities.RereshPointClouds(currentPointCloud: m, point_size: 0.1f);
+                        VisualizeUtilities.RereshPointClouds(pointClouds: m, pointSize: 0.1f);
                         ret = true;
                     }
                     else

@@ -420,7 +420,7 @@ namespace MeasurePro.Models
                         val.ConvertToFrame(device_position.GetActiveFrame().DeepClone().Inverse());
                     }
                     //Points Received are in Device Frame.
-                    VisualizeUtilities.AddPoint(val, internal_name, val.FeatureDetails.FeatureName, nominal: false, point_coordinate_system: FeatureNominalType.Measured);
+                    VisualizeUtilities.AddPoint(val, internal_name, val.FeatureDetails.FeatureName, featureNominalType: FeatureNominalType.Measured);
                     // Convert to Alignment frame.
                     val.ConvertToFrame(device_position.GetActiveFrame());
                     /// Apply the coordinate frame transform such that the feature is
@@ -450,7 +450,7 @@ namespace MeasurePro.Models
                 }
                 else
                 {
-                    VisualizeUtilities.AddPoint(val, internal_name, val.FeatureDetails.FeatureName, nominal: false, point_coordinate_system: val.FeatureDetails.FeatureNominalType);
+                    VisualizeUtilities.AddPoint(val, internal_name, val.FeatureDetails.FeatureName, featureNominalType: val.FeatureDetails.FeatureNominalType);
                     if (MPCurrentOperationMode == MPOperationMode.Align321Pick)
                     {
                         VisualizeUtilities.AddPointTarget(val.Center, internal_name, val.FeatureDetails.FeatureNominalType, val.Normal.ToMathVector(), "");
@@ -597,13 +597,13 @@ namespace MeasurePro.Models
                     // Best-fit points are never converted between frames here, and they are not
                     // saved or announced through the event. The view is always fitted, whatever
                     // fitView says.
-                    VisualizeUtilities.AddPointBestFit(val, internal_name, val.FeatureDetails.FeatureName, device_position, nominal: false, fitView: true, point_coordinate_system: FeatureNominalType.Measured);
+                    VisualizeUtilities.AddPointBestFit(val, internal_name, val.FeatureDetails.FeatureName, device_position, inDeviceFrame: true, featureNominalType: FeatureNominalType.Measured);
 
                     val.AlignmentFrameName = device_position.GetActiveFrame().DisplayName;
                 }
                 else
                 {
-                    VisualizeUtilities.AddPointBestFit(val, internal_name, val.FeatureDetails.FeatureName, device_position, nominal: false, fitView: true, point_coordinate_system: val.FeatureDetails.FeatureNominalType);
+                    VisualizeUtilities.AddPointBestFit(val, internal_name, val.FeatureDetails.FeatureName, device_position, inDeviceFrame: true, featureNominalType: val.FeatureDetails.FeatureNominalType);
                     if (MPCurrentOperationMode == MPOperationMode.Align321Pick)
                     {
                         VisualizeUtilities.AddPointTarget(val.Center, internal_name, val.FeatureDetails.FeatureNominalType, val.Normal.ToMathVector(), "");
@@ -698,7 +698,7 @@ namespace MeasurePro.Models
                     point_feature.ConvertToFrame(point_instrument_frame);
 
                     VisualizeUtilities.AddPoint(point_feature, point_feature.FeatureDetails.FeatureName, point_feature.FeatureDetails.FeatureName,
-                                                                    nominal: false, point_coordinate_system: point_feature.FeatureDetails.FeatureNominalType);
+                                                                    featureNominalType: point_feature.FeatureDetails.FeatureNominalType);
                     // Convert to Alignment frame.
                     point_feature.ConvertToFrame(point_from_proj_alignment_frame);
                     /// Apply the coordinate frame transform such that the feature is
@@ -713,7 +713,7 @@ namespace MeasurePro.Models
                 else
                 {
                     VisualizeUtilities.AddPoint(point_feature, point_feature.FeatureDetails.FeatureName, point_feature.FeatureDetails.FeatureName,
-                                                                    nominal: false, point_coordinate_system: point_feature.FeatureDetails.FeatureNominalType);
+                                                                    featureNominalType: point_feature.FeatureDetails.FeatureNominalType);
                 }
 
                 PointFeatureContainer.Add(point_feature.FeatureDetails.FeatureName, point_feature);

@@ -17,7 +17,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using MeasurePro.Views;
-using static MeasurePro.Models.Instruments.LADARHandle;
 using System.Windows;
 using System.Data;
 

@@ -32,7 +32,6 @@ using Path = System.IO.Path;
 using Newtonsoft.Json.Linq;
 using System.Linq.Expressions;
 using API.Globals;
-using InstrumentColorLegend = MeasurePro.CustomControls.InstrumentColorLegend;
 using Microsoft.Win32;
 using ScottPlot;
 

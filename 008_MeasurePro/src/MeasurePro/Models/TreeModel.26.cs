@@ -21,15 +21,12 @@ using System.Diagnostics;
 using RobotInterface;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
-using static MeasurePro.Utilities.FolderStructure.FolderStructureWrapper;
 using System.Windows.Media.Media3D;
 using System.Security.Policy;
 using System.Web.UI.WebControls;
 using System.Drawing;
 using Panel = System.Windows.Controls.Panel;
-using static MeasurePro.Utilities.Import.ProjectMetadata;
 using System.Buffers;
-using static MeasurePro.Utilities.Import.IFMLabelHandler;
 using MeasurePro.Hoops;
 
 namespace MeasurePro.Models
@@ -101,13 +98,13 @@ namespace MeasurePro.Models
                         // The conversion runs in two steps. The first moves the points out of the
                         // device frame, and the view gets the matching inverse matrix. The matrix
                         // is transposed because the view takes row-major matrices.
-                        LadarPathContainer.GetData(path.DisplayName).UpdatePointsToFrame(activeFrameForThePatchObjFile, deviceFrame.Inverse(), isFrameInverted: true);
+                        LadarPathContainer.GetData(path.DisplayName).UpdatePointsToFrame(activeFrameForThePatchObjFile, deviceFrame.Inverse(), inverseIFC: true);
                         VisualizeUtilities.ApplyMatrixToItem(HoopsSegmentKeyIdentifier.GENERATED_PATH, path.DisplayName, deviceFrame.Inverse().GetTransformationMatrixTranspose());
 
                         // The second step moves the points to Identity and resets the view matrix
                         // to Identity. Both must run, or the stored points and the drawn path stop
                         // agreeing.
-                        LadarPathContainer.GetData(path.DisplayName).UpdatePointsToFrame(AlignmentFrame.Identity, activeFrameForThePatchObjFile, isFrameInverted: false);
+                        LadarPathContainer.GetData(path.DisplayName).UpdatePointsToFrame(AlignmentFrame.Identity, activeFrameForThePatchObjFile, inverseIFC: false);
                         VisualizeUtilities.ApplyMatrixToItem(HoopsSegmentKeyIdentifier.GENERATED_PATH, path.DisplayName, AlignmentFrame.Identity.GetTransformationMatrixTranspose());
                         // The path is renamed to the "Original" frame only after its points are in
                         // world. The project file written next records that frame.
@@ -206,13 +203,13 @@ namespace MeasurePro.Models
                                 // is logged.
                                 if (LadarPathContainer.GetData(str).AlignmentFrameName == GetActiveFrameInDevicePosition(devicePositionName).DisplayName)
                                 {
-                                    LadarPathContainer.GetData(str).UpdatePointsToFrame(GetActiveFrameInDevicePosition(devicePositionName), new AlignmentFrame(""), isFrameInverted: false);
+                                    LadarPathContainer.GetData(str).UpdatePointsToFrame(GetActiveFrameInDevicePosition(devicePositionName), new AlignmentFrame(""), inverseIFC: false);
                                     LogError.logger.Info("Path updated because active frame in current device position match path alignment frame");
                                 }
                                 else
                                 {
                                     LogError.logger.Info("Path not updated because active frame in current device position doesnt match path alignment frame");
-                                    LadarPathContainer.GetData(str).UpdatePointsToFrame(GetActiveFrameInDevicePosition(devicePositionName), new AlignmentFrame(""), isFrameInverted: false);
+                                    LadarPathContainer.GetData(str).UpdatePointsToFrame(GetActiveFrameInDevicePosition(devicePositionName), new AlignmentFrame(""), inverseIFC: false);
 
                                 }
                             }

@@ -274,7 +274,7 @@ namespace MeasurePro.Models
                 // hidOrShow is passed straight through as showOrhide, so its meaning follows
                 // ShowOrHideFeatureSegments.
                 VisualizeUtilities.ShowOrHideFeatureSegments(
-                    new List<HoopsSegmentKeyIdentifier> { HoopsSegmentKeyIdentifier.HIGH_LIGHTED }, new List<string> { name }, showOrhide: hidOrShow);
+                    new List<HoopsSegmentKeyIdentifier> { HoopsSegmentKeyIdentifier.HIGH_LIGHTED }, new List<string> { name }, null, ShowOrHide: hidOrShow);
 
                 return 0;
             }

@@ -21,7 +21,6 @@ using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using MessagePack;
 using ScottPlot;
-using LogicalOperator = MeasurePro.Hoops.DataExchangeStructure.LogicalOperator;
 using Point3D = API.Globals.Point3D;
 using System.Reflection;
 using ILinearObject = API.Globals.ILinearObject;

@@ -405,7 +405,7 @@ namespace MeasurePro.Models
             try
             {
                 // No callback is given, and false is passed.
-                ReportDetails details = new ReportDetails(ReportModel.GlobalReportUserDetails, jsonSaveCancelCallback: null, false);
+                ReportDetails details = new ReportDetails(ReportModel.GlobalReportUserDetails, reportDisplayName: null, false);
                 details.Show();
             }
             catch (Exception ex)

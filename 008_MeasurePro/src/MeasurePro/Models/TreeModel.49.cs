@@ -61,7 +61,7 @@ namespace MeasurePro.Models
                 {
                     // Just adding Info into the Tree View
                     TreeViewModel.AddFrameToDevicePosition(ref deviceDisplayName, ref frameDisplayName, 
-                    makeThisActive:makeThisActive);
+                    setActive:makeThisActive);
                 });
                 // The tree view call takes both names by ref and may change them, so the frame
                 // name is read back only after it returns; the data model and the 3D view must use
@@ -69,7 +69,7 @@ namespace MeasurePro.Models
                 alignmentFrame.DisplayName = frameDisplayName;
              
                 DevicePositionsContainer.GetData(deviceDisplayName).AddOrUpdateFrame(
-                    alignmentFrame: alignmentFrame);
+                    coord3D: alignmentFrame);
 
                 // The frame is flagged active here as well as in the device position so the frame
                 // object and its owner agree.
@@ -161,10 +161,10 @@ namespace MeasurePro.Models
                 {
                     // Just adding Info into the Tree View
                     TreeViewModel.AddFrameToDevicePosition(ref deviceDisplayName, ref frameDisplayName, instrumentName,
-                    makeThisActive: alignmentInformation.MakeNewFrameActive);
+                    setActive: alignmentInformation.MakeNewFrameActive);
                 });
 
-                DevicePositionsContainer.GetData(deviceDisplayName).AddFrame(transformationMatrix: transformationMatrix, frameName: frameDisplayName, makeThisActive: alignmentInformation.MakeNewFrameActive);
+                DevicePositionsContainer.GetData(deviceDisplayName).AddFrame(tMatrix: transformationMatrix, frameName: frameDisplayName, makeThisActive: alignmentInformation.MakeNewFrameActive);
                 if (alignmentInformation.MakeNewFrameActive)
                 {
                     SetFrameActiveinDevicePosition(deviceDisplayName, frameDisplayName);
@@ -263,12 +263,12 @@ namespace MeasurePro.Models
                 {
                     // Just adding Info into the Tree View
                     TreeViewModel.AddFrameToDevicePosition(ref deviceDisplayName, ref frameDisplayName, instrumentName,
-                     makeThisActive: alignmentInformation.MakeNewFrameActive);
+                     setActive: alignmentInformation.MakeNewFrameActive);
                 });
 
                 // The residual statistics are stored with the frame so that reports and later
                 // reads of the frame carry them.
-                DevicePositionsContainer.GetData(deviceDisplayName).AddFrame(transformationMatrix: transformationMatrix,
+                DevicePositionsContainer.GetData(deviceDisplayName).AddFrame(tMatrix: transformationMatrix,
                     frameName: frameDisplayName,
                     residualStatistics: residualStatistics,
                     makeThisActive: alignmentInformation.MakeNewFrameActive);
@@ -409,10 +409,10 @@ namespace MeasurePro.Models
                     {
                         // Just adding Info into the Tree View
                         TreeViewModel.AddFrameToDevicePosition(ref deviceDisplayName, ref frameDisplayName, instrumentName,
-                        makeThisActive: alignmentInformation.MakeNewFrameActive);
+                        setActive: alignmentInformation.MakeNewFrameActive);
                     });
 
-                    DevicePositionsContainer.GetData(deviceDisplayName).AddFrame(transformationMatrix: transformationMatrix, frameName: frameDisplayName, makeThisActive: alignmentInformation.MakeNewFrameActive);
+                    DevicePositionsContainer.GetData(deviceDisplayName).AddFrame(tMatrix: transformationMatrix, frameName: frameDisplayName, makeThisActive: alignmentInformation.MakeNewFrameActive);
 
                     if (alignmentInformation.MakeNewFrameActive)
                     {
@@ -502,10 +502,10 @@ namespace MeasurePro.Models
                     {
                         // Just adding Info into the Tree View
                         TreeViewModel.AddFrameToDevicePosition(ref deviceDisplayName, ref frameDisplayName, instrumentName,
-                            makeThisActive: alignmentInformation.MakeNewFrameActive);
+                            setActive: alignmentInformation.MakeNewFrameActive);
                     });
 
-                    DevicePositionsContainer.GetData(deviceDisplayName).AddFrame(transformationMatrix: transformationMatrix,
+                    DevicePositionsContainer.GetData(deviceDisplayName).AddFrame(tMatrix: transformationMatrix,
                         frameName: frameDisplayName,
                         residualStatistics: residualStatistics,
                         makeThisActive: alignmentInformation.MakeNewFrameActive);
@@ -665,7 +665,7 @@ namespace MeasurePro.Models
                 MeasureProUtilities.InvokeUIAction(() =>
                 {
                     TreeViewModel.AddFrameToDevicePosition(ref devicePositionName, ref frameDisplayName, instrumentName: instrumentCADName,
-                        makeThisActive: alignmentInformation.MakeNewFrameActive);
+                        setActive: alignmentInformation.MakeNewFrameActive);
                 });
 
                 // The last argument is false so that measured data are not moved with the new

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using ScottPlot.Plottables;
 using Stream = System.IO.Stream;
-using Polygon = MeasurePro.Models.Features.Polygon;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 
 namespace MeasurePro.Models

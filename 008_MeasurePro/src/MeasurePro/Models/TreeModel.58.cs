@@ -6,7 +6,6 @@ using MPPoint = System.Windows.Point;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using static MeasurePro.Utilities.ErrorHandle.LogError;
-using MPRelationship = MeasurePro.Utilities.Relationship;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using System.Diagnostics;
@@ -20,7 +19,6 @@ using System.Windows.Controls.Primitives;
 using MessagePack;
 using Option = System.Windows.Controls.MenuItem;
 using API.Globals;
-using static MeasurePro.VisualizeSingleton;
 using System.Drawing;
 using ColorMap = API.Globals.ColorMap;
 

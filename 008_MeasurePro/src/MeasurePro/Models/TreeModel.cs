@@ -18,8 +18,6 @@ using System.Windows;
 using System.Windows.Threading;
 using UIListView = System.Windows.Controls.ListView;
 using UIWindow = System.Windows.Window;
-using UsedEvents = MeasurePro.Utilities.UsedEvents;
-using ProjectNotification = MeasurePro.Notification;
 using System.ComponentModel.Design;
 using MeasurePro.Wrappers.PointCloudProcessor;
 

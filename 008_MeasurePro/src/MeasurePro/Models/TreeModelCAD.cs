@@ -64,7 +64,7 @@ namespace MeasurePro.Models
                         $"LADAR {Properties.Resources.PopUpGenericInstInstrumentNotAddedOrNoActiveInstrumentFound}",
                         Properties.Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK,
                         MessageBoxImage.Hand, false,
-                        strMethodName: "GenerateScanPathFromFeatureAndScanTh", isModal: true);
+                        functionName: "GenerateScanPathFromFeatureAndScanTh", waitForCompletion: true);
                     CommandManager.MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", false);
                     return;
                 }
@@ -74,7 +74,7 @@ namespace MeasurePro.Models
                         $"{Properties.Resources.PopUpGenericPleaseConnect} LADAR",
                         Properties.Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK,
                         MessageBoxImage.Hand, false,
-                        strMethodName: "GenerateScanPathFromFeatureAndScanTh", isModal: true);
+                        functionName: "GenerateScanPathFromFeatureAndScanTh", waitForCompletion: true);
                     CommandManager.MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", false);
                     return;
                 }
@@ -448,7 +448,7 @@ namespace MeasurePro.Models
                         $"LADAR {Properties.Resources.PopUpGenericInstInstrumentNotAddedOrNoActiveInstrumentFound}",
                         Properties.Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK,
                         MessageBoxImage.Hand, false,
-                        strMethodName: "GenerateRectangleScanPath", isModal: true);
+                        functionName: "GenerateRectangleScanPath", waitForCompletion: true);
                     return;
                 }
                 // In simulation the points are also unstitched into the raw device position and
@@ -533,7 +533,7 @@ namespace MeasurePro.Models
                         $"LADAR {Properties.Resources.PopUpGenericInstInstrumentNotAddedOrNoActiveInstrumentFound}",
                         Properties.Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK,
                         MessageBoxImage.Hand, false,
-                        strMethodName: "GenerateRectangleScanPath", isModal: true);
+                        functionName: "GenerateRectangleScanPath", waitForCompletion: true);
                     return;
                 }
                 if (ladarHandle != null && ladarHandle.IsDeviceConnected)

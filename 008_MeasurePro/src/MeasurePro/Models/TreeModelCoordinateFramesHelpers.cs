@@ -358,7 +358,7 @@ namespace MeasurePro.Models
 						CoordinateFrameAddedDeletedDelegate?.Invoke(this, arg);
 						// saveProject is false so the project is saved once at the end instead of
 						// once per frame.
-						DeleteCoordinateProjectFile(framename, "", saveProject: false);
+						DeleteCoordinateProjectFile(framename, "", update_last: false);
 					}
 				}
 				VisualizeUtilities.DeleteSegments(names, HoopsSegmentKeyIdentifier.FRAME, false);
@@ -423,7 +423,7 @@ namespace MeasurePro.Models
 							AddedOrDeleted = false
 						};
 						CoordinateFrameAddedDeletedDelegate?.Invoke(this, arg);
-						DeleteCoordinateProjectFile(framename, "", saveProject: false);
+						DeleteCoordinateProjectFile(framename, "", update_last: false);
 					}
 				}
 				VisualizeUtilities.DeleteSegments(names, HoopsSegmentKeyIdentifier.FRAME, false);

@@ -18,7 +18,7 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Sphere);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Sphere);
 				API.Globals.Circle3d circle = (API.Globals.Circle3d)GetFeature(featureName);
 				feaDetails.UpdateFeatureNominalType(circle.FeatureDetails.FeatureNominalType, false, "");
 				API.Globals.Sphere sphere = new API.Globals.Sphere(circle.Center, circle.Radius, feaDetails);
@@ -47,7 +47,7 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Sphere);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Sphere);
 				API.Globals.PointFeature point = GetPointFeature(featureName);
 				feaDetails.UpdateFeatureNominalType(point.FeatureDetails.FeatureNominalType, false, "");
 				API.Globals.Sphere sphere = new API.Globals.Sphere(point.Center, (float)radius, feaDetails);
@@ -72,7 +72,7 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Sphere);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Sphere);
 				API.Globals.Sphere sphere1 = (API.Globals.Sphere)GetFeature(featureName1);
 				API.Globals.Sphere sphere2 = (API.Globals.Sphere)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(sphere1.FeatureDetails.FeatureNominalType, false, "");
@@ -96,7 +96,7 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Sphere);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Sphere);
 				API.Globals.Sphere sphere1 = (API.Globals.Sphere)GetFeature(featureName1);
 				API.Globals.APIFeatureBase projectionFeature = GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(sphere1.FeatureDetails.FeatureNominalType, false, "");
@@ -134,7 +134,7 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Circle);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Circle);
 				API.Globals.Sphere sphere = (API.Globals.Sphere)GetFeature(featureName1);
 				API.Globals.Plane3d plane = (API.Globals.Plane3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(sphere.FeatureDetails.FeatureNominalType, false, "");
@@ -171,7 +171,7 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateSlotNumerical(string name, double x, double y, double z, double i, double j, double k, double l, double m, double n, double length, double width) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Slot);
 				feaDetails.UpdateFeatureNominalType(API.Globals.FeatureNominalType.Nominal, false, "");
 				API.Globals.SlotFeature slot = new API.Globals.SlotFeature(
                     feaDetails,
@@ -194,7 +194,7 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateSlotCircles(string name, string featureName1, string featureName2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Slot);
 				API.Globals.Circle3d circle1 = (API.Globals.Circle3d)GetFeature(featureName1);
 				API.Globals.Circle3d circle2 = (API.Globals.Circle3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(circle1.FeatureDetails.FeatureNominalType, false, "");
@@ -239,7 +239,7 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Slot);
 				API.Globals.SlotFeature slot1 = (API.Globals.SlotFeature)GetFeature(featureName1);
 				API.Globals.SlotFeature slot2 = (API.Globals.SlotFeature)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(slot1.FeatureDetails.FeatureNominalType, false, "");
@@ -265,7 +265,7 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Slot);
 				API.Globals.SlotFeature slot = (API.Globals.SlotFeature)GetFeature(featureName1);
 				API.Globals.APIFeatureBase projectionFeature = GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(slot.FeatureDetails.FeatureNominalType, false, "");
@@ -296,7 +296,7 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptProjectSlotPlane(string name, string featureName1, string featureName2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Slot);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Slot);
 				API.Globals.SlotFeature slot = (API.Globals.SlotFeature)GetFeature(featureName1);
 				API.Globals.Plane3d plane = (API.Globals.Plane3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(slot.FeatureDetails.FeatureNominalType, false, "");
@@ -326,7 +326,7 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateConeNumerical(string name, double x, double y, double z, double i, double j, double k, double radius1, double radius2, double height) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Cone);
 				feaDetails.UpdateFeatureNominalType(API.Globals.FeatureNominalType.Nominal, false, "");
 				API.Globals.ConeFeature cone = new API.Globals.ConeFeature(
                     feaDetails,
@@ -348,7 +348,7 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateConeTwoCircle(string name, string featureName1, string featureName2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Cone);
 				API.Globals.Circle3d circle1 = (API.Globals.Circle3d)GetFeature(featureName1);
 				API.Globals.Circle3d circle2 = (API.Globals.Circle3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(circle1.FeatureDetails.FeatureNominalType, false, "");
@@ -385,7 +385,7 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateConeLineSlope(string name, string featureName, double radius1, double radius2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Cone);
 				API.Globals.Segment3d segment = (API.Globals.Segment3d)GetFeature(featureName);
 				feaDetails.UpdateFeatureNominalType(segment.FeatureDetails.FeatureNominalType, false, "");
 
@@ -411,7 +411,7 @@ namespace MeasurePro.Models {
 
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Cone);
 				API.Globals.ConeFeature cone1 = (API.Globals.ConeFeature)GetFeature(featureName1);
 				API.Globals.ConeFeature cone2 = (API.Globals.ConeFeature)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(cone1.FeatureDetails.FeatureNominalType, false, "");
@@ -439,7 +439,7 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptCreateConeOffset(string name, string featureName1, string featureName2, double offset) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Cone);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Cone);
 				API.Globals.ConeFeature cone = (API.Globals.ConeFeature)GetFeature(featureName1);
 				API.Globals.APIFeatureBase projectionFeature = GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(cone.FeatureDetails.FeatureNominalType, false, "");
@@ -474,7 +474,7 @@ namespace MeasurePro.Models {
 		public MPError.ErrorCode ScriptProjectConePlane(string name, string featureName1, string featureName2) {
 			MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
 			try {
-				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(Name: name, FeatureType: API.Globals.FeatureType.Circle);
+				API.Globals.FeatureDetails feaDetails = new API.Globals.FeatureDetails(featureName: name, featuretype: API.Globals.FeatureType.Circle);
 				API.Globals.ConeFeature cone = (API.Globals.ConeFeature)GetFeature(featureName1);
 				API.Globals.Plane3d plane = (API.Globals.Plane3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(cone.FeatureDetails.FeatureNominalType, false, "");

@@ -29,7 +29,6 @@ using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Dialogues;
 using MeasurePro.Views;
 using AvalonDock;
-using static MeasurePro.ScriptsHandling.ToolpathHandling.CADToolpath;
 using Markdig.Parsers;
 
 namespace MeasurePro.Models
@@ -258,7 +257,7 @@ namespace MeasurePro.Models
                 // because each point becomes a separate feature.
                 if(PointCloudContainer.GetData(segment_name).Size() > MeasureProSetting.MPSettings.MaxPointsImportFromFileOrFromPointClouds)
                 {
-                    MeasurePro.Utilities.MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpNumberOfPointsMoreinPointCloudsToExtract + " " + MeasureProSetting.MPSettings.MaxPointsImportFromFileOrFromPointClouds.ToString(), Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Error, false, "ExtractPointFeaturesFromPC", linkToMarkDown: true);
+                    MeasurePro.Utilities.MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpNumberOfPointsMoreinPointCloudsToExtract + " " + MeasureProSetting.MPSettings.MaxPointsImportFromFileOrFromPointClouds.ToString(), Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Error, false, "ExtractPointFeaturesFromPC", waitForCompletion: true);
                     MeasureProUtilities.InvokeUIAction(new System.Action(() => MeasureProCommandManager.CommandFinished("Export All Features", false)));
                     return MPError.ErrorCode.MP_TOO_MUCH_DATA_TO_PERFORM_OPERATION;
                 }

@@ -95,5 +95,21 @@ namespace MeasurePro.Properties {
                 this["ChauvenetMinDistanceFilter"] = value;
             }
         }
+        
+        /// <summary>
+        /// Host name in the addresses of the WCF services (RapidScan, RScan main window, SDK API);
+        /// empty means this machine's name.
+        /// </summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string WcfHostName {
+            get {
+                return ((string)(this["WcfHostName"])) == "" ? global::System.Net.Dns.GetHostName() : ((string)(this["WcfHostName"]));
+            }
+            set {
+                this["WcfHostName"] = value;
+            }
+        }
     }
 }

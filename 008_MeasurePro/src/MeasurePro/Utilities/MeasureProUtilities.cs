@@ -3021,10 +3021,14 @@ namespace MeasurePro.Utilities
 
         }
 
-        public static void InvokeUIAction(Action action, bool waitForCompletion = true, System.Windows.Threading.DispatcherPriority dispatcherPriority = System.Windows.Threading.DispatcherPriority.Normal)
+        public static void InvokeUIAction(Action action, bool waitForCompletion = true, System.Windows.Threading.DispatcherPriority dispatcherPriority = System.Windows.Threading.DispatcherPriority.Normal, bool showWaitCursor = false)
         {
             try
             {
+                // With showWaitCursor the wait cursor is shown while the action runs on the UI thread.
+                Action uiAction = action;
+                if (showWaitCursor)
+                    action = () => { System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait; try { uiAction(); } finally { System.Windows.Input.Mouse.OverrideCursor = null; } };
                 // During shutdown, or outside WPF, there is no dispatcher. The action is then
                 // dropped rather than run on the wrong thread.
                 if (Application.Current == null)

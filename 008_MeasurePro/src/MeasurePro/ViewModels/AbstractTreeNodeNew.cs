@@ -14,7 +14,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using API.Globals;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
-using static MeasurePro.Utilities.RefreshScreenHelperClass;
 
 namespace MeasurePro.ViewModels
 {
@@ -307,7 +306,7 @@ namespace MeasurePro.ViewModels
                         MeasureProUtilities.InvokeUIAction(() =>
                         {
                             Items.Clear();
-                        }, true, priority: DispatcherPriority.Normal);
+                        }, true, dispatcherPriority: DispatcherPriority.Normal);
                         returnResult = 0;
                     }
                 }

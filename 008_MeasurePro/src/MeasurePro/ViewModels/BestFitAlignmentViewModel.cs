@@ -242,7 +242,7 @@ namespace MeasurePro.ViewModels
             }
             // Runs even when the try block threw, so the tool mode is always exited once Apply
             // gets past the FitSuccess check.
-            MainWindowM.ExitCurrentModeFunc(exitedFromOtherOperation: false);
+            MainWindowM.ExitCurrentModeFunc(waitForEnd: false);
         }
 
         /// <summary>
@@ -271,7 +271,7 @@ namespace MeasurePro.ViewModels
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
-            MainWindowM.ExitCurrentModeFunc(exitedFromOtherOperation: false);
+            MainWindowM.ExitCurrentModeFunc(waitForEnd: false);
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace MeasurePro.ViewModels
                     return;
                 }
 
-                LoadingAnimationModel.Instance.ShowAnimation(addThrottle: false, emptyViewportRendering: false);
+                LoadingAnimationModel.Instance.ShowAnimation(disable_ribbon: false, disableDataTree: false);
                 string pointCloudDisplayPath = PointCloudSelectedValue;
                 string cadDisplayPath = CADItemSelectedValue;
                 // A zero status means success; the matrix array is filled in place.
@@ -315,7 +315,7 @@ namespace MeasurePro.ViewModels
                                 Resources.PopUpMeasureProAlignmentHandle,
                                 MessageBoxButton.OK,
                                 MessageBoxImage.Error,
-                                isAutoClose: false,
+                                OverrideDisablePopUp: false,
                                 "FitButtonFunc",
                                 true
                             );

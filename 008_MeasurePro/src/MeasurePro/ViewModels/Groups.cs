@@ -138,13 +138,13 @@ namespace MeasurePro.ViewModels
                 {
                     Header = Properties.Resources.TreeAddAllToActiveReport
                 };
-                addToActiveReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, isActReport: true, isAllGrp: true);
+                addToActiveReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, useActiveReport: true, addAll: true);
 
                 MenuItem addToNewReport = new MenuItem
                 {
                     Header = Properties.Resources.TreeCreateNewAndAddAllToReport
                 };
-                addToNewReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, isActReport: false, isAllGrp: true);
+                addToNewReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, useActiveReport: false, addAll: true);
 
                 addToReportMenu.Items.Add(addToActiveReport);
                 addToReportMenu.Items.Add(addToNewReport);
@@ -237,13 +237,13 @@ namespace MeasurePro.ViewModels
                 {
                     Header = Properties.Resources.TreeAddAllToActiveReport
                 };
-                addToActiveReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, isActReport: true, isAllGrp: true);
+                addToActiveReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, useActiveReport: true, addAll: true);
 
                 MenuItem addToNewReport = new MenuItem
                 {
                     Header = Properties.Resources.TreeCreateNewAndAddAllToReport
                 };
-                addToNewReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, isActReport: false, isAllGrp: true);
+                addToNewReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, useActiveReport: false, addAll: true);
 
                 addToReportMenu.Items.Add(addToActiveReport);
                 addToReportMenu.Items.Add(addToNewReport);
@@ -370,13 +370,13 @@ namespace MeasurePro.ViewModels
                 {
                     Header = Properties.Resources.TreeAddAllToActiveReport,
                 };
-                addToActiveReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, isActReport: true, isAllGrp: true);
+                addToActiveReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, useActiveReport: true, addAll: true);
 
                 MenuItem addToNewReport = new MenuItem
                 {
                     Header = Properties.Resources.TreeCreateNewAndAddAllToReport
                 };
-                addToNewReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, isActReport: false, isAllGrp: true);
+                addToNewReport.Click += (object sender, RoutedEventArgs e) => AddToReport(e, useActiveReport: false, addAll: true);
 
                 addToReportMenu.Items.Add(addToActiveReport);
                 addToReportMenu.Items.Add(addToNewReport);

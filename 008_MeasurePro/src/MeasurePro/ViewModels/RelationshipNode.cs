@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static MeasurePro.ViewModels.TreeNodeDetails;
 using API.Globals;
 using static MeasurePro.ViewModels.TreeHelperClass;
 

@@ -342,7 +342,7 @@ namespace MeasurePro.ViewModels
                         {
                             AddReportItemCheckBox(e.NodeDisplayName);
                             ReportStatisticsWindow.SetReportItemsCheckList(ItemsCheckList);
-                        }, waitForCompletion: true, priority: DispatcherPriority.Normal);
+                        }, waitForCompletion: true, dispatcherPriority: DispatcherPriority.Normal);
                 }
             }
             catch (Exception ex)
@@ -372,7 +372,7 @@ namespace MeasurePro.ViewModels
                         {
                             AddReportItemCheckBox(e.NodeDisplayName);
                             ReportStatisticsWindow.SetReportItemsCheckList(ItemsCheckList);
-                        }, waitForCompletion: true, priority: DispatcherPriority.Normal);
+                        }, waitForCompletion: true, dispatcherPriority: DispatcherPriority.Normal);
                 }
             }
             catch (Exception ex)
@@ -401,7 +401,7 @@ namespace MeasurePro.ViewModels
                         {
                             AddReportItemCheckBox(e.NodeDisplayName);
                             ReportStatisticsWindow.SetReportItemsCheckList(ItemsCheckList);
-                        }, waitForCompletion: true, priority: DispatcherPriority.Normal);
+                        }, waitForCompletion: true, dispatcherPriority: DispatcherPriority.Normal);
                     }
                 }
             }

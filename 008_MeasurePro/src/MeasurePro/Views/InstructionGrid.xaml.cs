@@ -7,7 +7,6 @@ using MeasurePro.Utilities;
 
 
 
-using Line = MeasurePro.Models.Line;
 using System.ServiceModel.PeerResolvers;
 
 namespace MeasurePro.Views

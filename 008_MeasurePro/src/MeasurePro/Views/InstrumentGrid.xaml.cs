@@ -10,7 +10,6 @@ using MeasurePro.Models;
 using MeasurePro.Utilities;
 using Microsoft.Win32;
 
-using Line = MeasurePro.Models.Line;
 
 namespace MeasurePro.Views
 {

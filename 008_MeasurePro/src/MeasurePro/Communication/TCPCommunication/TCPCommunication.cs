@@ -9,7 +9,6 @@ using SuperSimpleTcp;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using System.Collections;
-using static MeasurePro.Tracker.TrackerM;
 
 namespace MeasurePro.Communication.TCPCommunication
 {

@@ -11,7 +11,7 @@ namespace MeasurePro.Communication.WcfCommunication
 
         public static void InitCommHost(Models.MainWindowM _MainWinM)
         {
-            baseAddress = new Uri("http://" + System.Net.Dns.GetHostName() + ":8000/RScanMainWinIntegration/");
+            baseAddress = new Uri("http://" + MeasurePro.Properties.Settings.Default.WcfHostName + ":8000/RScanMainWinIntegration/");
 
             RScanMainWinControl.MainWinM = _MainWinM;
             selfHost = new ServiceHost(typeof(RScanMainWinControl), baseAddress);

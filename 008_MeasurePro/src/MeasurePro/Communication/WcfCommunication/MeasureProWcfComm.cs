@@ -15,7 +15,7 @@ namespace MeasurePro.Communication.WcfCommunication
 
         public static void InitCommHost(Models.MainWindowM MainWinM)
         {
-            baseAddress = new Uri("http://" + System.Net.Dns.GetHostName() + ":8000/RapidScanIntegration/");
+            baseAddress = new Uri("http://" + MeasurePro.Properties.Settings.Default.WcfHostName + ":8000/RapidScanIntegration/");
             selfHost = new ServiceHost(typeof(MeasureProCommControl), baseAddress);
             try
             {

@@ -466,7 +466,7 @@ namespace MeasurePro.Hoops.Operators
 
                             // The UUID is kept while the nominal type changes to Measured, so the
                             // point keeps its identity.
-                            point_region.FeatureDetails.UpdateFeatureNominalType(FeatureNominalType.Measured, update_uuid: false);
+                            point_region.FeatureDetails.UpdateFeatureNominalType(FeatureNominalType.Measured, updateHoops: false);
                             point_region.DeviceUsed = InstrumentType.LADAR; // Forcefully assign LADAR, so that we can extract the transformation matrix of LADAR in the simulation
                             API.Globals.Point3D point_coordinates_ball_center;
                             VisualizeUtilities.GetToolBallCenterFromViz(

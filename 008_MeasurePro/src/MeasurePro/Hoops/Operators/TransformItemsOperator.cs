@@ -1165,7 +1165,7 @@ namespace MeasurePro.Hoops.Operators
                         Point circle_end, circle_middle;
                         // The press deletes the arc, so the first step of each rotation drag takes
                         // the else branch.
-                        if (trailing_circle.Type() != Type.None)
+                        if (trailing_circle.Type() != HPS.Type.None)
                         {
                             trailing_circle.ShowEnd(out circle_end);
                             circle_end = rotation_matrix.Transform(circle_end);
@@ -2213,7 +2213,7 @@ namespace MeasurePro.Hoops.Operators
                 if (display_trailing_geometry)
                 {
                     Point circle_end, circle_middle;
-                    if (trailing_circle.Type() != Type.None)
+                    if (trailing_circle.Type() != HPS.Type.None)
                     {
                         trailing_circle.ShowEnd(out circle_end);
                         circle_end = rotation_matrix.Transform(circle_end);

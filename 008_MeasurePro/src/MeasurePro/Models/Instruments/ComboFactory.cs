@@ -4,14 +4,10 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Forms;
 using System.ComponentModel.Design.Serialization;
-using ELSAMB = MeasurePro.Models.ExternalLeverageSystem;
-using ELSBUS = MeasurePro.Models.ExternalLeverageSystem;
-using static MeasurePro.Models.VCI;
 using System.Windows.Media.Media3D;
 using API.Globals;
 using MeasurePro.Utilities;
 using MeasurePro.Simulation;
-using static MeasurePro.GlobalData;
 
 namespace MeasurePro.Models.Instruments
 {

@@ -4,7 +4,6 @@ using MW = System.Windows.MessageBox;
 using MeasurePro.Properties;
 using log4net;
 using System.Windows.Media.Media3D;
-using static MeasurePro.GlobalData;
 
 namespace MeasurePro.Models.Instruments
 {

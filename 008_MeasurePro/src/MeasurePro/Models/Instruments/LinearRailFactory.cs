@@ -7,7 +7,6 @@ using System.Windows.Media.Media3D;
 using log4net;
 using log4net.Appender;
 
-using static MeasurePro.GlobalData;
 using static MeasurePro.Simulation.CreateSimulationInstrument;
 
 using MeasurePro.Utilities;

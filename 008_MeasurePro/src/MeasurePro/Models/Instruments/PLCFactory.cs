@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.Windows.Media.Media3D;
-using static MeasurePro.GlobalData;
 using static MeasurePro.Simulation.CreateSimulationInstrument;
 
 namespace MeasurePro.Models.Instruments

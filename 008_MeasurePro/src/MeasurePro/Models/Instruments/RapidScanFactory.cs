@@ -1,7 +1,5 @@
 using MeasurePro.Utilities;
 using System;
-using static MeasurePro.GlobalData;
-using ELSBUS = MeasurePro.Models.ExternalLeverageSystem;
 using MeasurePro.Simulation;
 
 namespace MeasurePro.Models.Instruments
