@@ -12,6 +12,10 @@ namespace HPS
 
 		/// <summary>A grey.</summary>
 		public RGBColor(float gray) : this(gray, gray, gray) { }
+
+		public static RGBColor operator +(RGBColor a, RGBColor b) { return new RGBColor(a.red + b.red, a.green + b.green, a.blue + b.blue); }
+
+		public static RGBColor operator /(RGBColor a, float s) { return new RGBColor(a.red / s, a.green / s, a.blue / s); }
 	}
 
 	[Serializable]

@@ -39,7 +39,28 @@ namespace HPS
 
 	public class SelectAreaOperator : Operator
 	{
+		private WindowPoint start, end;
+
 		public SelectAreaOperator(MouseButtons in_mouse_trigger, ModifierKeys in_modifier_trigger) : base(in_mouse_trigger, in_modifier_trigger) { }
+
+		/// <summary>Starts the area at the pointer.</summary>
+		public override bool OnMouseDown(MouseState in_state)
+		{
+			if (!IsMouseTriggered(in_state))
+				return false;
+			start = end = in_state.GetLocation();
+			return true;
+		}
+
+		/// <summary>Moves the far corner of the area to the pointer.</summary>
+		public override bool OnMouseMove(MouseState in_state)
+		{
+			end = in_state.GetLocation();
+			return false;
+		}
+
+		/// <summary>The area dragged so far, in window coordinates.</summary>
+		public Rectangle GetWindowRectangle() { return new Rectangle(start.x, end.x, start.y, end.y); }
 	}
 
 	public class HighlightOperator : SelectOperator
@@ -101,7 +122,12 @@ namespace HPS
 
 	public class HandlesOperator : Operator
 	{
+		private CADModel cad_model;
+
 		public HandlesOperator(MouseButtons in_mouse_trigger) : base(in_mouse_trigger, new ModifierKeys()) { }
+
+		/// <summary>Keeps the CAD model whose components the handles move.</summary>
+		public void SetCADModel(CADModel in_cad_model) { cad_model = in_cad_model; }
 
 		/// <summary>Sent when the handles have moved geometry: the segment that was transformed.</summary>
 		public class GeometryTransformedEvent : Event

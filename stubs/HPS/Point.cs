@@ -24,6 +24,14 @@ namespace HPS
 
 		public static Point operator /(Point a, float s) { return new Point(a.x / s, a.y / s, a.z / s); }
 
+		public static bool operator ==(Point a, Point b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
+
+		public static bool operator !=(Point a, Point b) { return !(a == b); }
+
+		public override bool Equals(object obj) { return obj is Point p && this == p; }
+
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 1) ^ (z.GetHashCode() << 2); }
+
 		public static explicit operator Point(WorldPoint p) { return new Point(p.x, p.y, p.z); }
 
 		public static explicit operator Point(WindowPoint p) { return new Point(p.x, p.y, p.z); }

@@ -7,6 +7,7 @@ using System.Windows;
 using System.Linq;
 using Newtonsoft.Json;
 using MeasurePro.Wrappers;
+using Cylinder = MeasurePro.Wrappers.Cylinder;
 using MeasurePro.Utilities.ErrorHandle;
 using HPS;
 using MeasurePro.Models;

@@ -52,7 +52,7 @@ namespace API.Globals
         /// Overload for one extra value, such as a string or a List&lt;string&gt;; null gives an
         /// empty ListOfOtherData.
         /// </summary>
-        public TreeNodeToTreemodelOperationHandle(NodeType nodeType, ClickEventIdentifier clickEventIdentifier, string currentInternalName, string currentDisplayName, object listOfOtherData)
+        public TreeNodeToTreemodelOperationHandle(NodeType nodeType, ClickEventIdentifier clickEventIdentifier, string currentInternalName, string currentDisplayName, object listOfOtherData = null)
         {
             // The constructor only assigns fields. If it fails, the handle may be left with
             // default fields, and the error is only logged.

@@ -266,8 +266,8 @@ namespace API.Globals
         /// <summary>
         /// Nominal type is forced to Measured. The outlierRejection argument is not stored.
         /// </summary>
-        public FeatureDetails(string featureName, FeatureType featureType, FittingType featureFittingType, double outlierRejection, double radiusConstraintValue,
-                                string planeConstraintValue)
+        public FeatureDetails(string featureName, FeatureType featureType, FittingType featureFittingType, double outlierRejection, double radiusConstraintValue = -1.0,
+                                string planeConstraintValue = "")
         {
             try
             {

@@ -137,6 +137,10 @@ namespace API.Globals
         SupportingInstrumentParentNode, //33
         [System.Runtime.Serialization.EnumMember(Value = "Supporting Instrument Leaf")]
         SupportingInstrumentLeafNode, //34
+        [System.Runtime.Serialization.EnumMember(Value = "LADAR")]
+        LADAR, //35
+        [System.Runtime.Serialization.EnumMember(Value = "Laser Trackers")]
+        LaserTrackers, //36
     }
 
     /// <summary>

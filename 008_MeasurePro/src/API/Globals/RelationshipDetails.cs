@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Utilities;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using static MeasurePro.Utilities.MeasureProUtilities;
 using static MeasurePro.Hoops.VisualizeUtilities;
 using static MeasurePro.ResourceConverters.UnitsConverter;

@@ -1,4 +1,5 @@
 using System;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 
 namespace MeasurePro.Dialogues;
 

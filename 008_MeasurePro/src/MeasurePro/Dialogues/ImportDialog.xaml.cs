@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using LadarInterfaceCSharpWrapper;
 using API.Globals;
 using MeasurePro.Utilities;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using API.Globals;
 using MeasurePro.Models.Instruments;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 
 namespace MeasurePro.Dialogues;
 
@@ -65,7 +66,7 @@ public partial class InstrumentDetails {
             // Main instruments show their active flag and all device positions; supporting
             // instruments hide every device-position, frame and active control; with neither type
             // set, both the type field and the active checkbox are hidden.
-            if (instrument.InstrumentType != InstrumentType.IT_NONE) {
+            if (instrument.InstrumentType != InstrumentType.None) {
                 InstrumentTypeTextBox.Text = instrument.InstrumentType.ToString();
                 InstrumentIsActiveCheckBox.Visibility = Visibility.Visible;
                 InstrumentIsActiveCheckBox.IsChecked = instrument.IsActiveInstrument;

@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using MeasurePro.Models;
 using API.Globals;
+using FeatureType = API.Globals.FeatureType;
+using FeatureDetails = API.Globals.FeatureDetails;
 using MeasurePro.Hoops;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;

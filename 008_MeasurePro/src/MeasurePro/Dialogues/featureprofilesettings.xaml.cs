@@ -109,7 +109,7 @@ namespace MeasurePro.Dialogues
             MainWinM.RapidScanControl.DeleteProfile(selectedProfile);
             // The combo box entry is removed only after DeleteProfile returns; if that call
             // throws, the list keeps the entry.
-            _ = FeatureProfileBox.Items.Remove(FeatureProfileBox.SelectedItem);
+            FeatureProfileBox.Items.Remove(FeatureProfileBox.SelectedItem);
         }
     }
 }

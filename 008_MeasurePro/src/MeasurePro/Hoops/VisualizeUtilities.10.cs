@@ -5,6 +5,8 @@ using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.LinearAlgebra.Double;
 #pragma warning restore CS8002
 using API.Globals;
+using FeatureType = API.Globals.FeatureType;
+using FeatureDetails = API.Globals.FeatureDetails;
 using HPS;
 using static HPS.Stream;
 using MeasurePro.Utilities;

@@ -545,7 +545,7 @@ namespace MeasurePro.Hoops
                                     // terms and divides by 3.
                                     HPS.Vector faceNormal = (faceNormals[ind1] + (faceNormals[ind2] - faceNormals[ind3] * -1)) / 3;
 
-                                    float faceIncidentAngle = CalculateCadFaceIncidentAngle(faceCenter, faceNormal, active_frame, ldCADContourPathSettings);
+                                    float faceIncidentAngle = (float)CalculateCadFaceIncidentAngle(faceCenter, faceNormal, active_frame, ldCADContourPathSettings);
                                     if (faceIncidentAngle > ldCADContourPathSettings.LDIncidenceAngle)
                                     {
                                         facesNotProperlyIncident.Add((ulong)k);
@@ -739,7 +739,7 @@ namespace MeasurePro.Hoops
                                     HPS.Point faceCenter = (points[ind1] + (points[ind2] - points[ind3] * -1)) / 3;
                                     HPS.Vector faceNormal = (faceNormals[ind1] + (faceNormals[ind2] - faceNormals[ind3] * -1)) / 3;
 
-                                    float faceIncidentAngle = CalculateCadFaceIncidentAngle(faceCenter, faceNormal, ntInstrumentOrigin, ldCADContourPathSettings);
+                                    float faceIncidentAngle = (float)CalculateCadFaceIncidentAngle(faceCenter, faceNormal, ntInstrumentOrigin, ldCADContourPathSettings);
                                     if (faceIncidentAngle > ldCADContourPathSettings.LDIncidenceAngle)
                                     {
                                         facesNotProperlyIncident.Add((ulong)k);

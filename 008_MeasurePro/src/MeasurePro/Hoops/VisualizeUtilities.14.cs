@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using API.Globals;
+using Cylinder = HPS.Cylinder;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Views;
 using MeasurePro.Utilities.ErrorHandle;

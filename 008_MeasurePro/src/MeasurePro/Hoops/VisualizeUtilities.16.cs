@@ -735,7 +735,7 @@ namespace MeasurePro.Hoops
                                 }
                             }
                         }
-                        catch (System.Exception ex)
+                        catch (HPS.IOException ex)
                         {
                             LogError.logger.Error("HPS.Exception Message: " + ex.Message);
                             LogError.logger.Error("HPS.Exception Stack Trace: " + ex.StackTrace);

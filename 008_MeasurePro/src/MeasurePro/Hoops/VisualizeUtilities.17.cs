@@ -579,7 +579,7 @@ namespace MeasurePro.Hoops
                 {
                     // Anything other than showing true colours falls back to the plain colour from
                     // ChangeColor.
-                    VisualizeUtilities.ChangeColor(segment_name);
+                    VisualizeUtilities.ChangeColor(segment_name, null);
                 }
 
                 RefreshHoopsView(HPS.Window.UpdateType.Refresh);

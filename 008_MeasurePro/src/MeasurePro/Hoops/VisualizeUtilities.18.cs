@@ -1,5 +1,6 @@
 using HPS;
 using API.Globals;
+using Cylinder = HPS.Cylinder;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
@@ -744,7 +745,7 @@ namespace MeasurePro.Hoops
             }
             return false;
         }
-        public static ProjectedPoint[] GetProjectedPointCloud(string cad_name, List<HPS.Point> pcPoints)
+        public static ProjectedPoint[] GetProjectedPointCloud(string cad_name, IList<HPS.Point> pcPoints)
         {
             try
             {

@@ -12,6 +12,7 @@ using MeasureProSetting = MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Utilities;
 using MeasurePro.Models;
 using MeasurePro.Utilities.ErrorHandle;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using IxMilia.Iges;
 using IxMilia.Iges.Entities;
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using API.Globals;
+using FeatureType = API.Globals.FeatureType;
+using FeatureDetails = API.Globals.FeatureDetails;
 using HPS;
 using LadarInterfaceCSharpWrapper;
 using static MeasurePro.DialoguesModels.MeasureProSetting;

@@ -225,7 +225,7 @@ namespace MeasurePro.Models
                 System.Windows.MessageBox.Show("Can not detect all calibration capture results. Make sure all 15 steps of calibration capture are done and calibration board is measured.", "SFIS Calibration Error");
                 // Opens the capture folder in Explorer so the operator can see which files are
                 // missing.
-                Utilities.RapidScanUtility.ExecuteCommand("start \"\" \"" + pathBuilder?.ToString() + "\"");
+                Utilities.RapidScanUtility.ExecuteCommand("start \"\" \"" + pathBuilder?.ToString() + "\"", Directory.GetCurrentDirectory());
                 return;
             }
 

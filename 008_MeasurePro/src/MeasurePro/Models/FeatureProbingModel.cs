@@ -1199,7 +1199,7 @@ namespace MeasurePro.Models
 						// the feature under that name.
 						MeasureProUtilities.InvokeUIAction(() =>
 						{
-                        ViewModels.FeatureNode featureNode = new ViewModels.FeatureNode(previousFeature.FeatureDetails.FeatureName);
+                        ViewModels.FeatureNode featureNode = new ViewModels.FeatureNode(previousFeature.FeatureDetails.FeatureName, null, NodeType.FeaturesLeafNode);
 						previousFeature.FeatureDetails.FeatureName = featureNode.TreeNodeDetails.DisplayName;
 					}, waitForCompletion: true);
 

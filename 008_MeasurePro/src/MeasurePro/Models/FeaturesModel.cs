@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Text;
 using System.Windows;
 using API.Globals;
+using Sphere = API.Globals.Sphere;
+using FeatureDetails = API.Globals.FeatureDetails;
 using FeatureType = API.Globals.FeatureType;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using MeasurePro.Hoops;

@@ -2,6 +2,7 @@ using API.Globals;
 using IxMilia.Iges;
 using IxMilia.Iges.Entities;
 using MeasurePro.Utilities;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 
 using System;
 using System.Linq;

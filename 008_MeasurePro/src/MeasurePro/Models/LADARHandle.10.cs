@@ -636,7 +636,7 @@ namespace MeasurePro.Models
                         simulatedPointClouds = MeasurePro.Simulation.LDOfflineSimulationHandle.GenerateRectanglePathPointCloudsWithFeature(
                                 new API.Globals.Point3D(Paths.Paths[1].position.point.x, Paths.Paths[1].position.point.y, Paths.Paths[1].position.point.z),
                                 new API.Globals.Point3D(Paths.Paths[NPNumber - 1].position.point.x, Paths.Paths[NPNumber - 1].position.point.y, Paths.Paths[NPNumber - 1].position.point.z),
-                                circle3D);
+                                circle3D, 20000);
 
                         // With runInAThread the task is started and not awaited, so success is
                         // returned before the simulation finishes and any exception inside it is

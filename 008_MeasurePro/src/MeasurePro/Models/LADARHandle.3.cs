@@ -323,7 +323,7 @@ namespace MeasurePro.Models
                 {
                     // The control window's units follow the application's length unit. Anything
                     // other than meters is mapped to inches.
-                    if (MeasureProSetting.MPSettings.LengthUnit == LengthUnit.Meters)
+                    if (MeasureProSetting.MPSettings.LengthUnit == LengthUnitType.LengthUnit_Meter)
                     {
                         LadarGUISettings.unit = MeasurementUnits.Metric;
                     }

@@ -329,7 +329,7 @@ namespace MeasurePro.Models
                     // The handler is attached before the worker thread starts so that a completion
                     // raised quickly by the first scan is not missed; every exit path below
                     // detaches it again.
-                    this.ToolBallDataCompleteEvent += CheckToolBallScanCompleted;
+                    ToolBallDataCompleteEvent += CheckToolBallScanCompleted;
 
                     // ScanAllToolballPoints runs on its own thread while this thread counts
                     // completions; the two meet only through toolballDataCollectionResetEvent and
@@ -375,7 +375,7 @@ namespace MeasurePro.Models
                         }
                     }
 
-                    this.ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
+                    ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
 
                     // Success needs every point to have signalled and none to have failed; for
                     // example, with 5 points and a time-out on the third, ptsInScan is 2 and the
@@ -395,7 +395,7 @@ namespace MeasurePro.Models
                 {
                     LogError.logger.Error("Exception Message: " + e.Message);
                     LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
-                    this.ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
+                    ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
                     return MPError.ErrorCode.MP_TASK_FAILED;
                 }
             }
@@ -443,7 +443,7 @@ namespace MeasurePro.Models
                             return (MPError.ErrorCode.MP_PROJECT_INPUT_INVALID);
                         }
 
-                        this.ToolBallDataCompleteEvent += CheckToolBallScanCompleted;
+                        ToolBallDataCompleteEvent += CheckToolBallScanCompleted;
 
                         //define input
                         ScanParamsToolBall.settings = scanSettings;
@@ -502,13 +502,13 @@ namespace MeasurePro.Models
                                 LogError.logger.Info("Tool Scan failed to return a callback.");
                             }
 
-                            this.ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
+                            ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
                             return ret;
                         }
                         else
                         {
                             LogError.logger.Debug("LaserRadarToolballScan:Unsuccessful SDK Returned" + status.ToString());
-                            this.ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
+                            ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
                             return MPError.ErrorCode.MP_INSTR_SDK_FAILED;
                         }
                     }
@@ -521,7 +521,7 @@ namespace MeasurePro.Models
                 {
                     LogError.logger.Error("Exception Message: " + e.Message);
                     LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
-                    this.ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
+                    ToolBallDataCompleteEvent -= CheckToolBallScanCompleted;
                     // On an exception ret is returned, so a success already reported by the
                     // handler is kept even though the method threw afterwards.
                     return ret;

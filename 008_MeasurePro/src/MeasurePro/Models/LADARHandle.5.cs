@@ -283,7 +283,7 @@ namespace MeasurePro.Models
 
                     var spherical_coordinates = MeasureProUtilities.CartesianToSpherical(point.x, point.y, point.z);
                     API.Globals.LADARRealTimeDataForDisplay laserRadarRealTimeDataForDisplay =
-                        new API.Globals.LADARRealTimeDataForDisplay(point.x, point.y, point.z, spherical_coordinates.distance, spherical_coordinates.azimuth_deg, spherical_coordinates.elevation_deg);
+                        new API.Globals.LADARRealTimeDataForDisplay(point.x, point.y, point.z, spherical_coordinates.Item1, spherical_coordinates.Item2, spherical_coordinates.Item3);
                     LADARViewModel.UpdateLADARRealTimeInfo(laserRadarRealTimeDataForDisplay);
                     retval = 0;
                 }

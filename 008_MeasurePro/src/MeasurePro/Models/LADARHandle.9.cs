@@ -286,11 +286,11 @@ namespace MeasurePro.Models
                     // Stored for AddGeneratedPath, which attaches it to the next generated path.
                     lastestGetPointValue = point_out;
                     data.DataAssociated = getp;
-                    this.PlaySound(PlaySound.DataCollectionSuccess);
+                    this.PlaySound(API.Globals.PlaySound.DataCollectionSuccess);
                 }
                 else
                 {
-                    this.PlaySound(PlaySound.DataCollectionFailed);
+                    this.PlaySound(API.Globals.PlaySound.DataCollectionFailed);
                 }
                 data.LDUpdateEvent = LDUpdateEvent.GetPoint;
                 // Raised for both success and failure. On failure DataAssociated is left unset.

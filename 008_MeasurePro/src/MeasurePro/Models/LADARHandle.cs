@@ -513,7 +513,7 @@ namespace MeasurePro.Models
                     // The air temperature label is reset to fixed text whenever the units change.
                     LADARViewModel.LRSetLrAirTempLabel = "Air Temp";
                 }
-                if (MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.LengthUnit == Enumerations.Length.M)
+                if (MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.LengthUnit == LengthUnitType.LengthUnit_Meter)
                 {
 
                     LadarGUISettings.unit = LadarGuiSettings.MeasurementUnits.Metric;

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using api_csharp.lt;
 using MeasurePro.Utilities;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 
 namespace MeasurePro.Models
 {
@@ -228,7 +229,7 @@ namespace MeasurePro.Models
                 // All others appened to the one created by the first point.
                 if (scanIndex == 0)
                 {
-                    this.treeCurrentInternalName = this.MainWinM.TreeModel.CreatePointCloudWithoutViz(ptList, LaserTrackerHandle.DefaultPointCloudsScanName, "", this.DisplayName, API.Globals.PointCloudType.PointCloudType_Surface, false, stylus_diameter / 2.0, unit_normal, null, API.Globals.InstrumentType.LaserTracker);
+                    this.treeCurrentInternalName = this.MainWinM.TreeModel.CreatePointCloudWithoutViz(ptList, this.DefaultPointCloudsScanName, "", this.DisplayName, API.Globals.PointCloudType.PointCloudType_Surface, false, stylus_diameter / 2.0, unit_normal, null, API.Globals.InstrumentType.LaserTracker);
                     this.MainWinM.TreeModel.UpdatePointCloudGeneratedInstrument(this.treeCurrentInternalName, API.Globals.PointCloudGeneratedInstrument.TRACKER);
                     API.Globals.APIPointClouds currentPointCloud = this.MainWinM.TreeModel.GetPointCloud(this.treeCurrentInternalName);
 

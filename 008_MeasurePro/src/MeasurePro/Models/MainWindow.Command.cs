@@ -245,7 +245,7 @@ namespace MeasurePro.Models
             MPError.ErrorCode errorCode = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                if (TreeModel.ShowScanablePathOnCAD(!IsCADScanablePathShow) == MPError.ErrorCode.MP_TASK_SUCCESS)
+                if ((MPError.ErrorCode)TreeModel.ShowScanablePathOnCAD(!IsCADScanablePathShow) == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     // Flip the flag only when the CAD call succeeded, so it keeps matching what
                     // the view shows. The method still returns success when that call fails.
@@ -469,7 +469,7 @@ namespace MeasurePro.Models
                 {
                     MeasureProUtilities.InvokeUIAction(() =>
                     {
-                        TreeModel.ExtractFeaturesFromPoints();
+                        TreeModel.ExtractFeaturesFromPoints("");
                     });
                     return MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
@@ -483,7 +483,7 @@ namespace MeasurePro.Models
                         MeasureProUtilities.InvokeUIAction(() =>
                         {
                             MainWin.FeatureWindow.SetFeatureAsGridUserControl();
-                            FeaturesModel.DisplayFeatureDetailsDialogBeforeFit(FeatureType.Plane);
+                            FeaturesModel.DisplayFeatureDetailsDialogBeforeFit(FeatureType.Plane, "Plane");
                             MainWin.DisplayFeaturesTab();
                         });
                     }           
@@ -518,7 +518,7 @@ namespace MeasurePro.Models
                 MainWin.FeatureWindow.SetFeatureAsGridUserControl();
 
                 // No feature type is preselected here, unlike the Plane default used elsewhere.
-                FeaturesModel.DisplayFeatureDetailsDialogBeforeFit(FeatureType.None);
+                FeaturesModel.DisplayFeatureDetailsDialogBeforeFit(FeatureType.None, "");
                 FeaturesModel.SetFitType(groupPointName);
                 MainWin.DisplayFeaturesTab();
             }
@@ -545,7 +545,7 @@ namespace MeasurePro.Models
                     {
                         MainWin.FeatureWindow.SetFeatureAsGridUserControl();
                         FeaturesModel.SetFitType(groupPointName);
-                        FeaturesModel.DisplayFeatureDetailsDialogBeforeFit(FeatureType.Plane);
+                        FeaturesModel.DisplayFeatureDetailsDialogBeforeFit(FeatureType.Plane, "Plane");
                         MainWin.DisplayFeaturesTab();
                     });
                 }

@@ -16,6 +16,7 @@ using static MeasurePro.Models.TreeModel;
 using MeasurePro.Wrappers;
 using System.Security.Policy;
 using API.Globals;
+using ScriptSettings = MeasurePro.Dialogues.ScriptSettings;
 using System.Net.Sockets;
 using RapidScanInterfaceCSharpWrapper;
 

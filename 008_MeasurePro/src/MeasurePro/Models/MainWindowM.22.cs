@@ -11,6 +11,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using API.Globals;
+using FeatureType = API.Globals.FeatureType;
+using FeatureDetails = API.Globals.FeatureDetails;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 using MeasurePro.CommandManager;
 using System.Diagnostics;
@@ -299,7 +301,7 @@ namespace MeasurePro.Models
             ErrorCode ret = ErrorCode.MP_TASK_FAILED;
             try
             {
-                ret = TreeModel.CalculateNormal(name);
+                ret = TreeModel.CalculateNormal(name, true);
             }
             catch (Exception e)
             {
@@ -429,7 +431,7 @@ namespace MeasurePro.Models
             ErrorCode ret = ErrorCode.MP_TASK_FAILED;
             try
             {
-                ret = TreeModel.StartScaleBarTest(point_names);
+                ret = TreeModel.StartScaleBarTest(point_names, InstrumentType.LADAR);
             }
             catch (Exception e)
             {

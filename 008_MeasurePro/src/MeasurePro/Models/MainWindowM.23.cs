@@ -2,6 +2,8 @@ using log4net;
 namespace MeasurePro.Models
 {
     using API.Globals;
+    using FeatureType = API.Globals.FeatureType;
+    using PLCSettings = MeasurePro.Dialogues.PLCSettings;
     using MeasurePro.CommandManager;
     using MeasurePro.Dialogues;
     using MeasurePro.DialoguesModels;

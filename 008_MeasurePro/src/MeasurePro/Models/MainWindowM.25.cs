@@ -7,6 +7,7 @@ using MeasurePro.Dialogues;
 using MeasurePro.Properties;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.Views;
 
 

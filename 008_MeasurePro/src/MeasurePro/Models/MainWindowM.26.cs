@@ -616,7 +616,7 @@ namespace MeasurePro.Models
 
                 // The requested state is the opposite of the current one; the flag flips only when
                 // the view change succeeds, so the flag and the view stay in step.
-                var err = VisualizeUtilities.ShowOrHideMarkPoints(!IScanMarkPointsVisible);
+                var err = (MPError.ErrorCode)VisualizeUtilities.ShowOrHideMarkPoints(!IScanMarkPointsVisible);
                 if (err == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     // Runs on the calling thread, unlike the other ribbon updates made through

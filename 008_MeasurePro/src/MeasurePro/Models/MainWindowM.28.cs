@@ -1,5 +1,6 @@
 using MeasurePro.ViewModels;
 using MeasurePro.Utilities;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

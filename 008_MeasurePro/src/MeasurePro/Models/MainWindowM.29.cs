@@ -14,6 +14,7 @@ using MathNet.Numerics.LinearAlgebra;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using Microsoft.Win32;
 using MeasurePro.Dialogues;
 using System.Xml.Linq;

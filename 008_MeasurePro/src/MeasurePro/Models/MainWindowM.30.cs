@@ -484,7 +484,7 @@ namespace MeasurePro.Models
                 var linearRailM = GetActiveLinearRail();
                 if(linearRailM == null)
                 {
-                    new LinearRail(this);
+                    new LinearRail(this, Properties.Resources.LinearRail);
                 }
                 
             }

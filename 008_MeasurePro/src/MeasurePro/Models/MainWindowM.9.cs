@@ -633,7 +633,7 @@ namespace MeasurePro.Models
                 {
                     // The as-cast yields null when the active instrument is not a
                     // LaserTrackerHandle, and then no settings are added.
-                    Instruments.LaserTracker.LaserTrackerHandle hd = MainWinM.TreeModel.GetActiveInstrument(API.Globals.InstrumentType.LaserTracker) as Instruments.LaserTracker.LaserTrackerHandle;
+                    LaserTrackerHandle hd = MainWinM.TreeModel.GetActiveInstrument(API.Globals.InstrumentType.LaserTracker) as LaserTrackerHandle;
 
                     if (hd != null)
                     {

@@ -60,7 +60,7 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
                 //End check if the tracker is connected               
-                if (lT_inst.TrackerMode == LTMode.Measure)
+                if (lT_inst.TrackerMode == TrackerMode.None)
                 {
                     // A scan is only started while the tracker is in Measure mode. Any other mode
                     // returns MP_INSTRUMENT_OTHER_TASK_RUNNING without contacting the device and

@@ -1,4 +1,5 @@
 using API.Globals;
+using RapidScanSettings = MeasurePro.Dialogues.RapidScanSettings;
 using MeasurePro.CommandManager;
 using MeasurePro.Dialogues;
 using MeasurePro.Utilities;

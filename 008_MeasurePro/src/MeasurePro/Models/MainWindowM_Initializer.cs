@@ -746,7 +746,7 @@ namespace MeasurePro.Models
                 /// <summary>
                 /// Activate Calibration Guide Add Part
                 /// </summary>
-                this._Step4AddPartCommand = new DelegateCommand(() => { AddPart(); });
+                this._Step4AddPartCommand = new DelegateCommand(() => { AddPart(true); });
 
                 /// <summary>
                 /// Activate Calibration Guide Add New Part Skip Step Define
@@ -761,7 +761,7 @@ namespace MeasurePro.Models
                 /// <summary>
                 /// Activate Calibration Guide Check Tracker Teach
                 /// </summary>
-                this._Step5CheckTrackerTeachCommand = new DelegateCommand(() => { CheckTrackerTeach(); });
+                this._Step5CheckTrackerTeachCommand = new DelegateCommand(() => { CheckTrackerTeach(true); });
 
                 /// <summary>
                 /// Activate Calibration Guide Inspection Param Change

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using HPS;
 
 using API.Globals;
+using MeasureProSettings = MeasurePro.Dialogues.MeasureProSettings;
 
 using Microsoft.Win32;
 using MeasurePro.Hoops;
@@ -425,7 +426,7 @@ namespace MeasurePro.Models
             MPError.ErrorCode iReturn = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                if (TreeModel.MPCurrentOperationMode != Enums.MPOperationModes.None)
+                if (TreeModel.MPCurrentOperationMode != MPOperationMode.None)
                 {
                     MeasureProUtilities.DisplayMessageBox($"{MethodBase.GetCurrentMethod().Name}", 
                         Properties.Resources.PopUpPleaseExitCurrentModeAndTryAgain, Properties.Resources.PopUpMeasureProHandle, MessageBoxButton.OK, MessageBoxImage.Error, false, "AlignPCCADNew");
@@ -572,7 +573,7 @@ namespace MeasurePro.Models
                 {
                     // The mode check here covers only the offline branch, and it runs after the
                     // CAD visibility has already been changed.
-                    if (TreeModel.MPCurrentOperationMode != Enums.MPOperationModes.None)
+                    if (TreeModel.MPCurrentOperationMode != MPOperationMode.None)
                     {
                         MeasureProUtilities.DisplayMessageBox($"{MethodBase.GetCurrentMethod().Name}",
                             Properties.Resources.PopUpPleaseExitCurrentModeAndTryAgain, Properties.Resources.PopUpMeasureProHandle, MessageBoxButton.OK, MessageBoxImage.Error, false, "Alignment321Func");
@@ -608,7 +609,7 @@ namespace MeasurePro.Models
             MPError.ErrorCode iReturn = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                if (TreeModel.MPCurrentOperationMode != Enums.MPOperationModes.None)
+                if (TreeModel.MPCurrentOperationMode != MPOperationMode.None)
                 {
                     MeasureProUtilities.DisplayMessageBox($"{MethodBase.GetCurrentMethod().Name}",
                         "Please Exit Current Mode And Try Again!.", "MeasurePro Handle", MessageBoxButton.OK, MessageBoxImage.Error, false, "AlignPlaneLinePointFunc");

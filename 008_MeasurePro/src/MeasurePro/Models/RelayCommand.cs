@@ -19,8 +19,8 @@ namespace MeasurePro.Models
         /// </summary>
         public event EventHandler CanExecuteChanged
         {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
+            add { System.Windows.Input.CommandManager.RequerySuggested += value; }
+            remove { System.Windows.Input.CommandManager.RequerySuggested -= value; }
         }
 
         public RelayCommand(Func<string, bool> execute, Func<string, bool> canExecute = null)

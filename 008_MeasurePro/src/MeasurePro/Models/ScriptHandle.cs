@@ -1138,7 +1138,7 @@ namespace MeasurePro.Models
 
                     if (source.Children.Count > 0)
                     {
-                        List<ScriptItemNew> ChildList = source.Children;
+                        List<ScriptItemNew> ChildList = new List<ScriptItemNew>(source.Children);
                         foreach (ScriptItemNew child in ChildList)
                         {
                             ScriptItemNew childCache = child;

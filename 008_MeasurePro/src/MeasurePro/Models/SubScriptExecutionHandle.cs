@@ -121,7 +121,7 @@ namespace MeasurePro.Models
                                     // the same order as InputParameters.
                                     MeasureProUtilities.InvokeUIAction(() =>
                                     {
-                                        ViewModels.ScriptItemNew si = new ViewModels.ScriptItemNew(handle: Handle, null, test.Name) { ReturnVariablename = test.ReturnVariableName };
+                                        ViewModels.ScriptItemNew si = new ViewModels.ScriptItemNew(_ScriptControl: Handle, null, test.Name) { ReturnVariablename = test.ReturnVariableName };
 
                                         foreach (var inputParam in test.InputParameters)
                                         {

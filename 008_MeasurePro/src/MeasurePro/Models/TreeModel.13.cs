@@ -87,7 +87,7 @@ namespace MeasurePro.Models
 
                     // The record must be in the container before the device position and the
                     // listeners are told about it, because they look it up by this key.
-                    PointCloudContainer.Add(internal_name, pointCloud, null);
+                    PointCloudContainer.Add(internal_name, pointCloud);
                     PointCloudContainer.GetData(internal_name).pointCloudType = pctype;
                     PointCloudContainer.GetData(internal_name).InstrumentType = instrument;
 
@@ -388,7 +388,7 @@ namespace MeasurePro.Models
                     return "";
                 }
 
-                PointCloudContainer.Add(internal_name, pointCloud, null);
+                PointCloudContainer.Add(internal_name, pointCloud);
                 VisualizeUtilities.AddPointClouds(pointCloud, false, 0.1f);
 
                 SaveTreeDetails("");

@@ -635,7 +635,7 @@ namespace MeasurePro.Models
 
 
 				//delete all nodes
-				MeasurePro.ViewModels.TreeViewModel.DeleteAllNode(API.Globals.NodeType.PointCloudsLeafNode);
+				TreeViewModel.DeleteAllNode(API.Globals.NodeType.PointCloudsLeafNode);
 
 				SaveTreeDetails();
 

@@ -1,4 +1,5 @@
 using API.Globals;
+using MPUtilitiesCPPProjSettings = MeasurePro.Wrappers.MPUtilitiesCPPProjSettings;
 using MeasurePro.DialoguesModels;
 using MeasurePro.Hoops;
 using MeasurePro.Models;
@@ -149,11 +150,11 @@ namespace MeasurePro.Models
                                 System.Console.WriteLine("rangeStart: " + rangeStart + ", count: " + count + ", pointCloudsAppended: " + pointCloudsAppended);
                                 if (direction_vectors.Count > 0 && direction_vectors.Count == total_point_count)
                                 {
-                                    pointcloud_processing_.AppendPointClouds(pointcloud.GetRange(rangeStart, count).ToArray(), count, direction_vectors.GetRange(rangeStart, count).ToArray(), count);
+                                    pointcloud_processing_.AppendPointClouds(pointcloud.GetRange(rangeStart, count).ToArray(), count, direction_vectors.GetRange(rangeStart, count).ToArray(), count, null, 0);
                                 }
                                 else
                                 {
-                                    pointcloud_processing_.AppendPointClouds(pointcloud.GetRange(rangeStart, count).ToArray(), count, direction_vectors.ToArray(), 0);
+                                    pointcloud_processing_.AppendPointClouds(pointcloud.GetRange(rangeStart, count).ToArray(), count, direction_vectors.ToArray(), 0, null, 0);
                                 }
 
                                 pointCloudsAppended = pointCloudsAppended + count;
@@ -271,7 +272,7 @@ namespace MeasurePro.Models
 
                     if (update_hoops)
                     {
-                        VisualizeUtilities.UpdateNormalsToPointClouds(this.PointCloudContainer.GetData(segmentName).Points, segmentName);
+                        VisualizeUtilities.UpdateNormalsToPointClouds(this.PointCloudContainer.GetData(segmentName).Points, segmentName, update_hoops);
                     }
                     // Records whether the normals are actually drawn. Skipping the view update
                     // leaves this false even though normals were computed.
@@ -483,11 +484,11 @@ namespace MeasurePro.Models
                             System.Console.WriteLine("rangeStart: " + rangeStart + ", count: " + count + ", pointCloudsAppended: " + pointCloudsAppended);
                             if (direction_vectors.Count > 0 && direction_vectors.Count == totalPCCount)
                             {
-                                pointcloud_processing_.AppendPointClouds(pointcloud.GetRange(rangeStart, count).ToArray(), count, direction_vectors.GetRange(rangeStart, count).ToArray(),  count); // subsequent one will have the number of points in the direction vector
+                                pointcloud_processing_.AppendPointClouds(pointcloud.GetRange(rangeStart, count).ToArray(), count, direction_vectors.GetRange(rangeStart, count).ToArray(),  count, null, 0); // subsequent one will have the number of points in the direction vector
                             }
                             else
                             {
-                                pointcloud_processing_.AppendPointClouds(pointcloud.GetRange(rangeStart, count).ToArray(), count, direction_vectors.ToArray(), 0);
+                                pointcloud_processing_.AppendPointClouds(pointcloud.GetRange(rangeStart, count).ToArray(), count, direction_vectors.ToArray(), 0, null, 0);
                             }
 
                             pointCloudsAppended = pointCloudsAppended + count;

@@ -252,7 +252,7 @@ namespace MeasurePro.Models
                         PointCloudContainer.GetData(segmentName).UpdateNormalVector(normals_with_points.ToArray(), devicePos.GetFrame(PointCloudContainer.GetData(segmentName).AlignmentFrameName).Copy());
 
 
-                        VisualizeUtilities.UpdateNormalsToPointClouds(PointCloudContainer.GetData(segmentName).Points, segmentName);
+                        VisualizeUtilities.UpdateNormalsToPointClouds(PointCloudContainer.GetData(segmentName).Points, segmentName, calculateNormals);
                         PointCloudContainer.GetData(segmentName).IsNormalShownInViz = calculateNormals;
                         if (update_pc_save)
                         {
@@ -343,7 +343,7 @@ namespace MeasurePro.Models
                                 // could list the same cloud twice.
                                 devicePosition.ListOfMeasuredDataAssociated[Globals.MPDataType.POINT_CLOUD].Remove(pathName);
                                 devicePositioNamesWithPCs.Add(pathName);
-                                UpdateMeasuredDataInDevicePositions(Globals.DataEditOperations.Add, action_dat_type: Globals.MPDataType.POINT_CLOUD, device_position_name: devicePositionName, action_data_name: pathName);
+                                UpdateMeasuredDataInDevicePositions(Globals.DataEditOperations.Add, dataType: Globals.MPDataType.POINT_CLOUD, devicePositionName: devicePositionName, name: pathName);
 
                                 string currentAlignementFrame = PointCloudContainer.GetData(pathName).AlignmentFrameName;
                                 // Point data is changed only when the cloud's frame name matches
@@ -404,7 +404,7 @@ namespace MeasurePro.Models
                             {
                                 dirflag = true;
                             }
-                            CalculateNormal(pc.DisplayName, calculateNormalDirVector: dirflag, checkExisting: false, surface_smoothing: true);
+                            CalculateNormal(pc.DisplayName, update_hoops: dirflag, calculate_in_separate_thread: false, update_pc_save: true);
                         }
                         // The first cloud that is not null sets the reference values. When the
                         // first name is missing, count still moves past 0, so the later clouds are
@@ -468,7 +468,7 @@ namespace MeasurePro.Models
                                 boundPointCloud.Add(new Globals.PointInPointCloud(pp));
                         if (boundPointCloud.Count > 0)
                         {
-                            string uniqueBoundaryKey = AddPointClouds(boundPointCloud, "MergedPointCloud-Boundary", true, DvPName, devName, offset: offset, pc_type: Globals.PointCloudType.PointCloudType_Boundary);
+                            string uniqueBoundaryKey = AddPointClouds(boundPointCloud, "MergedPointCloud-Boundary", true, DvPName, devName, offset: offset, pctype: Globals.PointCloudType.PointCloudType_Boundary);
                             // Surface and boundary results are linked only when a surface cloud
                             // was created in this call.
                             if(uniqueKey != string.Empty)

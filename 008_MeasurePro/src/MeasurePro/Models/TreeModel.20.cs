@@ -4,6 +4,8 @@ using MeasurePro.Wrappers;
 using System;
 using MeasurePro.Wrappers.PointCloudProcessor;
 using API.Globals;
+using FeatureType = API.Globals.FeatureType;
+using FeatureDetails = API.Globals.FeatureDetails;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using API.Globals;
+using Object = System.Object;
 using HPS;
 using log4net;
 using MathNet.Numerics.LinearAlgebra.Complex;

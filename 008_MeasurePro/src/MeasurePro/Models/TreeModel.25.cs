@@ -330,7 +330,7 @@ namespace MeasurePro.Models
                 // only means that the request was queued.
                 MeasureProUtilities.InvokeUIAction(() =>
                 {
-                    if (MainWindowModel.FeaturesModel.DisplayFeatureProperties(feature_details, display_name) == MPError.ErrorCode.MP_TASK_SUCCESS)
+                    if ((MPError.ErrorCode)MainWindowModel.FeaturesModel.DisplayFeatureProperties(feature_details, display_name) == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MainWindowModel.MainWin.DisplayFeaturePropertiesTab();
                     }

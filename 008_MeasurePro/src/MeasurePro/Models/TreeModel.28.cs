@@ -275,7 +275,7 @@ namespace MeasurePro.Models
                         TreeViewModel.UpdateFeatureNominalType(segment_name, featureNominalType);
                     }, true, DispatcherPriority.Normal);
                     //Update in UI
-                    this.FeatureEditedEvent?.Invoke(this, new FeatureEditedEventArgs(segment_name));
+                    FeatureEditedEvent?.Invoke(this, new FeatureEditedEventArgs(segment_name));
 
                     SaveFeaturesDetails(segment_name);
                     SaveTreeDetails("");

@@ -1,5 +1,6 @@
 using API.Globals;
 using MeasurePro.Utilities;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using MessagePack;
 using System;
 using System.Collections.Concurrent;
@@ -250,7 +251,7 @@ namespace MeasurePro.Models
                 // Only IO failures are reported to the user. The dialog is marshalled to the UI
                 // thread because this method runs on a worker task. Other failures are only
                 // logged.
-                _ = MeasurePro.Utilities.MeasureProUtilities.InvokeUIAction(() =>
+                MeasurePro.Utilities.MeasureProUtilities.InvokeUIAction(() =>
                 {
                     _ = MeasurePro.Utilities.MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.ProjectSaveFailed + ". Message: " + ioex.Message, Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Error, false, "SavePCDetails", true);
                 }, true, DispatcherPriority.Normal);
@@ -444,7 +445,7 @@ namespace MeasurePro.Models
             {
                 ThreadPoolForPointsSave.Remove(System.Threading.Tasks.Task.CurrentId.Value);
 
-                _ = MeasurePro.Utilities.MeasureProUtilities.InvokeUIAction(() =>
+                MeasurePro.Utilities.MeasureProUtilities.InvokeUIAction(() =>
                 {
                     _ = MeasurePro.Utilities.MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.ProjectSaveFailed + ". Message: " + ioex.Message, Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Error, false, "AppendPointCloudSavedFile", true);
                 }, true, DispatcherPriority.Normal);
@@ -632,7 +633,7 @@ namespace MeasurePro.Models
             {
                 ThreadPoolForPointsSave.Remove(System.Threading.Tasks.Task.CurrentId.Value);
 
-                _ = MeasurePro.Utilities.MeasureProUtilities.InvokeUIAction(() =>
+                MeasurePro.Utilities.MeasureProUtilities.InvokeUIAction(() =>
                 {
                     _ = MeasurePro.Utilities.MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.ProjectSaveFailed + ". Message: " + ioex.Message, Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Error, false, "AppendPointCloudSavedFile", true);
                 }, true, DispatcherPriority.Normal);

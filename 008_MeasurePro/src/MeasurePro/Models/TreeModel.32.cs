@@ -668,7 +668,7 @@ namespace MeasurePro.Models
                 // A null feature is treated as nothing to delete and still returns success.
                 if (val != null)
                 {
-                    VisualizeUtilities.DeleteFeatureSegments(new List<HoopsSegmentKeyIdentifier>() { val.FeatureDetails.HoopsSegmentKeyIdentifier }, new List<string> { val.FeatureDetails.FeatureName });
+                    VisualizeUtilities.DeleteFeatureSegments(new List<HoopsSegmentKeyIdentifier>() { val.FeatureDetails.HoopsSegmentKeyIdentifier }, new List<string> { val.FeatureDetails.FeatureName }, false);
                 }
                 ret = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
@@ -820,7 +820,7 @@ namespace MeasurePro.Models
                             // left.
                             UpdateMeasuredDataInDevicePositions(DataEditOperations.Delete, MPDataType.FEATURES, devicePositionName, segment_name, "");
                             LogError.logger.Debug("segment_name : " + segment_name + " updated device position");
-                            VisualizeUtilities.DeleteFeatureSegments(new List<HoopsSegmentKeyIdentifier>() { hoopsSegmentKeyIdentifier }, new List<string> { segment_name });
+                            VisualizeUtilities.DeleteFeatureSegments(new List<HoopsSegmentKeyIdentifier>() { hoopsSegmentKeyIdentifier }, new List<string> { segment_name }, false);
                         }
                     }
                 }

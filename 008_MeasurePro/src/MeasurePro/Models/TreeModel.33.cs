@@ -707,7 +707,7 @@ namespace MeasurePro.Models
 
                 SetVisualizerSize(dimension_details);
                 InsertRelationshipDetails(dimension_details);
-                RelationshipViewModel.DisplayRelationshipDetails(dimension_details);
+                RelationshipViewModel.DisplayRelationshipDetails(dimension_details, false);
                 // The display name is stored as a script variable so a later script step can refer
                 // to the new relationship.
                 MainWindowModel.ScriptHandle.StoreVariable("RelationshipName", dimension_details.DisplayName);

@@ -392,7 +392,7 @@ namespace MeasurePro.Models
 
                 foreach (var relationship in RelationshipContainer.GetAllData())
                 {
-                    _ = VisualizeUtilities.UpdateNewAnnotation(relationship, true);
+                    VisualizeUtilities.UpdateNewAnnotation(relationship, true);
                 }
                 ret = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
@@ -518,7 +518,7 @@ namespace MeasurePro.Models
                         // The new template fields are saved before the annotation is redrawn so
                         // the saved file matches what is shown.
                         SaveRelationshipDetails(relationship.DisplayName);
-                        _ = UpdateNewAnnotation(relationship, false);
+                        UpdateNewAnnotation(relationship, false);
                     }
 
                 }

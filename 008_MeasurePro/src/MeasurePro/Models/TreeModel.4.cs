@@ -1,5 +1,6 @@
 using MeasurePro.Models.Instruments;
 using MeasurePro.Utilities;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -269,7 +269,7 @@ namespace MeasurePro.Models
                 List<string> featNames = new List<string>(3) { measured_points[0].FeatureDetails.FeatureName, measured_points[1].FeatureDetails.FeatureName, measured_points[2].FeatureDetails.FeatureName };
                 // FitPlane is nullable. If it returns null, reading Normal below throws, and the
                 // catch turns that into a message box and a false result.
-                API.Globals.Plane3d? planeFeature = MainWindowModel.FitPlane("plane", API.Globals.FittingType.BestFit, 0, featNames, true);
+                API.Globals.Plane3d? planeFeature = MainWindowModel.FitPlane("plane", API.Globals.FittingType.BestFit, 0, featNames, true, new API.Globals.FeatureOffsets());
                 /// form line out of line-like construction points.
                 API.Globals.Segment3d line = new API.Globals.Segment3d(measured_points[3].Center, measured_points[4].Center);
                 // The plane normal is the primary direction and the line axis the secondary one.
@@ -335,7 +335,7 @@ namespace MeasurePro.Models
                     return false;
                 }
                 List<string> featNames = new List<string>(3) { points[0].FeatureDetails.FeatureName, points[1].FeatureDetails.FeatureName, points[2].FeatureDetails.FeatureName };
-                API.Globals.Plane3d? planeFeature = MainWindowModel.FitPlane("plane", API.Globals.FittingType.BestFit, 0, featNames, true);
+                API.Globals.Plane3d? planeFeature = MainWindowModel.FitPlane("plane", API.Globals.FittingType.BestFit, 0, featNames, true, new API.Globals.FeatureOffsets());
                 /// form line out of line-like construction points.
                 API.Globals.Segment3d line = new API.Globals.Segment3d(points[0].Center, points[1].Center);
                 // The origin is the first point, not the centroid of the three.

@@ -451,7 +451,7 @@ namespace MeasurePro.Models
                     //Added Source Type update for navigation in offline mode. 
                     MeasureProUtilities.InvokeUIAction(() =>
                     {
-                        TreeViewModel.UpdateNodeSourceType(NodeType.InstrumentNode, internalName, type);
+                        TreeViewModel.UpdateNodeSourceType(NodeType.InstrumentLeafNode, internalName, type);
                     });
 
                     // The new instrument becomes the active one before its details are saved.

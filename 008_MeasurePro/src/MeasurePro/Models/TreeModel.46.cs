@@ -284,7 +284,7 @@ namespace MeasurePro.Models
             ErrorCode status = ErrorCode.MP_TASK_FAILED;
             try
             {
-                status = MeasurePro.Hoops.VisualizeUtilities.MoveCAD(hoopsSegmentKeyIdentifier, cadName, curr_matrix);
+                status = MeasurePro.Hoops.VisualizeUtilities.MoveCAD(hoopsSegmentKeyIdentifier, cadName, curr_matrix, null);
             }
             catch (Exception ex)
             {
@@ -783,7 +783,7 @@ namespace MeasurePro.Models
 
                         // When the removal from the container fails, the UI event, the GUI update
                         // and the segment deletion below still happen for that name.
-                        if (InstrumentsContainer.Remove(segment_name) != ErrorCode.MP_TASK_SUCCESS)
+                        if ((ErrorCode)InstrumentsContainer.Remove(segment_name) != ErrorCode.MP_TASK_SUCCESS)
                         {
                             LogError.logger.Warn("Could not delete Instrument: " + segment_name);
                         }

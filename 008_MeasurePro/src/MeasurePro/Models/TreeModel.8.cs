@@ -683,7 +683,7 @@ namespace MeasurePro.Models
                 {
                     // If the auto-save cannot be saved, control falls through and the temp
                     // directory is deleted anyway, which loses the recovered data.
-                    if (SaveAutoSaved(dirs[0]) == ErrorCode.MP_TASK_SUCCESS)
+                    if ((ErrorCode)SaveAutoSaved(dirs[0]) == ErrorCode.MP_TASK_SUCCESS)
                     {
                         //User wants to veiw the unsaved project
                         DeleteTempProjectDirectory();

@@ -471,7 +471,7 @@ namespace MeasurePro.Models
                     lvec3[1].y = (float)pt_unstitch2.Y;
                     lvec3[1].z = (float)pt_unstitch2.Z;
 
-                    var err = ladarHandle.GeneratePlanarPathOfflineForRectangle(lvec3, removeOldPath: true, generateOnlyPath: true);
+                    var err = ladarHandle.GeneratePlanarPathOfflineForRectangle(lvec3, runInAThread: true, is_gimble_fronsight: true);
                     CommandManager.MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", err);
 
                 }

@@ -204,7 +204,7 @@ namespace MeasurePro.Models
                                     }
                                     else
                                     {
-                                        BinaryFormatter bPath = new BinaryFormatter() { Binder = new MeasurePro.Utilities.TypeNameConverterForBinarySerializerLADARPath() };
+                                        BinaryFormatter bPath = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.TypeNameConverterForBinarySerializerLADARPath() };
                                         KeyValuePair<string, API.Globals.GeneratedPath> pair = (KeyValuePair<string, API.Globals.GeneratedPath>)bPath.Deserialize(deserialized);
 
                                         try
@@ -463,7 +463,7 @@ namespace MeasurePro.Models
                                     }
                                     else
                                     {
-                                        BinaryFormatter bPath = new BinaryFormatter() { Binder = new MeasurePro.Utilities.TypeNameConverterForBinarySerializerLADARPath() };
+                                        BinaryFormatter bPath = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.TypeNameConverterForBinarySerializerLADARPath() };
                                         KeyValuePair<string, ReportModel> pair = (KeyValuePair<string, ReportModel>)bPath.Deserialize(deserialized);
 
                                         try

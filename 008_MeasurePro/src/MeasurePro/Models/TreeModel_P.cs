@@ -1,5 +1,7 @@
 using System;
 using API.Globals;
+using FeatureType = API.Globals.FeatureType;
+using FeatureDetails = API.Globals.FeatureDetails;
 using static MeasurePro.Utilities.ErrorHandle.MPError;
 using System.Linq;
 using System.Threading.Tasks;

@@ -3021,7 +3021,7 @@ namespace MeasurePro.Utilities
 
         }
 
-        public static void InvokeUIAction(Action action, bool waitForCompletion = true, System.Windows.Threading.DispatcherPriority dispatcherPriority = System.Windows.Threading.DispatcherPriority.Normal, bool showWaitCursor = false)
+        public static void InvokeUIAction(Action action, bool waitForCompletion = true, System.Windows.Threading.DispatcherPriority dispatcherPriority = System.Windows.Threading.DispatcherPriority.Normal, bool showWaitCursor = false, bool throwException = false)
         {
             try
             {
@@ -3056,6 +3056,9 @@ namespace MeasurePro.Utilities
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+                // With throwException the caller's own catch sees the failure.
+                if (throwException)
+                    throw;
             }
         }
 

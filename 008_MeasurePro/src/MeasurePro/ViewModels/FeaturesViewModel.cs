@@ -1,4 +1,6 @@
 using API.Globals;
+using Sphere = API.Globals.Sphere;
+using FeatureDetails = API.Globals.FeatureDetails;
 using FeatureType = API.Globals.FeatureType;
 using MeasurePro.Dialogues;
 using MeasurePro.Hoops;

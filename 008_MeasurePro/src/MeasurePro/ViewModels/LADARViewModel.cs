@@ -881,7 +881,7 @@ namespace MeasurePro.ViewModels
             {
                 // The enum values are compared as ints because the setting and the dialogue model
                 // use different enum types.
-                if ((int) MeasureProSetting.MPSettings.CoordinateSystem == (int) DialoguesModels.CoordinateSystem.Cartesian)
+                if ((int) MeasureProSetting.MPSettings.CoordinateSystem == (int) API.Globals.CoordinateSystem.Cartesian)
                 {
                     TrackerXAxisLabel = Resources.X;
                     TrackerYAxisLabel = Resources.Y;
@@ -1066,7 +1066,7 @@ namespace MeasurePro.ViewModels
 
                 //Tracker Settings
 
-                if ((int) MeasureProSetting.MPSettings.CoordinateSystem == (int) DialoguesModels.CoordinateSystem.Cartesian)
+                if ((int) MeasureProSetting.MPSettings.CoordinateSystem == (int) API.Globals.CoordinateSystem.Cartesian)
                 {
                     TrackerXAxisLabel = Resources.X;
                     TrackerYAxisLabel = Resources.Y;
@@ -1485,7 +1485,7 @@ namespace MeasurePro.ViewModels
                         // valid/invalid transition, not on every sample.
                         if (TrackerGridFontColor != "DarkGreen") TrackerGridFontColor = "DarkGreen";
 
-                        if ((int) MeasureProSetting.MPSettings.CoordinateSystem == (int) DialoguesModels.CoordinateSystem.Cartesian)
+                        if ((int) MeasureProSetting.MPSettings.CoordinateSystem == (int) API.Globals.CoordinateSystem.Cartesian)
                         {
                             // The raw x, y, z are taken out of the device frame through the
                             // inverse of its frame, placed in the active device position, and then
@@ -1585,7 +1585,7 @@ namespace MeasurePro.ViewModels
                     LrAzText = UnitsConverter.ConvertToSelectedAngleUnitAndToString(rTData.az);
                     LrElText = UnitsConverter.ConvertToSelectedAngleUnitAndToString(rTData.el);
                     LrDistText = UnitsConverter.ConvertToSelectedLengthUnitAndToString(rTData.distance);
-                    if ((int) MeasureProSetting.MPSettings.CoordinateSystem == (int) DialoguesModels.CoordinateSystem.Cartesian)
+                    if ((int) MeasureProSetting.MPSettings.CoordinateSystem == (int) API.Globals.CoordinateSystem.Cartesian)
                     {
                         DROXAxis = LrXText;
                         DROYAxis = LrYText;

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using MeasurePro.Utilities.ErrorHandle;
+using ErrorHandle = MeasurePro.Utilities.ErrorHandle;
 using System.IO;
 
 namespace MeasurePro.ViewModels

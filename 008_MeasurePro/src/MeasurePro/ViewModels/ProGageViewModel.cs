@@ -249,11 +249,11 @@ namespace MeasurePro.ViewModels
     {
       get
       {
-        return DisplaySettings.RectangleBorderForSettingsWindowStrokeBrushColor;
+        return MeasurePro.DialoguesModels.MeasureProSetting.DisplaySettings.RectangleBorderForSettingsWindowStrokeBrushColor;
       }
       set
       {
-        DisplaySettings.RectangleBorderForSettingsWindowStrokeBrushColor = value;
+        MeasurePro.DialoguesModels.MeasureProSetting.DisplaySettings.RectangleBorderForSettingsWindowStrokeBrushColor = value;
         RaisedPropertyChanged("RectangleStrokeBrush");
       }
     }

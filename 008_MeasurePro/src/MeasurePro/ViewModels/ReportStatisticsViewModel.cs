@@ -1607,7 +1607,7 @@ namespace MeasurePro.ViewModels
 
                 stackPanelWithAllStats.Children.Add(gridWithHeader);
                 foreach (Statistics stat in stats)
-                    stackPanelWithAllStats.Children.Add(stat.AllToReportGridAndHtml().Item1);
+                    stackPanelWithAllStats.Children.Add(stat.AllToReportGridAndHtml(true).Item1);
                 statTable.Children.Add(stackPanelWithAllStats);
                 Grid.SetRow(stackPanelWithAllStats, 1);
                 // StatTablePreview and CalculatedStatistics are appended together so that a

@@ -2091,7 +2091,7 @@ namespace MeasurePro.Hoops.Operators
             while (it.IsValid())
             {
                 var Selected = it.GetItem();
-                if (Selected.Type() == Type.ShellKey)
+                if (Selected.Type() == HPS.Type.ShellKey)
                 {
                     var meshData = new ShellKey(Selected);
                     meshData.ShowPoints(out Point[] pointsEX);

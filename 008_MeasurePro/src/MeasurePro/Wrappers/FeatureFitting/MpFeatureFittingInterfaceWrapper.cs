@@ -631,7 +631,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
             {
                 // Only edge features are fitted; for any other type this returns false and the
                 // feature is left unchanged.
-                if (feature.FeatureDetails.Featuretype == FeatureType.Edge)
+                if (feature.FeatureDetails.Featuretype == API.Globals.FeatureType.Edge)
                 {
                     FeatureDetails featureDetails = new FeatureDetails();
                     bStatus = FitEdges(points, pSize, (int)feature.EdgeFeatureType, (int)feature.FeatureDetails.FeatureFittingType, (float)feature.FeatureProperties.OutlierRejection, points_on_the_edge_based, ref featureDetails);
