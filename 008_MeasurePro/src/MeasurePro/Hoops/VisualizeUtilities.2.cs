@@ -653,5 +653,41 @@ namespace MeasurePro.Hoops
                 Utilities.ErrorHandle.LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
         }
+
+        /// <summary>
+        /// Redraws the annotations for outlier rejection: the usual table only when
+        /// showNominalAnnotations, and for each feature of the fit a label with its rejected
+        /// observations, in the feature's annotations segment.
+        /// </summary>
+        public static void DisplayRejectionAnnotations(DataContainer<APIFeatureBase> features, DataContainer<APIFeatureBase> pointFeatures, List<FeatureObservationStats> fit, bool showNominalAnnotations)
+        {
+            MeasureProUtilities.InvokeUIAction(() =>
+            {
+                List<APIFeatureBase> all = features.GetAllData();
+                all.AddRange(pointFeatures.GetAllData());
+                foreach (APIFeatureBase feature in all)
+                {
+                    try
+                    {
+                        HPS.SegmentKey key = GetHoopsSegmentKeyOfItem(feature);
+                        if (key == null)
+                            continue;
+                        if (showNominalAnnotations)
+                            UpdateNewAnnotation(feature);
+                        else
+                            key.Subsegment(HoopsSegmentKeyIdentifier.ANNOTATIONS.ToString(), true).Flush();
+                        FeatureObservationStats stats = fit.Find(s => s.FeatureName == feature.FeatureDetails.FeatureName);
+                        if (stats != null && feature.GetCenter() != null)
+                            InsertText(key.Subsegment(HoopsSegmentKeyIdentifier.ANNOTATIONS.ToString(), true), feature.GetCenter().ToHPSPoints, feature.DisplayName + ": " + stats.RejectedCount + "/" + stats.Observations.Count + " rejected", feature.IsVisible && feature.IsAnnotationVisible);
+                    }
+                    catch (Exception ex)
+                    {
+                        Utilities.ErrorHandle.LogError.logger.Error("Exception Message: " + ex.Message);
+                        Utilities.ErrorHandle.LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+                    }
+                }
+                RefreshHoopsView(HPS.Window.UpdateType.Refresh);
+            });
+        }
     }
 }
