@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Controls.Ribbon;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -95,6 +97,7 @@ namespace MeasurePro
             LoadingAnimationModel.Instance.SetLoadingAnimationModel(LoadingDialogStackpanel, RibbonWin, DataTreeGridWindow);
             MainWinM.InitializeRecentListMenu();
             RecentFiles.ItemsSource = MainWinM.RecentFilesList;
+            BindRibbonToModel();
             StatusMessageBar.SetBinding(ContentProperty, nameof(MainWindowM.MainWinMessage));
             StatusMessageBar.SetBinding(ForegroundProperty, nameof(MainWindowM.MessageColor));
             MainMessageToggle.IsChecked = true;
@@ -377,6 +380,169 @@ namespace MeasurePro
         }
         #endregion
 
+        #region Fixed ribbon
+
+        /// <summary>
+        /// Gives the buttons that BuildRibbon makes the model's commands, and binds the labels,
+        /// checked states, visibilities and enabled states the model keeps for them. A toggle
+        /// bound two-way writes its state into the model before its command runs (the command
+        /// reads it); one bound one-way shows the state its command sets. Toggles that have an
+        /// enable and a disable command run the one for the state the click gives, as
+        /// VirtualClickCompactModeButton does. RecentFiles and Exit keep their Click handlers.
+        /// No model command means: Best Fit (only opens its drop-down), iScan Tracker Scan,
+        /// Align CAD Group and Misc Info.
+        /// </summary>
+        private void BindRibbonToModel()
+        {
+            var m = MainWinM;
+            foreach (var (control, command) in new (Control, ICommand)[]
+            {
+                (RibbonApplicationMenuNewProject, m.NewProjectCommand), (RibbonApplicationMenuOpenProject, m.OpenProjectCommand),
+                (RibbonApplicationMenuSaveProject, m.SaveProjectCommand), (RibbonApplicationMenuSaveProjectAs, m.SaveProjectAsCommand),
+                (RibbonApplicationMenuImportAllData, m.ImportAllData), (RibbonApplicationMenuOpenGPUInfo, m.GPUInfoCommand),
+                (RibbonApplicationMenuOpenMPPreferences, m.MPSettingsCommand),
+                (RibbonButtonAddLADAR, m.AddLADARInstrumentCommand), (RibbonButtonRadian, m.AddLaserTrackerInstrumentCommand),
+                (RibbonButtonAddRapidScan, m.AddRapidScanInstrumentCommand), (RibbonButtonAddMultiInstruments, m.AddComboInstrumentCommand),
+                (RibbonButtonAddProGage, m.AddProGageInstrumentCommand), (RibbonButtonAddIScan, m.AddIScanInstrumentCommand),
+                (RibbonButtonAddRobot, m.AddRobotInstrumentCommand), (RibbonButtonAddLinearRail, m.AddLinearRailInstrumentCommand),
+                (RibbonButtonAddI360Head, m.AddI360HeadInstrumentCommand), (RibbonButtonAddPLC, m.AddPLCInstrumentCommand),
+                (RibbonButtonAddSPC, m.AddSPCInstrumentCommand),
+                (RibbonButtonNewProject, m.NewProjectCommand), (RibbonButtonOpenProject, m.OpenProjectCommand),
+                (RibbonButtonSaveProject, m.SaveProjectCommand), (RibbonButtonSaveProjectAs, m.SaveProjectAsCommand),
+                (RibbonButtonOpenProjectSettings, m.ProjectSettingsCommand),
+                (RibbonButtonDeleteSelection, m.DeleteSelectionCommand), (RibbonButtonReverseSelection, m.ReverseSelectionCommand),
+                (RibbonButtonSaveSelection, m.SaveSelectionCommand), (RibbonButtonCopySelection, m.CreateNewFromSelectionCommand),
+                (RibbonButtonSelectionMode, m.PCSelectionCommand),
+                (RibbonButtonAnnotationProperties, m.EditAnnotationTemplatesCommand), (RibbonButtonShowHideGeometryControls, m.ShowHideGeometryControlsCommand),
+                (RibbonButtonRobotConnect, m.ConnectRobotCommand), (RibbonButtonRobotHome, m.RobotGoHomeCommand),
+                (RibbonButtonRobotSettings, m.RobotSettingCommand), (RibbonButtonRobotRTData, m.RobotRealTimeDataCommand),
+                (RibbonButtonRobotGetWorldFrame, m.GetRobotFrameCommand), (RibbonButtonRobotGetJoints, m.GetRobotJointsCommand),
+                (RibbonButtonRobotGetRotationAngles, m.GetRobotLocRotCommand), (RibbonButtonRobotLoadProgram, m.RobotLoadProgramCommand),
+                (RibbonButtonRobotStartProgram, m.RobotStartProgramCommand), (RibbonButtonRobotStepRun, m.RobotStepRunCommand),
+                (RibbonButtonRobotStopProgram, m.RobotStopRunningProgramCommand),
+                (RibbonButtonRSConnect, m.RSConnectCommand), (RibbonButtonRSConstruct, m.RSReconstructAloneCommand),
+                (RibbonButtonRSConstructAndStitch, m.RSReconstructIxtevioCommand), (RibbonButtonRSSettings, m.RSSettingCommand),
+                (RibbonButtonRSCheckAllParts, m.CheckAllPartsCommand), (RibbonButtonRSCheckTrackerTeach, m.CheckTrackerTeachCommand),
+                (RibbonButtonProGageConnect, m.ProGageConnectCommand), (RibbonButtonProGageProbing, m.ProGageContinuousProbingCommand),
+                (RibbonButtonProGageScan, m.ProGageScanCommand), (RibbonButtonProGageCalib, m.ProGageCalibrateCommand),
+                (RibbonButtonProGageConfiguration, m.ProGageConfigurationCommand),
+                // The split buttons' own parts undo what their drop-down entries start.
+                (RibbonButtonIScanConnect, m.IScanDisconnectCommand), (RibbonButtonIScanConnectTracker, m.IScanTrackerConnectCommand),
+                (RibbonButtonIScanConnectHandheld, m.IScanHandheldConnectCommand), (RibbonButtonIScanHandheldScan, m.IScanStopScanCommand),
+                (RibbonButtonIScanScanMarkPoint, m.IScanScanMarkPointCommand), (RibbonButtonIScanScanLaserPoint, m.IScanScanLaserCommand),
+                (RibbonButtonIScanConfiguration, m.IScanConfigurationCommand), (RibbonButtonIScanShowHideMarkPoints, m.IScanShowHideMarkPointsCommand),
+                (RibbonButtonIScanClearMarkPoints, m.IScanClearMarkPointsCommand),
+                (RibbonButtonPLCConnect, m.ConnectPLCCommand), (RibbonButtonPLCSettings, m.PLCSettingCommand),
+                (RibbonButtonSPCConnect, m.ConnectSPCCommand), (RibbonButtonSPCSettings, m.SPCSettingCommand),
+                (RibbonButtonLinearRailConnect, m.ConnectLinearRailCommand), (RibbonButtonLinearRailSettings, m.LinearRailSettingCommand),
+                (RibbonButtonLinearRailRTData, m.LinearRailRTDataCommand), (RibbonButtonLinearRailHome, m.LinearRailHomeCommand),
+                (RibbonButtonLinearRailEnableDisableUser, m.LinearRailEnableDisableUserCommand),
+                (RibbonButtonI360HeadConnect, m.ConnectI360HeadCommand), (RibbonButtonI360HeadSettings, m.I360HeadSettingCommand),
+                (RibbonButtonI360HeadRTData, m.I360HeadRTDataCommand),
+                (RibbonButtonScriptOfflineDialog, m.OfflineScriptingCommand), (RibbonButtonScriptLoad, m.LoadScriptCommand),
+                (RibbonButtonScriptSave, m.SaveScriptCommand), (RibbonButtonScriptFullRun, m.RunScriptCommand),
+                (RibbonButtonScriptStepRun, m.RunOneLineScriptCommand), (RibbonButtonScriptStop, m.StopScriptCommand),
+                (RibbonButtonScriptSettings, m.ScriptSettingsCommand),
+                (RibbonButtonInspectionFeaturesConstruct, m.ConstructFeatureWindowOpen), (RibbonButtonInspectionFeaturesPickFromCAD, m.PickFeaturesFromCADCommand),
+                (RibbonButtonInspectionFeaturesExtract, m.ExtractFeaturesFromPointcloudsCommand), (RibbonButtonInspectionFeaturesProbing, m.ProbeFeatureWindowOpen),
+                (RibbonButtonInspectionFeaturesInspect, m.CADInspectionCommand),
+                (RibbonButtonInspectionRelationshipDistance, m.MeaDisCommand), (RibbonButtonInspectionRelationshipAngle, m.MeaAngCommand),
+                (RibbonButtonInspectionGDTCircularity, m.CalcCircCommand), (RibbonButtonInspectionGDTCylindricity, m.CalcCylCommand),
+                (RibbonButtonInspectionGDTFlatness, m.CalcFlatCommand), (RibbonButtonInspectionGDTStraightness, m.CalcStraCommand),
+                (RibbonButtonInspectionGDTParallelism, m.CalcParaCommand), (RibbonButtonInspectionGDTPerpendicularity, m.CalcPerpCommand),
+                (RibbonButtonInspectionGDTAngularity, m.CalcAngCommand), (RibbonButtonInspectionGDTPosition, m.CalcPosCommand),
+                (RibbonButtonScaleBarCheck, m.ScaleBarCheckCommand),
+                (RibbonButtonAlignmentMatrixAlign, m.AlignMatrixCommand), (RibbonButtonAlignmentFeaturesAlign, m.AlignFeatureCommand),
+                (RibbonButtonAlignmentBestFitPcCADNew, m.AlignPCCADNewCommand), (RibbonButtonAlignmentBestFitPointsToPoints, m.FitPointCloudsCommand),
+                (RibbonButtonAlignment321Align, m.Align321Command), (RibbonButtonAlignmentPLPAlign, m.AlignPlaneLinePointCommand),
+                (RibbonButtonConstructFrame, m.ConstructFrameCommand), (RibbonButtonConstructFrameWithMatrix, m.ConstructFrameWithMatrixCommand),
+                (RibbonButtonMiscPolyWorksSendPC, m.PolyWorksSendPointsCommand), (RibbonButtonMiscPolyWorksRunScript, m.PolyWorksRunScriptsCommand),
+                (RibbonButtonHelpInformationSWHWInfo, m.OpenInformationCommand), (RibbonButtonHelpInformationShortcuts, m.OpenShotcutsWindowCommand),
+                (RibbonButtonHelpInformationLicense, m.OpenLicenseInfoCommand), (RibbonButtonHelpInformationReleaseNotes, m.OpenReleaseNotesCommand),
+                (RibbonButtonHelpInformationUserManual, m.OpenUserManualCommand), (RibbonButtonHelpDebugSupportFile, m.GenerateMPSupportFileCommand),
+                (RibbonButtonHelpDebugRecoverProject, m.RecoverCorruptedProjectCommand),
+            })
+            {
+                if (control is ButtonBase button)
+                    button.Command = command;
+                else if (control is MenuItem item)
+                    item.Command = command;
+                else
+                    ((RibbonSplitButton)control).Command = command;
+            }
+
+            foreach (var (toggle, enable, disable) in new (RibbonToggleButton, ICommand, ICommand)[]
+            {
+                (RibbonButtonCompactMode, m.CompactModeEnableCommand, m.CompactModeDisableCommand),
+                (RibbonButtonWireFrame, m.WireFrameEnableCommand, m.WireFrameDisableCommand),
+                (RibbonButtonMoveCAD, m.MoveCADEnableCommand, m.MoveCADDisableCommand),
+            })
+                toggle.Click += (sender, e) => (toggle.IsChecked == true ? enable : disable).Execute(null);
+
+            const BindingMode oneWay = BindingMode.OneWay, twoWay = BindingMode.TwoWay;
+            foreach (var (element, property, path, mode) in new (FrameworkElement, DependencyProperty, string, BindingMode)[]
+            {
+                (RibbonButtonRobotConnect, RibbonButton.LabelProperty, nameof(m.RobotConnectionLabel), oneWay),
+                (RibbonButtonRobotProgramText, TextBox.TextProperty, nameof(m.RobotProgramText), twoWay),
+                (RibbonButtonRSConnect, RibbonButton.LabelProperty, nameof(m.RSConnectionLabel), oneWay),
+                (RibbonButtonProGageConnect, RibbonButton.LabelProperty, nameof(m.ProGageConnectionLabel), oneWay),
+                (RibbonButtonProGageProbing, RibbonButton.LabelProperty, nameof(m.ProGageContinuousProbingLabel), oneWay),
+                (RibbonButtonProGageScan, RibbonButton.LabelProperty, nameof(m.ProGageScanLabel), oneWay),
+                (RibbonButtonIScanConnect, RibbonMenuButton.LabelProperty, nameof(m.IScanConnectionLabel), oneWay),
+                (RibbonButtonIScanHandheldScan, RibbonMenuButton.LabelProperty, nameof(m.IScanScanLabel), oneWay),
+                (RibbonButtonPLCConnect, RibbonButton.LabelProperty, nameof(m.PLCConnectionLabel), oneWay),
+                (RibbonButtonSPCConnect, RibbonButton.LabelProperty, nameof(m.SPCConnectionLabel), oneWay),
+                (RibbonButtonLinearRailConnect, RibbonButton.LabelProperty, nameof(m.LinearRailConnectionLabel), oneWay),
+                (RibbonButtonLinearRailEnableDisableUser, RibbonToggleButton.LabelProperty, nameof(m.LinearRailEnableDisableUserLabel), oneWay),
+                (RibbonButtonI360HeadConnect, RibbonButton.LabelProperty, nameof(m.I360HeadConnectionLabel), oneWay),
+                (RibbonButtonSelectionMode, ToggleButton.IsCheckedProperty, nameof(m.SelectionModeChecked), oneWay),
+                (RibbonButtonMoveAnnotation, ToggleButton.IsCheckedProperty, nameof(m.MoveAnnotationMode), twoWay),
+                (RibbonButtonShowHideGeometryControls, ToggleButton.IsCheckedProperty, nameof(m.GeometryControlsVisible), twoWay),
+                (RibbonButtonRSNewPartGuide, ToggleButton.IsCheckedProperty, nameof(m.NewPartGuideChecked), twoWay),
+                (RibbonButtonIScanScanMarkPoint, ToggleButton.IsCheckedProperty, nameof(m.IScanScanningMarkPoint), oneWay),
+                (RibbonButtonIScanScanLaserPoint, ToggleButton.IsCheckedProperty, nameof(m.IScanScanningLaser), oneWay),
+                (RibbonButtonLinearRailEnableDisableUser, ToggleButton.IsCheckedProperty, nameof(m.LinearRailEnableUserChecked), twoWay),
+                (RibbonButtonScriptRecord, ToggleButton.IsCheckedProperty, nameof(m.RecordScript), twoWay),
+                (RibbonButtonScriptRepeat, ToggleButton.IsCheckedProperty, nameof(m.RepeatScript), twoWay),
+                (RibbonButtonInspectionFeaturesInspect, ToggleButton.IsCheckedProperty, nameof(m.CADInspectionModeChecked), twoWay),
+                // An instrument's tab or group shows once it is added; its controls are off while it is busy.
+                (InstrumentRobotTab, VisibilityProperty, nameof(m.RobotMenuVisibility), oneWay),
+                (RobotGroup, IsEnabledProperty, nameof(m.RobotEnable), oneWay),
+                (RobotGroupMovement, IsEnabledProperty, nameof(m.RobotEnable), oneWay),
+                (InstrumentRapidScanTab, VisibilityProperty, nameof(m.RapidScanMenuVisibility), oneWay),
+                (RapidScanGroup, IsEnabledProperty, nameof(m.RapidScanEnable), oneWay),
+                (NewPart, IsEnabledProperty, nameof(m.RapidScanEnable), oneWay),
+                (InstrumentProGageTab, VisibilityProperty, nameof(m.ProGageMenuVisibility), oneWay),
+                (ProGageGroup, IsEnabledProperty, nameof(m.ProGageEnable), oneWay),
+                (InstrumentIScanTab, VisibilityProperty, nameof(m.IScanMenuVisibility), oneWay),
+                (IScanInstrumentGroup, IsEnabledProperty, nameof(m.IScanEnable), oneWay),
+                (InstrumentOtherInstruments, VisibilityProperty, nameof(m.OtherInstrumentsMenuVisibility), oneWay),
+                (PLCInstrumentGroup, VisibilityProperty, nameof(m.PLCInstrumentGroupMenuVisibility), oneWay),
+                (PLCInstrumentGroup, IsEnabledProperty, nameof(m.PLCEnable), oneWay),
+                (SPCInstrumentGroup, VisibilityProperty, nameof(m.SPCInstrumentGroupMenuVisibility), oneWay),
+                (SPCInstrumentGroup, IsEnabledProperty, nameof(m.SPCEnable), oneWay),
+                (LinearRailInstrumentGroup, VisibilityProperty, nameof(m.LinearRailInstrumentGroupMenuVisibility), oneWay),
+                (LinearRailInstrumentGroup, IsEnabledProperty, nameof(m.LinearRailEnable), oneWay),
+                (I360HeadInstrumentGroup, VisibilityProperty, nameof(m.I360HeadInstrumentGroupMenuVisibility), oneWay),
+                (I360HeadInstrumentGroup, IsEnabledProperty, nameof(m.I360HeadEnable), oneWay),
+                // Without a valid licence (EnableDisableUI) only the help tab stays usable; the
+                // instrument tabs are switched by EnableDisableAllInstrumentsRibbonTab.
+                (HomeTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (ViewTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (ScriptTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (RSCalibTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (InspectionTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (ProcessingTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (ReportTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (DevelopmentTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (MiscellaneousTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (TestTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (InfoTab, IsEnabledProperty, nameof(m.EnableHelpTab), oneWay),
+            })
+                element.SetBinding(property, new Binding(path) { Source = m, Mode = mode, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+        }
+        #endregion
+
         #region Instrument ribbon tabs and status labels
 
         private RibbonTab FindInstrumentRibbonTab(string displayName) =>
@@ -529,8 +695,9 @@ namespace MeasurePro
         /// </summary>
         public void EnableDisableRibbonTab(string tabName, bool enable)
         {
+            // SetCurrentValue keeps the Home tab's EnableUI binding.
             foreach (var tab in RibbonWin.Items.OfType<RibbonTab>().Where(tab => tab.Name == tabName || tab.Name == "InstrumentTab" + tabName))
-                tab.IsEnabled = enable;
+                tab.SetCurrentValue(IsEnabledProperty, enable);
         }
 
         /// <summary>
@@ -559,11 +726,11 @@ namespace MeasurePro
         }
 
         /// <summary>
-        /// The robot tab and its status label show once a robot is added.
+        /// The robot's status label shows once a robot is added (the tab follows RobotMenuVisibility).
         /// </summary>
         public void AddOrHideRobotGrid(bool add)
         {
-            InstrumentRobotTab.Visibility = SupportingInstConnectionStatusRobot.Visibility = add ? Visibility.Visible : Visibility.Collapsed;
+            SupportingInstConnectionStatusRobot.Visibility = add ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private Label StatusLabel(string text) =>

@@ -9,6 +9,7 @@ namespace MeasurePro.Models
     /// name, its argument values and the name of the variable its result is stored in.
     /// ArgumentTypes only tells the XmlSerializer which types the arguments have and is not written.
     /// </summary>
+    [XmlInclude(typeof(List<string>))]
     public class SerializableScriptItem
     {
         public string Name { get; set; }

@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using API.Globals;
+using MeasurePro.Simulation;
+using MeasurePro.Utilities;
+using MessagePack;
+using Xunit;
+using MPErrorCode = MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode;
+
+namespace MeasurePro.Tests
+{
+    /// <summary>
+    /// Laser radar stitched into a laser tracker combo: LADARHandle (MultiplyLD2LTAccMatrixWithLTAccMatrix) stores the
+    /// radar-to-tracker matrix and its inverse under the radar's name; every measured point and normal goes through them.
+    /// </summary>
+    public class StitchingTests : IDisposable
+    {
+        const string Radar = "LR-test";
+        // 90 degrees about Z, then moved to (10, 20, 30), row-major as the handle stores it; and its inverse
+        static readonly double[] Forward = { 0, -1, 0, 10, 1, 0, 0, 20, 0, 0, 1, 30, 0, 0, 0, 1 };
+        static readonly double[] Inverse = { 0, 1, 0, -20, -1, 0, 0, 10, 0, 0, 1, -30, 0, 0, 0, 1 };
+
+        static void Same(double x, double y, double z, Point3D p)
+        {
+            Assert.Equal(x, p.X, 9);
+            Assert.Equal(y, p.Y, 9);
+            Assert.Equal(z, p.Z, 9);
+        }
+
+        [Fact]
+        public void ARadarPointGoesIntoTheTrackerFrameAndBack()
+        {
+            MeasureProUtilities.StitchTransformationMatrix[Radar] = (double[])Forward.Clone();
+            MeasureProUtilities.StitchTransformationMatrixInverse[Radar] = (double[])Inverse.Clone();
+
+            var point = new Point3D(1, 2, 3);
+            MeasureProUtilities.StitchPoint(point, Radar);
+            Same(8, 21, 33, point);
+            Assert.True(MeasureProUtilities.InversePoint(point, out Point3D back, Radar));
+            Same(1, 2, 3, back);
+
+            var normal = new Vector3D(1, 0, 0);          // normals turn, they are not moved
+            MeasureProUtilities.RotateNormals(normal, Radar);
+            Same(0, 1, 0, new Point3D(normal));
+            Assert.True(MeasureProUtilities.InverseRotateNormals(normal, out Vector3D normalBack, Radar));
+            Same(1, 0, 0, new Point3D(normalBack));
+        }
+
+        [Fact]
+        public void ARadarWithoutAUsableMatrixKeepsItsOwnFrame()
+        {
+            MeasureProUtilities.StitchTransformationMatrix[Radar] = new double[12];   // not a 4x4
+            double x = 1, y = 2, z = 3;
+            MeasureProUtilities.StitchPoint(ref x, ref y, ref z, Radar);
+            Assert.Equal(new[] { 1.0, 2, 3 }, new[] { x, y, z });
+
+            MeasureProUtilities.StitchPoint(new Point3D(4, 5, 6), out Point3D moved, "never stitched");
+            Same(4, 5, 6, moved);
+        }
+
+        public void Dispose()
+        {
+            MeasureProUtilities.StitchTransformationMatrix.Remove(Radar);
+            MeasureProUtilities.StitchTransformationMatrixInverse.Remove(Radar);
+        }
+    }
+
+    /// <summary>
+    /// Offline laser radar: a tool-ball scan without the instrument (LADARHandle, offline mode) asks for points on the half
+    /// of the ball that faces the radar.
+    /// </summary>
+    public class OfflineScanTests
+    {
+        [Fact]
+        public void SimulatedToolBallPointsLieOnTheHalfFacingTheRadar()
+        {
+            var focus = new Point3D(100, 50, 20);
+            var radar = new Point3D(2000, 50, 20);
+            var center = new Point3D(0, 0, 0);
+            List<Point3D> points = LDOfflineSimulationHandle.GeneratePointsOnHalfSphere(focus, radar, ref center, 12.7, 500);
+
+            Assert.Equal(500, points.Count);
+            foreach (Point3D p in points)
+            {
+                double dx = p.X - center.X, dy = p.Y - center.Y, dz = p.Z - center.Z;
+                Assert.Equal(12.7, Math.Sqrt(dx * dx + dy * dy + dz * dz), 3);
+                Assert.True(dx > -1e-3, "a point on the far side of the ball");   // the radar looks along -X
+            }
+        }
+    }
+
+    /// <summary>
+    /// Tracker settings (LaserTrackerViewModel.LaserTrackerIP): an address is taken only when valid, and the tracker's
+    /// ixteVio unit is then addressed in the same subnet at .236.
+    /// </summary>
+    public class InstrumentAddressTests
+    {
+        [Fact]
+        public void AValidTrackerAddressGivesItsUnitAddress()
+        {
+            Assert.Equal(MPErrorCode.MP_TASK_SUCCESS, MeasureProUtilities.IsIPAddressValid("192.168.0.10"));
+            Assert.Equal(MPErrorCode.MP_TASK_SUCCESS, MeasureProUtilities.ReplaceLastOctetOfIP("192.168.0.10", 236, out string unit));
+            Assert.Equal("192.168.0.236", unit);
+            Assert.True(MeasureProUtilities.IsStringValidIP("127.0.0.1"));   // the radar's address check
+        }
+
+        [Fact]
+        public void AnAddressThatIsNoIPv4AddressIsRefusedAndKept()
+        {
+            Assert.Equal(MPErrorCode.MP_IP_NOT_VALID, MeasureProUtilities.IsIPAddressValid("192.168.10"));
+            Assert.Equal(MPErrorCode.MP_IP_NOT_VALID, MeasureProUtilities.IsIPAddressValid("tracker"));
+            Assert.Equal(MPErrorCode.MP_IP_NOT_VALID, MeasureProUtilities.ReplaceLastOctetOfIP("fe80::1", 236, out string unit));
+            Assert.Equal("fe80::1", unit);
+            Assert.False(MeasureProUtilities.IsStringValidIP("192.168.0.01"));
+            Assert.False(MeasureProUtilities.IsStringValidIP("192.168.0.256"));
+        }
+    }
+
+    /// <summary>
+    /// The support file (MainWindowM.GenerateSupportFileAndOpenDirectoryFunc): the last lines of each log go into a new folder.
+    /// </summary>
+    public class SupportFileTests
+    {
+        [Fact]
+        public void TheLastLinesOfEachLogAreCollectedAndAMissingLogIsSkipped()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mp-support-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string log = Path.Combine(dir, "MeasurePro.log");
+            File.WriteAllLines(log, Enumerable.Range(1, 10).Select(i => "line " + i));
+            string folder = null;
+            try
+            {
+                folder = CFileHandle.ExtractLastLinesFromAFileAndCreateANewFile(new List<string> { log, Path.Combine(dir, "LADARLogging.log") }, 3);
+                string[] collected = Directory.GetFiles(folder);
+                Assert.Single(collected);
+                Assert.StartsWith("MeasurePro", Path.GetFileName(collected[0]));
+                Assert.Equal(new[] { "line 8", "line 9", "line 10" }, File.ReadAllLines(collected[0]));
+                Assert.Equal(10, File.ReadAllLines(log).Length);   // the log itself is left as it was
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+                if (folder != null && Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Point clouds in a project file (TreeModel: SaveLargeListDataUsingMessagePackSerializer writes chunks of
+    /// List&lt;PointInPointCloud&gt;, the loader reads each chunk back and joins them).
+    /// </summary>
+    public class ProjectPointCloudTests
+    {
+        [Fact]
+        public void PointCloudChunksReadBackAsTheyWereSaved()
+        {
+            var cloud = new List<PointInPointCloud>
+            {
+                new PointInPointCloud(1.5, -2, 3, 0.0, 0.0, 1.0),
+                new PointInPointCloud(4, 5, 6, 0.25),
+                new PointInPointCloud(7, 8, 9, (byte)10, (byte)20, (byte)30),
+            };
+            byte[] first = MessagePackSerializer.Serialize(cloud.GetRange(0, 2));
+            byte[] second = MessagePackSerializer.Serialize(cloud.GetRange(2, 1));
+
+            var loaded = new List<PointInPointCloud>();
+            loaded.AddRange(MessagePackSerializer.Deserialize<List<PointInPointCloud>>(first));
+            loaded.AddRange(MessagePackSerializer.Deserialize<List<PointInPointCloud>>(second));
+
+            Assert.Equal(new[] { 1.5, 4, 7 }, loaded.Select(p => p.CoordinatePoint.X));
+            Assert.Equal(new[] { -2.0, 5, 8 }, loaded.Select(p => p.CoordinatePoint.Y));
+            Assert.Equal(1, loaded[0].NormalVector.z);
+            Assert.Equal(0.25, loaded[1].PointExtraDetails.Intensity);
+            Assert.Equal(20, loaded[2].PointCloudColors.G);
+        }
+
+        [Fact]
+        public void AChunkCutShortIsRefused()
+        {
+            byte[] chunk = MessagePackSerializer.Serialize(new List<PointInPointCloud> { new PointInPointCloud(1, 2, 3) });
+            Assert.ThrowsAny<MessagePackSerializationException>(() =>
+                MessagePackSerializer.Deserialize<List<PointInPointCloud>>(chunk.Take(chunk.Length / 2).ToArray()));
+        }
+    }
+}

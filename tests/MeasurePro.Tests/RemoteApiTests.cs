@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.ServiceModel;
+using System.Text;
+using MeasurePro.Communication.APICommunication;
+using MeasurePro.Communication.WcfCommunication;
+using MeasurePro.Utilities;
+using Xunit;
+
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute { }
+}
+
+namespace MeasurePro.Tests
+{
+    /// <summary>
+    /// Mono has no WPF, so MainWindowM (System.Windows fields) can't be laid out, and once it has failed Mono refuses
+    /// every class loaded later that holds a MainWindowM field. The remote-control classes all hold one: they are
+    /// loaded first, then MainWindowM is failed once, here, before any test runs.
+    /// </summary>
+    internal static class MonoModelGuard
+    {
+        [ModuleInitializer]
+        internal static void Run()
+        {
+            if (Type.GetType("Mono.Runtime") == null) return;
+            foreach (Type t in new[] { typeof(APIStartUp), typeof(APIRequestInterface), typeof(APITaskManager), typeof(RScanMainWinControl), typeof(MeasureProCommControl) })
+            {
+                RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                t.GetConstructors();
+            }
+            try { RuntimeHelpers.RunClassConstructor(typeof(MeasurePro.Models.MainWindowM).TypeHandle); }
+            catch (TypeLoadException) { }
+        }
+    }
+
+    /// <summary>
+    /// The remote-control servers, each started by the program's own start method and reached on 127.0.0.1.
+    /// The REST service (port 13521) has no stop in the program (it lives as long as the process), so it is started
+    /// once per test process, as the program does; each WCF test quits the hosts it opened on port 8000.
+    /// </summary>
+    public class RemoteApiTests
+    {
+        const string Rest = "http://127.0.0.1:13521/api/v1/";
+        static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+
+        // No MainWindowM without WPF: InitAPI starts the web service, then stops (logged) at model.ScriptHandle,
+        // before its task manager and the discovery responder.
+        static readonly Lazy<bool> RestStarted = new Lazy<bool>(() => { APIStartUp.InitAPI(null); return true; });
+
+        static HttpResponseMessage Get(string route)
+        {
+            Assert.True(RestStarted.Value);
+            return Http.GetAsync(Rest + route).Result;
+        }
+
+        static void WithHosts(Action call)
+        {
+            MeasurePro.Properties.Settings.Default.WcfHostName = "127.0.0.1";
+            MeasureProWcfComm.InitCommHost(null);
+            MeasureProRScanMainWinComm.InitCommHost(null);
+            MeasureProWcfApiComm.InitCommHost(null);
+            try { call(); }
+            finally
+            {
+                MeasureProWcfComm.quitCommHost();
+                MeasureProRScanMainWinComm.quitCommHost();
+                MeasureProWcfApiComm.quitCommHost();
+            }
+        }
+
+        [Fact]
+        public void RestServiceAnswersOnLoopback()
+        {
+            // InitAPI -> WebApp.Start("http://+:13521/") -> Startup (Unity, attribute routes) -> SystemController.
+            HttpResponseMessage r = Get("System");
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                Assert.Equal(HttpStatusCode.OK, r.StatusCode);
+                Assert.Equal("null", r.Content.ReadAsStringAsync().Result); // GetSystem reads the model: none here
+                return;
+            }
+            // Mono: Web API's controller discovery checks every type of MeasurePro.exe and stops at the first one with
+            // a WPF field, so every route answers 500 (README).
+            Assert.Equal(HttpStatusCode.InternalServerError, r.StatusCode);
+            Assert.Contains("PresentationFramework", r.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void CommandsControllerRefusesAndReportsUnknownTasks()
+        {
+            // The controller behind POST /api/v1/Commands and GET /api/v1/Commands/{TaskID}, built as Unity builds it.
+            APIStartUp.taskManager = APIStartUp.taskManager ?? new APITaskManager();
+            var commands = new CommandsController(new APIRequestInterface());
+            // The script item is made on the WPF dispatcher (InvokeUIAction): without one the command is refused.
+            Assert.Null(commands.Post(new ScriptCommand("NoSuchCommand", new List<ScriptCommand.Parameter>())));
+            CommandResponse status = commands.Get(4242); // nothing queued under that id
+            Assert.Equal(MeasureProUtilities.ToEnumString(CommandStatus.DoesNotExist), status.Status);
+            Assert.Equal(0, status.TaskID);
+        }
+
+        [Fact]
+        public void SdkHostAnswersKnockKnock() => WithHosts(() =>
+        {
+            var factory = new ChannelFactory<IWcpAPICommInterface>(new BasicHttpBinding(), "http://127.0.0.1:8000/MeasureProAPI/WcfApiCommService");
+            Assert.True(factory.CreateChannel().KnockKnock());
+            factory.Abort();
+        });
+
+        [Fact]
+        public void RScanMainWinHostTakesTheCall() => WithHosts(() =>
+        {
+            var factory = new ChannelFactory<InterfaceRScanMainWin>(new BasicHttpBinding(), "http://127.0.0.1:8000/RScanMainWinIntegration/MeasureProControlService");
+            // The call reaches RScanMainWinControl; GetFinishStatus reads MainWindowM (WPF), so the service faults.
+            Assert.Throws<FaultException>(() => factory.CreateChannel().GetFinishStatus());
+            factory.Abort();
+        });
+
+        [Fact]
+        public void RapidScanHostOpensAndItsControlReportsTheDevice() => WithHosts(() =>
+        {
+            // WSHttpBinding: Mono opens the host on the settings address but can't serve it (its path answers 500,
+            // an unused path 400), so the contract's implementation is called directly.
+            Assert.Equal(500, (int)Http.GetAsync("http://127.0.0.1:8000/RapidScanIntegration/?wsdl").Result.StatusCode);
+            Assert.Equal(400, (int)Http.GetAsync("http://127.0.0.1:8000/NoSuchService/").Result.StatusCode);
+            InterfaceRobot control = new MeasureProCommControl();
+            RapidScanUtility.appStatus = API.Globals.DeviceStatusCode.Fail;
+            RapidScanUtility.statusList[2] = 0;
+            Assert.Equal((int)ErrorStatus.ERROR_IXTEVIO_FAILED, control.getErrorCode());
+            RapidScanUtility.statusList[2] = 1;
+            Assert.Equal((int)ErrorStatus.ERROR_RECOVERED_FAILED, control.getErrorCode());
+            RapidScanUtility.appStatus = API.Globals.DeviceStatusCode.UnMonitored;
+            Assert.Equal((int)ErrorStatus.ERROR_UNKNOWN, control.getErrorCode());
+        });
+
+        [Fact]
+        public void ClientToSdkSendsNothingWhileSdkIsOff() => WithHosts(() =>
+        {
+            // Made by MeasureProWcfApiComm.InitCommHost; its KnockKnock is off in the program ("not operational").
+            MeasureProWcfApiCommClient client = MeasureProWcfApiComm.ApiClient;
+            Assert.False(client.KnockKnock());
+            Assert.False(client.SendBackPointCloudsStruct(new List<API.Globals.PointInPointCloud> { new API.Globals.PointInPointCloud(1, 2, 3) }, "Scan1"));
+            Assert.False(client.UpdatePointClouds(API.Globals.PointCloudOperation.PointCloudOperation_Rename, new List<string> { "Scan1" }));
+        });
+    }
+}
