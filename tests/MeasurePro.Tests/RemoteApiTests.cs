@@ -20,7 +20,7 @@ namespace MeasurePro.Tests
 {
     /// <summary>
     /// Mono has no WPF, so MainWindowM (System.Windows fields) can't be laid out, and once it has failed Mono refuses
-    /// every class loaded later that holds a MainWindowM field. The remote-control classes all hold one: they are
+    /// every class loaded later that holds a MainWindowM field. The classes the tests use that hold one are
     /// loaded first, then MainWindowM is failed once, here, before any test runs.
     /// </summary>
     internal static class MonoModelGuard
@@ -29,7 +29,7 @@ namespace MeasurePro.Tests
         internal static void Run()
         {
             if (Type.GetType("Mono.Runtime") == null) return;
-            foreach (Type t in new[] { typeof(APIStartUp), typeof(APIRequestInterface), typeof(APITaskManager), typeof(RScanMainWinControl), typeof(MeasureProCommControl) })
+            foreach (Type t in new[] { typeof(APIStartUp), typeof(APIRequestInterface), typeof(APITaskManager), typeof(RScanMainWinControl), typeof(MeasureProCommControl), typeof(MeasurePro.CommandManager.MeasureProCommandManager), typeof(API.Globals.GDTModel) })
             {
                 RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                 t.GetConstructors();
