@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using System.Windows;
 using MeasurePro.Hoops;
 using MeasurePro.Models;
 using MeasurePro.ResourceConverters;
+using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using MeasurePro.ViewModels;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
@@ -17,10 +20,34 @@ namespace API.Globals
     /// The text, report rows and annotations of Plane3d, Circle3d, Sphere and Segment3d, built the
     /// same way as the other features do: each of them lists its values once (report item, label,
     /// value, and whether the value is a length shown in the chosen unit or a plain number), and
-    /// these helpers turn that list into every output.
+    /// these helpers turn that list into every output. The frame changes and offsets the four
+    /// share are here too.
     /// </summary>
     internal static class GeometryFeatureText
     {
+        /// <summary>
+        /// Centre X, Y, Z (lengths), then the rest in order.
+        /// </summary>
+        internal static List<(ReportItemProperty, string, double, bool)> Values(Point3D center, params (ReportItemProperty, string, double, bool)[] rest)
+        {
+            var values = new List<(ReportItemProperty, string, double, bool)>
+            {
+                (ReportItemProperty.Center, Properties.Resources.Center + " X", center.X, true),
+                (ReportItemProperty.Center, Properties.Resources.Center + " Y", center.Y, true),
+                (ReportItemProperty.Center, Properties.Resources.Center + " Z", center.Z, true),
+            };
+            values.AddRange(rest);
+            return values;
+        }
+
+        /// <summary>
+        /// Centre X, Y, Z, then the direction I, J, K (plain numbers) under its item and label, then the rest.
+        /// </summary>
+        internal static List<(ReportItemProperty, string, double, bool)> Values(Point3D center, ReportItemProperty item, string label, double i, double j, double k, params (ReportItemProperty, string, double, bool)[] rest)
+        {
+            return Values(center, new[] { (item, label + " I", i, false), (item, label + " J", j, false), (item, label + " K", k, false) }.Concat(rest).ToArray());
+        }
+
         internal static string Format((ReportItemProperty Property, string Label, double Value, bool IsLength) v)
         {
             return v.IsLength ? UnitsConverter.ConvertToSelectedLengthUnitAndToString(v.Value) : v.Value.ToString("F" + MPSettings.DisplayPrecision.ToString());
@@ -217,6 +244,82 @@ namespace API.Globals
                 feature.PointsUsedForFittingFiltered.Add(point.Name, new List<ulong>());
             }
             feature.PointsUsedForFittingFiltered[point.Name].Add(point.Index);
+        }
+
+        /// <summary>
+        /// Runs the change of frame; false, with the error logged, when it fails.
+        /// </summary>
+        internal static bool ConvertToFrame(Action convert)
+        {
+            try
+            {
+                convert();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Records the frame name and re-expresses the points, axis and normal in it; parts not set are skipped.
+        /// </summary>
+        internal static void ConvertToCoord(APIFeatureBase feature, CoordinateFrame coordinateFrame, SpatialVector3d normal, Vector3D axis, params Point3D[] points)
+        {
+            feature.CoordinateFrameName = coordinateFrame.DisplayName;
+            foreach (var p in points)
+            {
+                p?.ConvertToCoord(coordinateFrame);
+            }
+            axis?.ConvertToCoord(coordinateFrame);
+            normal?.ConvertToCoord(coordinateFrame);
+        }
+
+        /// <summary>
+        /// Deviation of every point (outside positive), each shrunk towards zero by the radial offset.
+        /// </summary>
+        internal static List<double> PointCloudDistance(APIFeatureBase feature, List<Point3D> points, Func<Point3D, double> deviation)
+        {
+            var result = new List<double>();
+            foreach (var p in points)
+            {
+                double d = deviation(p);
+                result.Add(d >= 0 ? d - feature.FeatureProperties.Offsets.RadialOffset : d + feature.FeatureProperties.Offsets.RadialOffset);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The radius grown by the offset, or shrunk when reverse is set; a radius that would turn
+        /// negative is refused with a message and kept.
+        /// </summary>
+        internal static double ApplyRadialOffset(APIFeatureBase feature, double radius, double offset, bool reverse, bool UpdateOffset)
+        {
+            if (reverse && radius - offset < 0)
+            {
+                MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.WarningCannotApplyOffset,
+                    Properties.Resources.Error, MessageBoxButton.OK, MessageBoxImage.Hand, false, "ApplyRadialOffset", true);
+                return radius;
+            }
+            if (UpdateOffset) feature.FeatureProperties.UpdateRadialOffset(offset);
+            return radius + (reverse ? -offset : offset);
+        }
+
+        internal static bool ReverseRadialOffset(APIFeatureBase feature, bool direction)
+        {
+            feature.ApplyRadialOffset(feature.FeatureProperties.Offsets.RadialOffset * 2, direction, false);
+            feature.FeatureProperties.UpdateRadialOffsetDirection(direction);
+            return direction;
+        }
+
+        internal static bool ReversePlanarOffset(APIFeatureBase feature, bool direction)
+        {
+            feature.ApplyPlanarOffset(feature.FeatureProperties.Offsets.PlanarOffset * 2, direction, false);
+            feature.FeatureProperties.UpdatePlanarOffsetDirection(direction);
+            return direction;
         }
 
         /// <summary>

@@ -248,17 +248,8 @@ namespace API.Globals
         public List<double> PointCloudDistance(List<Point3D> points) => points.Select(p => p.SignedDistanceTo(this)).ToList();
 
         #region APIFeatureBase
-        private List<(ReportItemProperty, string, double, bool)> Values() => new List<(ReportItemProperty, string, double, bool)>
-        {
-            (ReportItemProperty.Center, Properties.Resources.Center + " X", Center.X, true),
-            (ReportItemProperty.Center, Properties.Resources.Center + " Y", Center.Y, true),
-            (ReportItemProperty.Center, Properties.Resources.Center + " Z", Center.Z, true),
-            (ReportItemProperty.Normal, Properties.Resources.Normal + " I", Normal.X, false),
-            (ReportItemProperty.Normal, Properties.Resources.Normal + " J", Normal.Y, false),
-            (ReportItemProperty.Normal, Properties.Resources.Normal + " K", Normal.Z, false),
-            (ReportItemProperty.Length, Properties.Resources.Length, Length, true),
-            (ReportItemProperty.Width, Properties.Resources.Width, Width, true),
-        };
+        private List<(ReportItemProperty, string, double, bool)> Values() => GeometryFeatureText.Values(Center, ReportItemProperty.Normal, Properties.Resources.Normal, Normal.X, Normal.Y, Normal.Z,
+            (ReportItemProperty.Length, Properties.Resources.Length, Length, true), (ReportItemProperty.Width, Properties.Resources.Width, Width, true));
 
         private static List<(ReportItemProperty, string, double, bool)> ValuesOf(APIFeatureBase f) => ((Plane3d)f).Values();
 
@@ -305,39 +296,21 @@ namespace API.Globals
             return MPError.ErrorCode.MP_FEATURE_DISTANCE_FEATURES_NOT_SUPPORTED;
         }
 
-        public override bool ConvertToFrame(AlignmentFrame alignmentFrame)
+        public override bool ConvertToFrame(AlignmentFrame alignmentFrame) => GeometryFeatureText.ConvertToFrame(() =>
         {
-            try
-            {
-                Center?.ConvertToFrame(alignmentFrame);
-                Vertices?.ForEach(v => v.ConvertToFrame(alignmentFrame));
-                Normal?.RotateToThisFrame(alignmentFrame);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                LogError.logger.Error("Exception Message: " + ex.Message);
-                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-            }
-            return false;
-        }
+            Center?.ConvertToFrame(alignmentFrame);
+            Vertices?.ForEach(v => v.ConvertToFrame(alignmentFrame));
+            Normal?.RotateToThisFrame(alignmentFrame);
+        });
 
         public override void ConvertToCoord(CoordinateFrame coordinateFrame)
         {
-            CoordinateFrameName = coordinateFrame.DisplayName;
-            Center?.ConvertToCoord(coordinateFrame);
+            GeometryFeatureText.ConvertToCoord(this, coordinateFrame, Normal, null, Center);
             Vertices?.ForEach(v => v.ConvertToCoord(coordinateFrame));
-            Normal?.ConvertToCoord(coordinateFrame);
         }
 
         public override bool ReverseRadialOffset(bool direction) => direction;
-
-        public override bool ReversePlanarOffset(bool direction)
-        {
-            ApplyPlanarOffset(FeatureProperties.Offsets.PlanarOffset * 2, direction, false);
-            FeatureProperties.UpdatePlanarOffsetDirection(direction);
-            return direction;
-        }
+        public override bool ReversePlanarOffset(bool direction) => GeometryFeatureText.ReversePlanarOffset(this, direction);
 
         /// <summary>
         /// A plane has no radius; only the value is recorded.

@@ -96,16 +96,8 @@ namespace API.Globals
         }
 
         #region APIFeatureBase
-        private List<(ReportItemProperty, string, double, bool)> Values() => new List<(ReportItemProperty, string, double, bool)>
-        {
-            (ReportItemProperty.Center, Properties.Resources.Center + " X", Center.X, true),
-            (ReportItemProperty.Center, Properties.Resources.Center + " Y", Center.Y, true),
-            (ReportItemProperty.Center, Properties.Resources.Center + " Z", Center.Z, true),
-            (ReportItemProperty.Axis, Properties.Resources.Axis + " I", Axis.x, false),
-            (ReportItemProperty.Axis, Properties.Resources.Axis + " J", Axis.y, false),
-            (ReportItemProperty.Axis, Properties.Resources.Axis + " K", Axis.z, false),
-            (ReportItemProperty.Length, Properties.Resources.Length, Length, true),
-        };
+        private List<(ReportItemProperty, string, double, bool)> Values() => GeometryFeatureText.Values(Center, ReportItemProperty.Axis, Properties.Resources.Axis, Axis.x, Axis.y, Axis.z,
+            (ReportItemProperty.Length, Properties.Resources.Length, Length, true));
 
         private static List<(ReportItemProperty, string, double, bool)> ValuesOf(APIFeatureBase f) => ((Segment3d)f).Values();
 
@@ -155,34 +147,16 @@ namespace API.Globals
             return MPError.ErrorCode.MP_FEATURE_DISTANCE_FEATURES_NOT_SUPPORTED;
         }
 
-        public override bool ConvertToFrame(AlignmentFrame alignmentFrame)
+        public override bool ConvertToFrame(AlignmentFrame alignmentFrame) => GeometryFeatureText.ConvertToFrame(() =>
         {
-            try
-            {
-                Point1.ConvertToFrame(alignmentFrame);
-                Point2.ConvertToFrame(alignmentFrame);
-                Center.ConvertToFrame(alignmentFrame);
-                Axis.RotateToThisFrame(alignmentFrame);
-                Normal?.RotateToThisFrame(alignmentFrame);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                LogError.logger.Error("Exception Message: " + ex.Message);
-                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-            }
-            return false;
-        }
+            Point1.ConvertToFrame(alignmentFrame);
+            Point2.ConvertToFrame(alignmentFrame);
+            Center.ConvertToFrame(alignmentFrame);
+            Axis.RotateToThisFrame(alignmentFrame);
+            Normal?.RotateToThisFrame(alignmentFrame);
+        });
 
-        public override void ConvertToCoord(CoordinateFrame coordinateFrame)
-        {
-            CoordinateFrameName = coordinateFrame.DisplayName;
-            Point1?.ConvertToCoord(coordinateFrame);
-            Point2?.ConvertToCoord(coordinateFrame);
-            Center?.ConvertToCoord(coordinateFrame);
-            Axis?.ConvertToCoord(coordinateFrame);
-            Normal?.ConvertToCoord(coordinateFrame);
-        }
+        public override void ConvertToCoord(CoordinateFrame coordinateFrame) => GeometryFeatureText.ConvertToCoord(this, coordinateFrame, Normal, Axis, Point1, Point2, Center);
 
         public override bool ReverseRadialOffset(bool direction) => direction;
         public override bool ReversePlanarOffset(bool direction) => direction;

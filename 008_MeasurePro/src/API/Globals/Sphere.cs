@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Reflection;
-using System.Windows;
-using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using static MeasurePro.DialoguesModels.MeasureProSetting;
 using Properties = MeasurePro.Properties;
@@ -66,25 +63,10 @@ namespace API.Globals
         /// Deviation of every point from the surface (outside positive), each shrunk towards zero
         /// by the radial offset.
         /// </summary>
-        public List<double> PointCloudDistance(List<Point3D> points)
-        {
-            var result = new List<double>();
-            foreach (var p in points)
-            {
-                double d = DistanceTo(p);
-                result.Add(d >= 0 ? d - FeatureProperties.Offsets.RadialOffset : d + FeatureProperties.Offsets.RadialOffset);
-            }
-            return result;
-        }
+        public List<double> PointCloudDistance(List<Point3D> points) => GeometryFeatureText.PointCloudDistance(this, points, DistanceTo);
 
         #region APIFeatureBase
-        private List<(ReportItemProperty, string, double, bool)> Values() => new List<(ReportItemProperty, string, double, bool)>
-        {
-            (ReportItemProperty.Center, Properties.Resources.Center + " X", Center.X, true),
-            (ReportItemProperty.Center, Properties.Resources.Center + " Y", Center.Y, true),
-            (ReportItemProperty.Center, Properties.Resources.Center + " Z", Center.Z, true),
-            (ReportItemProperty.Diameter, Properties.Resources.ReportDiameter, Radius * 2, true),
-        };
+        private List<(ReportItemProperty, string, double, bool)> Values() => GeometryFeatureText.Values(Center, (ReportItemProperty.Diameter, Properties.Resources.ReportDiameter, Radius * 2, true));
 
         private static List<(ReportItemProperty, string, double, bool)> ValuesOf(APIFeatureBase f) => ((Sphere)f).Values();
 
@@ -141,51 +123,18 @@ namespace API.Globals
             return MPError.ErrorCode.MP_FEATURE_DISTANCE_FEATURES_NOT_SUPPORTED;
         }
 
-        public override bool ConvertToFrame(AlignmentFrame alignmentFrame)
-        {
-            try
-            {
-                Center?.ConvertToFrame(alignmentFrame);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                LogError.logger.Error("Exception Message: " + ex.Message);
-                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-            }
-            return false;
-        }
+        public override bool ConvertToFrame(AlignmentFrame alignmentFrame) => GeometryFeatureText.ConvertToFrame(() => Center?.ConvertToFrame(alignmentFrame));
 
-        public override void ConvertToCoord(CoordinateFrame coordinateFrame)
-        {
-            CoordinateFrameName = coordinateFrame.DisplayName;
-            Center?.ConvertToCoord(coordinateFrame);
-        }
+        public override void ConvertToCoord(CoordinateFrame coordinateFrame) => GeometryFeatureText.ConvertToCoord(this, coordinateFrame, null, null, Center);
 
-        public override bool ReverseRadialOffset(bool direction)
-        {
-            ApplyRadialOffset(FeatureProperties.Offsets.RadialOffset * 2, direction, false);
-            FeatureProperties.UpdateRadialOffsetDirection(direction);
-            return direction;
-        }
-
+        public override bool ReverseRadialOffset(bool direction) => GeometryFeatureText.ReverseRadialOffset(this, direction);
         public override bool ReversePlanarOffset(bool direction) => direction;
 
         /// <summary>
         /// Grows the radius by the offset, or shrinks it when reverse is set; a radius that would
         /// turn negative is refused with a message.
         /// </summary>
-        public override void ApplyRadialOffset(double offset, bool reverse, bool UpdateOffset = true)
-        {
-            if (reverse && Radius - offset < 0)
-            {
-                MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.WarningCannotApplyOffset,
-                    Properties.Resources.Error, MessageBoxButton.OK, MessageBoxImage.Hand, false, "ApplyRadialOffset", true);
-                return;
-            }
-            Radius += reverse ? -offset : offset;
-            if (UpdateOffset) FeatureProperties.UpdateRadialOffset(offset);
-        }
+        public override void ApplyRadialOffset(double offset, bool reverse, bool UpdateOffset = true) => Radius = GeometryFeatureText.ApplyRadialOffset(this, Radius, offset, reverse, UpdateOffset);
 
         /// <summary>
         /// A sphere has no plane; only the value is recorded.

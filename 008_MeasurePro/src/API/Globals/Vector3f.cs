@@ -22,18 +22,6 @@ namespace API.Globals
             this.z = (float)z;
         }
 
-        public float this[int i]
-        {
-            get
-            {
-                switch (i)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException(string.Format("Index {0} is out of the vector range", i));
-                }
-            }
-        }
+        public float this[int i] => (float)((Vector3D)this)[i];
     }
 }
