@@ -206,7 +206,8 @@ namespace MeasurePro
             InputBindings.Clear();
             foreach (var shortcut in MainWinM.ShortcutsHandleM.ShortcutGesturesPair)
             {
-                if (commands.TryGetValue(shortcut.Key, out ICommand command) && command != null)
+                // Without a valid licence (EnableUI off) only the licence shortcut stays, as only the help tab does.
+                if (commands.TryGetValue(shortcut.Key, out ICommand command) && command != null && (MainWinM.EnableUI || shortcut.Key == "OpenLicenseInfo"))
                     InputBindings.Add(new KeyBinding(command, shortcut.Value.KeyGesture));
             }
         }
@@ -525,8 +526,8 @@ namespace MeasurePro
                 (LinearRailInstrumentGroup, IsEnabledProperty, nameof(m.LinearRailEnable), oneWay),
                 (I360HeadInstrumentGroup, VisibilityProperty, nameof(m.I360HeadInstrumentGroupMenuVisibility), oneWay),
                 (I360HeadInstrumentGroup, IsEnabledProperty, nameof(m.I360HeadEnable), oneWay),
-                // Without a valid licence (EnableDisableUI) only the help tab stays usable; the
-                // instrument tabs are switched by EnableDisableAllInstrumentsRibbonTab.
+                // Without a valid licence (EnableDisableUI) only the help tab, Exit and GPU info stay
+                // usable; the instrument tabs are switched by EnableDisableAllInstrumentsRibbonTab.
                 (HomeTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (ViewTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (ScriptTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
@@ -537,9 +538,22 @@ namespace MeasurePro
                 (DevelopmentTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (MiscellaneousTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (TestTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (RibbonApplicationMenuNewProject, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (RibbonApplicationMenuOpenProject, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (RibbonApplicationMenuSaveProject, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (RibbonApplicationMenuSaveProjectAs, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (RibbonApplicationMenuImportAllData, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (RibbonApplicationMenuOpenMPPreferences, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (RecentFiles, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (InfoTab, IsEnabledProperty, nameof(m.EnableHelpTab), oneWay),
             })
                 element.SetBinding(property, new Binding(path) { Source = m, Mode = mode, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            // The shortcuts follow EnableUI too (InitializeKeyBinding keeps only the licence one while it is off).
+            m.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(m.EnableUI))
+                    Dispatcher.Invoke(InitializeKeyBinding);
+            };
         }
         #endregion
 

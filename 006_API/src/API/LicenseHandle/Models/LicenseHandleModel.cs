@@ -34,8 +34,7 @@ namespace API.LicenseHandle.Models
 
         private const string account = "YOUR_KEYGEN_ACCOUNT_ID";
         const string URLhead = "https://api.keygen.sh/v1/accounts/YOUR_KEYGEN_ACCOUNT_ID";
-        // The licence server; the program's .config (appSettings LicenseServerUrl) may point it elsewhere.
-        private static RestClient client = new RestClient(System.Configuration.ConfigurationManager.AppSettings["LicenseServerUrl"] ?? URLhead);
+        private static RestClient client = new RestClient(URLhead);
         private bool IsMPLicenseValid = false;
 
         private DriveDetector driveDetector;
