@@ -32,7 +32,8 @@ namespace MeasurePro.Dialogues
         #region Variables
         public APIFeatureBase point1;
         public APIFeatureBase point2;
-        public RelationshipDetails relationship;
+        private RelationshipDetails _relationship;
+        public RelationshipDetails relationship { get => _relationship; set { _relationship = value; RaisedPropertyChanged("relationship"); } }
 
 
 
