@@ -1,4 +1,4 @@
-// Stand-in for HPS.Exchange (CAD import): keeps the import options; reads STL models, reports other CAD formats as unsupported (the CAD reader is not rebuilt).
+// Stand-in for HPS.Exchange (CAD import): keeps the import options; reads STL models, imports other CAD formats as named, empty models (it draws nothing; libmpcadmodelprocessor reads their geometry).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -142,17 +142,16 @@ namespace HPS
 				return new string[0];
 			}
 
-			/// <summary>Imports an STL model as a CAD model of one part; other formats need the CAD reader and report UnsupportedFormat.</summary>
+			/// <summary>Imports a CAD model of one part named after the file: an STL model with its shell, any other format empty.</summary>
 			public static ImportNotifier Import(string in_file_name, ImportOptionsKit in_options)
 			{
 				if (!System.IO.File.Exists(in_file_name))
 					return new ImportNotifier(IOResult.FileNotFound, null);
-				if (GetFormat(in_file_name) != Format.StereoLithography)
-					return new ImportNotifier(IOResult.UnsupportedFormat, null);
-				ShellKit shell;
+				ShellKit shell = null;
 				try
 				{
-					shell = STL.File.Read(System.IO.File.ReadAllBytes(in_file_name));
+					if (GetFormat(in_file_name) == Format.StereoLithography)
+						shell = STL.File.Read(System.IO.File.ReadAllBytes(in_file_name));
 				}
 				catch (FormatException) { return new ImportNotifier(IOResult.UnsupportedFormat, null); }
 				string name = Path.GetFileNameWithoutExtension(in_file_name);
@@ -162,8 +161,11 @@ namespace HPS
 				ComponentData part = root.Add(HPS.Component.ComponentType.ExchangeProductOccurrence, name);
 				Node partSegment = new Node(HPS.Type.SegmentKey, root.Model.Segment, name);
 				part.Keys.Add(partSegment);
-				ComponentData body = part.Add(HPS.Component.ComponentType.ExchangeRIPolyBRepModel, name);
-				body.Keys.Add(new Node(HPS.Type.ShellKey, partSegment) { Data = shell });
+				if (shell != null)
+				{
+					ComponentData body = part.Add(HPS.Component.ComponentType.ExchangeRIPolyBRepModel, name);
+					body.Keys.Add(new Node(HPS.Type.ShellKey, partSegment) { Data = shell });
+				}
 				return new ImportNotifier(IOResult.Success, new CADModel(root));
 			}
 		}
