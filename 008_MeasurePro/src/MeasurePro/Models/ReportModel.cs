@@ -1801,7 +1801,7 @@ namespace MeasurePro.Models
                 {
                     Content = new Image()
                     {
-                        Source = new BitmapImage(new Uri(@"..\..\Images\ReportWindowIcons\update.png", UriKind.Relative)),
+                        Source = new BitmapImage(new Uri("pack://application:,,/src/Images/ReportWindowIcons/update.png")),
                         Stretch = Stretch.Uniform,
                         Margin = new Thickness(5)
                     },
