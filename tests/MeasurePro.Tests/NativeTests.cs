@@ -343,6 +343,12 @@ namespace MeasurePro.Tests
             Assert.Equal(new[] { 0.0, 1, 0 }, Shapes.Apply(T, 7, 1, 5).Select(c => Math.Round(c, 9)));
         }
 
+        [Fact]
+        public void CollinearPointsGiveNoFrame()
+        {
+            Assert.False(processing.ConstructFrameFrom3PointsFunc(new Point3D(0, 0, 0), new Point3D(1, 1, 1), new Point3D(3, 3, 3), new double[16]));
+        }
+
         static (List<Point3D> measured, List<Point3D> reference) Moved(int n, double deg, double tx, double ty, double tz)
         {
             double a = deg * Math.PI / 180;

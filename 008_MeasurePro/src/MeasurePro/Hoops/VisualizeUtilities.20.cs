@@ -421,6 +421,7 @@ namespace MeasurePro.Hoops
                     ion_hps_output.Wait();
                     itype_index++;
                 }
+                returnValue = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception ex)
             {

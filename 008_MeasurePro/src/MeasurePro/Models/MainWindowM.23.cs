@@ -290,9 +290,9 @@ namespace MeasurePro.Models
             MPError.ErrorCode ret = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                // With no file given the user picks one; cancelling leaves strFileName null,
-                // File.Exists then returns false and the method ends with MP_TASK_FAILED.
-                if (strFileName == null)
+                // With no file given (the ribbon sends "") the user picks one; cancelling leaves
+                // it empty, File.Exists then returns false and the method ends with MP_TASK_FAILED.
+                if (string.IsNullOrWhiteSpace(strFileName))
                 {
                     OpenFileDialog dlg = new OpenFileDialog();
                     dlg.InitialDirectory = RapidScanUtility.GetOpenFolder(null, "PWScript");
@@ -355,9 +355,10 @@ namespace MeasurePro.Models
                     LoadingAnimationModel.Instance.ShowAnimation(false, false);
                     // The script call is synchronous through reflection; the animation covers it
                     // and is hidden again below as well, so it is hidden even if Invoke throws.
-                    CallScriptMethod.Invoke(controlInstance, new object[] { strFileName });
+                    // CallScript returns false when PolyWorks has no current project or the script fails.
+                    bool scriptRan = (bool)CallScriptMethod.Invoke(controlInstance, new object[] { strFileName });
                     LoadingAnimationModel.Instance.HideAnimation();
-                    ret = MPError.ErrorCode.MP_TASK_SUCCESS;
+                    ret = scriptRan ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_TASK_FAILED;
                 }
             }
             catch (Exception ex)

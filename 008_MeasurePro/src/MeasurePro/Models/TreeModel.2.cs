@@ -167,11 +167,6 @@ namespace MeasurePro.Models
 
             try
             {
-                if (newProjectRetentionPolicy != null && newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] == API.Globals.NewProjectDataRetentionEnum.Nominal && newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] == API.Globals.NewProjectDataRetentionEnum.Nominal)
-                {
-                    return MPError.ErrorCode.MP_INPUTS_INVALID_PARAMETER;
-                }
-
                 if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpDoYouWantToSaveTheProject,
                 "MeasurePro", MessageBoxButton.YesNo, MessageBoxImage.Warning, false, "NewProject") == MessageBoxResult.Yes)
                 {
@@ -450,7 +445,7 @@ namespace MeasurePro.Models
                 }
                 else
                 {
-                    SaveProject(file_location);
+                    return SaveProject(file_location);
                 }
                 ProjectSavingInProgress = true;
                 LoadingAnimationModel.Instance.ShowAnimation(true, true);

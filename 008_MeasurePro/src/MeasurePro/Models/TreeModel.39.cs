@@ -539,6 +539,7 @@ namespace MeasurePro.Models
                 if (VisualizeUtilities.MergeCADsToSingleCAD(new_name, names))
                 {
                     InsertCAD(new_name);
+                    functionReturn = MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
             }
             catch (Exception e)

@@ -233,7 +233,7 @@ namespace MeasurePro.Models
 
         /// <summary>
         /// Builds a frame from an origin and two further points and writes it into the caller's
-        /// array; true only means the processor call did not throw.
+        /// array; false when the points give no frame (collinear) or the call throws.
         /// </summary>
         public bool ConstructFrameFrom3Points(Point3D origin, Point3D p1, Point3D p2, double[] transformation_matrix)
         {
@@ -241,8 +241,7 @@ namespace MeasurePro.Models
             {
                 // The processor fills transformation_matrix in place, so the caller must pass an
                 // array it can size and read back.
-                pointcloud_processing_.ConstructFrameFrom3PointsFunc(origin, p1, p2, transformation_matrix);
-                return true;
+                return pointcloud_processing_.ConstructFrameFrom3PointsFunc(origin, p1, p2, transformation_matrix);
             }
             catch (Exception ex)
             {
@@ -266,8 +265,7 @@ namespace MeasurePro.Models
                     var origin = point3Ds[0];
                     var p1 = point3Ds[1];
                     var p2 = point3Ds[2];
-                    pointcloud_processing_.ConstructFrameFrom3PointsFunc(origin, p1, p2, transformation_matrix);
-                    return true;
+                    return pointcloud_processing_.ConstructFrameFrom3PointsFunc(origin, p1, p2, transformation_matrix);
                 }
             }
             catch (Exception ex)

@@ -470,7 +470,15 @@ namespace MeasurePro.Models
             LoadingAnimationModel.Instance.HideAnimation();
             ProjectLoadWaitEvent.Set();
             ProjectLoadingInProgress = false;
-            VisualizeUtilities.FitView(); VisualizeUtilities.DumpMemoryUsuageDetailsOfHoops();
+            if (MeasureProSetting.MPSettings.VisualizeSettings.SaveVisualizerCameraLocationWithProject)
+            {
+                LoadHoopsCameraDetailsFromProject(ProjectDirectory);
+            }
+            else
+            {
+                VisualizeUtilities.FitView();
+            }
+            VisualizeUtilities.DumpMemoryUsuageDetailsOfHoops();
             // Setting save time to release any flag set when project is loaded and saved.
             SaveTime = DateTime.Now;
             // Showing error message about any reason for not loading point cloud and exception related in Hoops is any

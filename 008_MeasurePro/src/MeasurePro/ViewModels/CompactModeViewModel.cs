@@ -1249,6 +1249,25 @@ namespace MeasurePro.ViewModels
 
         private void PolyWorksConnectDisconnectCommandFunc()
         {
+            try
+            {
+                // PolyWorks is a host program that the status timer shows as running or not; the
+                // button starts it when it is not running. The program holds no connection to it,
+                // so there is nothing to disconnect.
+                if (Process.GetProcessesByName("iminspect").Length == 0)
+                {
+                    Task task = new Task(() =>
+                    {
+                        MainWindowM.TreeModel.StartPolyWorksProcess();
+                    });
+                    task.Start();
+                }
+            }
+            catch (Exception Ex)
+            {
+                logger.Error("Exception Message: " + Ex.Message);
+                logger.Error("Exception Stack Trace: " + Ex.StackTrace);
+            }
         }
         private void ConnectDisconnectHandle()
         {

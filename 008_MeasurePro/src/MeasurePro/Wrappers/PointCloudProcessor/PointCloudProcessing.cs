@@ -777,8 +777,8 @@ namespace MeasurePro.Wrappers.PointCloudProcessor
         }
 
         /// <summary>
-        /// Returns true whenever the native call completes; its own bool result is ignored, so only
-        /// an exception yields false.
+        /// Returns the native call's result: false when the three points give no frame (collinear)
+        /// or the call throws.
         /// </summary>
         public bool ConstructFrameFrom3PointsFunc(API.Globals.Point3D origin,
             API.Globals.Point3D point1,
@@ -792,10 +792,9 @@ namespace MeasurePro.Wrappers.PointCloudProcessor
                 Point3 point1_pointer = point1.Point3;
                 Point3 point2_pointer = point2.Point3;
                 Stopwatch stopWatch = Stopwatch.StartNew();
-                ConstructFrameFrom3Points(origin_pointer, point1_pointer, point2_pointer, transformation_matrix);
+                returnBool = ConstructFrameFrom3Points(origin_pointer, point1_pointer, point2_pointer, transformation_matrix);
                 stopWatch.Stop();
                 LogError.logger.Info("ConstructFrameFrom3PointsFunc " + stopWatch.ElapsedMilliseconds.ToString() + " ms");
-                return true;
             }
             catch (Exception ex)
             {
