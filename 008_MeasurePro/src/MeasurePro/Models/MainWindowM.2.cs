@@ -419,11 +419,11 @@ namespace MeasurePro.Models
                 _ImportAllData = new DelegateCommand(() => { ImportAllDataFunc(); });
                 _ImportPointCloudCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("Import Pointcloud");
+                    ExecuteUICommand("Import Pointcloud", new List<object>() { "" }.ToArray());
                 });
                 _ImportCADCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("Import CAD Model");
+                    ExecuteUICommand("Import CAD Model", new List<object>() { "" }.ToArray());
                 });
                 _ImportRobotModelCommand = new DelegateCommand(() => { ImportRobotModel(); }, nameof(ImportRobotModel));
                 _ImportPhotoGrammetryCommand = new DelegateCommand(() => { ImportPhotoGrammetry(""); }, nameof(ImportPhotoGrammetry));

@@ -685,7 +685,7 @@ namespace MeasurePro.Models
                 /// </summary>
                 this._RSReconstructIxtevioCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("Reconstruct Ixtevio", null);
+                    ExecuteUICommand("Reconstruct Ixtevio", new List<object>() { true }.ToArray());
                 });
 
                 /// <summary>

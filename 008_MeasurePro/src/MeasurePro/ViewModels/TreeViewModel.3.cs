@@ -326,7 +326,9 @@ namespace MeasurePro.ViewModels
                             {
                                 List<object> calculate_mesh = new List<object>()
                                 {
-                                    treeNodeToTreemodelOperationHandle.InternalName
+                                    treeNodeToTreemodelOperationHandle.InternalName,
+                                    true, //Calculate In Separate Thread
+                                    true  //Update Pointcloud Save
                                 };
                                 MainWindowModel.ExecuteUICommand("Calculate Mesh", calculate_mesh.ToArray(), false);
                             }
@@ -1017,12 +1019,13 @@ namespace MeasurePro.ViewModels
                         {
                             if (treeNodeToTreemodelOperationHandle.ListOfOtherData != null && treeNodeToTreemodelOperationHandle.ListOfOtherData.Count > 0)
                             {
-                                // The scalebar calibration request asks the command not to create
-                                // a node.
+                                // A nominal length of 0 makes the laser radar take the one set in
+                                // its scalebar calibration settings.
                                 List<object> ld_scalar_cal_data = new List<object>()
                                 {
                                     treeNodeToTreemodelOperationHandle.ListOfOtherData[0] as List<string>,
-                                    false //Create Node
+                                    0.0,  //Nominal Length
+                                    false //Ignore Warmup
                                 };
                                 MainWindowModel.ExecuteUICommand("LD Scalebar Calibration", ld_scalar_cal_data.ToArray(), false);
                             }
@@ -1353,14 +1356,17 @@ namespace MeasurePro.ViewModels
                         {
                             if (treeNodeToTreemodelOperationHandle.ListOfOtherData != null && treeNodeToTreemodelOperationHandle.ListOfOtherData.Count > 0)
                             {
-                                // This goes to "LD Generate Path", not the menu command, and has
-                                // four elements, with no contour flag.
+                                // This goes to "LD Generate Path", not the menu command, with the
+                                // active laser radar's own path settings.
+                                LADARPathGenerationSettings path_settings = MainWindowModel.GetActiveLADAR().LADARViewModel.LADARSettings.LADARPathGenerationSettings;
                                 List<object> ld_generate_path_data = new List<object>()
                                 {
                                     treeNodeToTreemodelOperationHandle.ListOfOtherData[0] as List<string>, //List of Nominal Names
-                                    null, //List of MeasuredNames
                                     TreeModel.GetActiveInstrument(Globals.InstrumentType.LADAR).DisplayName,
-                                    true //Is Feature Normal Set
+                                    (double)path_settings.ScanResolution,
+                                    (double)path_settings.AreaAoundTheFeature,
+                                    path_settings.IsVerticalScanning,
+                                    false //Is Contour Plane Path
                                 };
                                 MainWindowModel.ExecuteUICommand("LD Generate Path", ld_generate_path_data.ToArray(), false);
                             }
@@ -1807,11 +1813,10 @@ namespace MeasurePro.ViewModels
                             {
                                 if (treeNodeToTreemodelOperationHandle.ListOfOtherData != null && treeNodeToTreemodelOperationHandle.ListOfOtherData.Count > 0)
                                 {
-                                    // CAD rename sends three elements: internal name, old name
-                                    // from element 0, and new display name.
+                                    // CAD rename sends the old name from element 0 and the new
+                                    // display name.
                                     List<object> rename_cad_data = new List<object>()
                                     {
-                                        treeNodeToTreemodelOperationHandle.InternalName,
                                         treeNodeToTreemodelOperationHandle.ListOfOtherData[0] as string,
                                         treeNodeToTreemodelOperationHandle.DisplayName
                                     };
@@ -2048,7 +2053,8 @@ namespace MeasurePro.ViewModels
                             {
                                 List<object> delete_mesh_data = new List<object>()
                                 {
-                                    treeNodeToTreemodelOperationHandle.ListOfOtherData[0] as List<string>
+                                    treeNodeToTreemodelOperationHandle.ListOfOtherData[0] as List<string>,
+                                    true //Update Project Directory
                                 };
                                 MainWindowModel.ExecuteUICommand("Delete Mesh", delete_mesh_data.ToArray(), false);
                             }
@@ -2128,7 +2134,8 @@ namespace MeasurePro.ViewModels
                         {
                             List<object> mesh_sample_data = new List<object>()
                             {
-                                treeNodeToTreemodelOperationHandle.InternalName
+                                treeNodeToTreemodelOperationHandle.InternalName,
+                                -1 //Percentage from the mesh settings
                             };
                             MainWindowModel.ExecuteUICommand("Sample Mesh Points", mesh_sample_data.ToArray(), false);
                         }
@@ -2433,7 +2440,8 @@ namespace MeasurePro.ViewModels
                         {
                             List<object> report_data = new List<object>()
                             {
-                                treeNodeToTreemodelOperationHandle.InternalName
+                                treeNodeToTreemodelOperationHandle.InternalName,
+                                null  //Excel File Path: null asks for it in a dialog
                             };
                             MainWindowModel.ExecuteUICommand("Save Report to Excel", report_data.ToArray(), false);
                         }
