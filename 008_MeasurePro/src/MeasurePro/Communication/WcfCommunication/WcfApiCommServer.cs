@@ -16,9 +16,14 @@ namespace MeasurePro.Communication.WcfCommunication
     internal class WcfApiCommServer : IWcpAPICommInterface
     {
         /// <summary>
-        /// Runs "LT Connect" with the tracker type and connection type, in that order. The command
-        /// receives them by position in the object array, so keep this order if the parameters
-        /// change.
+        /// The SDK calls name no instrument, so the tracker commands get the name their handlers
+        /// default to.
+        /// </summary>
+        private const string TrackerName = "LaserTracker";
+
+        /// <summary>
+        /// Runs "LT Connect Toggle" on the tracker with the connection type. No registered command
+        /// takes the tracker type, which is only logged.
         /// </summary>
         public async Task<int> RadianConnect(LaserTrackerType ProOrPlus, ConnectionType connectionType)
         {
@@ -27,7 +32,7 @@ namespace MeasurePro.Communication.WcfCommunication
                 LogError.logger.Debug("Called From MP SDK Client. Input Details: LaserTrackerType: " + ProOrPlus.ToString() + ", ConnectionType" + connectionType.ToString());
                 // The await is inside the try, so an exception thrown by the command surfaces here
                 // and is caught below, not lost in the returned task.
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Connect", new object[] { ProOrPlus, connectionType });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Connect Toggle", new object[] { TrackerName, connectionType });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -44,15 +49,15 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs the dedicated Pro connect command with a single false argument. RadianConnect takes
-        /// the tracker type as a parameter; this method fixes the target by the command name.
+        /// Runs "LT Connect" on the tracker. The SDK method name fixes the tracker type, which no
+        /// registered command takes.
         /// </summary>
         public async Task<int> ConnectRadianPro()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client.");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("ConnectRadianPro",new object[] {false});
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Connect", new object[] { TrackerName });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -65,14 +70,14 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Same as ConnectRadianPro but for the Plus tracker, also with a single false argument.
+        /// Same as ConnectRadianPro, for the Plus tracker.
         /// </summary>
         public async Task<int> ConnectRadianPlus()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client.");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("ConnectRadianPlus", new object[] { false });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Connect", new object[] { TrackerName });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -89,9 +94,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                // Commands that take no input are passed null instead of an empty array. The
-                // command manager receives exactly this value.
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Disconnect", null);
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Disconnect", new object[] { TrackerName });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -108,7 +111,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Home", null);
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Home", new object[] { TrackerName });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -125,7 +128,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Virtual Level", null);
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Virtual Level", new object[] { TrackerName, true });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -138,15 +141,14 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// The SDK name says multi-SMR, but the command run is "StartIxteVio". Keep the SDK method
-        /// name and the command string as they are unless both sides are changed together.
+        /// The SDK name says multi-SMR, but the command run starts ixteVio on the tracker.
         /// </summary>
         public async Task<int> TrackerStartMultiSMR()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("StartIxteVio", null);
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Start ixteVio", new object[] { TrackerName });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -159,17 +161,17 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// The point is sent together with InstrumentType.LaserTracker, so this entry point only
-        /// aims the laser tracker, never another instrument.
+        /// The point's coordinates are sent with the tracker's name, so this entry point aims the
+        /// laser tracker.
         /// </summary>
         public async Task<int> PointTo(Point3D point3D)
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("PointTo3D", new object[] { point3D, InstrumentType.LaserTracker });
-                // The null-conditional keeps a null point3D from throwing while the result is
-                // logged. A null point is still forwarded to the command as is.
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Point to Set XYZ", new object[] { point3D.X, point3D.Y, point3D.Z, TrackerName });
+                // A null point3D throws while the arguments are built, so the command does not
+                // run and the catch logs it.
                 LogError.logger.Info("Run Command Returned: " + error.ToString()+ " Input: point3D " + point3D?.ToString());
                 return (int)error;
             }
@@ -212,16 +214,15 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs "LT Pipe Reset Teach" with false. RSCalibrationTubeGroup runs a differently spelled
-        /// command, "PipeResetTeach", with true. The two strings select different commands, so they
-        /// must not be merged by normalising the spelling.
+        /// Runs "LT Reset Teach" with tube false. RSCalibrationTubeGroup runs the same command with
+        /// tube true.
         /// </summary>
         public async Task<int> ResetTrackerTeach()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Pipe Reset Teach", new object[] { false });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Reset Teach", new object[] { false });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -260,7 +261,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Get Single Point Measurement", null);
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Get Single Point Measurement", new object[] { TrackerName, "" });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -307,14 +308,14 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Passes a single false argument, matching the shape used by the tracker connect commands.
+        /// "RS Connect" takes no argument.
         /// </summary>
         public async Task<int> RSConnect()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RS Connect", new object[] { false });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RS Connect", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -344,15 +345,15 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs "RSReconstructAlone". ReconstructIxtevio below runs "RSReconstructIxtevio". The two
-        /// differ only in the command string.
+        /// Runs "Reconstruct Alone". ReconstructIxtevio below runs "Reconstruct Ixtevio", which also
+        /// hands the scan on for export.
         /// </summary>
         public async Task<int> Reconstruct()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RSReconstructAlone", null);
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Reconstruct Alone", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -369,7 +370,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RSReconstructIxtevio", null);
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Reconstruct Ixtevio", new object[] { true });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -406,8 +407,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Debug("Called From MP SDK Client");
                 // This is the same command string that SendAllPointCloudsToPolyWorks uses. The two
-                // methods differ only in the list they pass.
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Send PointClouds To PolyWorks", new object[] { names });
+                // methods differ in the list and the everything flag they pass.
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Send PointClouds To PolyWorks", new object[] { names, false });
                 return (int)error;
             }
             catch (Exception ex)
@@ -421,8 +422,8 @@ namespace MeasurePro.Communication.WcfCommunication
             }
         }
         /// <summary>
-        /// Sends a freshly created empty list through the same command as the single-cloud method.
-        /// Whether an empty list selects every cloud is decided by the command, not here.
+        /// Sends a freshly created empty list with the everything flag set through the same command
+        /// as the single-cloud method.
         /// </summary>
         public async Task<int> SendAllPointCloudsToPolyWorks()
         {
@@ -431,7 +432,7 @@ namespace MeasurePro.Communication.WcfCommunication
                 // A new list is created on each call, so nothing is shared between calls.
                 List<string> names = new List<string>();
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Send PointClouds To PolyWorks", new object[] { names });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Send PointClouds To PolyWorks", new object[] { names, true });
                 return (int)error;
             }
             catch (Exception ex)
@@ -471,7 +472,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("GetRapidScanSettingsParametersSDK", null);
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Get RapidScan Settings Parameters", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -555,7 +556,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Set Point As Nominal", new object[] { point_name});
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Set Point As Nominal/Measured", new object[] { new List<string> { point_name }, FeatureNominalType.Nominal });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -572,7 +573,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Set Point As Measured", new object[] { point_name });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Set Point As Nominal/Measured", new object[] { new List<string> { point_name }, FeatureNominalType.Measured });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -634,7 +635,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("SaveMeasureProProject", new object[] { file_path });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Save MeasurePro Project", new object[] { file_path });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -672,7 +673,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("New Project", new object[] { file_path , ask_for_pop_to_choose_directory });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("New Project Button", new object[] { file_path , ask_for_pop_to_choose_directory });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -733,7 +734,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("SetRSExposureItem", new object[] { rSExposureItem });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Set Exposure Item", new object[] { rSExposureItem });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -774,10 +775,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                // This command and several RSCalibration commands below receive a one-element
-                // array holding an empty string instead of null. Keep the array shape the command
-                // manager gets for each command as it is.
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("ClearAllPointClouds", new object[] { "" });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Clear All PointClouds", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -817,7 +815,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Single SMR Camera Search", new object[] { status });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Single SMR Camera Search", new object[] { TrackerName, status });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -838,7 +836,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RSCalibration Image Capture", new object[] { "" });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Calibration Capture", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -855,7 +853,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RSCalibration Reconstruct", new object[] { "" });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Calibration Reconstruct", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -872,7 +870,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RSCalibration Measure Single Point", new object[] { "" });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Calibration Measure Single Point", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -885,7 +883,7 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs the command registered as "RSCalibration Reset Index". The SDK method name also
+        /// Runs the command registered as "Reset Calibration Index". The SDK method name also
         /// mentions the directory.
         /// </summary>
         public async Task<int> RSCalibrationResetIndexAndDirectory()
@@ -893,7 +891,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RSCalibration Reset Index", new object[] { "" });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Reset Calibration Index", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -906,15 +904,14 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs "PipeResetTeach" with true. It is distinct from the "LT Pipe Reset Teach" command
-        /// that ResetTrackerTeach runs with false.
+        /// Runs "LT Reset Teach" with tube true; ResetTrackerTeach runs it with tube false.
         /// </summary>
         public async Task<int> RSCalibrationTubeGroup()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("PipeResetTeach", new object[] { true });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Reset Teach", new object[] { true });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -927,14 +924,14 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Like the calculate commands below, this passes a single true argument.
+        /// Like the calculate commands below, this command takes no argument.
         /// </summary>
         public async Task<int> RSCalibrationTubeMeasure()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RSCalibrationTubeMeasure", new object[] { true });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Calibration Tube Measurement", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -955,7 +952,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RS Scanner Calibration", new object[] { true });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Scanner Calibration", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -968,15 +965,14 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs the SMR calibration calculation with the same single true argument as the scanner
-        /// calculation.
+        /// Runs the SMR calibration calculation, with no argument as the scanner calculation.
         /// </summary>
         public async Task<int> RSScannerSMRCalibrationCalculate()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RS SMR Calibration", new object[] { true });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("SMR Calibration", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -989,7 +985,7 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs the "RS Tube Calibration" command. The method name is spelled differently from the
+        /// Runs the "Tube Calibration" command. The method name is spelled differently from the
         /// command it runs, and SDK clients bind to the method name as it is.
         /// </summary>
         public async Task<int> RSExtenTubeCalibrationCalcule()
@@ -997,7 +993,7 @@ namespace MeasurePro.Communication.WcfCommunication
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("RS Tube Calibration", new object[] { true });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Tube Calibration", null);
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
