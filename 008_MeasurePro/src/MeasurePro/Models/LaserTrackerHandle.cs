@@ -353,6 +353,7 @@ namespace MeasurePro.Models
                     // throw if the result was already set.
                     FinishedEvent?.TrySetResult(task_result_.success);
                     MeasureProCommandManager.CommandFinished("LT Virtual Level", task_result_.success);
+                    MeasureProCommandManager.CommandFinished("LT Virtual Level UI", task_result_.success);
                 }
                 else if (task_result_.task == api_csharp.lt.TaskMode.TaskHoming)
                 {

@@ -163,7 +163,8 @@ namespace MeasurePro.Models
 
         /// <summary>
         /// Runs the tracker's wireless setup synchronously with the same lookup and connection
-        /// checks. It sends no completion notice to the command manager.
+        /// checks. The window has closed when the handle returns, so a started setup is reported
+        /// finished here.
         /// </summary>
         public MPError.ErrorCode LaserTrackerWirelessConfigFunc(string instrumentName = "LaserTracker")
         {
@@ -189,6 +190,10 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
                 ret = ltHandle.LaserTrackerWirelessConfigFunc();
+                if (ret == MPError.ErrorCode.MP_TASK_STARTED)
+                {
+                    MeasureProCommandManager.CommandFinished("LT Wireless Configuration", true);
+                }
             }
             catch (Exception ex)
             {

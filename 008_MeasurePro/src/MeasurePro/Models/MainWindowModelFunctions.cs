@@ -268,14 +268,15 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Same pattern as the save: the work runs on its own thread and the caller gets STARTED.
+        /// Same pattern as the save: the work runs on its own thread, the caller gets STARTED, and
+        /// the thread reports the outcome under the command's name.
         /// </summary>
         public MPError.ErrorCode CreateNewFromSelection()
         {
             MPError.ErrorCode iReturn = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                Thread thread = new Thread(() => this.TreeModel.CreateNewFromSelectedPoints());
+                Thread thread = new Thread(() => MeasureProCommandManager.CommandFinished("Create New From Selection", this.TreeModel.CreateNewFromSelectedPoints() == 0));
                 thread.Start();
                 iReturn = MPError.ErrorCode.MP_TASK_STARTED;
             }

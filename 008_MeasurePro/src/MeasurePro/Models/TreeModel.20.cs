@@ -116,9 +116,9 @@ namespace MeasurePro.Models
             try
             {
                 LoadingAnimationModel.Instance.ShowAnimation(false);
-                // The result of the sampling task is discarded. Callers only learn that the task
-                // started, and the loading animation is hidden by the task itself.
-                new Task(() => { MeshSamplePointsTh(segment_name, percentage); }).Start();
+                // The sampling task reports its result under the command's name, and the loading
+                // animation is hidden by the task itself.
+                new Task(() => { CommandManager.MeasureProCommandManager.CommandFinished("Sample Mesh Points", MeshSamplePointsTh(segment_name, percentage)); }).Start();
             }
             catch (Exception e)
             {
@@ -274,7 +274,7 @@ namespace MeasurePro.Models
             {
                 LoadingAnimationModel.Instance.ShowAnimation(false);
                 LogError.logger.Info("Input Details: Name: " + segment_name + ", ExportCADType " + exportCADType.ToString() + ", STLExportFormat " + sTLExportFormat.ToString() + ", filePath " + filePath);
-                new Task(() => { ExportMeshTh(segment_name, exportCADType, sTLExportFormat, filePath); }).Start();
+                new Task(() => { CommandManager.MeasureProCommandManager.CommandFinished("Export Mesh", ExportMeshTh(segment_name, exportCADType, sTLExportFormat, filePath)); }).Start();
             }
             catch (Exception e)
             {

@@ -407,7 +407,8 @@ namespace MeasurePro.Models
         /// <summary>
         /// Splits the named points by device and starts the LADAR and laser tracker batches one
         /// after the other. MP_TASK_STARTED means both batches were dispatched, not that they
-        /// succeeded.
+        /// succeeded. The command is reported finished with the tracker batch's result when the
+        /// LADAR batch did not start, and otherwise by the LADAR batch's waiter.
         /// </summary>
         public MPError.ErrorCode StartBatchSinglePointMeasureMent(List<string> names)
         {
@@ -473,8 +474,12 @@ namespace MeasurePro.Models
 
                 // Both batches are called even when their list is empty, so each one reports its
                 // own empty-input failure through CommandFinished.
-                StartLDBatchSinglePointMeasureMent(LDPointFeatureNames);
-                StartLTBatchSinglePointMeasureMent(LTPointFeatureNames);
+                MPError.ErrorCode ldRet = StartLDBatchSinglePointMeasureMent(LDPointFeatureNames);
+                MPError.ErrorCode ltRet = StartLTBatchSinglePointMeasureMent(LTPointFeatureNames);
+                if (ldRet != MPError.ErrorCode.MP_TASK_STARTED)
+                {
+                    MeasureProCommandManager.CommandFinished("Batch Single Point Measurement", new object[] { names }, ltRet);
+                }
 
                 return MPError.ErrorCode.MP_TASK_STARTED;
 
@@ -638,11 +643,11 @@ namespace MeasurePro.Models
                         }
 
                     }
-                }
 
-                // The return value only says that the work was dispatched. The real outcome is
-                // reported by the waiter through CommandFinished.
-                ret = MPError.ErrorCode.MP_TASK_STARTED;
+                    // The return value only says that the work was dispatched. The real outcome is
+                    // reported by the waiter through CommandFinished.
+                    ret = MPError.ErrorCode.MP_TASK_STARTED;
+                }
 
             }
             catch (Exception ex)
@@ -659,7 +664,7 @@ namespace MeasurePro.Models
         /// <summary>
         /// Waits for one GetPoint success event per requested point. It then pairs each requested
         /// nominal with the measured point that arrived at the same position, and closes the batch
-        /// command.
+        /// command and the batch of both devices that started it.
         /// </summary>
         void WaitForLDBatchMeasurementToComplete(List<string> names)
         {
@@ -739,6 +744,7 @@ namespace MeasurePro.Models
             Views.LoadingAnimationModel.Instance.HideAnimation();
 
             MeasureProCommandManager.CommandFinished("LD Batch Single Point Measurement", new object[] { names }, ret);
+            MeasureProCommandManager.CommandFinished("Batch Single Point Measurement", new object[] { names }, ret);
 
 
         }

@@ -41,7 +41,7 @@ namespace MeasurePro.Models
     {
         /// <summary>
         /// Runs synchronously. The caller decides which thread it runs on. An unknown point name is
-        /// skipped rather than rejected.
+        /// skipped rather than rejected. The result is reported under "LD Auto QVC".
         /// </summary>
         public MPError.ErrorCode DoAutoQVCTh(List<string> pointNames, bool ignoreWarmup = false, string reportPath = "")
         {
@@ -84,6 +84,7 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
+            MeasureProCommandManager.CommandFinished("LD Auto QVC", retVal);
             return retVal;
         }
 
@@ -326,17 +327,20 @@ namespace MeasurePro.Models
             {
                 feature_details = PointFeatureContainer.GetData(internal_name);
 
-                // Work on the properties panel is marshalled to the UI thread. The returned status
-                // only means that the request was queued.
+                // Work on the properties panel is marshalled to the UI thread, and the command is
+                // reported finished once the panel shows the point.
+                bool shown = false;
                 MeasureProUtilities.InvokeUIAction(() =>
                 {
                     if ((MPError.ErrorCode)MainWindowModel.FeaturesModel.DisplayFeatureProperties(feature_details, display_name) == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MainWindowModel.MainWin.DisplayFeaturePropertiesTab();
+                        shown = true;
                     }
                 });
 
                 retVal = MPError.ErrorCode.MP_TASK_STARTED;
+                MeasureProCommandManager.CommandFinished("Point Property Menu", shown);
             }
             catch (Exception ex)
             {
@@ -380,7 +384,7 @@ namespace MeasurePro.Models
 
                 Task task = new Task(() =>
                 {
-                    AutoFeatureExtractionTh(point);
+                    MeasureProCommandManager.CommandFinished("Auto Point Extraction", AutoFeatureExtractionTh(point));
                 });
                 task.Start();
 

@@ -76,24 +76,26 @@ namespace MeasurePro.Models
                 feature_details = FeatureContainer.GetData(internal_name);
                 // The properties tab is switched to on the UI thread, and only when displaying the
                 // properties returns 0.
+                bool shown = false;
                 MeasureProUtilities.InvokeUIAction(() =>
                 {
                     if (MainWindowModel.FeaturesModel.DisplayFeatureProperties(feature_details, display_name) == 0)
                     {
                         MainWindowModel.MainWin.DisplayFeaturePropertiesTab();
+                        shown = true;
                     }
                 });
-                // This result means the display was queued on the UI thread, not that it has
-                // finished.
+                // The display has run on the UI thread by now, and is reported under the command's
+                // name.
                 ret = ErrorCode.MP_TASK_STARTED;
+                MeasureProCommandManager.CommandFinished("Feature Properties Menu", shown);
             }
             catch (Exception e)
             {
                 LogError.logger.Error("Exception Input Details: Name: " + internal_name);
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
-                // The command is finished here only on failure. On the normal path nothing in this
-                // method finishes it.
+                // This path returns MP_TASK_FAILED, which the command manager reports itself.
                 MeasureProCommandManager.CommandFinished("Finished Feature Properties", false);
             }
             return ret;
