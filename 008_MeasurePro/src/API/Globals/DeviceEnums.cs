@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace API.Globals
 {
@@ -49,14 +50,18 @@ namespace API.Globals
     [Serializable]
     public enum RotaryTableAxes
     {
+        [EnumMember(Value = "A")]
         A,
+        [EnumMember(Value = "B")]
         B
     }
 
     [Serializable]
     public enum STLExportFormat
     {
+        [EnumMember(Value = "ASCII")]
         ASCII,
+        [EnumMember(Value = "Binary")]
         Binary
     }
 
@@ -88,8 +93,11 @@ namespace API.Globals
     [Serializable]
     public enum RSExposureItem
     {
+        [EnumMember(Value = "All")]
         All = 0,
+        [EnumMember(Value = "LED")]
         LED = 1,
+        [EnumMember(Value = "Pattern")]
         Pattern = 2
     }
 

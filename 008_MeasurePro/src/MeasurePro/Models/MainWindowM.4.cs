@@ -1245,9 +1245,8 @@ namespace MeasurePro.Models
                 
                 MethodDictionary.Register("Fit View Of Segment", AutoFitDelegate);
                 MethodDictionary.Register("Export Data", ExportPointCloudsOrFeaturesDelegate);
-                // Recorded by the Add Script Item dialog ("Export Features"); the handler reports
-                // "Export All Features" through CommandFinished itself.
-                MethodDictionary.VoidDel ExportAllFeaturesDelegate = TreeModel.ExportAllFeaturesFromScript;
+                // Recorded by the Add Script Item dialog ("Export Features").
+                MethodDictionary.ErrorDel ExportAllFeaturesDelegate = TreeModel.ExportAllFeaturesFromScript;
                 MethodDictionary.Register("Export All Features", ExportAllFeaturesDelegate);
                 MethodDictionary.Register("Show or Hide Normals", ShowOrHideNormalsDelegate);
                 MethodDictionary.Register("Change Pointcloud Color", ChangePointCloudColorDelegate);

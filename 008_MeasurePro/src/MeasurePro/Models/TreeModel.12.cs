@@ -658,17 +658,19 @@ namespace MeasurePro.Models
 
 
 
-        public void ExportAllFeaturesFromScript()
+        public ErrorCode ExportAllFeaturesFromScript()
         {
+            ErrorCode ret = ErrorCode.MP_TASK_FAILED;
             try
             {
-                // The flag is set before the command runs so the export can tell it came from a
-                // script; it is reset only when an exception reaches this catch.
+                // The flag tells ExportData's worker that the export comes from a script, so it
+                // writes every feature without its dialog. The worker runs on this thread, so its
+                // result is the command's.
                 ExportFeatureCalledFromScript = true;
-                MeasureProUtilities.InvokeUIAction(() =>
+                if (ExportDataThread(GetAllFeaturesNames(), NodeType.FeaturesParentNode) == 0)
                 {
-                    MeasureProCommandManager.CommandFinished("Export All Features", true);
-                }, true);
+                    ret = ErrorCode.MP_TASK_SUCCESS;
+                }
             }
             catch (System.Exception e)
             {
@@ -676,6 +678,7 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
                 ExportFeatureCalledFromScript = false;
             }
+            return ret;
         }
 
         public ErrorCode FitViewASegment(string segment_name, NodeType nodeType)
