@@ -25,7 +25,7 @@ namespace MeasurePro.Tests
         private static readonly List<object[]> Calls = new List<object[]>();
 
         // The table is static and JSONDeserializer adds with Dictionary.Add, so it is read once per test process.
-        private static void LoadTable()
+        internal static void LoadTable()
         {
             lock (Gate)
             {
