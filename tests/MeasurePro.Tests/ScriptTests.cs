@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using API.Globals;
 using MeasurePro.CommandManager;
 using MeasurePro.Models;
 using MeasurePro.Utilities;
@@ -73,15 +74,20 @@ namespace MeasurePro.Tests
             MethodDictionary.Register("Create Point Numerically", new MethodDictionary.ErrorStrDblDblDblDel((n, x, y, z) => Record(n, x, y, z)));
             MethodDictionary.Register("Measure Distance", new MethodDictionary.ErrorStrStrStrDel((n, f1, f2) => Record(n, f1, f2)));
             MethodDictionary.Register("Create Pointcloud From Points", new MethodDictionary.ErrorLstStrDel(p => Record(p)));
+            // Commands that take an enum or a class (MainWindowM.FitPlane, TreeModel.GenerateScanPathFromFeatureAndScan).
+            MethodDictionary.Register("Fit Plane", new MethodDictionary.ErrorStrFTypeDbleDel((n, f, o) => Record(n, f, o)));
+            MethodDictionary.Register("LD Generate Path and Scan Menu", new MethodDictionary.ErrorLstStrPathStrBlDel((f, s, n, b1, b2) => Record(f, s, n, b1, b2)));
             lock (Calls) Calls.Clear();
 
             string path = WriteScript("points-distance.apispt",
                 new object[] { "Create Point Numerically", "P1", 0.0, 0.0, 0.0 },
                 new object[] { "Create Point Numerically", "P2", 3.0, 4.0, 0.0 },
                 new object[] { "Measure Distance", "D1", "P1", "P2" },
-                new object[] { "Create Pointcloud From Points", new List<string> { "P1", "P2" } });
+                new object[] { "Create Pointcloud From Points", new List<string> { "P1", "P2" } },
+                new object[] { "Fit Plane", "PL1", FittingType.Max, 0.5 },
+                new object[] { "LD Generate Path and Scan Menu", new List<string> { "PL1" }, new LADARPathGenerationSettings { ScanResolution = 0.25f, IsVerticalScanning = true }, "Path1", true, false });
             List<SerializableScriptItem> script = ReadScript(path);
-            Assert.Equal(4, script.Count);
+            Assert.Equal(6, script.Count);
             foreach (SerializableScriptItem line in script)
             {
                 Assert.True(MeasureProCommandManager.CommandExist(line.Name));
@@ -91,6 +97,12 @@ namespace MeasurePro.Tests
             Assert.Equal(new object[] { "P2", 3.0, 4.0, 0.0 }, Calls[1]);
             Assert.Equal(new object[] { "D1", "P1", "P2" }, Calls[2]);
             Assert.Equal(new List<string> { "P1", "P2" }, Calls[3][0]);
+            // Enum and class arguments come back typed (SerializableScriptItem's XmlInclude list), so their lines ran.
+            Assert.Equal(6, Calls.Count);
+            Assert.Equal(new object[] { "PL1", FittingType.Max, 0.5 }, Calls[4]);
+            var settings = Assert.IsType<LADARPathGenerationSettings>(Calls[5][1]);
+            Assert.Equal(0.25f, settings.ScanResolution);
+            Assert.True(settings.IsVerticalScanning);
             // Register took the parameter types from the bound delegate, by the table's parameter order.
             var point = MethodDictionary.GetDataPair("Create Point Numerically").Value;
             Assert.Equal(new List<string> { "name", "x", "y", "z" }, point.Parameters.ConvertAll(p => p.ParameterName));

@@ -145,12 +145,12 @@ namespace MeasurePro.Dialogues
 
                 else if (strComSelection == "Sleep" || strComSelection == "SetPartID" || strComSelection == "WaitReconstruction" || strComSelection == "SetTubeGroup" || strComSelection == "Loop Start" )
                 {
+                    int number;
                     try
                     {
-                        // This parse only validates. Its result is discarded and the raw text is
-                        // recorded, so a value like " 42" passes the check and is stored with its
-                        // spaces.
-                        Int32.Parse(ScriptArgument.Text);
+                        // The handlers take the number itself (Sleep an int, Loop Start the count
+                        // and whether it loops endlessly), so the parsed value is recorded.
+                        number = Int32.Parse(ScriptArgument.Text);
                     }
                     catch (Exception)
                     {
@@ -160,8 +160,12 @@ namespace MeasurePro.Dialogues
                         return;
                     }
 
-                    textboxArg = ScriptArgument.Text;
-                    MainWinM.ScriptHandle.RecordCommand(strComSelection, new object[] { textboxArg });
+                    MainWinM.ScriptHandle.RecordCommand(strComSelection, strComSelection == "Loop Start" ? new object[] { number, false } : new object[] { number });
+                }
+                else if (strComSelection == "Comment")
+                {
+                    // The comment text is what the line shows in its message box when it runs.
+                    MainWinM.ScriptHandle.RecordCommand(strComSelection, new object[] { ScriptArgument.Text });
                 }
                 else if (strComSelection == "Loop End" || strComSelection == "Pause")
                 {
