@@ -389,8 +389,6 @@ namespace MeasurePro
         /// reads it); one bound one-way shows the state its command sets. Toggles that have an
         /// enable and a disable command run the one for the state the click gives, as
         /// VirtualClickCompactModeButton does. RecentFiles and Exit keep their Click handlers.
-        /// No model command means: Best Fit (only opens its drop-down), iScan Tracker Scan,
-        /// Align CAD Group and Misc Info.
         /// </summary>
         private void BindRibbonToModel()
         {
@@ -432,6 +430,8 @@ namespace MeasurePro
                 (RibbonButtonIScanScanMarkPoint, m.IScanScanMarkPointCommand), (RibbonButtonIScanScanLaserPoint, m.IScanScanLaserCommand),
                 (RibbonButtonIScanConfiguration, m.IScanConfigurationCommand), (RibbonButtonIScanShowHideMarkPoints, m.IScanShowHideMarkPointsCommand),
                 (RibbonButtonIScanClearMarkPoints, m.IScanClearMarkPointsCommand),
+                // A tracker-held iScan scans laser lines; a second click stops the scan.
+                (RibbonButtonIScanTrackerScan, m.IScanScanLaserCommand),
                 (RibbonButtonPLCConnect, m.ConnectPLCCommand), (RibbonButtonPLCSettings, m.PLCSettingCommand),
                 (RibbonButtonSPCConnect, m.ConnectSPCCommand), (RibbonButtonSPCSettings, m.SPCSettingCommand),
                 (RibbonButtonLinearRailConnect, m.ConnectLinearRailCommand), (RibbonButtonLinearRailSettings, m.LinearRailSettingCommand),
@@ -454,12 +454,14 @@ namespace MeasurePro
                 (RibbonButtonScaleBarCheck, m.ScaleBarCheckCommand),
                 (RibbonButtonAlignmentMatrixAlign, m.AlignMatrixCommand), (RibbonButtonAlignmentFeaturesAlign, m.AlignFeatureCommand),
                 (RibbonButtonAlignmentBestFitPcCADNew, m.AlignPCCADNewCommand), (RibbonButtonAlignmentBestFitPointsToPoints, m.FitPointCloudsCommand),
+                (RibbonButtonAlignmentBestFit, m.AlignPCCADNewCommand), (RibbonButtonAlignmentFeaturesAlignCADGroup, m.Align321CADGroupCommand),
                 (RibbonButtonAlignment321Align, m.Align321Command), (RibbonButtonAlignmentPLPAlign, m.AlignPlaneLinePointCommand),
                 (RibbonButtonConstructFrame, m.ConstructFrameCommand), (RibbonButtonConstructFrameWithMatrix, m.ConstructFrameWithMatrixCommand),
                 (RibbonButtonMiscPolyWorksSendPC, m.PolyWorksSendPointsCommand), (RibbonButtonMiscPolyWorksRunScript, m.PolyWorksRunScriptsCommand),
                 (RibbonButtonHelpInformationSWHWInfo, m.OpenInformationCommand), (RibbonButtonHelpInformationShortcuts, m.OpenShotcutsWindowCommand),
                 (RibbonButtonHelpInformationLicense, m.OpenLicenseInfoCommand), (RibbonButtonHelpInformationReleaseNotes, m.OpenReleaseNotesCommand),
                 (RibbonButtonHelpInformationUserManual, m.OpenUserManualCommand), (RibbonButtonHelpDebugSupportFile, m.GenerateMPSupportFileCommand),
+                (RibbonButtonHelpInformationMiscInfo, m.HoopsDebugInfo),
                 (RibbonButtonHelpDebugRecoverProject, m.RecoverCorruptedProjectCommand),
             })
             {

@@ -150,7 +150,7 @@ namespace MeasurePro
         internal RibbonTab ProcessingTab;
         internal RibbonButton RibbonButtonAlignmentMatrixAlign;
         internal RibbonButton RibbonButtonAlignmentFeaturesAlign;
-        internal RibbonMenuButton RibbonButtonAlignmentBestFit;
+        internal RibbonSplitButton RibbonButtonAlignmentBestFit;
         internal RibbonButton RibbonButtonAlignmentBestFitPcCADNew;
         internal RibbonButton RibbonButtonAlignmentBestFitPointsToPoints;
         internal RibbonButton RibbonButtonAlignment321Align;
@@ -628,8 +628,9 @@ namespace MeasurePro
             var alignmentGroup = new RibbonGroup { Header = "Alignment" };
             RibbonButtonAlignmentMatrixAlign = new RibbonButton { Label = "Matrix Align" };
             RibbonButtonAlignmentFeaturesAlign = new RibbonButton { Label = "Features Align" };
-            // Best Fit is a menu button whose two choices appear only in its drop-down.
-            RibbonButtonAlignmentBestFit = new RibbonMenuButton { Label = "Best Fit" };
+            // Best Fit is a split button: its own part opens the best-fit alignment, its drop-down
+            // offers both choices.
+            RibbonButtonAlignmentBestFit = new RibbonSplitButton { Label = "Best Fit" };
             RibbonButtonAlignmentBestFitPcCADNew = new RibbonButton { Label = "Point Cloud to CAD" };
             RibbonButtonAlignmentBestFitPointsToPoints = new RibbonButton { Label = "Points to Points" };
             AddItems(RibbonButtonAlignmentBestFit,

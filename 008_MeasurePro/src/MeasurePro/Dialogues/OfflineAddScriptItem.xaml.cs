@@ -6,9 +6,9 @@ using MeasurePro.ViewModels;
 namespace MeasurePro.Dialogues
 {
     /// <summary>
-    /// Offline script editor: shows the lines of the script handle in its own tree and adds lines
-    /// through AddScriptItem without running them. The handle edits this window's tree while it is
-    /// open and goes back to its earlier tree when it closes.
+    /// Offline script editor: adds lines through AddScriptItem without running them. The handle
+    /// fills this window's tree with the lines it adds while the window is open (the lines stay
+    /// items of one tree at a time) and goes back to its earlier tree when it closes.
     /// </summary>
     public partial class OfflineAddScriptItem : Window
     {

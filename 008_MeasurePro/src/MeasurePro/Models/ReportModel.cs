@@ -222,6 +222,9 @@ namespace MeasurePro.Models
 
                 _SaveAsHTMLCommand = new DelegateCommand(() => SaveToHTML(), null);
                 _SaveAsPdfCommand = new DelegateCommand(SaveToPDF, null);
+                // Word is the program's only document writer: SaveToPDF lays the report out in Word
+                // (SaveToWord) and exports it.
+                _SaveAsWordCommand = new DelegateCommand(SaveToPDF, null);
                 _SaveAsExcelCommand = new DelegateCommand(() => SaveToExcel(), null);
                 _SaveAsExcelHorizontalCommand = new DelegateCommand(() => SaveToExcel(null, false), null);
                 _DialogClosedCommand = new DelegateCommand(DialogClosedFunc, null); 

@@ -40,8 +40,8 @@ namespace MeasurePro.Views
       this.TreeViewModel = new ScriptViewModel(MainWinM, this.trvMenu);
       this.DataContext = this;
       isDragging = false;
-      // The XAML binds ScriptLines against this final DataContext, so the tree lists the lines of
-      // the script handle.
+      // The script handle fills trvMenu.Items itself; the view binds only its commands and loop
+      // count against this final DataContext.
       this.DataContext = MainWinM.ScriptHandle;
     }
 
