@@ -200,6 +200,8 @@ namespace MeasurePro.Models
                 _ConstructFrameCommand = new DelegateCommand(() => { ExecuteUICommand("Construct Frame Mode"); });
                 _ConstructFrameWithMatrixCommand = new DelegateCommand(() => { ExecuteUICommand("Construct Frame With Matrix"); });
                 _AlignDevicePostionUsingFeatureCommand = new DelegateCommand(() => { ExecuteUICommand("Align Device Position Using Features"); });
+                // No named command runs the CAD group's 3-2-1 alignment; the ribbon's Align CAD Group calls it.
+                _Align321CADGroupCommand = new DelegateCommand(() => { Alignment321CADGroupFunc(); });
             }
             catch (Exception e)
             {
