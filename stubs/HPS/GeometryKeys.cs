@@ -95,6 +95,12 @@ namespace HPS
 
 		public TextKey SetPosition(Point in_position) { Kit.SetPosition(in_position); return this; }
 
+		public bool ShowPosition(out Point out_position)
+		{
+			out_position = Kit.Position;
+			return true;
+		}
+
 		public TextKey SetColor(RGBAColor in_color) { Kit.SetColor(in_color); return this; }
 
 		public TextKey SetBold(bool in_state) { Kit.Bold = in_state; return this; }

@@ -7,6 +7,8 @@ namespace HPS
 	{
 		internal MouseState(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
 
+		internal MouseState(MouseStateData data) : base(data) { }
+
 		internal MouseStateData Data { get { return Impl as MouseStateData ?? new MouseStateData(); } }
 
 		public WindowPoint GetLocation() { return Data.Location; }
@@ -31,6 +33,6 @@ namespace HPS
 		internal MouseEvent ActiveEvent;
 		internal Node[] EventPath = new Node[0];
 		internal Node Source;
-		internal int WheelDelta;
+		internal float WheelDelta;
 	}
 }

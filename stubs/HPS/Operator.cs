@@ -16,6 +16,9 @@ namespace HPS
 
 		internal OperatorData Data { get { return Impl as OperatorData; } }
 
+		/// <summary>Where an operator stands on a view's stack: high ones get events before default ones, default before low.</summary>
+		public enum Priority { Low, Default, High }
+
 		public delegate void RemoveCacheItemDelegate(IntPtr cPtr);
 
 		private static readonly Dictionary<IntPtr, Operator> cache = new Dictionary<IntPtr, Operator>();

@@ -1,4 +1,4 @@
-// Stand-in for the HPS sprocket operators SelectOperator, SelectAreaOperator, HighlightOperator, ZoomBoxOperator, MouseWheelOperator, AnnotationOperator and HandlesOperator: they keep their options and act on the attached view's scene (nothing is drawn).
+// Stand-in for the HPS sprocket operators SelectOperator, SelectAreaOperator, HighlightOperator, ZoomBoxOperator, MouseWheelOperator, AnnotationOperator and HandlesOperator: they keep their options and act on the attached view's scene and camera (nothing is drawn).
 using System;
 using System.Collections.Generic;
 
@@ -91,6 +91,23 @@ namespace HPS
 			start = in_state.GetLocation();
 			return true;
 		}
+
+		/// <summary>Ends the box at the pointer: the attached view's camera moves to the box's centre and its field shrinks to the box's larger side; a box without size zooms in by half.</summary>
+		public override bool OnMouseUp(MouseState in_state)
+		{
+			View view = GetAttachedView();
+			if (start == null || view == null)
+				return false;
+			WindowPoint a = start.Value, b = in_state.GetLocation();
+			start = null;
+			CameraKit cam = view.Data.Segment.Inherited("Camera", out CameraKit c) ? c.Completed() : CameraKit.Default();
+			Point centre = Scene.WindowToWorld(cam, new Point((a.x + b.x) / 2, (a.y + b.y) / 2, 0));
+			float scale = Math.Max(Math.Abs(b.x - a.x), Math.Abs(b.y - a.y)) / 2;
+			if (scale < 1e-3f)
+				scale = 0.5f;
+			view.GetSegmentKey().GetCameraControl().SetTarget(centre).SetPosition(cam.Position.Value + (centre - cam.Target.Value)).SetField(cam.FieldWidth.Value * scale, cam.FieldHeight.Value * scale);
+			return true;
+		}
 	}
 
 	public class MouseWheelOperator : Operator
@@ -118,6 +135,19 @@ namespace HPS
 	public class AnnotationOperator : Operator
 	{
 		public AnnotationOperator(MouseButtons in_mouse_trigger, ModifierKeys in_modifier_trigger) : base(in_mouse_trigger, in_modifier_trigger) { }
+
+		/// <summary>A triggered press on geometry inserts an annotation at the picked point: an empty text, for the user to type, in a new segment of the attached view's model.</summary>
+		public override bool OnMouseDown(MouseState in_state)
+		{
+			Model model = GetAttachedView()?.GetAttachedModel();
+			if (!IsMouseTriggered(in_state) || model == null || in_state.Data.Source == null)
+				return false;
+			WindowPoint at = in_state.GetLocation();
+			if (new SelectionControl(in_state.Data.Source).SelectByPoint(new Point(at.x, at.y, 0), out SelectionResults picked) == 0)
+				return false;
+			model.GetSegmentKey().Subsegment().InsertText(picked.Items[0].Position, "");
+			return true;
+		}
 	}
 
 	public class HandlesOperator : Operator

@@ -15,10 +15,10 @@ namespace HPS
 
 		public SegmentKey(Key in_that) : base(in_that) { }
 
-		/// <summary>The named subsegment; created when missing unless in_create_if_not_present is false (then the key is empty).</summary>
+		/// <summary>The named subsegment; created when missing unless in_create_if_not_present is false (then the key is empty). Without a name a new unnamed subsegment is made each time.</summary>
 		public SegmentKey Subsegment(string in_segment_name = "", bool in_create_if_not_present = true)
 		{
-			Node n = Must.Child(in_segment_name);
+			Node n = string.IsNullOrEmpty(in_segment_name) ? null : Must.Child(in_segment_name);
 			if (n == null && in_create_if_not_present)
 				n = new Node(HPS.Type.SegmentKey, Must, in_segment_name);
 			return new SegmentKey(n);

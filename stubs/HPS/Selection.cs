@@ -141,14 +141,23 @@ namespace HPS
 			var items = new List<SelectionItem>();
 			var roots = options.Scope != null && options.Scope.Length > 0 ? options.Scope.Where(n => n != null).Take(1) : new[] { window };
 			foreach (Node root in roots)
-				Visit(root, root.IsSegment ? root.Owner?.WorldMatrix() ?? MatrixKit.GetDefault() : MatrixKit.GetDefault(), Scene.PathCamera(new[] { root }), new List<Node>(), options, hit, distance, probe, items, new HashSet<Node>());
+				Visit(root, root.IsSegment ? root.Owner?.WorldMatrix() ?? MatrixKit.GetDefault() : MatrixKit.GetDefault(), Scene.PathCamera(new[] { root }), Full, new List<Node>(), options, hit, distance, probe, items, new HashSet<Node>());
 			IEnumerable<SelectionItem> sorted = options.Sorting == Selection.Sorting.ZSorting ? items.OrderBy(i => i.Depth) : items.OrderBy(i => i.Distance);
 			if (options.RelatedLimit > 0)
 				sorted = sorted.Take((int)options.RelatedLimit + 1);
 			return new SelectionResults(sorted);
 		}
 
-		private static void Visit(Node seg, MatrixKit parent, CameraKit cam, List<Node> path, SelectionOptionsKit options, Func<Point, Point, bool> hit, Func<Point, float> distance, Point? probe, List<SelectionItem> items, HashSet<Node> seen)
+		/// <summary>The whole window (-1..1), where a view that fills it is shown.</summary>
+		private static readonly Rectangle Full = new Rectangle(-1, 1, -1, 1);
+
+		/// <summary>A point of a view's own window space placed in the part of the window the view is shown in.</summary>
+		private static Point InWindow(Rectangle area, Point w)
+		{
+			return new Point(area.left + (w.x + 1) / 2 * (area.right - area.left), area.bottom + (w.y + 1) / 2 * (area.top - area.bottom), w.z);
+		}
+
+		private static void Visit(Node seg, MatrixKit parent, CameraKit cam, Rectangle area, List<Node> path, SelectionOptionsKit options, Func<Point, Point, bool> hit, Func<Point, float> distance, Point? probe, List<SelectionItem> items, HashSet<Node> seen)
 		{
 			if (!seen.Add(seg) || seg.Deleted)
 				return;
@@ -160,12 +169,15 @@ namespace HPS
 			{
 				if (!Selectable(g, options))
 					continue;
+				// a shell's faces are tried first: a probe inside a face picks the face, not its corners
+				if (probe.HasValue && g.Data is ShellKit probed && FaceUnder(g, probed, m, cam, area, probe.Value, options, here, items) != null)
+					continue;
 				SelectionItem item = null;
 				var pts = Tessellation.SamplePoints(g);
 				for (int i = 0; i < pts.Count; i++)
 				{
 					Point world = m.Transform(pts[i]);
-					Point w = Scene.WorldToWindow(cam, world);
+					Point w = InWindow(area, Scene.WorldToWindow(cam, world));
 					if (!hit(w, world))
 						continue;
 					float d = distance(w);
@@ -185,9 +197,7 @@ namespace HPS
 					if (g.Kind == HPS.Type.ShellKey)
 						item.Vertices.Add((ulong)i);
 				}
-				if (item == null && probe.HasValue && g.Data is ShellKit probed)
-					item = FaceUnder(g, probed, m, cam, probe.Value, options, here, items);
-				else if (item != null && g.Data is ShellKit shell && item.Vertices.Count > 0)
+				if (item != null && g.Data is ShellKit shell && item.Vertices.Count > 0)
 				{
 					var picked = new HashSet<ulong>(item.Vertices);
 					var faces = shell.Faces();
@@ -197,39 +207,55 @@ namespace HPS
 				}
 			}
 			foreach (Node s in seg.Segments)
-				Visit(s, m, cam, here, options, hit, distance, probe, items, seen);
+				Visit(s, m, cam, area, here, options, hit, distance, probe, items, seen);
 			foreach (Node inc in seg.Includes)
-				Visit(inc, m, cam, here, options, hit, distance, probe, items, seen);
+			{
+				// a layer shown in a part of the window: a probe picks in the front-most layer over it
+				if (!inc.TryAttr("LayoutPosition", out Rectangle layer))
+					Visit(inc, m, cam, area, here, options, hit, distance, probe, items, seen);
+				else if (!probe.HasValue || layer.Contains(probe.Value.x, probe.Value.y))
+				{
+					Visit(inc, m, cam, layer, here, options, hit, distance, probe, items, seen);
+					if (probe.HasValue)
+						break;
+				}
+			}
 		}
 
-		/// <summary>The nearest face of the shell whose projection contains the probe point (then the item's position is the face's centre).</summary>
-		private static SelectionItem FaceUnder(Node g, ShellKit shell, MatrixKit m, CameraKit cam, Point probe, SelectionOptionsKit options, List<Node> here, List<SelectionItem> items)
+		/// <summary>The nearest face of the shell whose projection contains the probe point; the item's position is where the pick ray through the probe meets that face.</summary>
+		private static SelectionItem FaceUnder(Node g, ShellKit shell, MatrixKit m, CameraKit cam, Rectangle area, Point probe, SelectionOptionsKit options, List<Node> here, List<SelectionItem> items)
 		{
+			// the pick ray: the probe at two depths of the view's own window space
+			var local = new Point((probe.x - area.left) / (area.right - area.left) * 2 - 1, (probe.y - area.bottom) / (area.top - area.bottom) * 2 - 1, 0);
+			Point near = Scene.WindowToWorld(cam, local);
+			Vector ray = Scene.WindowToWorld(cam, new Point(local.x, local.y, 1)) - near;
 			var faces = shell.Faces();
 			int best = -1;
 			float bestDepth = float.MaxValue;
-			Point bestCentre = default(Point);
+			Point bestHit = default(Point);
 			for (int f = 0; f < faces.Count; f++)
 			{
 				Point[] world = faces[f].Select(v => m.Transform(shell.Points[v])).ToArray();
-				Point[] win = world.Select(p => Scene.WorldToWindow(cam, p)).ToArray();
+				Point[] win = world.Select(p => InWindow(area, Scene.WorldToWindow(cam, p))).ToArray();
 				if (win.Length < 3 || !Inside(win, probe))
 					continue;
-				float depth = win.Average(p => p.z);
+				Vector normal = (world[1] - world[0]).Cross(world[2] - world[0]);
+				float along = normal.Dot(ray);
+				Point hit = Math.Abs(along) > 1e-12f ? near + ray * (normal.Dot(world[0] - near) / along) : world[0];
+				float depth = Scene.WorldToWindow(cam, hit).z;
 				if (depth < bestDepth)
 				{
 					best = f;
 					bestDepth = depth;
-					bestCentre = new Point(world.Average(p => p.x), world.Average(p => p.y), world.Average(p => p.z));
+					bestHit = hit;
 				}
 			}
 			if (best < 0)
 				return null;
-			var item = new SelectionItem { Item = options.Level == Selection.Level.Segment ? g.Owner : g, Position = bestCentre, Distance = 0, Depth = bestDepth };
+			var item = new SelectionItem { Item = options.Level == Selection.Level.Segment ? g.Owner : g, Position = bestHit, Distance = 0, Depth = bestDepth };
 			item.Path.Add(g);
 			item.Path.AddRange(Enumerable.Reverse(here));
 			item.Faces.Add((ulong)best);
-			item.Vertices.AddRange(faces[best].Select(v => (ulong)v));
 			items.Add(item);
 			return item;
 		}

@@ -10,6 +10,20 @@ namespace HPS
 		internal Node Window;
 		internal LayoutData Layout;
 		internal Node LayoutLink;
+		/// <summary>The mouse buttons held over the window.</summary>
+		internal MouseButtons Held;
+
+		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Node, CanvasData> byWindow = new System.Runtime.CompilerServices.ConditionalWeakTable<Node, CanvasData>();
+
+		internal static CanvasData Create(Node window)
+		{
+			var c = new CanvasData { Window = window };
+			byWindow.Add(window, c);
+			return c;
+		}
+
+		/// <summary>The canvas whose window this is, or null.</summary>
+		internal static CanvasData Of(Node window) { return window != null && byWindow.TryGetValue(window, out CanvasData c) ? c : null; }
 	}
 
 	internal sealed class LayoutData
@@ -27,6 +41,8 @@ namespace HPS
 		internal List<LayoutData> Layouts = new List<LayoutData>();
 		internal Rendering.Mode Mode = Rendering.Mode.Phong;
 		internal bool Deleted;
+		/// <summary>The operator stack, bottom first.</summary>
+		internal readonly List<KeyValuePair<Operator, Operator.Priority>> Operators = new List<KeyValuePair<Operator, Operator.Priority>>();
 	}
 
 	internal sealed class ModelData
@@ -159,6 +175,8 @@ namespace HPS
 
 		public View SetRenderingMode(Rendering.Mode in_mode) { Data.Mode = in_mode; return this; }
 
+		public OperatorControl GetOperatorControl() { return new OperatorControl(Data); }
+
 		/// <summary>Sets the view camera so that everything the view shows fits the field.</summary>
 		public View FitWorld() { return Fit(Data.Segment, MatrixKit.GetDefault()); }
 
@@ -239,7 +257,7 @@ namespace HPS
 	{
 		public static Canvas CreateCanvas(IntPtr in_window_handle, string in_name = "")
 		{
-			return new Canvas(new CanvasData { Window = new Node(HPS.Type.WindowKey, null, in_name) });
+			return new Canvas(CanvasData.Create(new Node(HPS.Type.WindowKey, null, in_name)));
 		}
 
 		public static View CreateView(string in_name = "") { return new View(new ViewData { Segment = { Name = in_name } }); }

@@ -22,7 +22,8 @@ namespace HPS
 		GridKey,
 		DistantLightKey,
 		IncludeKey,
-		DrawingAttributeControl,
-		Metadata_String
+		Metadata_String,
+		/// <summary>The type the renderer reports for the segment keys of a selection path (the program tests path keys with it).</summary>
+		DrawingAttributeControl = SegmentKey
 	}
 }

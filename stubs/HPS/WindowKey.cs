@@ -13,6 +13,11 @@ namespace HPS
 
 		public DebuggingControl GetDebuggingControl() { return new DebuggingControl(Must); }
 
+		/// <summary>The window's input: a mouse event injected here goes to the operators of its views.</summary>
+		public EventDispatcher GetEventDispatcher() { return dispatchers.GetValue(Must, w => new EventDispatcher(w)); }
+
+		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Node, EventDispatcher> dispatchers = new System.Runtime.CompilerServices.ConditionalWeakTable<Node, EventDispatcher>();
+
 		/// <summary>What the window shows; the stand-in draws nothing, so this is the window's colour (white unless set).</summary>
 		public bool ShowSnapshot(ref ImageKit out_kit)
 		{

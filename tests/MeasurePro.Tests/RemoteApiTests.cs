@@ -29,7 +29,7 @@ namespace MeasurePro.Tests
         internal static void Run()
         {
             if (Type.GetType("Mono.Runtime") == null) return;
-            foreach (Type t in new[] { typeof(APIStartUp), typeof(APIRequestInterface), typeof(APITaskManager), typeof(RScanMainWinControl), typeof(MeasureProCommControl), typeof(MeasurePro.CommandManager.MeasureProCommandManager), typeof(API.Globals.GDTModel) })
+            foreach (Type t in new[] { typeof(APIStartUp), typeof(APIRequestInterface), typeof(APITaskManager), typeof(RScanMainWinControl), typeof(MeasureProCommControl), typeof(MeasurePro.CommandManager.MeasureProCommandManager), typeof(API.Globals.GDTModel), typeof(MeasurePro.Hoops.Operators.FeatureAnnotationOperator), typeof(MeasurePro.Hoops.Operators.MeasurementOperator) })
             {
                 RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                 t.GetConstructors();

@@ -1,4 +1,4 @@
-// Stand-in for the native entry points of the HPS measurement sprocket (hps_sprk_ops) that 001_HPS/src/MeasurementOperator.cs calls; compiled into 001_HPS. It keeps each operator's and event's settings; measurements are made from the press and release points through the attached view's camera (nothing is drawn).
+// Stand-in for the native entry points of the HPS measurement sprocket (hps_sprk_ops) that 001_HPS/src/MeasurementOperator.cs calls; compiled into 001_HPS. It keeps each operator's and event's settings; a measurement is made between the points picked by two presses (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -35,7 +35,7 @@ namespace HPS
 			internal ulong Precision = 2;
 			internal MeasurementOperator.LineMeasurementPosition LinePosition = MeasurementOperator.LineMeasurementPosition.LastPoint;
 			internal MeasurementOperator.DistanceMeasurementReference Reference = MeasurementOperator.DistanceMeasurementReference.Entity;
-			internal WindowPoint? Pressed;
+			internal Point? First;
 			internal readonly List<Node> Measurements = new List<Node>();
 			internal readonly Dictionary<MeasurementOperator.SelectionHint, Node> Hints = new Dictionary<MeasurementOperator.SelectionHint, Node>();
 
@@ -169,35 +169,25 @@ namespace HPS
 
 		internal static bool HPS_MeasurementOperator_OnMouseDown(HandleRef cptr, HandleRef in_state) { return HPS_MeasurementOperator_ExplicitOnMouseDown(cptr, in_state); }
 
-		/// <summary>A triggered press starts a measurement at the pointer.</summary>
+		/// <summary>A triggered press picks the point under the pointer (on the target plane of the view's camera when nothing is there). The first press starts a measurement; the second ends it: their world distance is kept in a measurement segment of the view and announced with a MeasurementEvent.</summary>
 		internal static bool HPS_MeasurementOperator_ExplicitOnMouseDown(HandleRef cptr, HandleRef in_state)
-		{
-			OpData d = Op(cptr);
-			MouseStateData m = Mouse(in_state);
-			if (d == null || !Triggered(d, m))
-				return false;
-			d.Pressed = m.Location;
-			return true;
-		}
-
-		internal static bool HPS_MeasurementOperator_OnMouseMove(HandleRef cptr, HandleRef in_state) { return HPS_MeasurementOperator_ExplicitOnMouseMove(cptr, in_state); }
-
-		internal static bool HPS_MeasurementOperator_ExplicitOnMouseMove(HandleRef cptr, HandleRef in_state) { return false; }
-
-		internal static bool HPS_MeasurementOperator_OnMouseUp(HandleRef cptr, HandleRef in_state) { return HPS_MeasurementOperator_ExplicitOnMouseUp(cptr, in_state); }
-
-		/// <summary>The release ends the measurement: its world length through the view camera is kept in a measurement segment of the view and announced with a MeasurementEvent.</summary>
-		internal static bool HPS_MeasurementOperator_ExplicitOnMouseUp(HandleRef cptr, HandleRef in_state)
 		{
 			return Call(() =>
 			{
 				OpData d = Op(cptr);
-				if (d?.Pressed == null || d.View == null)
+				MouseStateData m = Mouse(in_state);
+				if (d?.View == null || !Triggered(d, m))
 					return false;
-				WindowPoint a = d.Pressed.Value, b = Mouse(in_state).Location;
-				d.Pressed = null;
-				CameraKit cam = Scene.PathCamera(new[] { d.View.Segment });
-				float value = (float)(Scene.WindowToWorld(cam, new Point(b.x, b.y, 0)) - Scene.WindowToWorld(cam, new Point(a.x, a.y, 0))).Length();
+				var at = new Point(m.Location.x, m.Location.y, 0);
+				Point picked = m.Source != null && new SelectionControl(m.Source).SelectByPoint(at, out SelectionResults hits) > 0
+					? hits.Items[0].Position : Scene.WindowToWorld(Scene.PathCamera(new[] { d.View.Segment }), at);
+				if (d.First == null)
+				{
+					d.First = picked;
+					return true;
+				}
+				float value = (float)(picked - d.First.Value).Length();
+				d.First = null;
 				Node seg = new Node(HPS.Type.SegmentKey, d.View.Segment, "measurement " + (d.Measurements.Count + 1));
 				seg.UserData["MeasurementType"] = d.Type;
 				seg.UserData["MeasurementValue"] = value;
@@ -207,6 +197,14 @@ namespace HPS
 				return true;
 			});
 		}
+
+		internal static bool HPS_MeasurementOperator_OnMouseMove(HandleRef cptr, HandleRef in_state) { return HPS_MeasurementOperator_ExplicitOnMouseMove(cptr, in_state); }
+
+		internal static bool HPS_MeasurementOperator_ExplicitOnMouseMove(HandleRef cptr, HandleRef in_state) { return false; }
+
+		internal static bool HPS_MeasurementOperator_OnMouseUp(HandleRef cptr, HandleRef in_state) { return HPS_MeasurementOperator_ExplicitOnMouseUp(cptr, in_state); }
+
+		internal static bool HPS_MeasurementOperator_ExplicitOnMouseUp(HandleRef cptr, HandleRef in_state) { return false; }
 
 		internal static bool HPS_MeasurementOperator_OnTouchDown(HandleRef cptr, HandleRef in_state) { return false; }
 

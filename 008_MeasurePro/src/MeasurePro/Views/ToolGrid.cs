@@ -37,7 +37,8 @@ namespace MeasurePro.Views
     /// The visualisation panel of the main window: hosts the scene (HoopsSprocketControl), the
     /// overlay where area / polygon selections and the brush are drawn (ShowSelectPanel), the
     /// orientation axes of the active frame, and the extra point cloud / CAD views of best-fit
-    /// picking. Key presses in it are passed on through ToolGridKeyboardPressEvent.
+    /// picking. Key presses in it are passed on through ToolGridKeyboardPressEvent; mouse presses,
+    /// moves, releases and wheel turns go to the operators of the view (PushOperators).
     /// </summary>
     public class ToolGrid : Grid
     {
@@ -64,6 +65,9 @@ namespace MeasurePro.Views
 
         public TransformItemsOperator TransformItemsOperator { get; }
 
+        /// <summary>Writes the result of each measurement of the MeasurementOperator into the view.</summary>
+        private readonly MeasurementOperatorHandler measurementHandler = new MeasurementOperatorHandler();
+
         private readonly Ellipse brush = new Ellipse { Stroke = Brushes.Yellow, StrokeThickness = 1, Visibility = Visibility.Collapsed };
         private const string AxisSegmentName = "ACTIVE_FRAME_AXES";
 
@@ -75,9 +79,83 @@ namespace MeasurePro.Views
             ShowSelectPanel.Children.Add(brush);
             Children.Add(ShowSelectPanel);
             TransformItemsOperator = new TransformItemsOperator(HPS.MouseButtons.ButtonLeft(), new HPS.ModifierKeys(), mainWinM);
+            PushOperators(mainWinM);
             SizeChanged += (s, e) => UpdateHoopsViewBoxDimensions();
-            MouseMove += (s, e) => MoveBrush(e.GetPosition(ShowSelectPanel));
+            MouseDown += (s, e) => InjectMouse(HPS.MouseEvent.Action.ButtonDown, e, Button(e.ChangedButton), (ulong)e.ClickCount);
+            MouseUp += (s, e) => InjectMouse(HPS.MouseEvent.Action.ButtonUp, e, Button(e.ChangedButton), 0);
+            MouseMove += (s, e) =>
+            {
+                MoveBrush(e.GetPosition(ShowSelectPanel));
+                InjectMouse(HPS.MouseEvent.Action.Move, e, new HPS.MouseButtons().Left(e.LeftButton == MouseButtonState.Pressed)
+                    .Right(e.RightButton == MouseButtonState.Pressed).Middle(e.MiddleButton == MouseButtonState.Pressed), 0);
+            };
+            MouseWheel += (s, e) => HoopsSprocketControl.Canvas.GetWindowKey().GetEventDispatcher().InjectEvent(
+                new HPS.MouseEvent(HPS.MouseEvent.Action.Scroll, e.Delta, Location(e), Modifiers()));
             CreateAxes();
+        }
+
+        /// <summary>
+        /// Puts the operators on the view's stack, bottom first, so the last ones get an event first.
+        /// Each checks the current mode, the pick / selection flags or its own trigger, so all go on
+        /// at start. Left: the Move CAD handles, point-cloud selections, simulated robot, moving
+        /// annotations, annotating (double click), highlighting; right or Ctrl + left: picking;
+        /// Shift + left: the selection brush; Alt + left: measuring; Ctrl + right: details;
+        /// Shift + right: LADAR area on the CAD; Ctrl + middle: zoom box; the wheel zooms.
+        /// </summary>
+        private void PushOperators(MainWindowM mainWinM)
+        {
+            HPS.View view = HoopsSprocketControl.Canvas.GetFrontView();
+            HPS.MouseButtons left = HPS.MouseButtons.ButtonLeft(), right = HPS.MouseButtons.ButtonRight();
+            HPS.ModifierKeys none = new HPS.ModifierKeys(), shift = HPS.ModifierKeys.KeyLeftShift(), control = HPS.ModifierKeys.KeyControl();
+            view.GetOperatorControl()
+                .Push(new MouseWheelZoomOperator(mainWinM))
+                .Push(new CADHoverOperator(left, none, mainWinM))
+                .Push(new HighlightOperator(left, none, mainWinM))
+                .Push(new FeatureAnnotationOperator(left, none, mainWinM, view))
+                .Push(new MoveAnnotationOperator(left, none, mainWinM))
+                .Push(new SimulationOperator(left, none, mainWinM))
+                .Push(new PointCSelectAreaVolumeOperImpl(left, mainWinM))
+                .Push(new PointCPolygonSelectOperImpl(left, mainWinM))
+                .Push(new SelectAreaEllipseOperImpl(left, shift, mainWinM))
+                .Push(new MeasurementOperator(left, HPS.ModifierKeys.KeyAlt(), mainWinM))
+                .Push(new DisplayDetailsOperator(right, control, mainWinM))
+                .Push(new CADAreaSelectOperator(right, shift, mainWinM))
+                .Push(new ZoomBoxOperator(HPS.MouseButtons.ButtonMiddle(), control))
+                .Push(new PickFeaturesOperator(left, control, mainWinM))
+                .Push(new PickFeaturesOperator(right, none, mainWinM))
+                .Push(TransformItemsOperator);
+            HPS.Database.GetEventDispatcher().Subscribe(measurementHandler, HPS.Object.ClassID<HPS.MeasurementOperator.MeasurementEvent>());
+        }
+
+        /// <summary>Hands a mouse event to the window, which passes it to the operators of the view under the pointer.</summary>
+        private void InjectMouse(HPS.MouseEvent.Action action, MouseEventArgs e, HPS.MouseButtons buttons, ulong clickCount)
+        {
+            HoopsSprocketControl.Canvas.GetWindowKey().GetEventDispatcher().InjectEvent(new HPS.MouseEvent(action, Location(e), buttons, Modifiers(), clickCount));
+        }
+
+        /// <summary>The pointer in the window space of the view: x and y from -1 to 1, y up.</summary>
+        private HPS.WindowPoint Location(MouseEventArgs e)
+        {
+            Point p = e.GetPosition(this);
+            return new HPS.WindowPoint(2 * (float)p.X / borderW - 1, 1 - 2 * (float)p.Y / borderH);
+        }
+
+        private static HPS.MouseButtons Button(MouseButton button)
+        {
+            switch (button)
+            {
+                case MouseButton.Left: return HPS.MouseButtons.ButtonLeft();
+                case MouseButton.Right: return HPS.MouseButtons.ButtonRight();
+                case MouseButton.Middle: return HPS.MouseButtons.ButtonMiddle();
+                default: return new HPS.MouseButtons();
+            }
+        }
+
+        private static HPS.ModifierKeys Modifiers()
+        {
+            System.Windows.Input.ModifierKeys held = Keyboard.Modifiers;
+            return new HPS.ModifierKeys().Shift((held & System.Windows.Input.ModifierKeys.Shift) != 0)
+                .Control((held & System.Windows.Input.ModifierKeys.Control) != 0).Alt((held & System.Windows.Input.ModifierKeys.Alt) != 0);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
@@ -185,13 +263,14 @@ namespace MeasurePro.Views
 
         /// <summary>
         /// Puts two views in front of the main one for best-fit picking: layer 0 shows the point cloud
-        /// (left half), layer 1 the CAD (right half); the main view becomes layer 2.
+        /// (right half), layer 1 the CAD (left half, where PickFeaturesOperator picks on the CAD); the
+        /// main view becomes layer 2 and its operators take the clicks.
         /// </summary>
         public static void CreateViews(MainWindowM mainWindowM, string pointCloudName, string cadName)
         {
             HPS.Layout layout = HoopsSprocketControl.Canvas.GetAttachedLayout();
-            layout.AttachViewFront(PickingView("BestFitCAD", FindSegment(HoopsSegmentKeyIdentifier.CAD_MODEL, cadName)), new HPS.Rectangle(0, 1, -1, 1));
-            layout.AttachViewFront(PickingView("BestFitPointCloud", FindSegment(HoopsSegmentKeyIdentifier.POINT_CLOUD, pointCloudName)), new HPS.Rectangle(-1, 0, -1, 1));
+            layout.AttachViewFront(PickingView("BestFitCAD", FindSegment(HoopsSegmentKeyIdentifier.CAD_MODEL, cadName)), new HPS.Rectangle(-1, 0, -1, 1));
+            layout.AttachViewFront(PickingView("BestFitPointCloud", FindSegment(HoopsSegmentKeyIdentifier.POINT_CLOUD, pointCloudName)), new HPS.Rectangle(0, 1, -1, 1));
         }
 
         private static HPS.View PickingView(string name, HPS.SegmentKey shown)

@@ -51,6 +51,61 @@ namespace MeasurePro.Hoops.Operators
             }
         }
 
+        /// <summary>
+        /// While the ribbon's Move Annotation toggle is on, a press on an annotation table takes its
+        /// rectangles, lines and texts into the point and key lists and starts move mode.
+        /// </summary>
+        public override bool OnMouseDown(HPS.MouseState in_state)
+        {
+            try
+            {
+                if (canAnnotationMove && IsMouseTriggered(in_state) && modifierKeys.Equals(in_state.GetModifierKeys()))
+                {
+                    annotationKey = SelectAnnotation((Point)in_state.GetLocation());
+                    if (annotationKey != null)
+                    {
+                        rectangleKeys = new List<ShellKey>();
+                        rectanglePoints = new List<Point[]>();
+                        lineKeys = new List<LineKey>();
+                        linePoints = new List<Point[]>();
+                        textKeys = new List<TextKey>();
+                        textPositions = new List<Point>();
+                        annotationKey.Find(Search.Type.Shell | Search.Type.Line | Search.Type.Text, Search.Space.Subsegments, out SearchResults results);
+                        for (SearchResultsIterator iterator = results.GetIterator(); iterator.IsValid(); iterator.Next())
+                        {
+                            HPS.Key key = iterator.GetItem();
+                            if (key.Type() == HPS.Type.ShellKey && ((ShellKey)key).ShowPoints(out Point[] corners))
+                            {
+                                rectangleKeys.Add((ShellKey)key);
+                                rectanglePoints.Add(corners);
+                            }
+                            else if (key.Type() == HPS.Type.LineKey && ((LineKey)key).ShowPoints(out Point[] ends))
+                            {
+                                lineKeys.Add((LineKey)key);
+                                linePoints.Add(ends);
+                            }
+                            else if (key.Type() == HPS.Type.TextKey && ((TextKey)key).ShowPosition(out Point position))
+                            {
+                                textKeys.Add((TextKey)key);
+                                textPositions.Add(position);
+                            }
+                        }
+                        currX = in_state.GetLocation().x;
+                        currY = in_state.GetLocation().y;
+                        moveCounter = 0;
+                        annotationMoveMode = true;
+                        return true;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            return false;
+        }
+
         public override bool OnMouseMove(HPS.MouseState in_state)
         {
             try
@@ -65,8 +120,7 @@ namespace MeasurePro.Hoops.Operators
                     {
                         moveCounter = 0;
                         // The delta is measured between two sampled events, not against the drag
-                        // start, so the first step after entering move mode is taken from whatever
-                        // currX and currY held before.
+                        // start; the first step after entering move mode is taken from the press.
                         prevX = currX;
                         prevY = currY;
                         currX = in_state.GetLocation().x;
