@@ -83,7 +83,8 @@ namespace MeasurePro.Hoops.Operators
                         PickFeaturesFromCADViewModel.FeatureTypeToBePickedStatic != ExtractFeaturesEnum.None ||
                         TreeModel.MPCurrentOperationMode == MPOperationMode.Align321Pick ||
                         TreeModel.MPCurrentOperationMode == MPOperationMode.GenerateContourFromCAD ||
-                        TreeModel.MPCurrentOperationMode == MPOperationMode.ContructFrame)
+                        TreeModel.MPCurrentOperationMode == MPOperationMode.ContructFrame ||
+                        TreeModel.MPCurrentOperationMode == MPOperationMode.BestFit)
 
                     {
                         // The picking branches run only when the base selection accepted the
