@@ -52,6 +52,7 @@ namespace MeasurePro.Models
                     // Highlighting starts its own background task, so this returns before the path
                     // is shown.
                     HighlightCADContourPathGenerationDetails(cadName, nodeName);
+                    functionReturn = MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
                 else
                 {
@@ -63,8 +64,6 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
             }
-            // Even on success this returns MP_TASK_FAILED, because functionReturn is never changed
-            // after its initial value.
             return functionReturn;
         }
 

@@ -7,6 +7,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -78,6 +79,17 @@ namespace MeasurePro.Views
             HoopsSprocketControl = new SprocketControl(IntPtr.Zero, "MeasureProCanvas");
             ShowSelectPanel.Children.Add(brush);
             Children.Add(ShowSelectPanel);
+            // The model's guidance over the scene: the licence message and each mode's steps.
+            var steps = new TextBlock { IsHitTestVisible = false, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(10), HorizontalAlignment = HorizontalAlignment.Center };
+            foreach (var (property, path) in new (DependencyProperty, string)[]
+            {
+                (TextBlock.TextProperty, nameof(mainWinM.VizStepsContent)), (TextBlock.ForegroundProperty, nameof(mainWinM.VizStepsContentFontForeground)),
+                (TextBlock.FontSizeProperty, nameof(mainWinM.VizStepsContentSize)), (VisibilityProperty, nameof(mainWinM.VizOverlayContentVis)),
+            })
+                steps.SetBinding(property, new Binding(path) { Source = mainWinM });
+            Children.Add(steps);
+            // The view's shortcuts (fit view, selection, DRO, simulation, and the way out of the current mode).
+            Children.Add(new VizShortcuts(mainWinM) { HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Bottom });
             TransformItemsOperator = new TransformItemsOperator(HPS.MouseButtons.ButtonLeft(), new HPS.ModifierKeys(), mainWinM);
             PushOperators(mainWinM);
             SizeChanged += (s, e) => UpdateHoopsViewBoxDimensions();
