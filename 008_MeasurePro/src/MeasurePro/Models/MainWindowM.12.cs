@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Diagnostics;
+using System.Linq;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
@@ -522,11 +524,17 @@ namespace MeasurePro.Models
                 }
 
                 // If GetRobotJointsPositions throws, RobotEnable stays false and the command is
-                // reported as failed.
+                // reported as failed. The joints read are listed as Get Robot Rotation lists its
+                // pose.
                 RobotEnable = false;
-                RobotControl.GetRobotJointsPositions();
+                List<double> joints = RobotControl.GetRobotJointsPositions();
                 RobotEnable = true;
-                ret = MPError.ErrorCode.MP_TASK_SUCCESS;
+                if (joints != null)
+                {
+                    RobotControl.RobotViewModel.RobotPosition = new ObservableCollection<string>(joints.Select((joint, i) =>
+                        "J" + (i + 1) + @": " + joint.ToString(@"F" + DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString())));
+                    ret = MPError.ErrorCode.MP_TASK_SUCCESS;
+                }
             }
             catch (Exception e)
             {
@@ -591,12 +599,11 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Async void, so callers cannot await it or see the result; the outcome is reported only
-        /// through CommandFinished. ConfigureAwait(false) means the code after each await may run
-        /// on a pool thread, which is why the ribbon updates inside ConnectRobot and
-        /// DisConnectRobot go through InvokeUIAction.
+        /// Backs "RB Connect Toggle", the robot's connect button. ConfigureAwait(false) means the
+        /// code after each await may run on a pool thread, which is why the ribbon updates inside
+        /// ConnectRobot and DisConnectRobot go through InvokeUIAction.
         /// </summary>
-        public async void RobotConnectCommandFunc(API.Globals.ConnectionType connectionType = API.Globals.ConnectionType.Toggle)
+        public async Task<MPError.ErrorCode> RobotConnectCommandFunc(API.Globals.ConnectionType connectionType = API.Globals.ConnectionType.Toggle)
         {
             MPError.ErrorCode ret = MPError.ErrorCode.MP_TASK_FAILED;
 
@@ -630,6 +637,7 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
             }
             MeasureProCommandManager.CommandFinished("RobotConnectCommandFunc", ret);
+            return ret;
         }
         public MPError.ErrorCode ConnectRobot()
         {
@@ -732,8 +740,12 @@ namespace MeasurePro.Models
 
             try
             {
-                // No null or connection check; a null RobotControl throws, and the exception is
-                // logged and reported as MP_TASK_FAILED.
+                // The settings are chosen before the first connect, so the robot model is made
+                // here as ConnectRobot makes it.
+                if (RobotControl is null)
+                {
+                    RobotControl = new RobotM(this);
+                }
                 RobotControl.RobotSettingsDialog();
                 ret = MPError.ErrorCode.MP_TASK_SUCCESS;
             }

@@ -37,6 +37,10 @@ namespace MeasurePro.Models
 
             try
             {
+                if (RobotControl is null)
+                {
+                    RobotControl = new RobotM(this);
+                }
                 RobotControl.RobotViewModel.RobotSettings.RobotIP = settings.RobotIP;
                 RobotControl.RobotViewModel.RobotSettings.RobotPort = settings.RobotPort;
                 RobotControl.RobotViewModel.RobotSettings.RobotType = settings.RobotType;
@@ -212,7 +216,9 @@ namespace MeasurePro.Models
                 int waitCount = 0;
 
 
-                while (RobotStatus == 1 && waitCount < waitCountMax)
+                // KUKA, STAUBLI and ZALRELIN have no RobotInterface to poll; RobotGoHome only logs
+                // for them.
+                while (RobotControl.RobotInterface != null && RobotStatus == 1 && waitCount < waitCountMax)
                 {
                     System.Threading.Thread.Sleep(500);
                     RobotStatus = RobotControl.RobotInterface.GetRobotStatus();

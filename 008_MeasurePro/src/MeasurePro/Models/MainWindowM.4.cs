@@ -317,6 +317,7 @@ namespace MeasurePro.Models
 
                 //RB
                 MethodDictionary.ErrorDel ConnectRobotDelegate = ConnectRobot;
+                MethodDictionary.ErrorConnectDel RobotConnectCommandFuncDelegate = RobotConnectCommandFunc;
                 // This variable wraps DisConnectRobot even though it is named for connect. It
                 // backs "RB Disconnect".
                 MethodDictionary.ErrorDel RBControllerConnectDelegate = DisConnectRobot;
@@ -338,6 +339,7 @@ namespace MeasurePro.Models
                 MethodDictionary.ErrorBlDel RBControllerPowerOnOffDelegate = RobotPowerOnOffFunc;
 
                 MethodDictionary.Register("RB Connect", ConnectRobotDelegate);
+                MethodDictionary.Register("RB Connect Toggle", RobotConnectCommandFuncDelegate);
                 MethodDictionary.Register("RB Disconnect", RBControllerConnectDelegate);
                 MethodDictionary.Register("RB Settings", RBSettingsDelegate);
                 MethodDictionary.Register("RB Go Home", RBControllerGoHomeDelegate);

@@ -516,7 +516,7 @@ namespace MeasurePro.Models
                 /// </summary>
                 this._ConnectRobotCommand = new DelegateCommand(() =>
                 {
-                    ExecuteUICommand("RB Connect", null);
+                    ExecuteUICommand("RB Connect Toggle", new List<object>() { API.Globals.ConnectionType.Toggle }.ToArray());
                 });
 
                 /// <summary>

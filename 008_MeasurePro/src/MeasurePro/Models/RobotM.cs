@@ -1694,10 +1694,16 @@ namespace MeasurePro.Models
         {
             try
             {
-                // Appends a fixed Cartesian pose rather than reading the robot. Each call adds
-                // another copy of the same six values.
-                var joints = new List<double>(6) { 0, 2, 5, 0, 120.9, 0 };
-                RobotMovePositions.Add(new KeyValuePair<TabSelectedInRobotGrid, List<double>>(TabSelectedInRobotGrid.CartesianMove, joints));
+                // Appends the robot's current pose in the space of the tab shown in the robot grid:
+                // its joints on the joints tab, its Cartesian pose on the Cartesian tab.
+                var moveType = (TabSelectedInRobotGrid)RobotViewModel.TabSelectedIndex;
+                var joints = moveType == TabSelectedInRobotGrid.JointsMove ? GetRobotJointsPositions() : GetRobotCartPositions();
+                if (joints == null)
+                {
+                    LogError.logger.Warn(@"Robot: " + RobotViewModel.RobotSettings.RobotType.ToString() + @" Current Position Was Null");
+                    return;
+                }
+                RobotMovePositions.Add(new KeyValuePair<TabSelectedInRobotGrid, List<double>>(moveType, joints));
                 UpdatePositionsOnPopUp();
             }
             catch (Exception ex)
@@ -1826,7 +1832,8 @@ namespace MeasurePro.Models
                         return;
                     }
                 }
-                PopUpDialogShowingSavedPositions = new PopUpDialogWithTextBoxList(this, "Robot Positions");
+                // The dialog lists its DataContext, so it is given the positions list itself.
+                PopUpDialogShowingSavedPositions = new PopUpDialogWithTextBoxList(RobotViewModel.PopUpDialogListItemSource, "Robot Positions");
                 PopUpDialogShowingSavedPositions.Show();
 
             }
