@@ -221,6 +221,9 @@ namespace MeasurePro.Models
                     case SupportingInstrumentType.PLC:
                         UpdatePLCInstrumentGUI(visible);
                         break;
+                    case SupportingInstrumentType.SPC:
+                        UpdateSPCInstrumentGUI(visible);
+                        break;
                     case SupportingInstrumentType.LinearRail:
                         UpdateLinearRailInstrumentGUI(visible);
                         break;
@@ -379,12 +382,36 @@ namespace MeasurePro.Models
             }
         }
 
-        /// <summary>
-        /// Empty, so adding an SPC shows no menu, but the add command still reports success.
-        /// </summary>
         public void UpdateSPCInstrumentGUI(bool visible = true)
         {
-
+            try
+            {
+                MeasureProUtilities.InvokeUIAction(() =>
+                {
+                    if (visible)
+                    {
+                        OtherInstrumentsMenuVisibility = Visibility.Visible;
+                        SPCInstrumentGroupMenuVisibility = Visibility.Visible;
+                        SPCInstrumentConnectionStatus = InstrumentConnectionStatus.InstrumentStatus_NotConnected;
+                        MainWin.InstrumentOtherInstruments.IsSelected = visible;
+                    }
+                    else
+                    {
+                        SPCInstrumentGroupMenuVisibility = Visibility.Collapsed;
+                        if (!IsOtherInstrumentTabHasInstrumentsAdded())
+                        {
+                            OtherInstrumentsMenuVisibility = Visibility.Collapsed;
+                            MainWin.InstrumentOtherInstruments.IsSelected = visible;
+                        }
+                    }
+                    SPCEnable = visible;
+                });
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
         }
 
         public void UpdateLinearRailInstrumentGUI(bool visible = true)
@@ -567,6 +594,8 @@ namespace MeasurePro.Models
                 if (LinearRailInstrumentGroupMenuVisibility == Visibility.Visible)
                     menuVisibilityCount++;
                 if (PLCInstrumentGroupMenuVisibility == Visibility.Visible)
+                    menuVisibilityCount++;
+                if (SPCInstrumentGroupMenuVisibility == Visibility.Visible)
                     menuVisibilityCount++;
 
                 if (menuVisibilityCount > 0)

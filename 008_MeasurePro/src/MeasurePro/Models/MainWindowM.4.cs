@@ -660,6 +660,8 @@ namespace MeasurePro.Models
                 MethodDictionary.ErrorDel SendFinishedScanToPLCDelegate = TreeModel.SendFinishedScanToPLC;
 
                 MethodDictionary.Register("PLC Send Scan Finished", SendFinishedScanToPLCDelegate);
+                MethodDictionary.ErrorDel SendScanFinishedToSPCDelegate = TreeModel.SendScanFinishedToSPC;
+                MethodDictionary.Register("SPC Send Scan Finished", SendScanFinishedToSPCDelegate);
 
                 // LR Categroy CommandLine
                 MethodDictionary.ErrorDel LinearRailStartSigleSessionDelegate = TreeModel.LinearRailStartSession;

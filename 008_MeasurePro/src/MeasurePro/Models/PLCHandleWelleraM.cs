@@ -352,6 +352,22 @@ namespace MeasurePro.Models
                         }
                     }
                 }
+                else if (planObj[PLCProtocolIdentifiers.ScanFinished.ToString()] != null)
+                {
+                    // The PLC's {"ScanFinished":{"ACK":true}} releases SendFinishedScan by the
+                    // same ACK rule.
+                    if (((JProperty)planObj.Last).Value[PLCProtocolIdentifiers.ACK.ToString()] != null)
+                    {
+                        if (planObj[PLCProtocolIdentifiersWaitingForACK.ToString()] != null)
+                        {
+                            if (((JProperty)planObj.Last).Value[PLCProtocolIdentifiers.ACK.ToString()].Value<bool>())
+                            {
+                                ManualResetEventSlimAck.Set();
+                                PLCProtocolIdentifiersWaitingForACK = PLCProtocolIdentifiers.None;
+                            }
+                        }
+                    }
+                }
                 else if (planObj[PLCProtocolIdentifiers.Ping.ToString()] != null)
                 {
                     // A pong is sent only when the "Ping" value is the text "Ping".

@@ -351,6 +351,12 @@ namespace MeasurePro.Models
 					return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
 				}
 
+				// The SPC is told which part was scanned: the one the PLC asked for.
+				PLCHandleWelleraM plcInstrument = GetInstrument(SupportingInstrumentType.PLC, "") as PLCHandleWelleraM;
+				if (plcInstrument != null && plcInstrument.CurrentPartBeingScanned != null)
+				{
+					spcInstrument.UpdateFinishedScanSPCPayload(plcInstrument.CurrentPartBeingScanned.ProductID, plcInstrument.CurrentPartBeingScanned.ModelID);
+				}
 				error = spcInstrument.SendFinishedScan();
 				MeasureProCommandManager.CommandFinished("SPC Send Scan Finished", error == MPError.ErrorCode.MP_TASK_SUCCESS);
 			}
