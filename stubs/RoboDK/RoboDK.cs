@@ -12,8 +12,8 @@ namespace RoboDKNs
     {
         private bool connected;
 
-        /// <summary>The RoboDK program; no process runs behind this stand-in, so it stays null.</summary>
-        public Process PROCESS;
+        /// <summary>The RoboDK program: this stand-in runs inside the calling process, so it is that process.</summary>
+        public Process PROCESS = Process.GetCurrentProcess();
 
         public string IP { get; }
         public bool StartHidden { get; }

@@ -1,5 +1,8 @@
 // Stands in for the Siasun robot SDK (RobotSdkWrapperMethods) that 011's SiasunRobotInterface calls: a controller that keeps what it is sent and reports it back; nothing moves.
+// The jobs taught on the controller are the lines of SiasunJobs.txt beside this library.
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net;
 
 namespace RobotSdkWrapperMethods
@@ -27,9 +30,14 @@ namespace RobotSdkWrapperMethods
         static int nextId = 1;
 
         /// <summary>
-        /// The jobs stored on the controller, as taught on its pendant.
+        /// The jobs stored on the controller, as taught on its pendant: one name a line of the
+        /// jobs file, read each time the controller is asked for them.
         /// </summary>
-        public static readonly List<string> JobNames = new List<string>();
+        static string[] JobNames()
+        {
+            string file = Path.Combine(Path.GetDirectoryName(typeof(RobotSdkWrapper).Assembly.Location), "SiasunJobs.txt");
+            return File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0).ToArray() : new string[0];
+        }
 
         public static int RobotInit()
         {
@@ -79,7 +87,7 @@ namespace RobotSdkWrapperMethods
         public static int ReadJobNameList(ref string[] jobs, ref int count, int id)
         {
             if (!robots.ContainsKey(id)) return UnknownRobot;
-            jobs = JobNames.ToArray();
+            jobs = JobNames();
             count = jobs.Length;
             return 0;
         }
@@ -87,7 +95,7 @@ namespace RobotSdkWrapperMethods
         public static int OpenJob(string name, int id)
         {
             if (!robots.TryGetValue(id, out Robot r)) return UnknownRobot;
-            if (!JobNames.Contains(name)) return NoSuchJob;
+            if (!JobNames().Contains(name)) return NoSuchJob;
             r.OpenJob = name;
             return 0;
         }

@@ -1,6 +1,9 @@
 /* Stands in for the native robot control library (librobotcontrol.dll) that 007's RobotControl calls through DllImport:
    a connected robot that keeps what it is sent and reports it back; nothing moves. Every int result is 0 on success. */
+#define _GNU_SOURCE
+#include <dlfcn.h>
 #include <stdbool.h>
+#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 
@@ -9,6 +12,7 @@
 
 static char robot_lib[256], ip[64], port[16], program[256];
 static bool loaded, connected;
+static void *vendor;
 static int step;
 static double actual_joints[AXES], target_joints[AXES], tcp[AXES], tcp_speed[AXES];
 
@@ -18,10 +22,22 @@ static void copy_text(char *to, size_t size, const char *from)
     to[size - 1] = 0;
 }
 
-/* The vendor library (for example libkukarobotcontrol) is only named; the stand-in is that robot. */
+/* Loads the vendor library (for example libkukarobotcontrol) from dll_path, or when that is empty from beside this
+   library, as Windows finds it next to the program; the stand-in itself is that robot. */
 bool LoadRobotLibrary(const char *dll_name, const char *dll_path)
 {
+    char file[1024];
+    Dl_info self;
     if (!dll_name || !*dll_name) return false;
+    if (dll_path && *dll_path)
+        snprintf(file, sizeof file, "%s/%s.so", dll_path, dll_name);
+    else if (dladdr((void *)LoadRobotLibrary, &self) && strrchr(self.dli_fname, '/'))
+        snprintf(file, sizeof file, "%.*s/%s.so", (int)(strrchr(self.dli_fname, '/') - self.dli_fname), self.dli_fname, dll_name);
+    else
+        snprintf(file, sizeof file, "%s.so", dll_name);
+    if (vendor) dlclose(vendor);
+    vendor = dlopen(file, RTLD_NOW | RTLD_LOCAL);
+    if (!vendor) return false;
     copy_text(robot_lib, sizeof robot_lib, dll_name);
     loaded = true;
     return true;
@@ -29,6 +45,8 @@ bool LoadRobotLibrary(const char *dll_name, const char *dll_path)
 
 void FreeRobotLibrary(void)
 {
+    if (vendor) dlclose(vendor);
+    vendor = NULL;
     loaded = connected = false;
     robot_lib[0] = 0;
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using EldeDor;
 using EldeDor.Tests;
 using RobotInterface;
@@ -123,10 +124,12 @@ namespace RobotInterface.Tests
     {
         private readonly SiasunRobotInterface robot = new SiasunRobotInterface();
 
+        /// <summary>
+        /// The jobs taught on the controller: its jobs file beside the SDK.
+        /// </summary>
         public SiasunRobotInterfaceTests()
         {
-            if (!RobotSdkWrapper.JobNames.Contains("Part7"))
-                RobotSdkWrapper.JobNames.AddRange(new[] { "Part7", "Home" });
+            File.WriteAllLines(Path.Combine(Path.GetDirectoryName(typeof(RobotSdkWrapper).Assembly.Location), "SiasunJobs.txt"), new[] { "HOME", "Part7" });
         }
 
         [Fact]
@@ -150,7 +153,9 @@ namespace RobotInterface.Tests
         public void GoHome_RunsTheHomeJob()
         {
             robot.Connect("127.0.0.1");
-            Assert.True(robot.GoHome("Home"));
+            // RobotM sends its robot home with this job name.
+            Assert.True(robot.GoHome("HOME"));
+            Assert.Equal(2, robot.GetRobotStatus());
             Assert.True(robot.EmergencyStop());
         }
 
