@@ -1,7 +1,9 @@
 // libmpalignment: MeasurePro's alignments (PointCloudProcessing.cs): point cloud to CAD (ICP), 3-2-1, plane-line-point,
 // line-line-point and three-point frames, weighted best fit of point sets. Matrices are row-major 4x4; an alignment maps
-// measured coordinates into the reference (or the constructed frame): x_ref = T * x_measured. Return codes of the int
-// functions are MPError.ErrorCode values (0 MP_TASK_SUCCESS, 1 MP_TASK_FAILED).
+// measured coordinates into the reference (or the plane-line-point frame): x_ref = T * x_measured. The line-line-point and
+// three-point frames are stored as coordinate frames (InsertCoordinateFrame), which read T as frame-to-world: the axes are
+// its columns, the origin its translation. Return codes of the int functions are MPError.ErrorCode values (0 MP_TASK_SUCCESS,
+// 1 MP_TASK_FAILED).
 #include "../common/mpnative.hpp"
 
 extern "C" struct Fitstats { Vector3 StdDeviation, RMSError, MaxDeviation, MinDeviation; };
@@ -25,6 +27,8 @@ static V3 plpOrigin(const V3 &o, V3 n, const V3 &c, V3 d, const V3 &p) {
     n.normalize(); V3 c2 = c - n * (c - o).dot(n); d -= n * d.dot(n); return c2 + d * ((p - c2).dot(d) / d.squaredNorm());
 }
 static bool finite(const M4 &T) { return T.allFinite(); }
+// Frame-to-world matrix of the frame with orthonormal axes (rows of R) at origin o.
+static M4 frameToWorld(const M3 &R, const V3 &o) { M4 T = M4::Identity(); T.topLeftCorner<3, 3>() = R.transpose(); T.topRightCorner<3, 1>() = o; return T; }
 static M4 rowMajor(const double *t) { M4 T; for (int i = 0; i < 16; ++i) T(i / 4, i % 4) = t[i]; return T; }
 
 // Point-to-point ICP (point-to-plane where the CAD points carry normals) from the start M; returns the rms of the pairs kept.
@@ -109,20 +113,22 @@ bool AlignPlaneLinePoint(Plane *plane, Line *line, Point3 *point, int32_t axisFo
 
 bool ConstructFrameLineLinePoint(Line *line1, Line *line2, Point3 *point, int32_t axisForAlignment, int32_t *inverses, double *T) {
     M3 R; if (!axes(toV(line1->axis), toV(line2->axis), axisForAlignment, inverses, R)) return false;
-    putRowMajor(worldToFrame(R, toV(*point)), T); return true;
+    putRowMajor(frameToWorld(R, toV(*point)), T); return true;
 }
 
 // X towards point1, Y in the plane of the three points towards point2, origin at origin.
 bool ConstructFrameFrom3Points(Point3 origin, Point3 point1, Point3 point2, double *T) {
     M3 R; V3 o = toV(origin); if (!axes(toV(point1) - o, toV(point2) - o, 1, nullptr, R)) return false;
-    putRowMajor(worldToFrame(R, o), T); return true;
+    putRowMajor(frameToWorld(R, o), T); return true;
 }
 
 // Weighted least squares x_ref = s R x_meas + t over the free degrees of freedom (R = Rz Ry Rx); weights are per point and
-// axis; residuals = reference - fitted measured.
-bool BestFitPointsSet(Point3 *reference, Point3 *measured, Point3 *weights, uint32_t n, int32_t autoScale, double *scale, int32_t dof,
+// axis; residuals = reference - fitted measured. Its caller (FitPointClouds) passes the negated "Calculate Scale" box as
+// auto_calculate_scale: s is fitted when that flag is false, else it stays at *scale (1 when none is given).
+bool BestFitPointsSet(Point3 *reference, Point3 *measured, Point3 *weights, uint32_t n, int32_t keepScale, double *scale, int32_t dof,
                       double *T, Vector3 *residuals, Fitstats *fs) {
     if (!reference || !measured || n < 3) return false;
+    bool autoScale = !keepScale;
     Pts A = toPts(measured, n), B = toPts(reference, n); std::vector<V3> w(n, V3::Ones());
     for (uint32_t i = 0; weights && i < n; ++i) w[i] = toV(weights[i]).cwiseMax(0.0).cwiseSqrt();
     int free = dof == 0 ? 63 : dof; double s0 = scale && *scale > 0 ? *scale : 1;

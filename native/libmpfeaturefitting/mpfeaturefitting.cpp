@@ -74,6 +74,40 @@ static bool fit2D(const Pts &p, const V3 &o, const V3 &n, bool slot, VX &x, V3 &
     r.resize(m); f(x, r); return true;
 }
 
+// Extract Measured's filters (FittingSettings.use_filters, sent by FeaturesViewModel) about the nominal outline f in the
+// plane (o, n): the local plane is fitted to the points within depth_search_radius of that plane and between min_search and
+// max_search of the outline (extract_local_plane; else the nominal plane stays), and moved depth_offset into the material
+// (against n). The edge points are those within edge_search_radius of the outline and depth_search_radius of that plane
+// that bound the material: in each 2-degree sector about the centre, the one nearest the side without points. They go to
+// the front of pts for the fit; planePts gets the plane points.
+struct Outline { V3 c, a; double half, rad; int kind; };  // centre, axis; 0 circle (rad), 1 slot (half centre distance, rad), 2 rectangle (half sides)
+static bool extract(Point3 *pts, int32_t *size, const FittingSettings &s, const Outline &f, V3 &o, V3 &n, std::vector<Point3> &planePts) {
+    Pts P = toPts(pts, *size), pp; std::vector<V2> q(P.size()); std::vector<double> d(P.size()), h(P.size());
+    auto measure = [&] {
+        V3 u, v; basis(n, u, v); V3 c = f.c - n * (f.c - o).dot(n); VX x(5); x << 0, 0, std::atan2(f.a.dot(v), f.a.dot(u)), f.half, f.rad;
+        for (size_t i = 0; i < P.size(); ++i) {
+            V3 w = P[i] - c; q[i] = V2(w.dot(u), w.dot(v)); h[i] = (P[i] - o).dot(n);
+            d[i] = f.kind == 0 ? q[i].norm() - f.rad : f.kind == 1 ? slotDist(q[i], x) : rectDist(q[i], x);
+        }
+    };
+    n.normalize(); measure(); planePts.clear();
+    for (size_t i = 0; i < P.size(); ++i)
+        if (std::abs(h[i]) <= s.depth_search_radius && std::abs(d[i]) >= s.min_search && std::abs(d[i]) <= s.max_search) { planePts.push_back(pts[i]); pp.push_back(P[i]); }
+    if (s.extract_local_plane) { V3 m; VX r; if (!fitPlane(pp, o, m, r)) return false; n = agree(m, n); }
+    o -= n * s.depth_offset; measure();
+    std::vector<int> cand, best(180, -1); int outside = 0;
+    for (size_t i = 0; i < P.size(); ++i) if (std::abs(d[i]) <= s.edge_search_radius && std::abs(h[i]) <= s.depth_search_radius) { cand.push_back(i); outside += d[i] > 0 ? 1 : -1; }
+    double side = outside >= 0 ? 1 : -1;  // material outside the outline (a hole): the edge is the innermost point
+    for (int i : cand) { int k = std::min(179, (int)((std::atan2(q[i].y(), q[i].x()) + M_PI) / (2 * M_PI) * 180)); if (best[k] < 0 || side * d[i] < side * d[best[k]]) best[k] = i; }
+    std::vector<Point3> e; for (int i : best) if (i >= 0) e.push_back(pts[i]);
+    std::copy(e.begin(), e.end(), pts); *size = e.size(); return true;
+}
+// With give_plane_points the plane points go back to the caller instead of the points fitted.
+static bool handBack(bool fitted, const FittingSettings *s, Point3 *pts, int32_t *size, const std::vector<Point3> &planePts) {
+    if (fitted && s && s->use_filters && s->give_plane_points) { std::copy(planePts.begin(), planePts.end(), pts); *size = planePts.size(); }
+    return fitted;
+}
+
 extern "C" {
 
 bool FitPlaneFeature(Point3 *pointcloud, int32_t *size, uint16_t fit_type, const Point3 *, float reject_outlier_percent,
@@ -98,20 +132,22 @@ bool FitLineFeature(Point3 *pointcloud, int32_t *size, uint16_t, float reject_ou
 
 bool FitCircleFeature(Point3 *pointcloud, int32_t *size, uint16_t fit_type, float reject_outlier_percent, int32_t usePlane, Plane plane,
                       int32_t useRadius, double radius, int32_t filter_using_normals, double max_allowable_angle, Circle *circle,
-                      FeatureStatistics *st, FittingSettings *, const char **, int32_t *, const char **, int32_t *) {
+                      FeatureStatistics *st, FittingSettings *settings, const char **, int32_t *, const char **, int32_t *) {
     if (!pointcloud || *size < 3) return false;
     V3 o, n; if (!workPlane(toPts(pointcloud, *size), usePlane, plane, o, n)) return false;
     if (toV(circle->normal).norm() > 0 && !usePlane) n = agree(n, toV(circle->normal));
-    if (filter_using_normals) {  // keep the points on the wall of the hole: normal within max_allowable_angle (deg) of square to the circle normal
-        int k = 0; double lim = std::sin(max_allowable_angle * M_PI / 180);
-        for (int i = 0; i < *size; ++i) { V3 m = toV(pointcloud[i].normal); if (m.norm() > 0 && std::abs(m.normalized().dot(n)) <= lim) pointcloud[k++] = pointcloud[i]; }
+    if (filter_using_normals) {  // keep the points whose normal is within max_allowable_angle (deg) of the circle normal
+        int k = 0; double lim = std::cos(max_allowable_angle * M_PI / 180);
+        for (int i = 0; i < *size; ++i) { V3 m = toV(pointcloud[i].normal); if (m.norm() > 0 && std::abs(m.normalized().dot(n)) >= lim) pointcloud[k++] = pointcloud[i]; }
         *size = k;
     }
-    return fitKeeping(pointcloud, size, reject_outlier_percent, 3, [&](const Pts &p, VX &r) {
+    std::vector<Point3> planePts;
+    if (settings && settings->use_filters && !extract(pointcloud, size, *settings, {toV(circle->center), V3::Zero(), 0, circle->diameter / 2, 0}, o, n, planePts)) return false;
+    return handBack(fitKeeping(pointcloud, size, reject_outlier_percent, 3, [&](const Pts &p, VX &r) {
         V3 c; double rad; if (!fitCircle3(p, o, n, c, rad, r, useRadius ? radius : -1)) return false;
         double s = sideShift(fit_type, r); rad += s; r.array() -= s;
         setP(circle->center, c); circle->normal = vec3(n); circle->diameter = 2 * rad; *st = stats(r); return true;
-    });
+    }), settings, pointcloud, size, planePts);
 }
 
 bool FitSphereFeature(Point3 *pointcloud, int32_t *size, uint16_t fit_type, float reject_outlier_percent, int32_t useRadius, double radius,
@@ -143,30 +179,34 @@ bool FitConeFeature(Point3 *pointcloud, int32_t *size, uint16_t, float reject_ou
 }
 
 bool FitSlotFeature(Point3 *pointcloud, int32_t *size, uint16_t fit_type, float reject_outlier_percent, int32_t usePlane, Plane plane,
-                    Slot *slot, FeatureStatistics *st, FittingSettings *, const char **, int32_t *, const char **, int32_t *) {
+                    Slot *slot, FeatureStatistics *st, FittingSettings *settings, const char **, int32_t *, const char **, int32_t *) {
     if (!pointcloud || *size < 5) return false;
     V3 o, n; if (!workPlane(toPts(pointcloud, *size), usePlane, plane, o, n)) return false;
-    return fitKeeping(pointcloud, size, reject_outlier_percent, 5, [&](const Pts &p, VX &r) {
+    std::vector<Point3> planePts;  // the slot's length is the distance between its arc centres (SlotFeature.Length)
+    if (settings && settings->use_filters && !extract(pointcloud, size, *settings, {(toV(slot->center1) + toV(slot->center2)) / 2, toV(slot->axis), slot->length / 2, slot->width / 2, 1}, o, n, planePts)) return false;
+    return handBack(fitKeeping(pointcloud, size, reject_outlier_percent, 5, [&](const Pts &p, VX &r) {
         VX x; V3 u, v; if (!fit2D(p, o, n, true, x, u, v, r)) return false;
         double s = sideShift(fit_type, r); x[4] += s; r.array() -= s;
         V3 c = o + x[0] * u + x[1] * v, d = std::cos(x[2]) * u + std::sin(x[2]) * v;
         setP(slot->center1, c - d * x[3]); setP(slot->center2, c + d * x[3]); slot->normal = vec3(n); slot->axis = vec3(d);
-        slot->length = 2 * (x[3] + x[4]); slot->width = 2 * x[4]; *st = stats(r); return true;
-    });
+        slot->length = 2 * x[3]; slot->width = 2 * x[4]; *st = stats(r); return true;
+    }), settings, pointcloud, size, planePts);
 }
 
 bool FitRectangleFeature(Point3 *pointcloud, int32_t *size, uint16_t fit_type, float reject_outlier_percent, int32_t usePlane, Plane plane,
-                         Rectangle *rect, FeatureStatistics *st, FittingSettings *, const char **, int32_t *, const char **, int32_t *) {
+                         Rectangle *rect, FeatureStatistics *st, FittingSettings *settings, const char **, int32_t *, const char **, int32_t *) {
     if (!pointcloud || *size < 5) return false;
     V3 o, n; if (!workPlane(toPts(pointcloud, *size), usePlane, plane, o, n)) return false;
-    return fitKeeping(pointcloud, size, reject_outlier_percent, 5, [&](const Pts &p, VX &r) {
+    std::vector<Point3> planePts;
+    if (settings && settings->use_filters && !extract(pointcloud, size, *settings, {toV(rect->center), toV(rect->axis), rect->length_ / 2, rect->width_ / 2, 2}, o, n, planePts)) return false;
+    return handBack(fitKeeping(pointcloud, size, reject_outlier_percent, 5, [&](const Pts &p, VX &r) {
         VX x; V3 u, v; if (!fit2D(p, o, n, false, x, u, v, r)) return false;
         double s = sideShift(fit_type, r); x[3] += s; x[4] += s; r.array() -= s;
         V3 c = o + x[0] * u + x[1] * v, d = std::cos(x[2]) * u + std::sin(x[2]) * v, w = n.cross(d);
         for (int k = 0; k < 4; ++k) rect->vertices[k] = pt3(c + d * x[3] * (k == 0 || k == 3 ? 1 : -1) + w * x[4] * (k < 2 ? 1 : -1));
         setP(rect->center, c); rect->axis = vec3(d); rect->normal = vec3(n); rect->length_ = 2 * x[3]; rect->width_ = 2 * x[4];
         *st = stats(r); return true;
-    });
+    }), settings, pointcloud, size, planePts);
 }
 
 // Plane around a circle, slot or rectangle: passes through the feature's centre, leaves out the points inside the feature.
@@ -182,7 +222,7 @@ bool FitConstrainedPlaneFeature(Point3 *pointcloud, int32_t *size, BaseFeature *
     for (int i = 0; i < *size; ++i) {
         V3 w = toV(pointcloud[i]) - c; V2 q(w.dot(u), w.dot(v)); bool inside = false;
         if (f->type == FT_Circle) inside = q.norm() < f->radius;
-        else if (f->type == FT_Slot) { x[3] = std::max(f->length - f->width, 0.0) / 2; x[4] = f->width / 2; inside = slotDist(q, x) < 0; }
+        else if (f->type == FT_Slot) { x[3] = f->length / 2; x[4] = f->width / 2; inside = slotDist(q, x) < 0; }
         else if (f->type == FT_Rectangle) inside = rectDist(q, x) < 0;
         if (!inside) pointcloud[k++] = pointcloud[i];
     }

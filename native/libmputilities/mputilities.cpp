@@ -1,6 +1,6 @@
 // libmputilities: MeasurePro's point-cloud processing (PointCloudProcessing.cs: voxel down-sampling, outlier removal,
 // normals, scan-line boundaries, grid and mesh, mesh sampling) and the point-list fits of MpFeatureFittingInterfaceWrapper.cs
-// (FeatureDetails results, edge following, edge representations). Poisson meshing is the stand-in in stubs/PoissonReconstruction.
+// (FeatureDetails results, edge following, edge representations). Poisson meshing is in poisson.cpp.
 #include "../common/mpnative.hpp"
 #include <climits>
 #include <cstdio>
@@ -25,14 +25,15 @@ static const PointCloudProcessingSettings kDefaults = {2, 45, 4, 24, 4, 24, 75, 
 // ---- building blocks ----
 // Unit normals by PCA of the k nearest neighbours within radius (k nearest at any distance where fewer than 3 fall inside),
 // turned to face against dir[i] (the scanner's view direction) when given, else along the point's previous normal, else
-// away from the cloud's centre.
+// towards the device: the origin of the frame the points are given in (CalculateNormalsTh moves them into the device
+// frame; GetPointsIncidentAngles measures against the direction to the origin).
 static std::vector<V3> normals(const Pts &P, int k, double radius, const std::vector<V3> &dir, const std::vector<V3> &prev) {
     std::vector<V3> N(P.size(), V3::UnitZ()); if (P.size() < 3) return N;
-    KdTree kd(P); V3 m = centroid(P); k = std::max(k, 3);
+    KdTree kd(P); k = std::max(k, 3);
     for (size_t i = 0; i < P.size(); ++i) {
         auto nb = kd.knn(P[i], k, radius); if (nb.size() < 3) nb = kd.knn(P[i], k);
         Pts q; for (auto &e : nb) q.push_back(P[e.second]);
-        V3 ref = i < dir.size() && dir[i].norm() > 0 ? V3(-dir[i]) : i < prev.size() && prev[i].norm() > 0 ? prev[i] : V3(P[i] - m);
+        V3 ref = i < dir.size() && dir[i].norm() > 0 ? V3(-dir[i]) : i < prev.size() && prev[i].norm() > 0 ? prev[i] : V3(-P[i]);
         N[i] = agree(pca(q, centroid(q)).col(0), ref);
     }
     return N;

@@ -155,7 +155,7 @@ namespace MeasurePro.Tests
             var args = new object[] { Shapes.Slot(300), 300, Native.FitType(1), 0f, false, Native.Plane(2), new Slot(), new FeatureStatistics(), Settings }.Concat(NoNames).ToArray();
             Assert.True((bool)Native.Call<MpFeatureFittingWrapper>("FitSlotFeature", args));
             var s = (Slot)args[6];
-            Assert.Equal(28, s.length, 1);
+            Assert.Equal(20, s.length, 1);                               // SlotFeature.Length: between the arc centres
             Assert.Equal(8, s.width, 1);
             Assert.Equal(20, Math.Abs(s.center1.x - s.center2.x), 1);
             args = new object[] { Shapes.Rectangle(300), 300, Native.FitType(1), 0f, false, Native.Plane(2), new Rectangle { vertices = new Point3[4] }, new FeatureStatistics(), Settings }.Concat(NoNames).ToArray();
@@ -164,6 +164,30 @@ namespace MeasurePro.Tests
             Assert.Equal(30, r.length_, 1);
             Assert.Equal(12, r.width_, 1);
             Assert.All(r.vertices, v => Assert.Equal(15, Math.Abs(v.x), 1));
+        }
+
+        [Fact]
+        public void ExtractMeasuredFindsTheHoleEdgeInTheLocalPlane()   // FeaturesViewModel.Fit: the nominal circle, filters on
+        {
+            // a plate at z = 0.2 scanned every 0.1, normals up, with a hole of 10 at (0.5, 0); the nominal is 10 at the origin, z = 0
+            var plate = new List<Point3>();
+            for (int i = -65; i <= 65; i++)
+                for (int j = -65; j <= 65; j++)
+                    if ((i * 0.1 - 0.5) * (i * 0.1 - 0.5) + j * 0.1 * j * 0.1 > 25) plate.Add(new Point3((ulong)plate.Count, "scan", i * 0.1, j * 0.1, 0.2) { normal = new Vector3(0, 0, 1) });
+            var settings = new FittingSettings { use_filters = true, extract_local_plane = true, depth_search_radius = 1, depth_offset = 0.1, edge_search_radius = 1, min_search = 0.5, max_search = 1.5 };
+            object[] Args(Point3[] p) => new object[] { p, p.Length, Native.FitType(1), 0f, true, Native.Plane(0), false, 0.0, true, 45.0,
+                new Circle { center = new Point3(0, 0, 0), normal = new Vector3(0, 0, 1), diameter = 10 }, new FeatureStatistics(), settings }.Concat(NoNames).ToArray();
+            var args = Args(plate.ToArray());
+            Assert.True((bool)Native.Call<MpFeatureFittingWrapper>("FitCircleFeature", args));
+            var c = (Circle)args[10];
+            Assert.Equal(0.5, c.center.x, 1);
+            Assert.InRange(c.diameter, 10, 10.1);
+            Assert.Equal(0.1, c.center.z, 9);                           // local plane 0.2, depth offset 0.1 into the plate
+            settings.give_plane_points = true;
+            args = Args(plate.ToArray());
+            Assert.True((bool)Native.Call<MpFeatureFittingWrapper>("FitCircleFeature", args));
+            var ring = ((Point3[])args[0]).Take((int)args[1]).Select(p => Math.Sqrt(p.x * p.x + p.y * p.y)).ToList();
+            Assert.True(ring.Count > 1000 && ring.All(r => r >= 5.5 - 1e-9 && r <= 6.5 + 1e-9));   // 0.5 to 1.5 from the nominal outline
         }
 
         [Fact]
@@ -324,16 +348,49 @@ namespace MeasurePro.Tests
         }
 
         [Fact]
+        public void NormalsWithoutDirectionsFaceTheDevice()   // GetPointNormalVector, as Create Triangle Mesh calls it
+        {
+            var rows = new double[400, 6];
+            for (int i = 0; i < 400; i++) { rows[i, 0] = i % 20 - 10; rows[i, 1] = i / 20 - 10; rows[i, 2] = 5 + Shapes.Noise(0.001); }
+            Processing.GetPointNormalVector(rows, 400, null);
+            for (int i = 0; i < 400; i++) Assert.True(rows[i, 5] < -0.99);    // the device is at the origin, below the patch
+        }
+
+        [Fact]
+        public void PoissonMeshOfASampledSphereIsClosedOnItsSurface()
+        {
+            var rnd = new Random(3); var rows = new double[3000, 6];
+            for (int i = 0; i < 3000; i++)
+            {
+                double z = 2 * rnd.NextDouble() - 1, a = 2 * Math.PI * rnd.NextDouble(), s = Math.Sqrt(1 - z * z);
+                double[] n = { s * Math.Cos(a), s * Math.Sin(a), z };
+                for (int k = 0; k < 3; k++) { rows[i, k] = new[] { 3.0, 4, 5 }[k] + 10 * n[k]; rows[i, 3 + k] = n[k]; }
+            }
+            string name = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "poisson-sphere-" + Guid.NewGuid().ToString("N"));
+            Assert.True(processing.CreateTriangleMesh(rows, 3000, name));
+            var vertices = System.IO.File.ReadLines(name + ".stl").Where(l => l.StartsWith("vertex")).Select(l => l.Substring(7)).ToList();
+            System.IO.File.Delete(name + ".stl");
+            Assert.True(vertices.Count > 300);
+            var edges = new Dictionary<string, int>();   // closed: every edge is shared by two triangles
+            for (int t = 0; t < vertices.Count; t += 3)
+                for (int k = 0; k < 3; k++) { string a = vertices[t + k], b = vertices[t + (k + 1) % 3], key = string.CompareOrdinal(a, b) < 0 ? a + "|" + b : b + "|" + a; edges[key] = edges.TryGetValue(key, out int m) ? m + 1 : 1; }
+            Assert.All(edges.Values, m => Assert.Equal(2, m));
+            Assert.All(vertices, v => { var c = v.Split(' ').Select(x => double.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); Assert.InRange(Math.Sqrt((c[0] - 3) * (c[0] - 3) + (c[1] - 4) * (c[1] - 4) + (c[2] - 5) * (c[2] - 5)), 9.7, 10.3); });
+        }
+
+        [Fact]
         public void FramesMapKnownPointsToTheirFrameCoordinates()
         {
+            // constructed frames are stored as coordinate frames, frame-to-world: axes in the columns, origin the translation
             var T = new double[16];   // three points: X towards point1, Y towards point2
-            Assert.True(processing.ConstructFrameFrom3PointsFunc(new Point3D(1, 1, 1), new Point3D(1, 3, 1), new Point3D(0, 1, 1), T));
-            Assert.Equal(new[] { 2.0, 0, 0 }, Shapes.Apply(T, 1, 3, 1).Select(c => Math.Round(c, 9)));
-            Assert.Equal(new[] { 0.0, 0, 1 }, Shapes.Apply(T, 1, 1, 2).Select(c => Math.Round(c, 9)));
+            Assert.True(processing.ConstructFrameFrom3PointsFunc(new Point3D(3, 4, 5), new Point3D(4, 5, 5), new Point3D(2, 5, 5), T));
+            Assert.Equal(new[] { 3.0, 4, 5 }, new[] { T[3], T[7], T[11] }.Select(c => Math.Round(c, 9)));
+            Assert.Equal(new[] { 0.707107, 0.707107, 0 }, new[] { T[0], T[4], T[8] }.Select(c => Math.Round(c, 6)));
+            Assert.Equal(new[] { 3.0, 4, 7 }, Shapes.Apply(T, 0, 0, 2).Select(c => Math.Round(c, 9)));
             // line-line-point, AxisForAlignment.None: first direction Z, second X, origin the point
             Assert.True(processing.ConstructFrameLineLinePointFunc(new Vector3D(1, 0, 0), new Vector3D(0.2, 1, 0), new Point3D(1, 2, 3), AxisForAlignment.None, T));
-            Assert.Equal(new[] { 0.0, 0, 2 }, Shapes.Apply(T, 3, 2, 3).Select(c => Math.Round(c, 9)));
-            Assert.Equal(new[] { 0.0, 7, 0 }, Shapes.Apply(T, 1, 2, 10).Select(c => Math.Round(c, 9)));
+            Assert.Equal(new[] { 3.0, 2, 3 }, Shapes.Apply(T, 0, 0, 2).Select(c => Math.Round(c, 9)));
+            Assert.Equal(new[] { 1.0, 2, 10 }, Shapes.Apply(T, 0, 7, 0).Select(c => Math.Round(c, 9)));
             // plane-line-point (AlignPlaneLinePointFunc takes Plane3d/Segment3d: the struct call it makes), X inverted:
             // origin = the point's foot on the line (7,2,5), Z the plane normal, X = -line, Y completes the frame
             var args = new object[] { Native.Plane(5), new Line { center = new Point3(3, 2, 5), axis = new Vector3(1, 0, 0) }, new Point3(7, 4, 5), AxisForAlignment.None, new[] { -1, 1, 1 }, T };
@@ -355,13 +412,19 @@ namespace MeasurePro.Tests
         {
             var (measured, reference) = Moved(8, 20, 5, -3, 2);
             Point3[] P(List<Point3D> l) => l.Select(p => p.Point3).ToArray();
-            var args = new object[] { P(reference), P(measured), Enumerable.Repeat(new Point3(1, 1, 1), 8).ToArray(), 8u, false, 1.0, DoF.All, new double[16], new Vector3[8], new Fitstats() };
+            // FitPointClouds passes !ScaleCalculationChecked as auto_calculate_scale: true = "Calculate Scale" unticked
+            object[] Args(List<Point3D> r, bool scaleUnticked) => new object[] { P(r), P(measured), Enumerable.Repeat(new Point3(1, 1, 1), 8).ToArray(), 8u, scaleUnticked, 1.0, DoF.All, new double[16], new Vector3[8], new Fitstats() };
+            var args = Args(reference, true);
             Assert.True((bool)Native.Call<PointCloudProcessing>("BestFitPointsSet", args));
             var T = (double[])args[7];
+            Assert.Equal(1.0, (double)args[5]);                        // no scale fitted
             Assert.Equal(Math.Cos(20 * Math.PI / 180), T[0], 4);
             Assert.Equal(5, T[3], 2);
             Assert.Equal(2, T[11], 2);
             Assert.True(((Fitstats)args[9]).RMSError.x < 0.002);
+            args = Args(reference.Select(p => new Point3D(1.01 * p.X, 1.01 * p.Y, 1.01 * p.Z)).ToList(), false);
+            Assert.True((bool)Native.Call<PointCloudProcessing>("BestFitPointsSet", args));
+            Assert.Equal(1.01, (double)args[5], 4);                    // ticked: the scale is fitted
             double scale = 1;   // the wrapper's own check
             Assert.Equal(MPError.ErrorCode.MP_INPUTS_SIZE_NOT_SAME, processing.BestFitPointSetFunc(measured.Take(2).ToList(), measured.Take(2).ToList(), null, T, measured, false, ref scale));
         }
@@ -395,6 +458,7 @@ namespace MeasurePro.Tests
 
     public class MarkerStitchingTests
     {
+
         [Fact]
         public void ScanIsStitchedOntoTheMarkerGraph()
         {

@@ -136,12 +136,22 @@ namespace API.Globals
         /// </summary>
         public override double RadiusDifference(APIFeatureBase featureBase) => double.MaxValue;
 
+        /// <summary>
+        /// Distance to a point feature, or between the two lines: along their common perpendicular when skew, square to
+        /// both when parallel.
+        /// </summary>
         public override MPError.ErrorCode DistanceTo(APIFeatureBase p, out double distance)
         {
             distance = 0.0;
             if (p is PointFeature point)
             {
                 distance = DistanceTo(point.Center);
+                return MPError.ErrorCode.MP_TASK_SUCCESS;
+            }
+            if (p is Segment3d line)
+            {
+                Vector3D between = line.Center.ToMathVector - Center.ToMathVector, normal = Axis.Cross(line.Axis);
+                distance = normal.Length < 1e-12 ? between.Cross(Axis).Length / Axis.Length : Math.Abs(between.Dot(normal)) / normal.Length;
                 return MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             return MPError.ErrorCode.MP_FEATURE_DISTANCE_FEATURES_NOT_SUPPORTED;

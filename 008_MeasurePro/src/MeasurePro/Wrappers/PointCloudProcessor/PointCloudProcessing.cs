@@ -645,7 +645,7 @@ namespace MeasurePro.Wrappers.PointCloudProcessor
             DoF dof = DoF.All)
         {
             // scale is passed by reference and may be changed by the native fit when
-            // autoCalculateScale is set.
+            // autoCalculateScale is false (the caller passes the negated Calculate Scale box).
             Utilities.ErrorHandle.MPError.ErrorCode returnVal = Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
