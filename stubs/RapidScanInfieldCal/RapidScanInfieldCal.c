@@ -1,6 +1,6 @@
 /* Stand-in for the RapidScan infield calibration solver RapidScanInfieldCal.dll (Models/RapidScanInfieldCal.cs): keeps
-   the sphere scans and SMR positions it is loaded with; without the scanner's calibration model Solve leaves the 13
-   results at zero. TransformCalculation is the least-squares rigid transform (Horn's quaternion method) from the source
+   the sphere scans and SMR positions it is loaded with; without the scanner's calibration model Solve refuses: the 13
+   results are NaN, never numbers it has not computed. TransformCalculation is the least-squares rigid transform (Horn's quaternion method) from the source
    to the destination points, as a column-major 4x4. */
 #include <math.h>
 #include <stdlib.h>
@@ -45,7 +45,7 @@ void LoadSMRs(const float *smrPos, int nSMRCount, int shotNum)
     smr_count = nSMRCount; shot_count = shotNum;
 }
 
-void Solve(float *results) { if (results) memset(results, 0, 13 * sizeof(float)); }
+void Solve(float *results) { for (int i = 0; results && i < 13; ++i) results[i] = NAN; }
 
 /* Largest-eigenvalue eigenvector of the symmetric 4x4 a (Jacobi rotations). */
 static void top_eigenvector(double a[4][4], double q[4])

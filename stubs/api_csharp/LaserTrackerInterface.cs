@@ -16,6 +16,7 @@ namespace api_csharp.lt
         private TaskUpdateCallBackDelegate taskCallback;
         private Vector3 position;
         private Vector3 lastDelivered;
+        private readonly List<Vector3> targets = new List<Vector3>();
         private OperationMode mode = OperationMode.IDLE;
         private float[] virtualLevel = (float[])Identity.Clone();
         private bool fsbsDone;
@@ -64,6 +65,7 @@ namespace api_csharp.lt
                 connected = true;
                 connectedAt = DateTime.UtcNow;
                 mode = OperationMode.IDLE;
+                targets.Clear();
             }
             return RunTask(TaskMode.TaskConnect, () => ErrorType.NO_ERROR);
         }
@@ -190,6 +192,7 @@ namespace api_csharp.lt
         {
             Smr = smrSize;
             MoveTo(HomeNest, OperationMode.TRACK);
+            LockedOn(HomeNest);
             return ErrorType.NO_ERROR;
         });
 
@@ -215,6 +218,7 @@ namespace api_csharp.lt
         public ErrorType PointToCartesian(Vector3 point) => RunTask(TaskMode.TaskPointTo, () =>
         {
             MoveTo(point, OperationMode.TRACK);
+            LockedOn(point);
             return ErrorType.NO_ERROR;
         });
 
@@ -246,17 +250,19 @@ namespace api_csharp.lt
             return StartMeasurement(callback, param, stable: true, spatial: -1, temporalMs: 0);
         }
 
-        /// <summary>Measures every target in view (this tracker sees the locked-on one), then ends with ErrorScanStopped.</summary>
+        /// <summary>Measures every target the beam has locked on since connecting (home nest, Point To), then ends with ErrorScanStopped.</summary>
         public ErrorType StartMultiSmrMeasurement(double averagingTime, MeasurementCallBackDelegate callback, object param)
         {
             if (callback == null) return ErrorType.ErrorInvalidParameter;
             ErrorType state = Tracking();
             if (state != ErrorType.NO_ERROR) return state;
+            Vector3[] found;
             Vector3 p;
-            lock (sync) p = position;
+            lock (sync) { found = targets.Count > 0 ? targets.ToArray() : new[] { position }; p = position; }
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                callback(new MeasurementResult { error_code = ErrorType.NO_ERROR, measured_point = p }, param);
+                foreach (Vector3 target in found)
+                    callback(new MeasurementResult { error_code = ErrorType.NO_ERROR, measured_point = target }, param);
                 callback(new MeasurementResult { error_code = ErrorType.ErrorScanStopped, measured_point = p }, param);
             });
             return ErrorType.NO_ERROR;
@@ -474,6 +480,12 @@ namespace api_csharp.lt
             Vector3 p;
             lock (sync) { callback = measurementCallback; param = measurementParam; p = position; if (mode != OperationMode.TRACK) return; }
             callback?.Invoke(new MeasurementResult { error_code = ErrorType.NO_ERROR, measured_point = p }, param);
+        }
+
+        /// <summary>Keeps a target the beam locked on to, once per place.</summary>
+        private void LockedOn(Vector3 p)
+        {
+            lock (sync) if (!targets.Contains(p)) targets.Add(p);
         }
 
         /// <summary>Moves the beam and tells the running measurements about the new target position.</summary>

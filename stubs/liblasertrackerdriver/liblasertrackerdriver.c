@@ -73,7 +73,7 @@ uint8_t LoadTrackerLibrary(uint16_t type, const char *path)
     return 1;
 }
 void FreeTrackerLibrary(void) { free(t.lines); memset(&t, 0, sizeof t); }
-int Home(int index);
+static int home(int index);
 int Connect(const char *path, const char *ip, int32_t auto_home, SmartButtonCallBack cb)
 {
     if (!t.loaded) return E_NOT_LOADED;
@@ -81,18 +81,19 @@ int Connect(const char *path, const char *ip, int32_t auto_home, SmartButtonCall
     snprintf(t.ip, sizeof t.ip, "%s", ip ? ip : "");
     t.smart_button = cb; t.connected = 1; t.mode = OP_IDLE; t.task = 0x01; t.distance = 1.0f; t.exposure = 1.0f;
     if (!t.lines) t.lines = calloc(MAX_LINES, sizeof(ScanLine));
-    return auto_home ? Home(0) : OK;
+    return auto_home ? home(0) : OK; /* its own Home, not one of another library loaded beside it */
 }
 int DisConnect(void) { CONNECTED; t.connected = 0; t.locked = 0; t.scanning = 0; t.measurement = M_NONE; t.task = 0x02; return OK; }
 uint8_t IsConnected(void) { return (uint8_t)t.connected; }
 /* Home: the beam goes to the home nest (az 0, el 0) and locks on the SMR sitting there. */
-int Home(int index)
+static int home(int index)
 {
     CONNECTED; if (index < 0) return E_ARG;
     float from[3]; position(from);
     t.az = t.el = 0; t.mode = OP_TRACK; t.locked = 1; t.task = 0x03; moved(from);
     return OK;
 }
+int Home(int index) { return home(index); }
 int VirtualLevel(void) { CONNECTED; t.level[0] = t.level[1] = t.level[2] = 0; t.task = 0x0B; return OK; } /* a stand-in stands level */
 int ApplyVirtualLevel(double *rxyz) { CONNECTED; if (!rxyz) return E_ARG; memcpy(t.level, rxyz, sizeof t.level); return OK; }
 int GetT3VirtualLevelFrame(double *rxyz) { CONNECTED; if (!rxyz) return E_ARG; memcpy(rxyz, t.level, sizeof t.level); return OK; }

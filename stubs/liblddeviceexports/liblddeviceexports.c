@@ -216,6 +216,7 @@ int StartScan(ScanSettings settings, ScanPathPoint *path, int32_t size, ScanCb c
 {
     CONNECTED(d, device_index);
     if (d->scanning) return E_BUSY;
+    if (!path && size == 0) { path = d->path; size = d->path_size; if (!path) return E_NO_DATA; } /* the path the device holds */
     if (!path || size <= 0 || settings.temporal_group_average_size < 0) return E_ARG;
     free(d->scan); d->scan = calloc((size_t)size * LINE_POINTS, sizeof(ScanPoint)); d->scan_size = 0; d->scanning = 1;
     for (int i = 1; i < size && d->scanning; i++) {

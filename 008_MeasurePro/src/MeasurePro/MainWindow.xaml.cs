@@ -130,6 +130,13 @@ namespace MeasurePro
         internal RibbonGroup CalbrationTopSMRGroup;
         internal RibbonGroup ResetCalibration;
         internal RibbonGroup ClibrationExtensionTubeGroup;
+        // The calibration commands of the model, one group each (BuildRibbon's Calibration block).
+        internal RibbonButton RibbonButtonCalibCapture, RibbonButtonCalibReconstruct, RibbonButtonCalibBoardMeasure, RibbonButtonCalibScannerCalculation,
+            RibbonButtonCalibCalculate, RibbonButtonStereoCalAuto, RibbonButtonStereoCalStep, RibbonButtonCalibPreviousStep, RibbonButtonCalibNextStep,
+            RibbonButtonCalibGuideDetails, RibbonButtonRsInfieldCalMeasure, RibbonButtonRsInfieldCalScan, RibbonButtonRsInfieldCalCalculate;
+        internal RibbonButton RibbonButtonCalibMeasureSinglePoint, RibbonButtonCalibSMRCalculation;
+        internal RibbonButton RibbonButtonCalibResetIndex, RibbonButtonCalibStartOver;
+        internal RibbonButton RibbonButtonCalibExtTubeMeasure, RibbonButtonCalibExtTubeCalculation;
         internal RibbonTab InspectionTab;
         internal RibbonButton RibbonButtonInspectionFeaturesConstruct;
         internal RibbonButton RibbonButtonInspectionFeaturesPickFromCAD;
@@ -579,6 +586,29 @@ namespace MeasurePro
                 CalbrationTopSMRGroup,
                 ResetCalibration,
                 ClibrationExtensionTubeGroup);
+            AddItems(CalibrationScannerGroup,
+                RibbonButtonCalibCapture = new RibbonButton { Label = "Capture" },
+                RibbonButtonCalibReconstruct = new RibbonButton { Label = "Reconstruct" },
+                RibbonButtonCalibBoardMeasure = new RibbonButton { Label = "Board Measure" },
+                RibbonButtonCalibScannerCalculation = new RibbonButton { Label = "Scanner Calibration" },
+                RibbonButtonCalibCalculate = new RibbonButton { Label = "Calculate" },
+                RibbonButtonStereoCalAuto = new RibbonButton { Label = "Auto Measure" },
+                RibbonButtonStereoCalStep = new RibbonButton { Label = "Step Measure" },
+                RibbonButtonCalibPreviousStep = new RibbonButton { Label = "Previous Step" },
+                RibbonButtonCalibNextStep = new RibbonButton { Label = "Next Step" },
+                RibbonButtonCalibGuideDetails = new RibbonButton { Label = "Guide Details" },
+                RibbonButtonRsInfieldCalMeasure = new RibbonButton { Label = "Infield Sphere Centre" },
+                RibbonButtonRsInfieldCalScan = new RibbonButton { Label = "Infield Scan" },
+                RibbonButtonRsInfieldCalCalculate = new RibbonButton { Label = "Infield Calculate" });
+            AddItems(CalbrationTopSMRGroup,
+                RibbonButtonCalibMeasureSinglePoint = new RibbonButton { Label = "Measure SMR" },
+                RibbonButtonCalibSMRCalculation = new RibbonButton { Label = "SMR Calibration" });
+            AddItems(ResetCalibration,
+                RibbonButtonCalibResetIndex = new RibbonButton { Label = "Reset Index" },
+                RibbonButtonCalibStartOver = new RibbonButton { Label = "Start Over" });
+            AddItems(ClibrationExtensionTubeGroup,
+                RibbonButtonCalibExtTubeMeasure = new RibbonButton { Label = "Tube Measure" },
+                RibbonButtonCalibExtTubeCalculation = new RibbonButton { Label = "Tube Calibration" });
 
             // Inspection
             InspectionTab = new RibbonTab { Header = "Inspection" };

@@ -164,7 +164,7 @@ namespace MeasurePro.Dialogues
                     {
                         return;
                     }
-                    LDi360IFCDialogModel.ListBoxLTDelete(ListBoxLT.SelectedIndex);
+                    LDi360IFCDialogModel.ListBoxLT3SMRsDelete(SMRListBoxLT.SelectedIndex);
                 }
             }
             catch (Exception ee)

@@ -216,6 +216,9 @@ namespace MeasurePro.DialoguesModels
                 ListBoxLADAR = new ObservableCollection<string>();
                 ListBoxLT3SMRs = new ObservableCollection<string>();
 
+                _TrackerConnectButtonCommad = new DelegateCommand(() => { mainWindow.ExecuteUICommand("LT Connect", new object[] { LTInstrumentName }); });
+                _LADARConnectButtonCommad = new DelegateCommand(() => { mainWindow.ExecuteUICommand("LD Connect", new object[] { LDInstrumentName }); });
+                _SaveTransformationFileCommand = new DelegateCommand(() => { SaveTransformationFileCommandFunc(); });
                 _LTDataCollectionCommand = new DelegateCommand(LTDataCollectionCommandFunc);
                 _OpenLDIxtevioCommand = new DelegateCommand(OpenLDIxtevioCommandFunc);
                 _Starti360PointCommand = new DelegateCommand(Starti360PointCommandFunc);

@@ -107,6 +107,7 @@ namespace MeasurePro.DialoguesModels
             //DelegateCommand object to handle button action
             _SetRsOkCommand = new DelegateCommand(SetOk);
             _SetRsCancelCommand = new DelegateCommand(SetCancel);
+            _SetResetPrmCommand = new DelegateCommand(ResetPrm);
 
             ConfigurationParameters = configurationParameters;
 
@@ -131,6 +132,16 @@ namespace MeasurePro.DialoguesModels
             // ConfigurationParameters.
             Confirmed = false;
             RapidScanSettings.Close();
+        }
+
+        /// <summary>
+        /// Reset takes back the edits: the device still holds the parameters the dialogue opened
+        /// with, since edits reach it only after OK.
+        /// </summary>
+        public void ResetPrm()
+        {
+            mainWindowM.RapidScanControl?.RapidScanDevice.GetConfigurationParameters(ref ConfigurationParameters);
+            InitializeBindings();
         }
 
         // bind the view to ok and cancel method through DelegateCommand command object

@@ -531,9 +531,14 @@ namespace MeasurePro.Models
             LADARViewModel.PlaneEstimationVisibility = Visibility.Visible;
         }
 
+        /// <summary>
+        /// Scans the planar path that plane estimation left on the device, then takes the loading
+        /// animation away that PlaneScan showed.
+        /// </summary>
         void PlaneScanAnimation()
         {
-
+            StartScan();
+            MeasurePro.Views.LoadingAnimationModel.Instance.HideAnimation();
         }
         #endregion
 

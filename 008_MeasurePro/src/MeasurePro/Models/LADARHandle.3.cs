@@ -260,8 +260,43 @@ namespace MeasurePro.Models
             }
         }
 
+        /// <summary>
+        /// Turns the laser radar by az and el degrees from where it points (the jog buttons).
+        /// </summary>
+        public void LaserRadarJogBy(float az, float el)
+        {
+            try
+            {
+                int sdkRet = -1;
+                if (IsDeviceConnected)
+                {
+                    sdkRet = laserRadarDevice.JogBy(az, el);
+                    if (sdkRet != 0)
+                    {
+                        SetInstrumentErrorMessageForScript(sdkRet);
+                    }
+                }
+                else
+                {
+                    LogError.logger.Warn("LD Not Connected");
+                }
+                LogError.logger.Debug("SDK Returned" + sdkRet.ToString());
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Plane estimation measures the reference points and has the planar path generated on a
+        /// thread of its own, as PlaneScan does.
+        /// </summary>
         public void PlaneEstimation()
         {
+            Thread PlaneEstimationThread = new Thread(PlaneEstimationAnimation);
+            PlaneEstimationThread.Start();
         }
 
         /// <summary>

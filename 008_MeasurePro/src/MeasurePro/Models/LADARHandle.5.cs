@@ -395,9 +395,8 @@ namespace MeasurePro.Models
             int retval = -1;
             try
             {
-                // Works as a toggle: Off switches to Servo, and any other mode, Servo included,
-                // switches to Idle.
-                if (CurrentLRMode == API.Globals.InstrumentServoMode.Off)
+                // Works as a toggle: Servo switches to Idle, and Idle or Off switches to Servo.
+                if (CurrentLRMode != API.Globals.InstrumentServoMode.Servo)
                 {
                     retval = laserRadarDevice.SwitchModeToServo();
                     if(retval != 0)

@@ -140,7 +140,7 @@ namespace MeasurePro.Models
         [NonSerialized]
         private const int MAX_ERRORSTRING_LENGTH = 1024;
         [field: NonSerialized]
-        private API.Globals.InstrumentServoMode CurrentLRMode { get; set; } = API.Globals.InstrumentServoMode.Servo;
+        public API.Globals.InstrumentServoMode CurrentLRMode { get; private set; } = API.Globals.InstrumentServoMode.Servo;
 
         [NonSerialized]
         private ConcurrentQueue<ScanLine> scannedPointCloudsQueue;

@@ -756,6 +756,7 @@ namespace MeasurePro.Models
         {
             try
             {
+                LastMultiSMRMeasurement = new List<API.Globals.Point3D>(MuliSMRCollectedData);
                 foreach (var data in MuliSMRCollectedData)
                 {
                     API.Globals.Vector3f tempNormal = new(0, 0, 0);

@@ -136,6 +136,8 @@ namespace MeasurePro.Models
         [field: NonSerializedAttribute()] private ProgressDialog DataCollectionPogressDialog { get; set; }
         [field: NonSerializedAttribute()] private api_csharp.lt.StablePointCollectionState StablePointCollectionState { get; set; }
         [field: NonSerializedAttribute()] private List<API.Globals.Point3D> MuliSMRCollectedData { get; set; }
+        /// <summary>The SMRs of the last multi-SMR measurement, in the tracker frame.</summary>
+        [field: NonSerializedAttribute()] public List<API.Globals.Point3D> LastMultiSMRMeasurement { get; private set; } = new List<API.Globals.Point3D>();
         public StringBuilder ParamPath = new StringBuilder(Path.Combine(MPSettings.ParameterDirectorySettings, "LaserTracker"));
         [NonSerialized] public api_csharp.lt.OperationMode previousLockOn;
         [NonSerialized] private AutoResetEvent MultiSMRDataCollectionCompletedEvent = new AutoResetEvent(false);

@@ -171,11 +171,20 @@ namespace MeasurePro.Models
 
 
         /// <summary>
-        /// Intentionally empty: no work is done and no CommandFinished is reported.
+        /// The tree creates the rotary table through RotaryTableFactory.
         /// </summary>
         public void AddRotaryTableInstrumentCommandFunc()
         {
-
+            try
+            {
+                if (TreeModel.AddInstrument(InstrumentType.RotaryTable) != null)
+                    UpdateRotaryTableInstrumentGUI();
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
         }
 
        

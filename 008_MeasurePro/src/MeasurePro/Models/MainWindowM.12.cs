@@ -468,12 +468,17 @@ namespace MeasurePro.Models
             }
             return ret;
         }
+        /// <summary>
+        /// Runs the part's robot program (RobotProgramText, which the new-part guide sets).
+        /// </summary>
         public void AutoMeasure()
         {
+            ExecuteUICommand("RB Start Program", new object[] { RobotProgramText });
         }
 
         public void AbortAutoMeasure()
         {
+            ExecuteUICommand("RB Stop Program", null);
         }
 
         public void AutoCalibration()

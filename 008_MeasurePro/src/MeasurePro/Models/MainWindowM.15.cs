@@ -126,7 +126,10 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
 
+                var modeBefore = LDInst.CurrentLRMode;
                 var sdkret = LDInst.ChangeMode();
+                // ChangeMode leaves the mode as it was when the SDK refuses the switch.
+                ret = sdkret != modeBefore ? MPError.ErrorCode.MP_TASK_SUCCESS : MPError.ErrorCode.MP_INSTR_SDK_FAILED;
                 InvokeUIAction(
                    () =>
                    {

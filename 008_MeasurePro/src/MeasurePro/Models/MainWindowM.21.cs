@@ -367,6 +367,24 @@ namespace MeasurePro.Models
             return mPError;
         }
 
+        /// <summary>
+        /// "LT Point to Set XYZ": LDPointTo's counterpart for the laser tracker.
+        /// </summary>
+        public MPError.ErrorCode LTPointTo(double x, double y, double z, string instruemntName)
+        {
+            MPError.ErrorCode mPError = MPError.ErrorCode.MP_TASK_FAILED;
+            try
+            {
+                mPError = TreeModel.PointTo(new API.Globals.Point3D(x, y, z), instruemntName, API.Globals.InstrumentType.LaserTracker);
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error((object)("Exception Message: " + ex.Message));
+                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+            }
+            return mPError;
+        }
+
         public MPError.ErrorCode LRGoTo(bool addX, double X, bool addY, double Y, bool addZ, double Z, bool addR, double R)
         {
             MPError.ErrorCode mPError = MPError.ErrorCode.MP_TASK_FAILED;

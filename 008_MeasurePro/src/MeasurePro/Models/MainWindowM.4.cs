@@ -86,8 +86,8 @@ namespace MeasurePro.Models
                 // TreeModel.PointTo is registered for "LD Point to" and again for "LT Point to"
                 // further down, so both command names share one handler.
                 MethodDictionary.ErrorStrDel PointToDelegate = TreeModel.PointTo;
-                // LDPointTo backs both "LD Point to Set XYZ" and "LT Point to Set XYZ".
                 MethodDictionary.ErrorPointToDel LRPointDelegate = LDPointTo;
+                MethodDictionary.ErrorPointToDel LTPointDelegate = LTPointTo;
 
                 // Likewise registered under both "LD Generate Path and Scan" and "LD Generate
                 // Planar Contour Path and Scan".
@@ -525,10 +525,10 @@ namespace MeasurePro.Models
                 MethodDictionary.ErrorStrStrDel DuplicatePointcloudDelegate = TreeModel.CreateDuplicatePointCloud;
 
                 MethodDictionary.Register("Import All Data", ImportAllDataDelegate);
-                // Same delegate instances already registered under the LD names, so the LD and LT
-                // point-to commands behave identically.
+                // "LT Point to" shares the LD delegate; "LT Point to Set XYZ" has its own, which
+                // points the tracker.
                 MethodDictionary.Register("LT Point to", PointToDelegate);
-                MethodDictionary.Register("LT Point to Set XYZ", LRPointDelegate);
+                MethodDictionary.Register("LT Point to Set XYZ", LTPointDelegate);
                 MethodDictionary.Register("Extract Point Features From PC", ExtractPointFeaturesFromPCDelegate);
                 MethodDictionary.Register("Calculate Normal", CalculateNormalsDelegate);
                 MethodDictionary.Register("Send PointClouds To PolyWorks", SendPointCloudsToPolyWorksDelegate);

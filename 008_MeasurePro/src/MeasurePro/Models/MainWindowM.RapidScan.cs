@@ -410,9 +410,32 @@ namespace MeasurePro.Models
             return eRet;
         }
 
+        /// <summary>
+        /// Captures one image set into a time-stamped folder of the capture path, as a
+        /// reconstruction keeps its images; RapidScanCapture turns the controls back on.
+        /// </summary>
         public void RSCaptureThread()
         {
-
+            int ret = -1;
+            try
+            {
+                if (RapidScanControl == null)
+                {
+                    RapidScanEnable = true;
+                }
+                else
+                {
+                    string capturePath = System.IO.Path.Combine(RapidScanControl.RSCapturePath, string.Format("{0:yyyyMMdd_HHmmss}\\", DateTime.Now));
+                    System.IO.Directory.CreateDirectory(capturePath);
+                    ret = RapidScanControl.RapidScanCapture(capturePath, 1);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            MeasureProCommandManager.CommandFinished("Capture", ret == 0);
         }
 
         /// <summary>

@@ -139,11 +139,9 @@ namespace MeasurePro.Models
                     ExecuteUICommand("LD Contour Path from CAD Menu", value_names.ToArray());
                 });
 
-                _LRStartScaleBarScanCommand = new DelegateCommand((instrumentDisplayName) =>
+                _LRStartScaleBarScanCommand = new DelegateCommand(() =>
                 {
-                    List<Object> value_names = new List<Object>();
-                    value_names.Add(instrumentDisplayName);
-                    ExecuteUICommand("Scale Bar Test Menu", value_names.ToArray());
+                    ExecuteUICommand("Scale Bar Test Menu", null);
                 });
 
                 _LDRestorePark = new DelegateCommand((instrumentDisplayName) =>

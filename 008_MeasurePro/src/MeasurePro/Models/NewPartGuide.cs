@@ -231,8 +231,17 @@ namespace MeasurePro.Models
             }
         }
 
+        /// <summary>
+        /// Writes the robot teach file of the current part (its folder, else the working
+        /// directory, where RobotPathPlan.LoadRobotTeach looks): every step that is no inspection
+        /// is skipped, and the tracker jog comes from the simulation log.
+        /// </summary>
         public void DefineSkippedStep()
         {
+            ReadTrackerLogFile();
+            string appPath = Directory.GetCurrentDirectory();
+            string partFolder = appPath.Substring(0, appPath.LastIndexOf('\\')) + ConfigurationManager.AppSettings["PartsFolder"] + "Part" + iCurrentPartId.ToString();
+            WriteRobotTeach(Path.Combine(Directory.Exists(partFolder) ? partFolder : appPath, "RobotTeach.xml"));
         }
 
         public void ConfirmPartAutoMeasure()
@@ -263,8 +272,12 @@ namespace MeasurePro.Models
             MeasurePro.Utilities.RapidScanUtility.ExecuteCommand("BackendGUI_Lite.exe RapidScanTeach", System.IO.Directory.GetCurrentDirectory());
         }
 
+        /// <summary>
+        /// The part's inspection script is a MeasurePro script: it is chosen and loaded for editing.
+        /// </summary>
         public void InspecScript()
         {
+            MainWinM.ExecuteUICommand("Load Script", new object[] { "" });
         }
         /// <summary>
         /// Copies an LS program. Inside the /MN to /POS section, lines containing "CALL INSPECT"

@@ -681,6 +681,10 @@ namespace MeasurePro.Models
                     MeasureProUtilities.CopyAllFiles(ParamPath.ToString(), pathToSaveImages_Ixtevio);
                 }
                 String[] retIxtevio = null;
+                // Starts as identity; a stored identity is treated as a failed stitch
+                // downstream.
+                double[] trans_mat = new double[] { 1.0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0 };
+                int retTrans = -1;
 
                 LogError.logger.Debug("Start");
 
@@ -693,6 +697,7 @@ namespace MeasurePro.Models
                             if (this.UseTrackerStitch)
                             {
                                 this.IsTrackerMeasurementCompleted = false;
+                                retIxtevio = MeasureScannerSMRs(trackerControl as LaserTrackerHandle, trans_mat, out retTrans);
                                 this.IsTrackerMeasurementCompleted = true;
                             }
                         }
@@ -759,10 +764,6 @@ namespace MeasurePro.Models
                         return;
                     }
 
-                    // Starts as identity; a stored identity is treated as a failed stitch
-                    // downstream.
-                    double[] trans_mat = new double[] { 1.0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0 };
-                    int retTrans = -1;
                     if (retIxtevio != null)
                     {
 
@@ -946,6 +947,8 @@ namespace MeasurePro.Models
                 int still_picture_ret = -1;
                 StringBuilder path = new StringBuilder(dump_path);
                 String[] retIxtevio = null;
+                double[] trans_mat = new double[] { 1.0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0 };
+                int retTrans = -1;
 
                 LogError.logger.Debug("Start");
                 this.ISRapidScanCapturing = true;
@@ -972,6 +975,7 @@ namespace MeasurePro.Models
                             if (this.UseTrackerStitch)
                             {
                                 this.IsTrackerMeasurementCompleted = false;
+                                retIxtevio = MeasureScannerSMRs(trackerControl as LaserTrackerHandle, trans_mat, out retTrans);
                                 this.IsTrackerMeasurementCompleted = true;
                             }
                         }
@@ -1013,8 +1017,6 @@ namespace MeasurePro.Models
                         return -1;
                     }
 
-                    double[] trans_mat = new double[] { 1.0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0 };
-                    int retTrans = -1;
                     if (retIxtevio != null)
                     {
                         LogError.logger.Debug("TrackerStitchIdentifier : " + TrackerStitchIdentifier + " TransMatrix return: " + retTrans + ", 1:" + trans_mat[0] + ", 4:" + trans_mat[3] + ", 8: " + trans_mat[7] + ", 16: " + trans_mat[15]);
@@ -1070,6 +1072,76 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return -1;
+        }
+
+        /// <summary>
+        /// The tracker step of a stitched scan: the tracker measures the SMRs on the scanner
+        /// (multi-SMR measurement), and the scanner's own SMR positions (All_SMRs_RS.txt of the
+        /// LaserTracker parameters, one "x y z" a line) are fitted onto them, each paired with the
+        /// measured SMR that fits best. trans_mat gets the fit as a row-major scanner-to-tracker
+        /// matrix and ret 0. Returns the measured SMRs as "x y z" lines, null when the tracker
+        /// measured none.
+        /// </summary>
+        private string[] MeasureScannerSMRs(LaserTrackerHandle tracker, double[] trans_mat, out int ret)
+        {
+            ret = -1;
+            if (tracker == null || tracker.CollectixteVioMultiSMRMeasurement() != MPError.ErrorCode.MP_TASK_SUCCESS || tracker.LastMultiSMRMeasurement.Count == 0)
+                return null;
+            var measured = tracker.LastMultiSMRMeasurement;
+            string[] result = measured.Select(p => p.X + " " + p.Y + " " + p.Z).ToArray();
+            try
+            {
+                var nominal = new List<double>();
+                foreach (string line in File.ReadAllLines(Path.Combine(tracker.ParamPath.ToString(), "All_SMRs_RS.txt")))
+                {
+                    string[] words = line.Split(new[] { ',', ';', ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (words.Length == 3 && words.All(w => double.TryParse(w, out _)))
+                        nominal.AddRange(words.Select(double.Parse));
+                }
+                int n = nominal.Count / 3;
+                if (n < 3 || measured.Count < n)
+                    return result;
+                double bestError = double.MaxValue;
+                var fit = new RapidScanInfieldCal();
+                foreach (int[] pairing in Pairings(n, measured.Count, new int[0]))
+                {
+                    double[] dst = pairing.SelectMany(i => new[] { measured[i].X, measured[i].Y, measured[i].Z }).ToArray();
+                    if (!fit.CalculateTransform(nominal.ToArray(), dst, 3 * n, out double[] m))
+                        continue;
+                    // m is column-major: x' = m0 x + m4 y + m8 z + m12.
+                    double error = 0;
+                    for (int k = 0; k < n; k++)
+                        for (int r = 0; r < 3; r++)
+                            error += Math.Pow(m[r] * nominal[3 * k] + m[4 + r] * nominal[3 * k + 1] + m[8 + r] * nominal[3 * k + 2] + m[12 + r] - dst[3 * k + r], 2);
+                    if (error >= bestError)
+                        continue;
+                    bestError = error;
+                    for (int r = 0; r < 4; r++)
+                        for (int c = 0; c < 4; c++)
+                            trans_mat[4 * r + c] = m[4 * c + r];
+                    ret = 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
+            return result;
+        }
+
+        /// <summary>Every choice of distinct measured SMRs (of count) for the n nominal ones, in order.</summary>
+        private static IEnumerable<int[]> Pairings(int n, int count, int[] chosen)
+        {
+            if (chosen.Length == n)
+            {
+                yield return chosen;
+                yield break;
+            }
+            for (int i = 0; i < count; i++)
+                if (!chosen.Contains(i))
+                    foreach (int[] pairing in Pairings(n, count, chosen.Concat(new[] { i }).ToArray()))
+                        yield return pairing;
         }
 
         public void ResetIndex_Calibration()
@@ -2102,17 +2174,60 @@ namespace MeasurePro.Models
 
         public void LoadProfileCmd(string sProfileName)
         {
+            LoadProfile(sProfileName);
             MeasureProCommandManager.CommandFinished("LoadProfile", true);
         }
+
+        /// <summary>
+        /// A feature profile is a copy of the scanner's parameter files (ParamPath) in a folder of
+        /// its own name under RSFeatureProfileMainPath, with its comments in Comments.txt. Loading
+        /// copies the files back over the parameters.
+        /// </summary>
         public void LoadProfile(string sProfileName)
         {
+            try
+            {
+                foreach (string file in Directory.GetFiles(Path.Combine(RSFeatureProfileMainPath, sProfileName)))
+                    if (Path.GetFileName(file) != "Comments.txt")
+                        File.Copy(file, Path.Combine(ParamPath.ToString(), Path.GetFileName(file)), true);
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
         }
         public void DeleteProfile(string sProfileName)
         {
+            try
+            {
+                Directory.Delete(Path.Combine(RSFeatureProfileMainPath, sProfileName), true);
+                FeatureProfile.Remove(sProfileName);
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
         }
 
         public void SaveProfileSettings(string profileName, string profileComments)
         {
+            try
+            {
+                string profilePath = Path.Combine(RSFeatureProfileMainPath, profileName);
+                Directory.CreateDirectory(profilePath);
+                foreach (string file in Directory.GetFiles(ParamPath.ToString()))
+                    File.Copy(file, Path.Combine(profilePath, Path.GetFileName(file)), true);
+                File.WriteAllText(Path.Combine(profilePath, "Comments.txt"), profileComments);
+                if (!FeatureProfile.Contains(profileName))
+                    FeatureProfile.Add(profileName);
+            }
+            catch (Exception ex)
+            {
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+            }
         }
 
         #endregion

@@ -361,8 +361,10 @@ namespace MeasurePro.Models
                         // The tracker returns an ErrorCode directly, unlike the LADAR, which
                         // returns an int where 0 means success.
                         ErrorCode error_code = current_lt_handle.PointTo(PointTo);
-                        MeasureProCommandManager.CommandFinished("LT Point to Set XYZ", new Object[] { PointTo },
-                            error_code == ErrorCode.MP_TASK_SUCCESS);
+                        // A started point-to is finished by the tracker's task report.
+                        if (error_code != ErrorCode.MP_TASK_STARTED)
+                            MeasureProCommandManager.CommandFinished("LT Point to Set XYZ", new Object[] { PointTo },
+                                error_code == ErrorCode.MP_TASK_SUCCESS);
                         return error_code;
                     }
                 }

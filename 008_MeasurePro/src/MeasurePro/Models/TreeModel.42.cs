@@ -401,6 +401,9 @@ namespace MeasurePro.Models
                         case InstrumentType.IScan:
                             instrument = new IScanFactory().CreateDevice(MainWindowModel, device_position_name, internalName);
                             break;
+                        case InstrumentType.RotaryTable:
+                            instrument = new RotaryTableFactory().CreateDevice(MainWindowModel, device_position_name, internalName);
+                            break;
                         default:
                             break;
                     }

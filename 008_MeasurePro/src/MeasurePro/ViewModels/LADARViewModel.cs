@@ -999,6 +999,13 @@ namespace MeasurePro.ViewModels
                 _LrSetWeatherStationCommand =
                     new DelegateCommand(() => { ladarHandle.SetWeatherStationData(); });
                 _LDLoadI360PRMCommand = new DelegateCommand(LDLoadI360PRMCommandFunc);
+                // Up and down turn the elevation, left and right the azimuth, by LrJogByValue.
+                _LrJogUp = new DelegateCommand(() => { ladarHandle.LaserRadarJogBy(0, LrJogByValue); });
+                _LrJogDown = new DelegateCommand(() => { ladarHandle.LaserRadarJogBy(0, -LrJogByValue); });
+                _LrJogLeft = new DelegateCommand(() => { ladarHandle.LaserRadarJogBy(LrJogByValue, 0); });
+                _LrJogRight = new DelegateCommand(() => { ladarHandle.LaserRadarJogBy(-LrJogByValue, 0); });
+                _LrJogTo = new DelegateCommand(ladarHandle.LaserRadarJogTo);
+                LrJogByValue = 10;
                 //lrose settings
 
                 _LRGoBackAfterHome = LADARSettings.LDGoBackAfterHomeSettings;

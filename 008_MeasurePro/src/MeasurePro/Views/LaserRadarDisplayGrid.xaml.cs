@@ -19,13 +19,13 @@ namespace MeasurePro.Views
         }
 
         /// <summary>
-        /// Keeps the main window model. No data context is set here, so the jog controls carry no
-        /// bindings from this constructor.
+        /// The active laser radar's view model is the DataContext of the jog controls.
         /// </summary>
         public LaserRadarDisplayGrid(MainWindowM _MainWinM)
         {
             MainWinM = _MainWinM;
             InitializeComponent();
+            DataContext = MainWinM.GetActiveLADAR()?.LADARViewModel;
         }
     }
 }

@@ -14,13 +14,13 @@ namespace MeasurePro.Views
             InitializeComponent();
         }
         /// <summary>
-        /// This constructor keeps the model but does not set DataContext, so bindings use the
-        /// inherited one.
+        /// The active laser tracker's view model is the DataContext.
         /// </summary>
         public TrackerInfoGrid(Models.MainWindowM _MainWinM)
         {
             MainWinM = _MainWinM;
             InitializeComponent();
+            DataContext = MainWinM.GetActiveLaserTracker()?.LaserTrackerViewModel;
         }        
     }
 }

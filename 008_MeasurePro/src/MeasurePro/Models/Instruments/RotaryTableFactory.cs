@@ -8,8 +8,7 @@ using M3D = System.Windows.Media.Media3D;
 namespace MeasurePro.Models.Instruments
 {
     /// <summary>
-    /// Builds RotaryTable objects; neither InstrumentType nor SupportingInstrumentType is set here,
-    /// so both keep whatever RotaryTable assigns by default.
+    /// Builds RotaryTable objects, of InstrumentType RotaryTable.
     /// </summary>
     [Serializable]
     class RotaryTableFactory : InstrumentFactory
@@ -19,7 +18,8 @@ namespace MeasurePro.Models.Instruments
             return new RotaryTable()
             {
                 ActiveDevicePositionName = devicePositionName,
-                DisplayName = displayName
+                DisplayName = displayName,
+                InstrumentType = API.Globals.InstrumentType.RotaryTable
             };
         }
 
@@ -31,7 +31,8 @@ namespace MeasurePro.Models.Instruments
             return new RotaryTable()
             {
                 ActiveDevicePositionName = RTDevice.ActiveDevicePositionName,
-                DisplayName = RTDevice.DisplayName
+                DisplayName = RTDevice.DisplayName,
+                InstrumentType = API.Globals.InstrumentType.RotaryTable
             };
         }
     }
