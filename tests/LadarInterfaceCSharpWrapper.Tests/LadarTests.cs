@@ -111,6 +111,17 @@ namespace LadarInterfaceCSharpWrapper.Tests
         }
 
         [Fact]
+        public void StartScan_WithNoPath_ScansThePathTheDeviceHolds()
+        {
+            // The ribbon's Start Scan (LADARHandle.StartScan without a path) sends null and 0.
+            var circle = new ScanParamsCircleCSharp { circle_centre = new Vector3(1000f, 0f, 0f), circle_radius = 10f, direction_vector = new Vector3(1f, 0f, 0f), line_spacing = 5f };
+            Assert.Equal(0, Device.GeneratePlanarPathForCircle(ref circle));
+            var lines = new List<ScanLine>();
+            Assert.Equal(0, Device.StartScan(new ScanSettings(5), null, 0, (ref ScanLine line, IntPtr p) => lines.Add(line), IntPtr.Zero));
+            Assert.Equal(5, lines.Count);
+        }
+
+        [Fact]
         public void StartToolballScan_ReportsTheBallWhereTheScanWasFocussed()
         {
             var results = new List<ToolballScanResults>();
