@@ -20,7 +20,7 @@ namespace MeasurePro.Views
         {
             MainWinM = _MainWinM;
             InitializeComponent();
-            DataContext = MainWinM.GetActiveLaserTracker()?.LaserTrackerViewModel;
+            DataContext = MainWinM.GetActiveLaserTracker(null)?.LaserTrackerViewModel;
         }        
     }
 }
