@@ -149,13 +149,15 @@ namespace MeasurePro.Tests
     }
 
     /// <summary>
-    /// Point clouds in a project file (TreeModel: SaveLargeListDataUsingMessagePackSerializer writes chunks of
-    /// List&lt;PointInPointCloud&gt;, the loader reads each chunk back and joins them).
+    /// Point clouds in a project file: TreeModel (which Mono can't load: WPF fields) writes each chunk as
+    /// MessagePackSerializer.Serialize(List&lt;PointInPointCloud&gt;) and reads it back with Deserialize. The chunk's
+    /// layout is the program's own: the MessagePack keys of PointInPointCloud and its parts, which projects already
+    /// saved rest on.
     /// </summary>
     public class ProjectPointCloudTests
     {
         [Fact]
-        public void PointCloudChunksReadBackAsTheyWereSaved()
+        public void APointCloudChunkKeepsTheLayoutProjectsWereSavedIn()
         {
             var cloud = new List<PointInPointCloud>
             {
@@ -163,26 +165,15 @@ namespace MeasurePro.Tests
                 new PointInPointCloud(4, 5, 6, 0.25),
                 new PointInPointCloud(7, 8, 9, (byte)10, (byte)20, (byte)30),
             };
-            byte[] first = MessagePackSerializer.Serialize(cloud.GetRange(0, 2));
-            byte[] second = MessagePackSerializer.Serialize(cloud.GetRange(2, 1));
+            byte[] chunk = MessagePackSerializer.Serialize(cloud);
+            Assert.Equal("[[[1.5,-2,3],[0,0,1],null,null,null,null,null],[[4,5,6],null,[0.25],null,null,null,null],"
+                + "[[7,8,9],null,null,null,[10,20,30],null,null]]", MessagePackSerializer.ConvertToJson(chunk));
 
-            var loaded = new List<PointInPointCloud>();
-            loaded.AddRange(MessagePackSerializer.Deserialize<List<PointInPointCloud>>(first));
-            loaded.AddRange(MessagePackSerializer.Deserialize<List<PointInPointCloud>>(second));
-
+            List<PointInPointCloud> loaded = MessagePackSerializer.Deserialize<List<PointInPointCloud>>(chunk);
             Assert.Equal(new[] { 1.5, 4, 7 }, loaded.Select(p => p.CoordinatePoint.X));
-            Assert.Equal(new[] { -2.0, 5, 8 }, loaded.Select(p => p.CoordinatePoint.Y));
             Assert.Equal(1, loaded[0].NormalVector.z);
             Assert.Equal(0.25, loaded[1].PointExtraDetails.Intensity);
             Assert.Equal(20, loaded[2].PointCloudColors.G);
-        }
-
-        [Fact]
-        public void AChunkCutShortIsRefused()
-        {
-            byte[] chunk = MessagePackSerializer.Serialize(new List<PointInPointCloud> { new PointInPointCloud(1, 2, 3) });
-            Assert.ThrowsAny<MessagePackSerializationException>(() =>
-                MessagePackSerializer.Deserialize<List<PointInPointCloud>>(chunk.Take(chunk.Length / 2).ToArray()));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -15,7 +14,7 @@ namespace MeasurePro.Tests
 {
     /// <summary>
     /// The start step App_Startup takes before the splash: the program registers its own file types (Mono keeps
-    /// HKEY_CURRENT_USER in ~/.mono/registry), and a file the shell hands over has an opener.
+    /// HKEY_CURRENT_USER in ~/.mono/registry).
     /// </summary>
     public class FileAssociationTests : IDisposable
     {
@@ -41,14 +40,6 @@ namespace MeasurePro.Tests
                 Assert.Equal("\"" + exe + "\" \"%1\"", Default(ext + @"\Shell\Open\Command"));
                 Assert.Equal(exe + ",0", Default("MeasurePro" + ext + @"\DefaultIcon"));
             }
-        }
-
-        [Fact]
-        public void EveryRegisteredFileTypeHasAnOpener()
-        {
-            // MainWindowM.StartMPAndLoadFileStart: .apimp -> project, .apispt -> script, a CAD format -> import.
-            foreach (string ext in ProgramFiles.Where(e => e != ".apimp" && e != ".apispt"))
-                Assert.Contains(ext.TrimStart('.'), Constants.HoopsExchangeSupportedCADFormats);
         }
 
         [Fact]

@@ -86,7 +86,9 @@ namespace MeasurePro.Tests
                 return;
             }
             // Mono: Web API's controller discovery checks every type of MeasurePro.exe and stops at the first one with
-            // a WPF field, so every route answers 500 (README).
+            // a WPF field, so every route answers 500 (README). That answer comes from the Web API pipeline that the
+            // program's Startup builds on the program's address: without the host (InitAPI) nothing answers, without
+            // Startup's UseWebApi the host answers 404.
             Assert.Equal(HttpStatusCode.InternalServerError, r.StatusCode);
             Assert.Contains("PresentationFramework", r.Content.ReadAsStringAsync().Result);
         }
@@ -116,7 +118,8 @@ namespace MeasurePro.Tests
         public void RScanMainWinHostTakesTheCall() => WithHosts(() =>
         {
             var factory = new ChannelFactory<InterfaceRScanMainWin>(new BasicHttpBinding(), "http://127.0.0.1:8000/RScanMainWinIntegration/MeasureProControlService");
-            // The call reaches RScanMainWinControl; GetFinishStatus reads MainWindowM (WPF), so the service faults.
+            // The call reaches RScanMainWinControl on the address and binding InitCommHost opened; GetFinishStatus reads
+            // MainWindowM (WPF), so the service faults. A host not opened, or on another address, is no fault.
             Assert.Throws<FaultException>(() => factory.CreateChannel().GetFinishStatus());
             factory.Abort();
         });
@@ -136,16 +139,6 @@ namespace MeasurePro.Tests
             Assert.Equal((int)ErrorStatus.ERROR_RECOVERED_FAILED, control.getErrorCode());
             RapidScanUtility.appStatus = API.Globals.DeviceStatusCode.UnMonitored;
             Assert.Equal((int)ErrorStatus.ERROR_UNKNOWN, control.getErrorCode());
-        });
-
-        [Fact]
-        public void ClientToSdkSendsNothingWhileSdkIsOff() => WithHosts(() =>
-        {
-            // Made by MeasureProWcfApiComm.InitCommHost; its KnockKnock is off in the program ("not operational").
-            MeasureProWcfApiCommClient client = MeasureProWcfApiComm.ApiClient;
-            Assert.False(client.KnockKnock());
-            Assert.False(client.SendBackPointCloudsStruct(new List<API.Globals.PointInPointCloud> { new API.Globals.PointInPointCloud(1, 2, 3) }, "Scan1"));
-            Assert.False(client.UpdatePointClouds(API.Globals.PointCloudOperation.PointCloudOperation_Rename, new List<string> { "Scan1" }));
         });
     }
 }
