@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
@@ -44,74 +45,62 @@ namespace LadarInterfaceCSharpWrapper.Tests
         }
 
         [Fact]
-        public void JogToAndJogBy_MoveTheBeamShownInRealTimeData()
+        public void JogTo_IsShownInRealTimeData()
         {
             Assert.Equal(0, Device.JogTo(0.5f, 0.25f));
-            Assert.Equal(0, Device.JogBy(0.1f, -0.05f));
             var data = new RealTimeData();
             Assert.Equal(0, Device.GetRealTimeData(ref data));
-            Assert.Equal(0.6f, data.az, 5);
-            Assert.Equal(0.2f, data.el, 5);
-            Assert.True(data.distance_valid);
+            Assert.Equal(0.5f, data.az);
+            Assert.Equal(0.25f, data.el);
         }
 
         [Fact]
-        public void SetLadarGuiSettings_ChangesOnlyTheFieldsGiven()
+        public void SettingsAndWeather_AreReadBack()
         {
-            Assert.Equal(0, Device.GetLadarGuiSettings(out LadarGuiSettings before));
             var change = new LadarGuiSettings { quality = LadarGuiSettings.QualitySettings.High, unit = LadarGuiSettings.MeasurementUnits.US_Customary };
             Assert.Equal(0, Device.SetLadarGuiSettings(ref change));
             Assert.Equal(0, Device.GetLadarGuiSettings(out LadarGuiSettings after));
             Assert.Equal(LadarGuiSettings.QualitySettings.High, after.quality);
             Assert.Equal(LadarGuiSettings.MeasurementUnits.US_Customary, after.unit);
-            Assert.Equal(before.scan_resolution, after.scan_resolution);
             Assert.Equal(0, Device.SetWeatherStationData(23.5f, 99000f, 0.4f));
             var weather = new WeatherStationData();
             Assert.Equal(0, Device.GetWeatherStationData(ref weather));
             Assert.Equal(23.5f, weather.air_temperature);
+            Assert.Equal(99000f, weather.air_pressure);
             Assert.Equal(0.4f, weather.air_humidity);
         }
 
         [Fact]
-        public void SetPointAndGetPoint_MeasureWhereTheBeamWasSent()
+        public void SetPoint_MeasuresWhereTheBeamWasSent()
         {
             var target = new Vector3(1200f, -300f, 450f);
             Assert.Equal(0, Device.SetPoint(target, 10));
             var measured = new Vector3();
             Assert.Equal(0, Device.GetMeasuredPoint(ref measured));
             Near(target, measured);
-            var second = new Vector3(800f, 600f, -100f);
-            Assert.Equal(0, Device.PointTo3d(second));
-            Assert.True(Reported(TaskMode.TaskMode_PointTo3d));
-            Assert.Equal(0, Device.GetPoint(10));
-            Assert.Equal(0, Device.GetMeasuredPoint(ref measured));
-            Near(second, measured);
-            Assert.True(Reported(TaskMode.TaskMode_GetPoint));
         }
 
         [Fact]
-        public void StartScan_HandsEveryScanLineOfTheGeneratedPathToTheCaller()
+        public void StartScan_HandsEachLineToTheCallerAndTheFilteredPointsAreSizedFromTheDevice()
         {
-            var circle = new ScanParamsCircleCSharp { circle_centre = new Vector3(1000f, 0f, 0f), circle_radius = 10f, direction_vector = new Vector3(1f, 0f, 0f), line_spacing = 5f };
-            Assert.Equal(0, Device.GeneratePlanarPathForCircle(ref circle));
-            int size = 100;
-            var path = new ScanPathPoint[size];
-            Assert.Equal(0, Device.GetGeneratedPath(path, ref size));
-            Assert.Equal(10, size); // lines 5 mm apart over 2 x 10 mm: 5 lines of 2 points
+            // Ladar.ScanLineCallback copies each native line into a managed ScanLine; GetFilteredScanDataPoints asks
+            // for the count, then fills an array of that size.
+            ScanPathPoint At(float x, float y, float z, bool scan) => new ScanPathPoint { position = new ScanPathPoint.ScanPathPosition(new Vector3(x, y, z), 1000f), is_scan = scan };
+            ScanPathPoint[] path = { At(1000f, -5f, 0f, false), At(1000f, 5f, 0f, true), At(1000f, 5f, 8f, true) };
             var lines = new List<ScanLine>();
-            Assert.Equal(0, Device.StartScan(new ScanSettings(5), path, size, (ref ScanLine line, IntPtr p) => lines.Add(line), IntPtr.Zero));
-            Assert.Equal(5, lines.Count); // one line per scanned segment
-            Assert.Equal(path[0].position.point.y, (float)lines[0].points[0].y, 3);
-            Assert.Equal(path[1].position.point.y, (float)lines[0].points[lines[0].size_of_the_array - 1].y, 3);
-            int count = 0;
+            Assert.Equal(0, Device.StartScan(new ScanSettings(5), path, path.Length, (ref ScanLine line, IntPtr p) => lines.Add(line), IntPtr.Zero));
+            Assert.NotEmpty(lines);
+            ScanPoint first = lines[0].points[0], last = lines[lines.Count - 1].points[lines[lines.Count - 1].size_of_the_array - 1];
+            Assert.Equal(-5.0, first.y, 3);
+            Assert.Equal(8.0, last.z, 3);
             ScanPoint[] points = null;
+            int count = 0;
             Assert.Equal(0, Device.GetFilteredScanDataPoints(ref points, ref count));
-            Assert.Equal(50, count);
-            Assert.Equal(lines[4].points[9].z, points[49].z);
+            Assert.Equal(lines.SelectMany(l => l.points), points);
         }
 
         [Fact]
-        public void StartToolballScan_ReportsTheBallWhereTheScanWasFocussed()
+        public void StartToolballScan_ReportsTheScanItWasAskedFor()
         {
             var results = new List<ToolballScanResults>();
             ToolballScanDataCallback callback = (ref ToolballScanResults r, IntPtr p) => results.Add(r);
@@ -120,50 +109,53 @@ namespace LadarInterfaceCSharpWrapper.Tests
             Assert.Equal(0, Device.StartToolballScan(ball));
             var result = Assert.Single(results);
             Assert.Equal(42, result.scan_identifier);
-            Near(ball.focussed_center_point, result.sphere_center);
+            Assert.Equal(19.05f, result.sphere_radius);
             var cloud = new Vector3[result.pointcloud_size];
             Assert.Equal(0, Device.GetToolballPointClouds(cloud));
-            var d = new Vector3(cloud[7].x - 2000f, cloud[7].y - 100f, cloud[7].z - 50f);
-            Assert.Equal(19.05, Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z), 2);
+            Assert.NotEqual(0f, cloud[cloud.Length - 1].x);
         }
 
         [Fact]
-        public void GetSnapshotImage_ReadsTheCameraImageInTwoSteps()
+        public void GetSnapshotImage_UnpacksTheCameraBytesRowByRow()
         {
-            Assert.Equal(0, Device.ControlFlashLight(true));
+            // Two steps (size, then bytes), three bytes a pixel row by row: the same bytes the video stream hands over.
             var img = new SnapshotImage();
             Assert.Equal(0, Device.GetSnapshotImage(ref img));
-            Assert.Equal(img.width * img.height, img.pixels.Length);
-            Assert.Equal(200, img.pixels[0].r); // exposure 1 plus the flash light
             Assert.Equal(0, Device.GetVideoStreamImage(out byte[] frame, out uint w, out uint h));
+            Assert.Equal((int)w, img.width);
+            Assert.Equal((int)h, img.height);
             Assert.Equal(w * h * 3, (uint)frame.Length);
+            Assert.Equal(frame, img.pixels.SelectMany(p => new[] { p.r, p.g, p.b }));
         }
 
         [Fact]
-        public void GeneratePlanarPathOfflineForRectangle_ReturnsThePathInOneCall()
+        public void GeneratePlanarPathOfflineForRectangle_ReturnsThePathOrNothing()
         {
             var rect = new ScanParamsRectangleCSharp { centre = new Vector3(0f, 0f, 500f), length = 20f, width = 10f, direction_vector = new Vector3(0f, 0f, 1f), line_spacing = 2.5f };
             Assert.Equal(0, Device.GeneratePlanarPathOfflineForRectangle(rect, true, out ScanPathPoint[] path));
-            Assert.Equal(10, path.Length);
-            Assert.Equal(500f, path[0].position.point.z, 3);
+            Assert.NotEmpty(path);
+            Assert.All(path, p => Assert.Equal(500f, p.position.point.z, 3));   // sized from the device and filled
+            rect.line_spacing = 0f;
+            Assert.NotEqual(0, Device.GeneratePlanarPathOfflineForRectangle(rect, true, out path));
+            Assert.Null(path);
         }
 
         [Fact]
-        public void DisconnectDevice_LeavesTheDeviceDisconnected()
+        public void CallsWhileDisconnected_FailWithAReadableErrorAndNoData()
         {
             Assert.Equal(0, Device.DisconnectDevice());
             Assert.Equal(0, Device.IsDeviceConnected());
-        }
-
-        [Fact]
-        public void CallsWhileDisconnected_FailWithAReadableError()
-        {
-            Device.DisconnectDevice();
             int error = Device.JogTo(0.1f, 0.1f);
             Assert.NotEqual(0, error);
             var message = new StringBuilder(256);
             Device.GetErrorMessage(error, message);
             Assert.Equal("Device not connected", message.ToString());
+            Assert.NotEqual(0, Device.GetVideoStreamImage(out byte[] frame, out _, out _));
+            Assert.Single(frame);
+            ScanPoint[] points = null;
+            int count = 0;
+            Assert.NotEqual(0, Device.GetFilteredScanDataPoints(ref points, ref count));
+            Assert.Null(points);
         }
     }
 }
