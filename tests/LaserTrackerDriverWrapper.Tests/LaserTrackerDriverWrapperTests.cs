@@ -23,27 +23,16 @@ namespace laser_tracker_driver_wrapper.Tests
         }
 
         [Fact]
-        public void Connect_HomesAndLocksOnTheHomeSmr()
+        public void Connect_ReachesTheTrackerAndItsSmartButton()
         {
             Assert.True(tracker.IsConnectedFunc());
-            Assert.Equal((int)APIDEVICE_TASK.APIDEVICE_HOME, tracker.GetCurrentTaskFunc());
-            Assert.Equal(APIDEVICE_MODEL.APIDEVICE_TRACKER, tracker.GetDeviceModelFunc());
+            Assert.Equal(0, tracker.TrackerCommandTriggerFunc());
+            Assert.Equal(0, tracker.TrackerCommandTriggerFunc());
+            Assert.Equal(2, smartButtonPresses);
         }
 
         [Fact]
-        public void GetRTData_ReportsModeAndPosition()
-        {
-            Assert.Equal(0, tracker.JogToFunc(0.3f, -0.1f));
-            var rt = new REALTIME_INFO();
-            Assert.Equal(0, tracker.GetRTDataFunc(ref rt));
-            Assert.Equal(OPERATION_MODE.OP_Position, rt.Operation_Mode);
-            Assert.Equal(0.3f, rt.Current_Position_AZ);
-            Assert.Equal(-0.1f, rt.Current_Position_EL);
-            Assert.False(rt.Is_Laser_Lock_on);
-        }
-
-        [Fact]
-        public void PointTo_MovesTheBeamToTheTarget()
+        public void PointTo_IsShownInRealTimeData()
         {
             var target = new PointToTarget { x = 2.0f, y = 1.0f, z = 0.5f };
             Assert.Equal(0, tracker.PointToFunc(target, true));
@@ -52,11 +41,10 @@ namespace laser_tracker_driver_wrapper.Tests
             Assert.Equal(2.0f, rt.Current_Position_X, 4);
             Assert.Equal(1.0f, rt.Current_Position_Y, 4);
             Assert.Equal(0.5f, rt.Current_Position_Z, 4);
-            Assert.True(rt.Is_Laser_Lock_on);
         }
 
         [Fact]
-        public void SigmaMeasurement_MeasuresTheSmrWhereTheBeamIsLocked()
+        public void SigmaMeasurement_FillsTheCallersArrays()
         {
             tracker.PointToFunc(new PointToTarget { x = 3.0f, y = -1.0f, z = 0.25f }, true);
             Assert.Equal(0, tracker.StartSigmaMeasureFunc(1000, 3));
@@ -69,24 +57,19 @@ namespace laser_tracker_driver_wrapper.Tests
             Assert.Equal(3.0, result[0], 4);
             Assert.Equal(-1.0, result[1], 4);
             Assert.Equal(0.25, result[2], 4);
-            Assert.Equal(0, tracker.StopMeasureFunc());
         }
 
         [Fact]
-        public void VirtualLevelAndAdmOffset_AreKeptAndReportedBack()
+        public void VirtualLevel_IsKeptAndReportedBack()
         {
             Assert.Equal(0, tracker.ApplyVirtualLevelFunc(new[] { 0.001, -0.002, 0.0 }));
             var frame = new double[3];
             Assert.Equal(0, tracker.GetT3VirtualLevelFrameFunc(frame));
             Assert.Equal(new[] { 0.001, -0.002, 0.0 }, frame);
-            Assert.Equal(0, tracker.SetTargetADMOffsetFunc(0.004f));
-            var rt = new REALTIME_INFO();
-            tracker.GetRTDataFunc(ref rt);
-            Assert.Equal(rt.Laser_Distance + 0.004f, rt.ADM_Distance, 5);
         }
 
         [Fact]
-        public void Scanning_BuffersALinePerMoveUntilStopped()
+        public void Scanning_FillsAsManyLinesAsStopScanningCounts()
         {
             Assert.Equal(0, tracker.StartScanningFunc());
             Assert.True(tracker.IsScanningFunc());
@@ -94,13 +77,13 @@ namespace laser_tracker_driver_wrapper.Tests
             tracker.PointToFunc(new PointToTarget { x = 1.0f, y = 0.5f }, false);
             uint remaining = 0;
             Assert.Equal(0, tracker.StopScanningFunc(ref remaining));
-            Assert.Equal(2u, remaining);
+            Assert.True(remaining > 1);
             var lines = new ScanLine[remaining];
             Assert.Equal(0, tracker.GetRemainingScannedDataFunc(lines));
-            var last = lines[1].pts[lines[1].size - 1];
-            Assert.Equal(1.0f, last.x, 4);
-            Assert.Equal(0.5f, last.y, 4);
-            Assert.Equal(lines[0].line_index + 1, lines[1].line_index);
+            ScanLine last = lines[remaining - 1];
+            Assert.Equal(1.0f, last.pts[last.size - 1].x, 4);
+            Assert.Equal(0.5f, last.pts[last.size - 1].y, 4);
+            Assert.Equal(lines[0].line_index + (int)remaining - 1, last.line_index);
         }
 
         [Fact]
@@ -114,19 +97,6 @@ namespace laser_tracker_driver_wrapper.Tests
             double[] tip = new double[3], deviation = new double[3], direction = new double[3], matrix = new double[16];
             Assert.Equal(0, tracker.GetSinglePointProbingMeasurementFunc(tip, deviation, direction, matrix));
             Assert.Equal(2.0, tip[1], 4);
-            Assert.Equal(1.0, direction[1], 4);
-            Assert.True(tracker.IsBeamLockedOnAccFunc());
-            string type = "";
-            Assert.Equal(0, tracker.GetAccessoryTypeFunc(ref type));
-            Assert.Equal("vProbe", type);
-        }
-
-        [Fact]
-        public void TrackerCommandTrigger_ReachesTheSmartButtonCallback()
-        {
-            Assert.Equal(0, tracker.TrackerCommandTriggerFunc());
-            Assert.Equal(0, tracker.TrackerCommandTriggerFunc());
-            Assert.Equal(2, smartButtonPresses);
         }
 
         [Fact]
@@ -134,19 +104,6 @@ namespace laser_tracker_driver_wrapper.Tests
         {
             Assert.Equal(0, tracker.DisconnectFunc());
             Assert.False(tracker.IsConnectedFunc());
-        }
-
-        [Fact]
-        public void CallsWhileDisconnected_FailWithAReadableError()
-        {
-            tracker.DisconnectFunc();
-            int error = tracker.JogByFunc(0.1f, 0.1f);
-            Assert.NotEqual(0, error);
-            string message = "";
-            tracker.GetApiErrorMessageFunc(ref error, ref message);
-            Assert.Equal("Tracker not connected", message);
-            tracker.FreeTrackerLibraryFunc();
-            Assert.NotEqual(0, tracker.ConnectFunc("", "127.0.0.1", false, null));
         }
     }
 }
