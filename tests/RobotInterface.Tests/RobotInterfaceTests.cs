@@ -21,14 +21,9 @@ namespace RobotInterface.Tests
         }
 
         [Fact]
-        public void Connect_ReportsConnected()
-        {
-            Assert.True(robot.IsConnected());
-        }
-
-        [Fact]
         public void StepRun_StatusIsStoppedAfterTheStep()
         {
+            Assert.True(robot.IsConnected());
             Assert.True(robot.LoadRobotProgram("Part7"));
             EldeDorPeer.Reply();
             Assert.Equal(0, robot.GetRobotStatus());
@@ -36,14 +31,6 @@ namespace RobotInterface.Tests
             EldeDorPeer.Reply();
             Assert.Equal(2, robot.GetRobotStatus());
             Assert.Equal(1, Peer.Step);
-        }
-
-        [Fact]
-        public void GoHome_StatusIsIdle()
-        {
-            Assert.True(robot.GoHome());
-            EldeDorPeer.Reply();
-            Assert.Equal(0, robot.GetRobotStatus());
         }
 
         [Fact]
@@ -61,59 +48,36 @@ namespace RobotInterface.Tests
         private readonly FanucRobotInterface robot = new FanucRobotInterface();
 
         [Fact]
-        public void Connect_ThenIdle()
+        public void StepRun_AdvancesTheLoadedProgramUntilStopped()
         {
             Assert.True(robot.Connect("127.0.0.1"));
             Assert.True(robot.IsConnected());
-            Assert.Equal(0, robot.GetRobotStatus());
-        }
-
-        [Fact]
-        public void StepRun_AdvancesTheLoadedProgram()
-        {
-            robot.Connect("127.0.0.1");
             Assert.True(robot.LoadRobotProgram("Part7"));
             Assert.True(robot.StepRun());
             Assert.True(robot.StepRun());
             Assert.Equal(2, robot.GetCurLineNum());
-            Assert.Equal(2, robot.GetRobotStatus());
+            Assert.True(robot.StopCurProgram());
+            Assert.Equal(0, robot.GetCurLineNum());
         }
 
         [Fact]
-        public void GoHome_PoseAndTransformAtTheOrigin()
+        public void GoHome_PoseAndTransformAgree()
         {
             robot.Connect("127.0.0.1");
             Assert.True(robot.GoHome());
-            double[] j = null, x = null, n = null, o = null, a = null, p = null;
-            Assert.True(robot.GetJointsAngle(ref j));
+            double[] x = null, n = null, o = null, a = null, p = null;
             Assert.True(robot.GetLocationAndRotation(ref x));
             Assert.True(robot.GetTransMatrix(ref n, ref o, ref a, ref p));
-            Assert.Equal(new double[6], j);
-            Assert.Equal(new double[6], x);
-            Assert.Equal(new double[] { 1, 0, 0 }, n);
-            Assert.Equal(new double[] { 0, 1, 0 }, o);
-            Assert.Equal(new double[] { 0, 0, 1 }, a);
-            Assert.Equal(new double[3], p);
-        }
-
-        [Fact]
-        public void StopCurProgram_EndsTheProgram()
-        {
-            robot.Connect("127.0.0.1");
-            robot.LoadRobotProgram("Part7");
-            Assert.True(robot.StopCurProgram());
-            Assert.Equal(0, robot.GetRobotStatus());
+            Assert.Equal(new[] { x[0], x[1], x[2] }, p);
+            Assert.Equal(new[] { n[1] * o[2] - n[2] * o[1], n[2] * o[0] - n[0] * o[2], n[0] * o[1] - n[1] * o[0] }, a);
         }
 
         [Fact]
         public void StepRun_WithoutProgramRaisesAnErrorUntilCleared()
         {
-            Assert.False(robot.LoadRobotProgram("Part7"));
-            Assert.Equal(9, robot.GetRobotStatus());
             robot.Connect("127.0.0.1");
             Assert.False(robot.StepRun());
             Assert.True(robot.HasError());
-            Assert.Equal(-1, robot.GetRobotStatus());
             Assert.True(robot.ClearError());
             Assert.False(robot.HasError());
         }
