@@ -41,6 +41,13 @@ namespace MeasurePro.Dialogues
 			}
 			IsClosed = true;
 		}
+		private void ButtonOk_Click(object sender, RoutedEventArgs e)
+		{
+			if (ColorMapDetailsAndFilteringViewModel != null)
+			{
+				ColorMapDetailsAndFilteringViewModel.FilterOkClickedCommand();
+			}
+		}
 		/// <summary>
 		/// Does nothing once closing has released the view model.
 		/// </summary>

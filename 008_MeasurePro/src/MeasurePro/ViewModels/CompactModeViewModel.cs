@@ -1093,14 +1093,47 @@ namespace MeasurePro.ViewModels
 
         private void RadianInstrumentConnectDisconnectCommandFunc()
         {
+            try
+            {
+                List<Instrument> InstList = MainWindowM.TreeModel.GetAllConnectedInstrument(API.Globals.InstrumentType.LaserTracker);
+                if (InstList != null && InstList.Count > 0)
+                {
+                    if (InstList[0].IsDeviceConnected == true)
+                    {
+                        // Option to disconnect
+                        if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpDoYouWishToDisconnectLaserTracker,
+                      Resources.PopUpMeasureProCompactModeHandle, MessageBoxButton.YesNo, MessageBoxImage.Question, true, "RadianInstrumentConnectDisconnectCommandFunc") ==
+                    MessageBoxResult.Yes)
+                        {
+                            MainWindowM.LaserTrackerDisconnect(InstList[0].DisplayName);
+                        }
+
+                    }
+                    else
+                    {
+                        Task task = new Task(() =>
+                        {
+                            MainWindowM.LaserTrackerConnect(InstList[0].DisplayName);
+                        });
+                        task.Start();
+                    }
+                }
+            }
+            catch (Exception Ex)
+            {
+                logger.Error("Exception Message: " + Ex.Message);
+                logger.Error("Exception Stack Trace: " + Ex.StackTrace);
+            }
         }
 
         private void RobotInstrumentConnectDisconnectCommandFunc()
         {
+            MainWindowM.ConnectRobotCommand.Execute(null);
         }
 
         private void RapidScanInstrumentConnectDisconnectCommandFunc()
         {
+            MainWindowM.RSConnectCommandFunc();
         }
 
         private void PLCInstrumentConnectDisconnectCommandFunc()

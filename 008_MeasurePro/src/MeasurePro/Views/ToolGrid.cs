@@ -111,8 +111,9 @@ namespace MeasurePro.Views
         /// Each checks the current mode, the pick / selection flags or its own trigger, so all go on
         /// at start. Left: the Move CAD handles, point-cloud selections, simulated robot, moving
         /// annotations, annotating (double click), highlighting; right or Ctrl + left: picking;
-        /// Shift + left: the selection brush; Alt + left: measuring; Ctrl + right: details;
-        /// Shift + right: LADAR area on the CAD; Ctrl + middle: zoom box; the wheel zooms.
+        /// Shift + left: the selection brush; Alt + left: measuring; Ctrl + middle: zoom box; the
+        /// wheel zooms. Ctrl + right (details) and Shift + right (LADAR area on the CAD) sit above
+        /// the pickers, which take a press with other modifiers whenever something is under it.
         /// </summary>
         private void PushOperators(MainWindowM mainWinM)
         {
@@ -130,11 +131,11 @@ namespace MeasurePro.Views
                 .Push(new PointCPolygonSelectOperImpl(left, mainWinM))
                 .Push(new SelectAreaEllipseOperImpl(left, shift, mainWinM))
                 .Push(new MeasurementOperator(left, HPS.ModifierKeys.KeyAlt(), mainWinM))
-                .Push(new DisplayDetailsOperator(right, control, mainWinM))
-                .Push(new CADAreaSelectOperator(right, shift, mainWinM))
                 .Push(new ZoomBoxOperator(HPS.MouseButtons.ButtonMiddle(), control))
                 .Push(new PickFeaturesOperator(left, control, mainWinM))
                 .Push(new PickFeaturesOperator(right, none, mainWinM))
+                .Push(new DisplayDetailsOperator(right, control, mainWinM))
+                .Push(new CADAreaSelectOperator(right, shift, mainWinM))
                 .Push(TransformItemsOperator);
             HPS.Database.GetEventDispatcher().Subscribe(measurementHandler, HPS.Object.ClassID<HPS.MeasurementOperator.MeasurementEvent>());
         }
