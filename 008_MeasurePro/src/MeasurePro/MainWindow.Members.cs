@@ -299,6 +299,7 @@ namespace MeasurePro
         {
             DeleteDROWindow(title);
             var dro = new LayoutAnchorable { Title = title, Content = content, FloatingWidth = width, FloatingHeight = height };
+            (content as FrameworkElement)?.SetBinding(IsEnabledProperty, new Binding(nameof(MainWinM.EnableUI)) { Source = MainWinM, Mode = BindingMode.OneWay });
             DROWindows.Add(title, dro);
             LayoutAnchorableHorizontalPane.Children.Add(dro);
             dro.Hide();
@@ -540,7 +541,8 @@ namespace MeasurePro
                 (I360HeadInstrumentGroup, VisibilityProperty, nameof(m.I360HeadInstrumentGroupMenuVisibility), oneWay),
                 (I360HeadInstrumentGroup, IsEnabledProperty, nameof(m.I360HeadEnable), oneWay),
                 // Without a valid licence (EnableDisableUI) only the help tab, Exit and GPU info stay
-                // usable; the instrument tabs are switched by EnableDisableAllInstrumentsRibbonTab.
+                // usable; the fixed instrument tabs are switched by EnableDisableAllInstrumentsRibbonTab,
+                // the added ones are bound in AddInstrumentRibbonTab.
                 (HomeTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (ViewTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (ScriptTab, IsEnabledProperty, nameof(m.EnableUI), oneWay),
@@ -558,6 +560,14 @@ namespace MeasurePro
                 (RibbonApplicationMenuImportAllData, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (RibbonApplicationMenuOpenMPPreferences, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (RecentFiles, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                // So do the panels' contents, wherever they are docked or floated: the data tree, the script, the 3-D view
+                // with its shortcuts and the tool panels. A disabled element opens no context menu (ContextMenuService.ShowOnDisabled
+                // is false), so the trees' right-click menus stay shut too.
+                (DataTreeWindow, IsEnabledProperty, nameof(m.EnableUI), oneWay), (ScriptWindow, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (VisualizeWindow, IsEnabledProperty, nameof(m.EnableUI), oneWay), (FeatureWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (FilterWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay), (SelectWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (AlignmentWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay), (FeaturePropertiesWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay),
+                (PathDetailWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay), (MeshDetailsWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (InfoTab, IsEnabledProperty, nameof(m.EnableHelpTab), oneWay),
             })
                 element.SetBinding(property, new Binding(path) { Source = m, Mode = mode, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
@@ -586,6 +596,8 @@ namespace MeasurePro
             if (FindInstrumentRibbonTab(displayName) != null)
                 return;
             var tab = new RibbonTab { Name = "InstrumentTab" + displayName, Header = displayName };
+            // Tabs added after the licence check (as at start, re-adding the last run's instruments) follow it as the fixed tabs do.
+            tab.SetBinding(IsEnabledProperty, new Binding(nameof(MainWinM.EnableUI)) { Source = MainWinM, Mode = BindingMode.OneWay });
             AddItems(tab, groups);
             RibbonWin.Items.Add(tab);
             StackPanelDevicesAdded.Children.Add(new Label { Content = displayName, Background = Brushes.Red });
