@@ -299,7 +299,6 @@ namespace MeasurePro
         {
             DeleteDROWindow(title);
             var dro = new LayoutAnchorable { Title = title, Content = content, FloatingWidth = width, FloatingHeight = height };
-            (content as FrameworkElement)?.SetBinding(IsEnabledProperty, new Binding(nameof(MainWinM.EnableUI)) { Source = MainWinM, Mode = BindingMode.OneWay });
             DROWindows.Add(title, dro);
             LayoutAnchorableHorizontalPane.Children.Add(dro);
             dro.Hide();
@@ -560,14 +559,9 @@ namespace MeasurePro
                 (RibbonApplicationMenuImportAllData, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (RibbonApplicationMenuOpenMPPreferences, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (RecentFiles, IsEnabledProperty, nameof(m.EnableUI), oneWay),
-                // So do the panels' contents, wherever they are docked or floated: the data tree, the script, the 3-D view
-                // with its shortcuts and the tool panels. A disabled element opens no context menu (ContextMenuService.ShowOnDisabled
-                // is false), so the trees' right-click menus stay shut too.
+                // So do the data tree and the script panel, wherever they are docked or floated. A disabled element opens no
+                // context menu (ContextMenuService.ShowOnDisabled is false), so the trees' right-click menus stay shut too.
                 (DataTreeWindow, IsEnabledProperty, nameof(m.EnableUI), oneWay), (ScriptWindow, IsEnabledProperty, nameof(m.EnableUI), oneWay),
-                (VisualizeWindow, IsEnabledProperty, nameof(m.EnableUI), oneWay), (FeatureWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay),
-                (FilterWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay), (SelectWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay),
-                (AlignmentWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay), (FeaturePropertiesWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay),
-                (PathDetailWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay), (MeshDetailsWindowGrid, IsEnabledProperty, nameof(m.EnableUI), oneWay),
                 (InfoTab, IsEnabledProperty, nameof(m.EnableHelpTab), oneWay),
             })
                 element.SetBinding(property, new Binding(path) { Source = m, Mode = mode, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });

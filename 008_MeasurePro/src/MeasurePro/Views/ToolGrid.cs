@@ -88,8 +88,10 @@ namespace MeasurePro.Views
             })
                 steps.SetBinding(property, new Binding(path) { Source = mainWinM });
             Children.Add(steps);
-            // The view's shortcuts (fit view, selection, DRO, simulation, and the way out of the current mode).
-            Children.Add(new VizShortcuts(mainWinM) { HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Bottom });
+            // The view's shortcuts (fit view, selection, DRO, simulation, and the way out of the current mode), off without a licence.
+            var shortcuts = new VizShortcuts(mainWinM) { HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Bottom };
+            shortcuts.SetBinding(IsEnabledProperty, new Binding(nameof(mainWinM.EnableUI)) { Source = mainWinM });
+            Children.Add(shortcuts);
             TransformItemsOperator = new TransformItemsOperator(HPS.MouseButtons.ButtonLeft(), new HPS.ModifierKeys(), mainWinM);
             PushOperators(mainWinM);
             SizeChanged += (s, e) => UpdateHoopsViewBoxDimensions();
