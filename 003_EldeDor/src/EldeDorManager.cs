@@ -30,10 +30,6 @@ namespace EldeDor
         private static int RES_WAIT_TIME = 100;
         public static int cmdMode = 0;
         /// <summary>
-        /// The local address the controller's replies come back to; empty means GetLocalIPAddress().
-        /// </summary>
-        public static string LocalAddress = "";
-        /// <summary>
         /// Returns the first IPv4 address of this host and throws if there is none. On a host with
         /// several interfaces, that first address is the one the asynchronous receive binds to.
         /// </summary>
@@ -100,7 +96,7 @@ namespace EldeDor
             // Commands are set up before anything else, so the command methods stop reporting "Not
             // Initialized" even if connecting then fails.
             InitCMD();
-            string strServer = LocalAddress != "" ? LocalAddress : GetLocalIPAddress();
+            string strServer = GetLocalIPAddress();
             try
             {
                 HRobotAddress = IPAddress.Parse(robothostname);

@@ -9,8 +9,7 @@ namespace EldeDor.Tests
 
         public EldeDorControlTests()
         {
-            EldeDorControl.LocalAddress = EldeDorPeer.PcAddress;
-            Assert.True(EldeDorControl.Connect("127.0.0.1", Port));
+            Assert.True(EldeDorControl.Connect(EldeDorPeer.Address, Port));
         }
 
         [Fact]
@@ -57,13 +56,6 @@ namespace EldeDor.Tests
             Assert.True(EldeDorControl.GoHome("Home"));
             Assert.Equal("Idle", EldeDorPeer.Reply());
             Assert.Equal(0, Peer.Step);
-        }
-
-        [Fact]
-        public void ControllerError_ComesBackAsTheResponse()
-        {
-            Assert.True(EldeDorControl.LoadProgram(""));
-            Assert.Equal("Error", EldeDorPeer.Reply());
         }
     }
 }

@@ -7,12 +7,14 @@ using System.Threading;
 namespace EldeDor.Tests
 {
     /// <summary>
-    /// A loopback EldeDor controller for the tests: listens on 127.0.0.1:port for the single-digit
-    /// commands (mode 0) and answers, as the controller does, to the PC's address on that port.
+    /// A loopback EldeDor controller for the tests: listens on Address:port for the single-digit
+    /// commands (mode 0) and answers, as the controller does, to the PC's address on that port: the
+    /// host's own address, where EldeDorControl binds its reply socket. Address is another loopback
+    /// address, as the host's own may be 127.0.0.1.
     /// </summary>
     public sealed class EldeDorPeer
     {
-        public const string PcAddress = "127.0.0.2";
+        public const string Address = "127.0.0.2";
         private readonly UdpClient socket;
         private readonly IPEndPoint pc;
         public volatile string Program;
@@ -20,8 +22,8 @@ namespace EldeDor.Tests
 
         public EldeDorPeer(int port)
         {
-            socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
-            pc = new IPEndPoint(IPAddress.Parse(PcAddress), port);
+            socket = new UdpClient(new IPEndPoint(IPAddress.Parse(Address), port));
+            pc = new IPEndPoint(IPAddress.Parse(EldeDorControl.GetLocalIPAddress()), port);
             new Thread(Serve) { IsBackground = true }.Start();
         }
 

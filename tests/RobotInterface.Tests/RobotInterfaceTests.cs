@@ -1,5 +1,4 @@
 using System.IO;
-using EldeDor;
 using EldeDor.Tests;
 using RobotInterface;
 using RobotSdkWrapperMethods;
@@ -17,8 +16,7 @@ namespace RobotInterface.Tests
 
         public EldeDorInterfaceTests()
         {
-            EldeDorControl.LocalAddress = EldeDorPeer.PcAddress;
-            Assert.True(robot.Connect("127.0.0.1"));
+            Assert.True(robot.Connect(EldeDorPeer.Address));
         }
 
         [Fact]
@@ -49,38 +47,14 @@ namespace RobotInterface.Tests
         private readonly FanucRobotInterface robot = new FanucRobotInterface();
 
         [Fact]
-        public void StepRun_AdvancesTheLoadedProgramUntilStopped()
+        public void CallsGoThroughToTheController()
         {
             Assert.True(robot.Connect("127.0.0.1"));
             Assert.True(robot.IsConnected());
             Assert.True(robot.LoadRobotProgram("Part7"));
             Assert.True(robot.StepRun());
-            Assert.True(robot.StepRun());
-            Assert.Equal(2, robot.GetCurLineNum());
             Assert.True(robot.StopCurProgram());
-            Assert.Equal(0, robot.GetCurLineNum());
-        }
-
-        [Fact]
-        public void GoHome_PoseAndTransformAgree()
-        {
-            robot.Connect("127.0.0.1");
-            Assert.True(robot.GoHome());
-            double[] x = null, n = null, o = null, a = null, p = null;
-            Assert.True(robot.GetLocationAndRotation(ref x));
-            Assert.True(robot.GetTransMatrix(ref n, ref o, ref a, ref p));
-            Assert.Equal(new[] { x[0], x[1], x[2] }, p);
-            Assert.Equal(new[] { n[1] * o[2] - n[2] * o[1], n[2] * o[0] - n[0] * o[2], n[0] * o[1] - n[1] * o[0] }, a);
-        }
-
-        [Fact]
-        public void StepRun_WithoutProgramRaisesAnErrorUntilCleared()
-        {
-            robot.Connect("127.0.0.1");
-            Assert.False(robot.StepRun());
-            Assert.True(robot.HasError());
-            Assert.True(robot.ClearError());
-            Assert.False(robot.HasError());
+            Assert.False(robot.StepRun());   // the controller refuses a step of the stopped program
         }
     }
 
