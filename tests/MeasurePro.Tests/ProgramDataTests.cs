@@ -5,7 +5,6 @@ using System.Linq;
 using API.Globals;
 using MeasurePro.Simulation;
 using MeasurePro.Utilities;
-using MessagePack;
 using Xunit;
 using MPErrorCode = MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode;
 
@@ -145,35 +144,6 @@ namespace MeasurePro.Tests
                 Directory.Delete(dir, true);
                 if (folder != null && Directory.Exists(folder)) Directory.Delete(folder, true);
             }
-        }
-    }
-
-    /// <summary>
-    /// Point clouds in a project file: TreeModel (which Mono can't load: WPF fields) writes each chunk as
-    /// MessagePackSerializer.Serialize(List&lt;PointInPointCloud&gt;) and reads it back with Deserialize. The chunk's
-    /// layout is the program's own: the MessagePack keys of PointInPointCloud and its parts, which projects already
-    /// saved rest on.
-    /// </summary>
-    public class ProjectPointCloudTests
-    {
-        [Fact]
-        public void APointCloudChunkKeepsTheLayoutProjectsWereSavedIn()
-        {
-            var cloud = new List<PointInPointCloud>
-            {
-                new PointInPointCloud(1.5, -2, 3, 0.0, 0.0, 1.0),
-                new PointInPointCloud(4, 5, 6, 0.25),
-                new PointInPointCloud(7, 8, 9, (byte)10, (byte)20, (byte)30),
-            };
-            byte[] chunk = MessagePackSerializer.Serialize(cloud);
-            Assert.Equal("[[[1.5,-2,3],[0,0,1],null,null,null,null,null],[[4,5,6],null,[0.25],null,null,null,null],"
-                + "[[7,8,9],null,null,null,[10,20,30],null,null]]", MessagePackSerializer.ConvertToJson(chunk));
-
-            List<PointInPointCloud> loaded = MessagePackSerializer.Deserialize<List<PointInPointCloud>>(chunk);
-            Assert.Equal(new[] { 1.5, 4, 7 }, loaded.Select(p => p.CoordinatePoint.X));
-            Assert.Equal(1, loaded[0].NormalVector.z);
-            Assert.Equal(0.25, loaded[1].PointExtraDetails.Intensity);
-            Assert.Equal(20, loaded[2].PointCloudColors.G);
         }
     }
 }

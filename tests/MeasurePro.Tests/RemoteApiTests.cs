@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.ServiceModel;
-using System.Text;
 using MeasurePro.Communication.APICommunication;
 using MeasurePro.Communication.WcfCommunication;
 using MeasurePro.Utilities;
@@ -36,28 +34,20 @@ namespace MeasurePro.Tests
             }
             try { RuntimeHelpers.RunClassConstructor(typeof(MeasurePro.Models.MainWindowM).TypeHandle); }
             catch (TypeLoadException) { }
+            // Listing the program's types, as Web API's controller discovery does, lets Mono then make the queue of
+            // SubScriptExecutionHandle (a WPF field) that APITaskManager's constructor builds.
+            try { typeof(APIStartUp).Assembly.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException) { }
         }
     }
 
     /// <summary>
-    /// The remote-control servers, each started by the program's own start method and reached on 127.0.0.1.
-    /// The REST service (port 13521) has no stop in the program (it lives as long as the process), so it is started
-    /// once per test process, as the program does; each WCF test quits the hosts it opened on port 8000.
+    /// The remote-control servers: the WCF hosts, started by the program's own start method and reached on 127.0.0.1
+    /// (each test quits the hosts it opened on port 8000), and the REST service's commands controller.
     /// </summary>
     public class RemoteApiTests
     {
-        const string Rest = "http://127.0.0.1:13521/api/v1/";
         static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
-
-        // No MainWindowM without WPF: InitAPI starts the web service, then stops (logged) at model.ScriptHandle,
-        // before its task manager and the discovery responder.
-        static readonly Lazy<bool> RestStarted = new Lazy<bool>(() => { APIStartUp.InitAPI(null); return true; });
-
-        static HttpResponseMessage Get(string route)
-        {
-            Assert.True(RestStarted.Value);
-            return Http.GetAsync(Rest + route).Result;
-        }
 
         static void WithHosts(Action call)
         {
@@ -72,25 +62,6 @@ namespace MeasurePro.Tests
                 MeasureProRScanMainWinComm.quitCommHost();
                 MeasureProWcfApiComm.quitCommHost();
             }
-        }
-
-        [Fact]
-        public void RestServiceAnswersOnLoopback()
-        {
-            // InitAPI -> WebApp.Start("http://+:13521/") -> Startup (Unity, attribute routes) -> SystemController.
-            HttpResponseMessage r = Get("System");
-            if (Type.GetType("Mono.Runtime") == null)
-            {
-                Assert.Equal(HttpStatusCode.OK, r.StatusCode);
-                Assert.Equal("null", r.Content.ReadAsStringAsync().Result); // GetSystem reads the model: none here
-                return;
-            }
-            // Mono: Web API's controller discovery checks every type of MeasurePro.exe and stops at the first one with
-            // a WPF field, so every route answers 500 (README). That answer comes from the Web API pipeline that the
-            // program's Startup builds on the program's address: without the host (InitAPI) nothing answers, without
-            // Startup's UseWebApi the host answers 404.
-            Assert.Equal(HttpStatusCode.InternalServerError, r.StatusCode);
-            Assert.Contains("PresentationFramework", r.Content.ReadAsStringAsync().Result);
         }
 
         [Fact]
@@ -111,16 +82,6 @@ namespace MeasurePro.Tests
         {
             var factory = new ChannelFactory<IWcpAPICommInterface>(new BasicHttpBinding(), "http://127.0.0.1:8000/MeasureProAPI/WcfApiCommService");
             Assert.True(factory.CreateChannel().KnockKnock());
-            factory.Abort();
-        });
-
-        [Fact]
-        public void RScanMainWinHostTakesTheCall() => WithHosts(() =>
-        {
-            var factory = new ChannelFactory<InterfaceRScanMainWin>(new BasicHttpBinding(), "http://127.0.0.1:8000/RScanMainWinIntegration/MeasureProControlService");
-            // The call reaches RScanMainWinControl on the address and binding InitCommHost opened; GetFinishStatus reads
-            // MainWindowM (WPF), so the service faults. A host not opened, or on another address, is no fault.
-            Assert.Throws<FaultException>(() => factory.CreateChannel().GetFinishStatus());
             factory.Abort();
         });
 

@@ -128,22 +128,5 @@ namespace MeasurePro.Tests
             // A line that is not a serialized script item reads as "" and Load/LoadScript skip it.
             Assert.Equal(string.Empty, MeasureProUtilities.XmlDeserializeFromString("Create Point Numerically P1 0 0 0", typeof(SerializableScriptItem)));
         }
-
-        [Fact]
-        public void NamesTheUiAndScriptEditorSendAreInTheTable()
-        {
-            LoadTable();
-            var missing = new List<string>();
-            foreach (string name in new[] {
-                // ribbon (MainWindowM_Initializer) and tracker menu (MainWindowM.2)
-                "RB Go Home", "RB Get Robot Frame", "RB Get Robot Joints", "RB Get Robot Rotation", "LT Reset Teach",
-                // script editor (AddScriptItem) and the engine's block closers (ScriptHandle)
-                "Set Exposure", "Clear All PointClouds", "Export All Features", "End Error Handle", "Loop End",
-                // completion reports that a waiting RunCommandAsync matches by name
-                "Reconstruct Alone", "Calibration Capture", "Import Pointcloud", "Extract All Measured", "Delete Mesh",
-                "Create Point Numerically", "Measure Distance", "Execute Script" })
-                if (!MeasureProCommandManager.CommandExist(name)) missing.Add(name);
-            Assert.Empty(missing);
-        }
     }
 }

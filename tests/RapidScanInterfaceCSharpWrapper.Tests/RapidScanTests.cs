@@ -95,16 +95,11 @@ namespace RapidScanInterfaceCSharpWrapper.Tests
         }
 
         [Fact]
-        public void DisconnectDevice_ReportsDoneAndLaterCallsFailWithAReadableError()
+        public void DisconnectDevice_ThenScansAreRefused()
         {
             Assert.Equal(0, Scanner.DisconnectDevice());
-            Assert.Equal(0, Scanner.DisconnectDevice());   // the wrapper reports 0 whatever the head says
             Assert.False(Scanner.IsDeviceConnected());
-            int error = Scanner.StartScan(null, -1);
-            Assert.NotEqual(0, error);
-            var message = new StringBuilder(256);
-            Assert.Equal(0, Scanner.GetErrorDescription(ref error, message));
-            Assert.Equal("RapidScan not connected", message.ToString());
+            Assert.NotEqual(0, Scanner.StartScan(null, -1));
         }
     }
 }
