@@ -1,13 +1,15 @@
 // MeasurePro's CAD model library (libmpcadmodelprocessor.dll, called through Wrappers/CadModelProcessor/ExchangeModelProcessor.cs),
-// built on OpenCASCADE: reads a STEP or IGES file (lengths in mm), extracts spheres, cylinders, cones and planes from the face
-// types, circles from the circular edges of holes, slots and rectangles from the inner loops of planar faces, and meshes the
-// model. The features, the plane outlines, the mesh nodes and the assembly files stay until Release; each CAD's mesh stays
-// under its name for GetProjectedPointCloud (nearest point on the mesh, signed distance, face index).
+// built on OpenCASCADE: reads a STEP or IGES file (lengths in mm; IGES faces sewn together), extracts spheres, cylinders, cones
+// (also from surfaces of revolution of a line) and planes from the face types, circles from the circular edges of holes, slots
+// and rectangles from the inner loops of planar faces, and meshes the model. The features, the plane outlines, the mesh nodes
+// and the assembly files stay until Release; each CAD's mesh stays under its name for GetProjectedPointCloud (nearest point on
+// the mesh, signed distance, face index).
 #include "../common/mpnative.hpp"
 
 #include <BRepAdaptor_Curve.hxx>
 #include <BRepAdaptor_Surface.hxx>
 #include <BRepBndLib.hxx>
+#include <BRepBuilderAPI_Sewing.hxx>
 #include <BRepGProp.hxx>
 #include <BRepGProp_Face.hxx>
 #include <BRepMesh_IncrementalMesh.hxx>
@@ -164,12 +166,14 @@ static bool readCad(const std::string &path, TopoDS_Shape &shape, std::vector<st
         shape = all;
     } else if (ext == "igs" || ext == "iges") {
         IGESControl_Reader reader;
+        Interface_Static::SetIVal("read.surfacecurve.mode", 3);   // edges from the file's 3-D curves where it has them: circles stay circles
         if (reader.ReadFile(path.c_str()) != IFSelect_RetDone) return false;
         static const int igesUnit[] = {-1, Inch, MM, -1, Foot, Mile, Meter, Kilometer, -1, -1, Centimeter, -1};
         int flag = reader.IGESModel()->GlobalSection().UnitFlag();   // 3: a unit named otherwise, left as it is
         unit = flag > 0 && flag < 12 ? igesUnit[flag] : -1;
         reader.TransferRoots();
-        shape = reader.OneShape();
+        BRepBuilderAPI_Sewing sewing; sewing.Add(reader.OneShape()); sewing.Perform();   // faces of the trimmed-surface form share their edges
+        shape = sewing.SewedShape();
     } else
         return false;
     TopExp_Explorer faces(shape, TopAbs_FACE);
@@ -276,6 +280,14 @@ static void extract(const TopoDS_Shape &shape, const TopTools_IndexedMapOfShape 
         case GeomAbs_Cone: {       // v runs along a generatrix: axial v cos(a), radius R + v sin(a)
             gp_Cone c = s.Cone(); double a = c.SemiAngle();
             addRev(cone, {v3(c.Location().XYZ()), v3(c.Axis().Direction().XYZ()), c.RefRadius(), std::tan(a), v1 * std::cos(a), v2 * std::cos(a)});
+            break;
+        }
+        case GeomAbs_SurfaceOfRevolution: {   // a line about the axis (v runs along it): parallel to it a cylinder, else a cone
+            Handle(Adaptor3d_Curve) g = s.BasisCurve(); if (g->GetType() != GeomAbs_Line) break;
+            V3 o = v3(s.AxeOfRevolution().Location().XYZ()), d = v3(s.AxeOfRevolution().Direction().XYZ()), q1 = v3(g->Value(v1).XYZ()) - o, q2 = v3(g->Value(v2).XYZ()) - o;
+            double t1 = q1.dot(d), t2 = q2.dot(d), r1 = (q1 - t1 * d).norm(), r2 = (q2 - t2 * d).norm(), slope = (r2 - r1) / (t2 - t1);
+            if (v3(g->Line().Direction().XYZ()).cross(d).norm() <= TOL) addRev(cyl, {o, d, r1, 0, std::min(t1, t2), std::max(t1, t2)});
+            else if (std::abs(t2 - t1) > TOL) addRev(cone, {o, d, r1 - slope * t1, slope, std::min(t1, t2), std::max(t1, t2)});
             break;
         }
         case GeomAbs_Sphere: {

@@ -337,9 +337,4 @@ bool CalculatePlaneToPlaneAngularity(Point3 *pc, int32_t *size, Plane datum, dou
     *out = hi - lo; return true;
 }
 bool CalculatePlaneToPlanePerpendicularity(Point3 *pc, int32_t *size, Plane datum, double *out) { return CalculatePlaneToPlaneAngularity(pc, size, datum, 90, out); }
-// True position of a circle centre at a nominal distance from the datum circle, measured in the datum's plane.
-bool CalculateCircleToCircleTruePosition(Circle datum, Point3 feat, double nomDistance, double *out) {
-    V3 n = toV(datum.normal); if (n.norm() == 0) return false; n.normalize();
-    V3 w = toV(feat) - toV(datum.center); w -= n * w.dot(n); *out = 2 * std::abs(w.norm() - nomDistance); return true;
-}
 }

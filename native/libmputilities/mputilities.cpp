@@ -113,18 +113,29 @@ static void process(bool doNormals, bool doBoundary, bool doGrid, bool doMesh) {
         auto b = g.lines.size() > 1 ? lineBoundary(P, g.lines, s.MinimumFeatureSize, s.SharpnessAngle) : rimPoints(P);
         for (size_t i = 0; i < P.size(); ++i) if (b[i]) g.boundary.push_back(g.pts[i]);
     }
-    if (doMesh && P.size() >= 3) {  // grid vertices at the sampled spacing, two triangles per square whose edges stay within MeshMaxEdgeLength
+    if (doMesh && P.size() >= 3) {  // a grid at the sampled spacing: two triangles over each occupied cell and each empty one between four
+        // occupied, corners at the mean height of the cells around them, edges within MeshMaxEdgeLength, all facing the way most normals do
         Grid G(P, N, medianSpacing(P) / std::sqrt(std::clamp(s.SamplePercentage, 1.0, 100.0) / 100));
-        for (size_t j = 0; j < G.pos.size(); ++j) g.meshV.push_back(withNormal(G.pos[j], G.nor[j]));
+        V3 up = agree(G.n, std::accumulate(N.begin(), N.end(), V3(V3::Zero()))); std::map<std::pair<long, long>, int> at;
+        auto corner = [&](long a, long b) {
+            auto it = at.emplace(std::make_pair(a, b), (int)g.meshV.size()); if (!it.second) return it.first->second;
+            double h = 0; V3 nn = V3::Zero(); int k = 0;
+            for (long i = a - 1; i <= a; ++i) for (long j = b - 1; j <= b; ++j) if (int c = G.find(i, j); c >= 0) { h += (G.pos[c] - G.o).dot(G.n); nn += G.nor[c]; ++k; }
+            g.meshV.push_back(withNormal(G.o + G.cell * (a * G.u + b * G.v) + G.n * (h / k), nn.normalized())); return it.first->second;
+        };
         auto tri = [&](int a, int b, int c) {
-            if (a < 0 || b < 0 || c < 0) return;
-            double e = std::max({(G.pos[a] - G.pos[b]).norm(), (G.pos[b] - G.pos[c]).norm(), (G.pos[c] - G.pos[a]).norm()});
-            if (s.MeshMaxEdgeLength > 0 && e > s.MeshMaxEdgeLength) return;
-            V3 f = (G.pos[b] - G.pos[a]).cross(G.pos[c] - G.pos[a]); if (f.norm() == 0) return;
-            f = f.normalized(); if (f.dot(G.nor[a] + G.nor[b] + G.nor[c]) < 0) { f = -f; std::swap(b, c); }
+            V3 A = toV(g.meshV[a]), B = toV(g.meshV[b]), C = toV(g.meshV[c]);
+            if (s.MeshMaxEdgeLength > 0 && std::max({(A - B).norm(), (B - C).norm(), (C - A).norm()}) > s.MeshMaxEdgeLength) return;
+            V3 f = (B - A).cross(C - A); if (f.norm() == 0) return;
+            f = f.normalized(); if (f.dot(up) < 0) { f = -f; std::swap(b, c); }
             g.meshT.insert(g.meshT.end(), {a, b, c}); g.meshN.push_back(vec3(f));
         };
-        for (auto &c : G.at) { long a = c.first.first, b = c.first.second; tri(c.second, G.find(a + 1, b), G.find(a + 1, b + 1)); tri(c.second, G.find(a + 1, b + 1), G.find(a, b + 1)); }
+        long a0 = LONG_MAX, a1 = LONG_MIN, b0 = LONG_MAX, b1 = LONG_MIN;
+        for (auto &c : G.at) { a0 = std::min(a0, c.first.first); a1 = std::max(a1, c.first.first); b0 = std::min(b0, c.first.second); b1 = std::max(b1, c.first.second); }
+        for (long a = a0; a <= a1; ++a) for (long b = b0; b <= b1; ++b)
+            if (G.find(a, b) >= 0 || (G.find(a - 1, b) >= 0 && G.find(a + 1, b) >= 0 && G.find(a, b - 1) >= 0 && G.find(a, b + 1) >= 0)) {
+                int p = corner(a, b), q = corner(a + 1, b), r = corner(a + 1, b + 1), t = corner(a, b + 1); tri(p, q, r); tri(p, r, t);
+            }
     }
     if (doGrid && P.size() >= 3) {  // GridCellSize grid; with GridInterpolate, empty cells within GridSearchRadius of data get an inverse-distance height
         Grid G(P, N, s.GridCellSize);
@@ -242,7 +253,6 @@ static int copyPath(const std::vector<V3> &path, double *out, int n) {
     return out ? k : 0;
 }
 static V3 center(const FeatureDetails &f) { return {f.centerX, f.centerY, f.centerZ}; }
-static V3 direct(const FeatureDetails &f) { return {f.directX, f.directY, f.directZ}; }
 
 extern "C" {
 // ---- point-cloud processing ----
@@ -392,14 +402,6 @@ FeatureDetails CommonFitFeature(double *points, int size, int type, int fitType,
 FeatureDetails FitFeature(double *points, int size, int type, int fitType, int iterations, double outlier, unsigned char *project_points) {
     return points ? details(type, xyz(points, size), fitType, iterations, outlier, -1, nullptr, nullptr, project_points) : FeatureDetails{};
 }
-FeatureDetails FitFeature_CircleWithPlaneConstraint(double *points, int size, int fitType, int iterations, double outlier, double *pc, double *pn) {
-    V3 o(pc[0], pc[1], pc[2]), n(pn[0], pn[1], pn[2]); if (!points || n.norm() == 0) return FeatureDetails{};
-    return details(Circle, xyz(points, size), fitType, iterations, outlier, -1, &o, &n);
-}
-FeatureDetails FitFeature_BevelEdgeWithPlaneConstraint(double *points, int size, double outlier, double *pc, double *pn) {
-    V3 o(pc[0], pc[1], pc[2]), n(pn[0], pn[1], pn[2]); if (!points || n.norm() == 0) return FeatureDetails{};
-    n.normalize(); return details(BevelEdge, xyz(points, size), 1, outlier > 0 ? 1 : 0, outlier, -1, &o, &n);
-}
 // Projects the points on the plane; a zero normal means the points' own least-squares plane.
 bool ProjectFeature_PointsToPlane(double *src, int size, double *pc, double *pn, double *dest) {
     if (!src || !dest || size < 1) return false;
@@ -408,38 +410,6 @@ bool ProjectFeature_PointsToPlane(double *src, int size, double *pc, double *pn,
     n.normalize(); for (int i = 0; i < size; ++i) { V3 q = P[i] - n * (P[i] - o).dot(n); for (int j = 0; j < 3; ++j) dest[3 * i + j] = q[j]; }
     return true;
 }
-// Projects a feature on a plane (centre on the plane; a line's direction into it; a circle takes the plane's normal) or on
-// a line-like feature (line, cylinder, cone axis: centre onto the axis); other references leave it as it is.
-FeatureDetails ProjectFeature(int type, FeatureDetails f, int refType, FeatureDetails ref) {
-    V3 c = center(f), d = direct(f), o = center(ref), n = direct(ref); if (n.norm() == 0) return f;
-    n.normalize();
-    if (refType == PlaneF) {
-        c -= n * (c - o).dot(n);
-        if (type == LineF) { d -= n * d.dot(n); if (d.norm() > 0) d.normalize(); } else if (type == Circle) d = agree(n, d);
-    } else if (refType == LineF || refType == Cylinder || refType == Cone) c = o + n * (c - o).dot(n);
-    f.centerX = c.x(); f.centerY = c.y(); f.centerZ = c.z(); f.directX = d.x(); f.directY = d.y(); f.directZ = d.z(); return f;
-}
-// Plane x plane gives a line (type 3), line x plane and line x line a point (type 6: the middle of the closest approach);
-// lines are lines, cylinder and cone axes. Anything else: outType -1 and an empty result.
-FeatureDetails IntersectFeature(int t1, FeatureDetails f1, int t2, FeatureDetails f2, int *outType) {
-    auto lineLike = [](int t) { return t == LineF || t == Cylinder || t == Cone; };
-    if (t1 == PlaneF && lineLike(t2)) return IntersectFeature(t2, f2, t1, f1, outType);
-    V3 c1 = center(f1), d1 = direct(f1), c2 = center(f2), d2 = direct(f2); FeatureDetails r{}; int type = -1; V3 p, d = V3::Zero();
-    if (d1.norm() > 0 && d2.norm() > 0) {
-        d1.normalize(); d2.normalize(); V3 x = d1.cross(d2);
-        if (t1 == PlaneF && t2 == PlaneF && x.norm() > 1e-12) {
-            M3 A; A << d1.transpose(), d2.transpose(), x.transpose(); p = A.colPivHouseholderQr().solve(V3(d1.dot(c1), d2.dot(c2), x.dot(c1))); d = x.normalized(); type = LineF;
-        } else if (lineLike(t1) && t2 == PlaneF && std::abs(d1.dot(d2)) > 1e-12) { p = c1 + d1 * ((c2 - c1).dot(d2) / d1.dot(d2)); type = PointF; }
-        else if (lineLike(t1) && lineLike(t2) && x.norm() > 1e-12) {
-            double b = d1.dot(d2), e = d1.dot(c1 - c2), h = d2.dot(c1 - c2), den = 1 - b * b;
-            p = (c1 + d1 * ((b * h - e) / den) + c2 + d2 * ((h - b * e) / den)) / 2; type = PointF;
-        }
-    }
-    if (outType) outType[0] = type;
-    if (type >= 0) { r.centerX = p.x(); r.centerY = p.y(); r.centerZ = p.z(); r.directX = d.x(); r.directY = d.y(); r.directZ = d.z(); }
-    return r;
-}
-
 int FollowOuterEdge(FeatureDetails p1, FeatureDetails p2, float *points, int size, FollowOuterEdgeParams pa) {
     g_outer = points ? followEdge(xyz(points, size), center(p1), center(p2), pa.edge_params) : std::vector<V3>{}; return g_outer.size();
 }
@@ -462,7 +432,6 @@ void FilterAlternateRepresentation(int ar, double *pts, unsigned char *inOut, in
     if (!pts || !inOut) return;
     auto m = representation(ar, xyz(pts, n)); for (int i = 0; i < n; ++i) inOut[i] = m[i];
 }
-int AlternateRepresentationForFittingType(int type) { return type == Circle || type == BevelEdge ? Edges : AllPoints; }
 int CreateIndexForAlternateRepresentation(int ar, double *pts, int n) {
     if (ar != AllPoints && ar != Edges) return 0;
     g_repr[ar] = pts ? representation(ar, xyz(pts, n)) : std::vector<char>{}; return std::count(g_repr[ar].begin(), g_repr[ar].end(), 1);

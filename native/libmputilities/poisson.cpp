@@ -6,6 +6,8 @@
 #include "../common/mpnative.hpp"
 #include <CGAL/Exact_predicates_inexact_constructions_kernel.h>
 #include <CGAL/Surface_mesh.h>
+#include <CGAL/mst_orient_normals.h>
+#include <boost/property_map/function_property_map.hpp>
 #include <CGAL/poisson_surface_reconstruction.h>
 #include <cstdio>
 #include <string>
@@ -13,8 +15,9 @@
 using K = CGAL::Exact_predicates_inexact_constructions_kernel;
 using PointNormal = std::pair<K::Point_3, K::Vector_3>;
 
-// Rows of 6 (xyz, normal); rows without a normal take no part. The mesh resolution follows the points' mean spacing (six
-// nearest neighbours).
+// Rows of 6 (xyz, normal); rows without a normal take no part. The normals are first turned one way over the whole cloud
+// (CGAL's minimum-spanning-tree propagation over 12 neighbours) from the highest point, whose normal stays as given, so
+// normals already consistent stay as they are. The mesh resolution follows the points' mean spacing (six nearest neighbours).
 extern "C" void CreateTriangleMeshPoisson(const double *points, int count, const char *name) {
     if (!points || !name || count < 1) return;
     Pts P; std::vector<PointNormal> pn;
@@ -23,6 +26,9 @@ extern "C" void CreateTriangleMeshPoisson(const double *points, int count, const
         n.normalize(); P.emplace_back(r[0], r[1], r[2]); pn.emplace_back(K::Point_3(r[0], r[1], r[2]), K::Vector_3(n.x(), n.y(), n.z()));
     }
     if (P.size() < 7) return;
+    K::Point_3 top = std::max_element(pn.begin(), pn.end(), [](const PointNormal &a, const PointNormal &b) { return a.first.z() < b.first.z(); })->first;
+    CGAL::mst_orient_normals(pn, 12, CGAL::parameters::point_map(CGAL::First_of_pair_property_map<PointNormal>()).normal_map(CGAL::Second_of_pair_property_map<PointNormal>())
+        .point_is_constrained_map(boost::make_function_property_map<PointNormal>([&](const PointNormal &q) { return q.first == top; })));
     KdTree kd(P); double spacing = 0;
     for (auto &p : P) { auto nb = kd.knn(p, 7); for (size_t j = 1; j < nb.size(); ++j) spacing += std::sqrt(nb[j].first) / 6; }
     spacing /= P.size();

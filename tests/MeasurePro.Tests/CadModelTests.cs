@@ -9,17 +9,16 @@ using LengthUnitType = API.Globals.LengthUnitType;
 // The CAD model library (native/libmpcadmodelprocessor) through 008's ExchangeModelProcessor, called in the order
 // VisualizeUtilities.ExtractFeaturesFromCADExchangeParser calls it, on Data/plate.step: a plate 100 x 60 x 10 mm (mm)
 // with a through hole d10 at (20,30), a boss d20 x 10 at (50,30), a through slot of centres (40,12)-(60,12) width 8,
-// a rectangular window 16 x 10 from (10,5), a conical pin d12 -> d6 x 8 at (85,45) and a spherical dimple r6 at (85,15,13).
+// a rectangular window 16 x 10 from (10,5), a conical pin d12 -> d6 x 8 at (85,45) and a spherical dimple r6 at (85,15,13);
+// Data/plate.igs is that file written by OpenCASCADE as IGES in trimmed-surface form (IGESControl_Writer, mode 0).
 namespace MeasurePro.Tests
 {
     public class CadModelTests
     {
-        static readonly string File = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plate.step");
-
-        static bool Start(ExchangeModelProcessor p, string name, int[] sizes, bool tessellation = false)
+        static bool Start(ExchangeModelProcessor p, string name, int[] sizes, bool tessellation = false, string file = "plate.step")
         {
             int paths = 0; var unit = LengthUnitType.LengthUnit_Inch; double scale = 0;
-            bool ok = p.StartProcessFunc(AppDomain.CurrentDomain.BaseDirectory, File, name, sizes, ref paths, ref unit, ref scale, tessellation);
+            bool ok = p.StartProcessFunc(AppDomain.CurrentDomain.BaseDirectory, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), name, sizes, ref paths, ref unit, ref scale, tessellation);
             Assert.Equal(LengthUnitType.LengthUnit_MM, unit);
             Assert.Equal(1, scale);
             Assert.Equal(1, paths);
@@ -80,6 +79,25 @@ namespace MeasurePro.Tests
             Assert.Equal(0, p.GetNumberOfTessalationPointsFunc());   // kept only when asked
             Assert.True(p.ReleaseFunc());
             Assert.False(p.GetAllPlaneVerticeSizes(vertexSizes));
+        }
+
+        [Fact]
+        public void TrimmedSurfaceIgesGivesTheStepFilesCirclesCylindersAndCone()
+        {
+            string Features(string file)
+            {
+                var p = new ExchangeModelProcessor(); var sizes = new int[8];
+                Assert.True(Start(p, file, sizes, file: file));
+                var circles = new Circle[sizes[1]]; var cylinders = new Cylinder2Centers[sizes[2]]; var cones = new Cone2Centers[sizes[3]];
+                Assert.True(p.GetAllExtractedFeaturesFunc(new Sphere[sizes[0]], circles, cylinders, cones, new Rectangle[sizes[4]], new Slot[sizes[5]], new Plane[sizes[7]]));
+                p.ReleaseFunc();
+                string P(double x, double y, double z) => $"({Math.Round(x, 6) + 0},{Math.Round(y, 6) + 0},{Math.Round(z, 6) + 0})";
+                string Ends(Point3 a, Point3 b, double da, double db) => string.Join("-", new[] { P(a.x, a.y, a.z) + da.ToString("F6"), P(b.x, b.y, b.z) + db.ToString("F6") }.OrderBy(e => e));
+                return string.Join(" ", circles.Select(c => $"circle {P(c.center.x, c.center.y, c.center.z)} {P(c.normal.x, c.normal.y, c.normal.z)} d{c.diameter:F6}")
+                    .Concat(cylinders.Select(c => "cylinder " + Ends(c.center1, c.center2, c.diameter, c.diameter)))
+                    .Concat(cones.Select(c => "cone " + Ends(c.center1, c.center2, c.diameter1, c.diameter2))).OrderBy(e => e));
+            }
+            Assert.Equal(Features("plate.step"), Features("plate.igs"));
         }
 
         [Fact]

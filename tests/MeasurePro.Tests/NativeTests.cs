@@ -339,6 +339,22 @@ namespace MeasurePro.Tests
         }
 
         [Fact]
+        public void MeshOfANoisyPatchFacesOneWayAndCoversIt()   // Calculate Mesh on a cloud with neither normals nor view directions
+        {
+            var patch = Enumerable.Range(0, 841).Select(i => new Point3((ulong)i, "scan", i % 29 + Shapes.Noise(0.05), i / 29 + Shapes.Noise(0.05), Shapes.Noise(0.05))).ToArray();
+            Processing.InitiateDataForPCProcess(patch, 841, new Vector3[0], 0, null, 0, new PointCloudProcessingSettings());
+            Assert.True(Processing.ProcessData(true, false, false, true, new MPUtilitiesCPPProjSettings()));
+            Processing.GetSizes(out _, out int vertices, out int indices, out _);
+            var normals = new Point3[841]; var v = new Point3[vertices]; var t = new int[indices];
+            Assert.True(Processing.GetNormals(normals, out _) && Processing.GetMeshData(v, out _, t, out _, new Vector3[indices / 3]));
+            double up = Math.Sign(normals.Sum(p => p.normal.z));
+            Func<Point3, Point3, Point3, double> area = (a, b, c) => (b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x);   // seen from +z
+            var tri = Enumerable.Range(0, indices / 3).Select(k => (v[t[3 * k]], v[t[3 * k + 1]], v[t[3 * k + 2]])).ToList();
+            Assert.All(tri, f => Assert.True(up * area(f.Item1, f.Item2, f.Item3) > 0));
+            Assert.All(patch, p => Assert.Contains(tri, f => up * Math.Min(area(f.Item1, f.Item2, p), Math.Min(area(f.Item2, f.Item3, p), area(f.Item3, f.Item1, p))) > -1e-6));
+        }
+
+        [Fact]
         public void PointsAreSampledOnAMesh()
         {
             var square = new[] { new Point3(0, 0, 1), new Point3(4, 0, 1), new Point3(4, 4, 1), new Point3(0, 4, 1) };
@@ -356,16 +372,19 @@ namespace MeasurePro.Tests
             for (int i = 0; i < 400; i++) Assert.True(rows[i, 5] < -0.99);    // the device is at the origin, below the patch
         }
 
-        [Fact]
-        public void PoissonMeshOfASampledSphereIsClosedOnItsSurface()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]   // as Create Triangle Mesh: normals from GetPointNormalVector first, facing the origin (outside the sphere)
+        public void PoissonMeshOfASampledSphereIsClosedOnItsSurface(bool withNormals)
         {
             var rnd = new Random(3); var rows = new double[3000, 6];
             for (int i = 0; i < 3000; i++)
             {
                 double z = 2 * rnd.NextDouble() - 1, a = 2 * Math.PI * rnd.NextDouble(), s = Math.Sqrt(1 - z * z);
                 double[] n = { s * Math.Cos(a), s * Math.Sin(a), z };
-                for (int k = 0; k < 3; k++) { rows[i, k] = new[] { 3.0, 4, 5 }[k] + 10 * n[k]; rows[i, 3 + k] = n[k]; }
+                for (int k = 0; k < 3; k++) { rows[i, k] = new[] { 30.0, 4, 5 }[k] + 10 * n[k]; rows[i, 3 + k] = withNormals ? n[k] : 0; }
             }
+            if (!withNormals) Processing.GetPointNormalVector(rows, 3000, null);
             string name = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "poisson-sphere-" + Guid.NewGuid().ToString("N"));
             Assert.True(processing.CreateTriangleMesh(rows, 3000, name));
             var vertices = System.IO.File.ReadLines(name + ".stl").Where(l => l.StartsWith("vertex")).Select(l => l.Substring(7)).ToList();
@@ -375,7 +394,7 @@ namespace MeasurePro.Tests
             for (int t = 0; t < vertices.Count; t += 3)
                 for (int k = 0; k < 3; k++) { string a = vertices[t + k], b = vertices[t + (k + 1) % 3], key = string.CompareOrdinal(a, b) < 0 ? a + "|" + b : b + "|" + a; edges[key] = edges.TryGetValue(key, out int m) ? m + 1 : 1; }
             Assert.All(edges.Values, m => Assert.Equal(2, m));
-            Assert.All(vertices, v => { var c = v.Split(' ').Select(x => double.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); Assert.InRange(Math.Sqrt((c[0] - 3) * (c[0] - 3) + (c[1] - 4) * (c[1] - 4) + (c[2] - 5) * (c[2] - 5)), 9.7, 10.3); });
+            Assert.All(vertices, v => { var c = v.Split(' ').Select(x => double.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); Assert.InRange(Math.Sqrt((c[0] - 30) * (c[0] - 30) + (c[1] - 4) * (c[1] - 4) + (c[2] - 5) * (c[2] - 5)), 9.7, 10.3); });
         }
 
         [Fact]
