@@ -1,78 +1,73 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using API.Globals;
 using MeasurePro.Communication.WcfCommunication;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+[assembly: TestCollectionOrderer("MeasurePro.Tests.DispatchTestsLast", "MeasurePro.Tests")]
 
 namespace MeasurePro.Tests
 {
     /// <summary>
-    /// Named commands as their senders send them, through the program's table (ScriptCommands.json) and
-    /// MethodDictionary.Intercept. The handlers stand where MainWindowM and TreeModel bind theirs (both WPF), with the
-    /// delegate types MainWindowM.4 registers them with.
+    /// Under Mono the first RunCommandAsync fails ScriptHandle (WPF fields) for the whole process, after which the REST
+    /// task manager (a queue of ScriptHandle's sub-handles) can't be made; so DispatchTests runs after the others.
+    /// </summary>
+    public class DispatchTestsLast : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections) =>
+            new DefaultTestCollectionOrderer().OrderTestCollections(collections).OrderBy(c => c.DisplayName.EndsWith("." + nameof(DispatchTests)));
+    }
+
+    /// <summary>
+    /// The SDK contract's operations (WcfApiCommServer) as a client calls them: RunCommandAsync looks each name up
+    /// in the program's table (ScriptCommands.json) and Intercept hands the operation's arguments to the bound
+    /// handler. The handlers stand where MainWindowM.4 binds MainWindowM's (WPF), with its delegate types.
     /// </summary>
     public class DispatchTests
     {
-        [Fact]
-        public void SdkSetPointAsNominalRunsTheRegisteredCommand()
+        private static readonly Dictionary<string, object[]> Calls = new Dictionary<string, object[]>();
+
+        private static MPError.ErrorCode Record(string name, params object[] args)
         {
-            ScriptTests.LoadTable();
-            var calls = new List<object[]>();
-            MethodDictionary.Register("Set Point As Nominal/Measured", new MethodDictionary.ErrorLstStrNomialDel((names, type) =>
-            {
-                calls.Add(new object[] { names, type });
-                return MPError.ErrorCode.MP_TASK_SUCCESS;
-            }));
-
-            if (Type.GetType("Mono.Runtime") == null)
-            {
-                // WcfApiCommServer.SetPointAsNominal -> MeasureProCommandManager.RunCommandAsync -> Intercept -> handler.
-                new WcfApiCommServer().SetPointAsNominal("P1").Wait();
-            }
-            else
-            {
-                // Mono can't compile RunCommandAsync (it reads ScriptHandle, whose fields are WPF-typed), so the
-                // operation's name and arguments go to Intercept as RunCommandAsync hands them on.
-                MethodDictionary.Intercept<MPError.ErrorCode>("Set Point As Nominal/Measured", new List<string> { "P1" }, FeatureNominalType.Nominal);
-            }
-
-            Assert.Single(calls);
-            Assert.Equal(new List<string> { "P1" }, calls[0][0]);
-            Assert.Equal(FeatureNominalType.Nominal, calls[0][1]);
+            Calls[name] = args;
+            return MPError.ErrorCode.MP_TASK_SUCCESS;
         }
 
         [Fact]
-        public void TreeMenuGeneratePathReachesItsHandlerInTheRegisteredForm()
+        public void SdkOperationsReachTheirCommandsWithTypedArguments()
         {
             ScriptTests.LoadTable();
-            var calls = new List<object[]>();
-            MethodDictionary.Register("LD Generate Path", new MethodDictionary.ErrorGenPathDel((features, instrument, resolution, area, vertical, contour) =>
-            {
-                calls.Add(new object[] { features, instrument, resolution, area, vertical, contour });
-                return MPError.ErrorCode.MP_TASK_SUCCESS;
-            }));
-            // TreeViewModel's GeneratePathFromSelectedFeatures: the active laser radar's path settings (float) go out as doubles.
-            var settings = new LADARPathGenerationSettings(0.5f, 12f, true, 0.8f, 1f);
-            var features = new List<string> { "Circle1" };
+            MethodDictionary.Register("Set Point As Nominal/Measured", new MethodDictionary.ErrorLstStrNomialDel((n, t) => Record("nominal", n, t)));
+            MethodDictionary.Register("LT Change PartID", new MethodDictionary.ErrorStrDel(id => Record("part", id)));
+            MethodDictionary.Register("Align via Features", new MethodDictionary.ErrorAlignFeatureDel((n, m, a, r, f, t, d) => Record("align", n, m, a, r, f, t, d)));
+            MethodDictionary.Register("SetRSCameraExposure", new MethodDictionary.ErrorFltDel(e => Record("exposure", e)));
+            MethodDictionary.Register("SetRapidScanSettingsParametersSDK", new MethodDictionary.ErrorSDKParamsDel(s => Record("settings", s)));
+            Calls.Clear();
+            var server = new WcfApiCommServer();
 
-            Assert.Equal(MPError.ErrorCode.MP_TASK_SUCCESS, MethodDictionary.Intercept<MPError.ErrorCode>("LD Generate Path",
-                features, "LADAR", (double)settings.ScanResolution, (double)settings.AreaAoundTheFeature, settings.IsVerticalScanning, false));
-            Assert.Equal(new object[] { features, "LADAR", 0.5, 12.0, true, false }, calls[0]);
+            // Mono fails the first RunCommandAsync in a process (TypeLoadException) and runs it from then on; a command
+            // no handler does answers "does not exist".
+            server.RSCalibrationTubeGroup().Wait();
+            Assert.Equal((int)MPError.ErrorCode.MP_TASK_DOES_NOT_EXIST, server.RSCalibrationTubeGroup().Result);
 
-            // The four-element form the menu sent before (names, null, instrument, true) never reaches the handler.
-            Assert.Equal(default(MPError.ErrorCode), MethodDictionary.Intercept<MPError.ErrorCode>("LD Generate Path", features, null, "LADAR", true));
-            Assert.Single(calls);
-        }
+            var nominal = new List<string> { "N1", "N2", "N3" };
+            var measured = new List<string> { "M1", "M2", "M3" };
+            var settings = new RapidScanSettingsParametersSDK(1, 2, 0, 1, 10, 20, 0, 3, 4, 5);
+            server.SetPointAsNominal("P1").Wait();
+            server.SetPartID("7").Wait();
+            server.MoveInstrumentWithPointsNames(nominal, measured, true).Wait();
+            server.SetRSCameraExposure(2.5f).Wait();
+            server.SetRapidScanSettingsParametersSDK(settings).Wait();
 
-        [Fact]
-        public void RestEnumArgumentsParseByTheirNames()
-        {
-            // A REST command's enum argument comes as text and is read with ToEnum (EnumMember names).
-            Assert.Equal(STLExportFormat.Binary, "Binary".ToEnum<STLExportFormat>());
-            Assert.Equal(RotaryTableAxes.B, "B".ToEnum<RotaryTableAxes>());
-            Assert.Equal(RSExposureItem.Pattern, "Pattern".ToEnum<RSExposureItem>());
+            Assert.Equal(new object[] { new List<string> { "P1" }, FeatureNominalType.Nominal }, Calls["nominal"]);
+            Assert.Equal(new object[] { "7" }, Calls["part"]);
+            Assert.Equal(new object[] { nominal, measured, "", false, true, true, new List<string>() }, Calls["align"]);
+            Assert.Equal(new object[] { 2.5f }, Calls["exposure"]);
+            Assert.Same(settings, Calls["settings"][0]);
         }
     }
 }

@@ -333,8 +333,11 @@ namespace API.Globals
     [Serializable]
     public enum RelationshipType
     {
+        [System.Runtime.Serialization.EnumMember(Value = "Distance")]
         Distance,
+        [System.Runtime.Serialization.EnumMember(Value = "Angle")]
         Angle,
+        [System.Runtime.Serialization.EnumMember(Value = "FrameToFrame")]
         FrameToFrame
     }
     /// <summary>

@@ -268,6 +268,9 @@ namespace MeasurePro.Models
                 // The ribbon's Reset Teach button sends this name with false.
                 MethodDictionary.ErrorBlDel LaserTrackerResetTeachDelegate = LaserTrackerResetTeach;
                 MethodDictionary.Register("LT Reset Teach", LaserTrackerResetTeachDelegate);
+                // The SDK's SetPartID sends this name with the part ID as given.
+                MethodDictionary.ErrorStrDel LaserTrackerChangePartIDDelegate = LaserTrackerChangePartID;
+                MethodDictionary.Register("LT Change PartID", LaserTrackerChangePartIDDelegate);
 
                 //RS
                 MethodDictionary.ErrorDel RSConnectDelegate = RSConnect;
@@ -288,6 +291,9 @@ namespace MeasurePro.Models
                 MethodDictionary.ErrorDel RSExtenTubeCaliCalculationCommandFuncDelegate = RSExtenTubeCaliCalculationCommandFunc;
                 MethodDictionary.ErrorDel GetRapidScanSettingsParametersSDKDelegate = GetRapidScanSettingsParametersSDK;
                 MethodDictionary.ErrorRSParamDel SetRapidScanSettingsParametersSDKDelegate = SetRapidScanSettingsParametersSDK;
+                // The SDK's object form, so fractional values (resolution, intensity, exposure) arrive whole.
+                MethodDictionary.ErrorSDKParamsDel SetRapidScanSettingsObjectDelegate = SetRapidScanSettingsParametersSDK;
+                MethodDictionary.ErrorFltDel SetRSCameraExposureDelegate = SetRSCameraExposureCommandFunc;
                 MethodDictionary.ErrorExposureDel SetRSExposureItemDelegate = SetRSExposureItem;
                 MethodDictionary.ErrorDel RSSettingDelegate = RSSetting;
                 
@@ -311,6 +317,8 @@ namespace MeasurePro.Models
 
                 MethodDictionary.Register("Get RapidScan Settings Parameters", GetRapidScanSettingsParametersSDKDelegate);
                 MethodDictionary.Register("Set RapidScan Settings Parameters", SetRapidScanSettingsParametersSDKDelegate);
+                MethodDictionary.Register("SetRapidScanSettingsParametersSDK", SetRapidScanSettingsObjectDelegate);
+                MethodDictionary.Register("SetRSCameraExposure", SetRSCameraExposureDelegate);
                 MethodDictionary.Register("Set Exposure Item", SetRSExposureItemDelegate);
                 MethodDictionary.Register("RS Open Settings Menu", RSSettingDelegate);
 
@@ -1414,6 +1422,31 @@ namespace MeasurePro.Models
                 LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
                 return MPError.ErrorCode.MP_TASK_FAILED;
             }
+        }
+
+        /// <summary>
+        /// "LT Change PartID": the active tracker takes the part ID as its view's part ID box hands
+        /// it on (SetPartID logs an ID that is not a number and leaves the part number).
+        /// </summary>
+        private MPError.ErrorCode LaserTrackerChangePartID(string id)
+        {
+            LaserTrackerHandle ltHandle = GetActiveLaserTracker();
+            if (ltHandle == null)
+            {
+                return MPError.ErrorCode.MP_INSTRUMENT_NOT_FOUND;
+            }
+            ltHandle.SetPartID(id);
+            return MPError.ErrorCode.MP_TASK_SUCCESS;
+        }
+
+        /// <summary>
+        /// "SetRSCameraExposure": SetRSCameraExposure reports its outcome under this name, so the
+        /// command manager waits for that report and returns it.
+        /// </summary>
+        private MPError.ErrorCode SetRSCameraExposureCommandFunc(float exp_value)
+        {
+            SetRSCameraExposure(exp_value);
+            return MPError.ErrorCode.MP_TASK_STARTED;
         }
     }
 }

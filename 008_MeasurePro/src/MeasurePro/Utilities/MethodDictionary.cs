@@ -171,6 +171,8 @@ namespace MeasurePro.Utilities
 
         public delegate MPError.ErrorCode ErrorDblDel(double value);
 
+        public delegate MPError.ErrorCode ErrorFltDel(float value);
+
         public delegate MPError.ErrorCode ErrorDblDblDel(double value, double value2);
 
         public delegate MPError.ErrorCode ErrorDblBlDel(double value, bool value2);
@@ -231,6 +233,8 @@ namespace MeasurePro.Utilities
         public delegate MPError.ErrorCode ErrorRemoveOutDel(string name, OutlierRemovalMethod val, int val1, double val2);
 
         public delegate MPError.ErrorCode ErrorRSParamDel(int val, int val2, int val3, int val4, int val5, int val6, int val7, int val8, int val9, int val10);
+
+        public delegate MPError.ErrorCode ErrorSDKParamsDel(RapidScanSettingsParametersSDK value);
 
         public delegate MPError.ErrorCode ErrorWindStateDel(ApplicationWindowState windowState);
 

@@ -214,8 +214,8 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs "LT Reset Teach" with tube false. RSCalibrationTubeGroup runs the same command with
-        /// tube true.
+        /// Runs "LT Reset Teach" with tube false. RSCalibrationTubeGroup runs "PipeResetTeach", a
+        /// different command, with true.
         /// </summary>
         public async Task<int> ResetTrackerTeach()
         {
@@ -527,15 +527,16 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Name-based counterpart of MoveInstrumentWithPoints. It uses the same argument order and
-        /// the same use_this_frame flag, with point names instead of coordinates.
+        /// Name-based counterpart of MoveInstrumentWithPoints: the datum alignment by point names
+        /// ("Align via Features"), unnamed and not reported, active when use_this_frame is set,
+        /// added to the tree, with no device positions.
         /// </summary>
         public async Task<int> MoveInstrumentWithPointsNames(List<string> nominal, List<string> measured, bool use_this_frame)
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Move Instrument with name", new object[] { nominal, measured, use_this_frame });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("Align via Features", new object[] { nominal, measured, "", false, use_this_frame, true, new List<string>() });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
@@ -904,14 +905,15 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Runs "LT Reset Teach" with tube true; ResetTrackerTeach runs it with tube false.
+        /// Runs "PipeResetTeach" with true. It is distinct from the "LT Reset Teach" command that
+        /// ResetTrackerTeach runs with false.
         /// </summary>
         public async Task<int> RSCalibrationTubeGroup()
         {
             try
             {
                 LogError.logger.Debug("Called From MP SDK Client");
-                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("LT Reset Teach", new object[] { true });
+                MPError.ErrorCode error = await MeasureProCommandManager.RunCommandAsync("PipeResetTeach", new object[] { true });
                 LogError.logger.Info("Run Command Returned: " + error.ToString());
                 return (int)error;
             }
