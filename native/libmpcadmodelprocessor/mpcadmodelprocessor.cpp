@@ -1,6 +1,6 @@
 // MeasurePro's CAD model library (libmpcadmodelprocessor.dll, called through Wrappers/CadModelProcessor/ExchangeModelProcessor.cs),
 // built on OpenCASCADE: reads a STEP or IGES file (lengths in mm; IGES faces sewn together), extracts spheres, cylinders, cones
-// (also from surfaces of revolution of a line) and planes from the face types, circles from the circular edges of holes, slots
+// (also from surfaces of revolution of a line or of an arc) and planes from the face types, circles from the circular edges of holes, slots
 // and rectangles from the inner loops of planar faces, and meshes the model. The features, the plane outlines, the mesh nodes
 // and the assembly files stay until Release; each CAD's mesh stays under its name for GetProjectedPointCloud (nearest point on
 // the mesh, signed distance, face index).
@@ -201,6 +201,12 @@ static void addRev(std::vector<Rev> &all, Rev r) {
     all.push_back(r);
 }
 
+// A sphere about c with radius r, once.
+static void addSphere(const V3 &c, double r) {
+    for (auto &o : cur.spheres) if ((toV(o.center) - c).norm() < TOL * std::max(1.0, r) && std::abs(o.diameter - 2 * r) < TOL) return;
+    cur.spheres.push_back({pt3(c), 2 * r});
+}
+
 // The other face on edge e is concave there (its normal points towards the axis through c): e bounds a hole.
 static bool holeEdge(const TopoDS_Edge &e, const TopoDS_Face &face, const V3 &c, const TopTools_IndexedDataMapOfShapeListOfShape &edgeFaces) {
     if (!edgeFaces.Contains(e)) return false;
@@ -282,18 +288,22 @@ static void extract(const TopoDS_Shape &shape, const TopTools_IndexedMapOfShape 
             addRev(cone, {v3(c.Location().XYZ()), v3(c.Axis().Direction().XYZ()), c.RefRadius(), std::tan(a), v1 * std::cos(a), v2 * std::cos(a)});
             break;
         }
-        case GeomAbs_SurfaceOfRevolution: {   // a line about the axis (v runs along it): parallel to it a cylinder, else a cone
-            Handle(Adaptor3d_Curve) g = s.BasisCurve(); if (g->GetType() != GeomAbs_Line) break;
-            V3 o = v3(s.AxeOfRevolution().Location().XYZ()), d = v3(s.AxeOfRevolution().Direction().XYZ()), q1 = v3(g->Value(v1).XYZ()) - o, q2 = v3(g->Value(v2).XYZ()) - o;
+        case GeomAbs_SurfaceOfRevolution: {   // a line about the axis (v runs along it): parallel to it a cylinder, else a cone;
+            Handle(Adaptor3d_Curve) g = s.BasisCurve();   // an arc centred on the axis: a sphere
+            V3 o = v3(s.AxeOfRevolution().Location().XYZ()), d = v3(s.AxeOfRevolution().Direction().XYZ());
+            if (g->GetType() == GeomAbs_Circle) {
+                gp_Circ a = g->Circle(); V3 c = v3(a.Location().XYZ()), w = c - o;
+                if ((w - w.dot(d) * d).norm() <= TOL * std::max(1.0, a.Radius())) addSphere(c, a.Radius());
+            }
+            if (g->GetType() != GeomAbs_Line) break;
+            V3 q1 = v3(g->Value(v1).XYZ()) - o, q2 = v3(g->Value(v2).XYZ()) - o;
             double t1 = q1.dot(d), t2 = q2.dot(d), r1 = (q1 - t1 * d).norm(), r2 = (q2 - t2 * d).norm(), slope = (r2 - r1) / (t2 - t1);
             if (v3(g->Line().Direction().XYZ()).cross(d).norm() <= TOL) addRev(cyl, {o, d, r1, 0, std::min(t1, t2), std::max(t1, t2)});
             else if (std::abs(t2 - t1) > TOL) addRev(cone, {o, d, r1 - slope * t1, slope, std::min(t1, t2), std::max(t1, t2)});
             break;
         }
         case GeomAbs_Sphere: {
-            gp_Sphere sp = s.Sphere(); V3 c = v3(sp.Location().XYZ()); bool seen = false;
-            for (auto &o : cur.spheres) seen = seen || ((toV(o.center) - c).norm() < TOL * std::max(1.0, sp.Radius()) && std::abs(o.diameter - 2 * sp.Radius()) < TOL);
-            if (!seen) cur.spheres.push_back({pt3(c), 2 * sp.Radius()});
+            gp_Sphere sp = s.Sphere(); addSphere(v3(sp.Location().XYZ()), sp.Radius());
             break;
         }
         default: break;

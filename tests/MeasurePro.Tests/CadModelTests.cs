@@ -82,18 +82,19 @@ namespace MeasurePro.Tests
         }
 
         [Fact]
-        public void TrimmedSurfaceIgesGivesTheStepFilesCirclesCylindersAndCone()
+        public void TrimmedSurfaceIgesGivesTheStepFilesSphereCirclesCylindersAndCone()
         {
             string Features(string file)
             {
                 var p = new ExchangeModelProcessor(); var sizes = new int[8];
                 Assert.True(Start(p, file, sizes, file: file));
-                var circles = new Circle[sizes[1]]; var cylinders = new Cylinder2Centers[sizes[2]]; var cones = new Cone2Centers[sizes[3]];
-                Assert.True(p.GetAllExtractedFeaturesFunc(new Sphere[sizes[0]], circles, cylinders, cones, new Rectangle[sizes[4]], new Slot[sizes[5]], new Plane[sizes[7]]));
+                var spheres = new Sphere[sizes[0]]; var circles = new Circle[sizes[1]]; var cylinders = new Cylinder2Centers[sizes[2]]; var cones = new Cone2Centers[sizes[3]];
+                Assert.True(p.GetAllExtractedFeaturesFunc(spheres, circles, cylinders, cones, new Rectangle[sizes[4]], new Slot[sizes[5]], new Plane[sizes[7]]));
                 p.ReleaseFunc();
                 string P(double x, double y, double z) => $"({Math.Round(x, 6) + 0},{Math.Round(y, 6) + 0},{Math.Round(z, 6) + 0})";
                 string Ends(Point3 a, Point3 b, double da, double db) => string.Join("-", new[] { P(a.x, a.y, a.z) + da.ToString("F6"), P(b.x, b.y, b.z) + db.ToString("F6") }.OrderBy(e => e));
-                return string.Join(" ", circles.Select(c => $"circle {P(c.center.x, c.center.y, c.center.z)} {P(c.normal.x, c.normal.y, c.normal.z)} d{c.diameter:F6}")
+                return string.Join(" ", spheres.Select(s => $"sphere {P(s.center.x, s.center.y, s.center.z)} d{s.diameter:F6}")
+                    .Concat(circles.Select(c => $"circle {P(c.center.x, c.center.y, c.center.z)} {P(c.normal.x, c.normal.y, c.normal.z)} d{c.diameter:F6}"))
                     .Concat(cylinders.Select(c => "cylinder " + Ends(c.center1, c.center2, c.diameter, c.diameter)))
                     .Concat(cones.Select(c => "cone " + Ends(c.center1, c.center2, c.diameter1, c.diameter2))).OrderBy(e => e));
             }

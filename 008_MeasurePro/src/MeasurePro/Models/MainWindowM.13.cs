@@ -208,6 +208,15 @@ namespace MeasurePro.Models
 
                 RobotControl.RobotGoHome();
 
+                // KUKA, STAUBLI and ZALRELIN have no RobotInterface: RobotGoHome only logs that home is not supported.
+                if (RobotControl.RobotInterface == null)
+                {
+                    RobotEnable = true;
+                    MeasureProCommandManager.CommandFinished("RB Go Home", false);
+
+                    return MPError.ErrorCode.MP_TASK_FAILED;
+                }
+
                 //wait for robot motion to complete
                 int RobotStatus = 1;
 
@@ -216,9 +225,7 @@ namespace MeasurePro.Models
                 int waitCount = 0;
 
 
-                // KUKA, STAUBLI and ZALRELIN have no RobotInterface to poll; RobotGoHome only logs
-                // for them.
-                while (RobotControl.RobotInterface != null && RobotStatus == 1 && waitCount < waitCountMax)
+                while (RobotStatus == 1 && waitCount < waitCountMax)
                 {
                     System.Threading.Thread.Sleep(500);
                     RobotStatus = RobotControl.RobotInterface.GetRobotStatus();

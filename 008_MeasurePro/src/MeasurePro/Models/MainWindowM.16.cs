@@ -244,9 +244,13 @@ namespace MeasurePro.Models
 						//perform connection function
 						LoadingAnimationModel.Instance.ShowAnimation();
 						ret = instrument.ConnectDevice();
-						// The tab is re-enabled and the animation hidden whatever ConnectDevice
-						// returned, so a failed connect does not leave the ribbon locked.
-						MeasureProUtilities.InvokeUIAction(() => { MainWin.EnableDisableRibbonTab(instrumentName, true); });
+						// The tab is re-enabled, the result reported and the animation hidden whatever
+						// ConnectDevice returned, so a failed connect does not leave the ribbon locked.
+						MeasureProUtilities.InvokeUIAction(() =>
+						{
+							MainWin.EnableDisableRibbonTab(instrumentName, true);
+							InstrumentConnectionTaskUpdateEvent?.Invoke(this, new Globals.InstrumentConnectionTaskUpdateArgs(ret == ErrorCode.MP_TASK_SUCCESS, Globals.InstrumentType.LaserTracker));
+						});
 						LoadingAnimationModel.Instance.HideAnimation();
 						if (ret == ErrorCode.MP_TASK_SUCCESS)
 						{
@@ -317,6 +321,10 @@ namespace MeasurePro.Models
 
 						// Set the status flag
 						LaserTrackerConnectionStatus[instrumentName] = Globals.InstrumentConnectionStatus.InstrumentStatus_NotConnected;
+						MeasureProUtilities.InvokeUIAction(() =>
+						{
+							InstrumentConnectionTaskUpdateEvent?.Invoke(this, new Globals.InstrumentConnectionTaskUpdateArgs(Globals.InstrumentConnectionStatus.InstrumentStatus_NotConnected, Globals.InstrumentType.LaserTracker));
+						});
 					}
 					else
 					{
