@@ -981,7 +981,6 @@ namespace HPS {
 				MeasurementOperator.MeasurementEvent ret = (MeasurementOperator.MeasurementEvent)obj.Clone();
 				System.IntPtr retCptr = Event.getCPtr(ret, true).Handle;
 				Event.StoreCachedObject(ret);
-				Event.RemoveCachedObject(cPtr);
 				return retCptr;
 			}
 
