@@ -37,10 +37,9 @@ namespace LadarInterfaceCSharpWrapper
 			temporal_group_average_size = _temporal_group_average_size;
 			color_point_cloud = _color_point_cloud;
 			apply_area_filter = _apply_area_filter;
-			// This is the parameterless struct construction, not the constructor below. The nested
-			// filter settings therefore come out all zero, and the filter defaults of 24, 2, 75
-			// and 3 are not applied here.
-			area_filter_settings = new AreaFilterSettings();
+			// Arguments are passed so that the constructor below runs instead of the parameterless
+			// struct construction, giving the filter defaults of 24, 2, 75 and 3.
+			area_filter_settings = new AreaFilterSettings(24, 2, 75, 3);
 		}
 
 		/// <summary>
