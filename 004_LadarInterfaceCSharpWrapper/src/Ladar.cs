@@ -394,6 +394,12 @@ namespace LadarInterfaceCSharpWrapper
         private int m_DeviceIndex = -1;
 
         /// <summary>
+        /// Set once DisconnectDevice has destroyed the slot, and cleared again on connect, so the
+        /// finalizer does not destroy a slot this instance no longer holds.
+        /// </summary>
+        private bool m_SlotReleased = false;
+
+        /// <summary>
         /// Only records the device index. No native call happens here, so the driver is loaded and
         /// initialised later in ConnectDevice.
         /// </summary>
@@ -415,7 +421,10 @@ namespace LadarInterfaceCSharpWrapper
         /// </summary>
         ~Ladar()
         {
-            Destroy(m_DeviceIndex);
+            if (!m_SlotReleased)
+            {
+                Destroy(m_DeviceIndex);
+            }
         }
         /// <summary>
         /// The driver is initialised for this device index with the DLL and parameter-file paths
@@ -425,6 +434,7 @@ namespace LadarInterfaceCSharpWrapper
         {
             // The return value of Initialize is not passed to the caller; only the connect result
             // is.
+            m_SlotReleased = false;
             Initialize(dll_directory, prm_files_path, m_DeviceIndex);
             return ConnectDevice(callBack, caller, ip_address, m_DeviceIndex);
         }
@@ -437,6 +447,7 @@ namespace LadarInterfaceCSharpWrapper
         {
             DisconnectDevice(m_DeviceIndex);
             Destroy(m_DeviceIndex);
+            m_SlotReleased = true;
             return 0;
         }
 
