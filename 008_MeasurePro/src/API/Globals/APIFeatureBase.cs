@@ -119,7 +119,7 @@ namespace API.Globals
             try
             {
                 Initialize();
-                FeatureDetails = other.FeatureDetails;
+                FeatureDetails = new FeatureDetails(other.FeatureDetails);
                 Axis = other.Axis.Copy();
                 // Same dictionary instance as the source feature, not a copy.
                 PointsUsedForFitting = other.PointsUsedForFitting;
@@ -391,11 +391,11 @@ namespace API.Globals
             SpatialVector3d vec = new();
             try
             {
-                // Each component becomes sqrt(a² + b²) / 2. For example, 0.6 and 0.8 give
-                // sqrt(0.36 + 0.64) / 2 = 0.5. Results are never negative.
-                vec.X = (Math.Sqrt(Math.Pow(Normal.X, 2) + Math.Pow(normal.X, 2))) / 2;
-                vec.Y = (Math.Sqrt(Math.Pow(Normal.Y, 2) + Math.Pow(normal.Y, 2))) / 2;
-                vec.Z = (Math.Sqrt(Math.Pow(Normal.Z, 2) + Math.Pow(normal.Z, 2))) / 2;
+                // Each component becomes (a + b) / 2. For example, 0.6 and 0.8 give
+                // (0.6 + 0.8) / 2 = 0.7. Signs are kept.
+                vec.X = (Normal.X + normal.X) / 2;
+                vec.Y = (Normal.Y + normal.Y) / 2;
+                vec.Z = (Normal.Z + normal.Z) / 2;
             }
             catch (Exception e)
             {
@@ -412,9 +412,9 @@ namespace API.Globals
             {
                 // Computed the same way as AverageNormals, per component. It throws and returns a
                 // zero vector if Axis is null.
-                axisVec.x = (Math.Sqrt(Math.Pow(Axis.x, 2) + Math.Pow(axis.x, 2))) / 2;
-                axisVec.y = (Math.Sqrt(Math.Pow(Axis.y, 2) + Math.Pow(axis.y, 2))) / 2;
-                axisVec.z = (Math.Sqrt(Math.Pow(Axis.z, 2) + Math.Pow(axis.z, 2))) / 2;
+                axisVec.x = (Axis.x + axis.x) / 2;
+                axisVec.y = (Axis.y + axis.y) / 2;
+                axisVec.z = (Axis.z + axis.z) / 2;
             }
             catch (Exception e)
             {
