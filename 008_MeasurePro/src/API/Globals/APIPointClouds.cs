@@ -1797,14 +1797,21 @@ namespace API.Globals
                         wrapperPoint.normal.z = val.NormalVector.z;
                     }
 
-                    // In the tracker frame, positions are sent through InversePoint for the
-                    // instrument. Normals gathered above for wrapperPoint are then dropped in this
-                    // branch.
+                    // In the tracker frame, positions are sent through InversePoint and normals
+                    // through InverseRotateNormals for the instrument.
                     if (InLaserTrackerFrame)
                     {
                         Point3D temp;
                         MeasureProUtilities.InversePoint(val.CoordinatePoint, out temp, InstrumentName);
-                        pointsValue.Add(new MeasurePro.Wrappers.Point3(temp.X, temp.Y, temp.Z));
+                        MeasurePro.Wrappers.Point3 trackerPoint = new MeasurePro.Wrappers.Point3(temp.X, temp.Y, temp.Z);
+                        if (val.NormalVector != null && IsNormalCalculated)
+                        {
+                            MeasureProUtilities.InverseRotateNormals(val.NormalVector, out Vector3D trackerNormal, InstrumentName);
+                            trackerPoint.normal.x = trackerNormal.x;
+                            trackerPoint.normal.y = trackerNormal.y;
+                            trackerPoint.normal.z = trackerNormal.z;
+                        }
+                        pointsValue.Add(trackerPoint);
                     }
                     else
                     {
