@@ -184,6 +184,7 @@ namespace API.Globals
         {
             try
             {
+                Frame = new Frame3d();
                 // Parallel vectors cannot define a plane. The exception is caught below, which
                 // leaves an identity frame with no name.
                 if (v1.IsParallelTo(v2)) throw new Exception("Vectors are parallel");
@@ -208,6 +209,7 @@ namespace API.Globals
         {
             try
             {
+                Frame = new Frame3d();
                 // The X axis points from p1 to p2, the XY plane holds p3, and p1 becomes the
                 // origin.
                 SpatialVector3d v1 = new SpatialVector3d(p1, p2);
@@ -232,6 +234,7 @@ namespace API.Globals
         {
             try
             {
+                Frame = new Frame3d();
                 SpatialVector3d v1 = new SpatialVector3d(d1);
                 SpatialVector3d v2 = new SpatialVector3d(d2);
                 if (v1.IsParallelTo(v2)) throw new Exception("Vectors are parallel");
