@@ -112,7 +112,7 @@ namespace API.Globals
 
                 // Fewer than three points that are not collinear leave the rotation about the line
                 // through them undefined, so the fit stops and returns false.
-                if (x.Rank() < 3)
+                if (x.InsertRow(3, Vector<double>.Build.Dense(x.ColumnCount, 1.0)).Rank() < 3)
                 {
                     LogError.logger.Warn($"x.Rank() < 3");
                     return false;
@@ -160,7 +160,7 @@ namespace API.Globals
                     var trace_SigmaR = (svdResult.W * reflectionMatrix).Trace();
                     var trace = 0.0;
                     for (var i = 0; i < x.ColumnCount; i++)
-                        trace += x[0, i] * x[0, i] + x[1, i] * x[1, i] + x[2, i] * x[2, i];
+                        trace += p[0, i] * p[0, i] + p[1, i] * p[1, i] + p[2, i] * p[2, i];
                     _bestFitScaleFactor = trace_SigmaR / trace;
                 }
                 else
