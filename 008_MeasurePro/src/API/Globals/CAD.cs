@@ -566,6 +566,8 @@ namespace API.Globals
                     this.CADTessalationPoints = new List<Point3D>();
                 }
 
+                int pointOffset = this.CADTessalationPoints.Count;
+
                 if (this.CADTessalationPointsNormals == null)
                 {
                     this.CADTessalationPointsNormals = new List<Vector3D>();
@@ -585,10 +587,11 @@ namespace API.Globals
                 for (int i = 0; i < faceList.Length; i++)
                 {
                     // Drops the entry at every index divisible by 4 and keeps the other three in
-                    // each group of four. For example, 3,0,1,2,3,2,3,4 becomes 0,1,2,2,3,4.
+                    // each group of four, shifted by the number of points already stored. For
+                    // example, with no earlier points, 3,0,1,2,3,2,3,4 becomes 0,1,2,2,3,4.
                     if (i % 4 != 0)
                     {
-                        this.CADTessalationFaceLists.Add(faceList[i]);
+                        this.CADTessalationFaceLists.Add(faceList[i] + pointOffset);
                     }
 
                 }
