@@ -291,6 +291,12 @@ namespace API.Globals
                 // find a point on the circle with the larger radius, let's call it the cone Point as C
 
                 Point3D apex = new Point3D(0, 0, 0);
+                // When the axis passes through the origin, an off-axis reference point is used so
+                // the projected direction is not zero.
+                if (Axis.Cross(CircleCenter1.ToMathVector).Length < 1e-9)
+                {
+                    apex = Math.Abs(Axis.x) < Math.Abs(Axis.y) ? new Point3D(1, 0, 0) : new Point3D(0, 1, 0);
+                }
                 // Half of the stored full apex angle, in radians; the offset geometry below works
                 // with the angle between the surface line and the axis.
                 double apexAngleInRadian = ApexAngle / 2d * Math.PI / 180;
@@ -400,6 +406,10 @@ namespace API.Globals
                 // Rebuilds both circles and the center from the shifted apex, keeping Height and
                 // ApexAngle unchanged.
                 UpdateFeature(Apex, Axis, DistanceToApex, Height, ApexAngle);
+                if (updateOffset)
+                {
+                    FeatureProperties.UpdateRadialOffset(offset);
+                }
             }
             catch (Exception e)
             {
@@ -486,9 +496,11 @@ namespace API.Globals
                 }
                 else
                 {
-                    // DistanceToApex is still 0 in the constructors that reach this line, so the
-                    // apex lands on CircleCenter2 unless DistanceToApex was set earlier. The cast
-                    // to float drops precision from the distance.
+                    // DistanceToApex and ApexAngle are derived from the radii and the height, and
+                    // the apex lies that distance from CircleCenter2. The cast to float drops
+                    // precision from the distance.
+                    DistanceToApex = Height * Radius2 / (Radius1 - Radius2);
+                    ApexAngle = 2 * Math.Atan(Math.Abs(Radius1 - Radius2) / Height) * 180 / Math.PI;
                     Apex = CircleCenter2.OffsetPoint(Axis, (float)-DistanceToApex);
                 }
             }
@@ -542,7 +554,7 @@ namespace API.Globals
                 result = FeatureDetails.FeatureName + delimiter + UnitsConverter.ConvertToSelectedLengthUnitAndToString(coneFeature.Apex.X) + delimiter
                         + UnitsConverter.ConvertToSelectedLengthUnitAndToString(coneFeature.Apex.Y) + delimiter
                         + UnitsConverter.ConvertToSelectedLengthUnitAndToString(coneFeature.Apex.Z) + axisString + delimiter
-                        + UnitsConverter.ConvertToSelectedLengthUnitAndToString(coneFeature.ApexAngle) + delimiter
+                        + UnitsConverter.ConvertToSelectedAngleUnitAndToString(coneFeature.ApexAngle) + delimiter
                         + UnitsConverter.ConvertToSelectedLengthUnitAndToString(coneFeature.Height) + delimiter
                         + UnitsConverter.ConvertToSelectedLengthUnitAndToString(coneFeature.DistanceToApex);
 
@@ -602,10 +614,10 @@ namespace API.Globals
                 // Only the first weather record is reported.
                 if (WeatherData.Count != 0)
                 {
-                    reportInfo.Add(Resources.BodyTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].BodyTemperature));
-                    reportInfo.Add(Resources.AirTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirTemperature));
-                    reportInfo.Add(Resources.DialogueAirPressure + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirPressure));
-                    reportInfo.Add(Resources.AirHumidity + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirHumdity));
+                    reportInfo.Add(Resources.BodyTemperature + ": " + WeatherData[0].BodyTemperature.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
+                    reportInfo.Add(Resources.AirTemperature + ": " + WeatherData[0].AirTemperature.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
+                    reportInfo.Add(Resources.DialogueAirPressure + ": " + WeatherData[0].AirPressure.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
+                    reportInfo.Add(Resources.AirHumidity + ": " + WeatherData[0].AirHumdity.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
                 }
                 System.Globalization.CultureInfo currentCulture = new System.Globalization.CultureInfo(System.Globalization.CultureInfo.CurrentCulture.IetfLanguageTag);
                 reportInfo.Add(Resources.ReportCreationTime + ": " + CreationTime.ToString(currentCulture));
@@ -1201,9 +1213,9 @@ namespace API.Globals
                     double distanceVal = projection.Distance(pointToCheck.ToMathVector);
 
                     double apexToCenterLength = Apex.ToMathVector.Distance(projection);
-                    // ApexAngle is passed to Math.Tan unconverted, while the other methods convert
-                    // it from degrees to radians.
-                    double lengthOpositeSide = Math.Tan(ApexAngle) * apexToCenterLength;
+                    // ApexAngle is halved and converted from degrees to radians, as in the other
+                    // methods.
+                    double lengthOpositeSide = Math.Tan(ApexAngle / 2 * Math.PI / 180) * apexToCenterLength;
 
                     // A point is kept only if it lies within EdgeSearchDistance of the surface and
                     // its axial foot lies within DepthSearchRadius of the center shifted by
