@@ -491,10 +491,11 @@ namespace API.Globals
             {
                 if (WeatherData.Count != 0)
                 {
-                    infoCollection.Add(Properties.Resources.BodyTemperature + ": " + WeatherData[0].BodyTemperature.ConvertToSelectedLengthUnitAndToString());
-                    infoCollection.Add(Properties.Resources.AirTemperature + ": " + WeatherData[0].AirTemperature.ConvertToSelectedLengthUnitAndToString());
-                    infoCollection.Add(Properties.Resources.DialogueAirPressure + ": " + WeatherData[0].AirPressure.ConvertToSelectedLengthUnitAndToString());
-                    infoCollection.Add(Properties.Resources.AirHumidity + ": " + WeatherData[0].AirHumdity.ConvertToSelectedLengthUnitAndToString());
+                    string weatherFormat = "F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString();
+                    infoCollection.Add(Properties.Resources.BodyTemperature + ": " + WeatherData[0].BodyTemperature.ToString(weatherFormat));
+                    infoCollection.Add(Properties.Resources.AirTemperature + ": " + WeatherData[0].AirTemperature.ToString(weatherFormat));
+                    infoCollection.Add(Properties.Resources.DialogueAirPressure + ": " + WeatherData[0].AirPressure.ToString(weatherFormat));
+                    infoCollection.Add(Properties.Resources.AirHumidity + ": " + WeatherData[0].AirHumdity.ToString(weatherFormat));
                 }
                 // Formats the creation time with a culture built from the current culture's
                 // language tag.
