@@ -113,8 +113,8 @@ namespace API.Globals
 
         /// <summary>
         /// Copy constructor. The name lists are copied item by item, so later edits to either list
-        /// do not reach the other. Offsets is assigned, not copied, so both instances share one
-        /// FeatureOffsets, and the Update*Offset methods on one change the other as well.
+        /// do not reach the other. Offsets is copied into a new FeatureOffsets, so the
+        /// Update*Offset methods on one do not change the other.
         /// </summary>
         public FeatureProperties(FeatureProperties copy)
         {
@@ -149,7 +149,7 @@ namespace API.Globals
                         this.LocalPlanePCSelectedNames.Add(item);
                     }
                 }
-                Offsets = copy.Offsets;
+                Offsets = copy.Offsets == null ? null : new FeatureOffsets(copy.Offsets.RadialOffset, copy.Offsets.RadialDirection, copy.Offsets.PlanarOffset, copy.Offsets.PlanarDirection);
                 if (copy.AutoFeatureExtractPCSelectedNames != null)
                 {
                     foreach (var item in copy.AutoFeatureExtractPCSelectedNames)
@@ -281,7 +281,7 @@ namespace API.Globals
 
         /// <summary>
         /// Builds the object read back by the JToken constructor, so key names here and there must
-        /// match. EdgeSearchDistance, NormalsInverted and the selected-name lists are not written,
+        /// match. NormalsInverted and the selected-name lists are not written,
         /// so a save and load round trip resets them to their defaults.
         /// </summary>
         public JObject GetJObject()
@@ -303,6 +303,7 @@ namespace API.Globals
             val.Add("DepthSearchRadius", DepthSearchRadius);
             val.Add("LocalPlanePCSelectionType", JsonConvert.SerializeObject(LocalPlanePCSelectionType, new Newtonsoft.Json.JsonConverter[] { new Newtonsoft.Json.Converters.StringEnumConverter() }));
             val.Add("DepthOffset", DepthOffset);
+            val.Add("EdgeSearchDistance", EdgeSearchDistance);
             val.Add("UseFilters", UseFilters);
             val.Add("GivePlanePoints", GivePlanePoints);
             // Serialized separately, so the key holds a string. If Offsets is null this writes the
@@ -315,8 +316,8 @@ namespace API.Globals
 
         /// <summary>
         /// Overwrites this instance from another. Initialize first clears both name lists, so the
-        /// Add loops replace the lists rather than append to them. Offsets is not copied and
-        /// becomes a fresh FeatureOffsets, which drops this instance's offsets. A null name list in
+        /// Add loops replace the lists rather than append to them. Offsets is copied into a
+        /// new FeatureOffsets holding the source's offsets. A null name list in
         /// the source throws here, and the catch leaves the rest of the settings unset.
         /// </summary>
         public void UpdateFeatureProperties(FeatureProperties copy)
@@ -342,6 +343,7 @@ namespace API.Globals
                 UseFilters = copy.UseFilters;
                 GivePlanePoints = copy.GivePlanePoints;
                 OutlierRejection = copy.OutlierRejection;
+                Offsets = copy.Offsets == null ? null : new FeatureOffsets(copy.Offsets.RadialOffset, copy.Offsets.RadialDirection, copy.Offsets.PlanarOffset, copy.Offsets.PlanarDirection);
                 foreach (string item in copy.AutoFeatureExtractPCSelectedNames)
                 {
                     this.AutoFeatureExtractPCSelectedNames.Add(item);
@@ -388,7 +390,7 @@ namespace API.Globals
         }
 
         /// <summary>
-        /// Changes the shared Offsets instance in place. If Offsets is null, the exception is only
+        /// Changes the Offsets instance in place. If Offsets is null, the exception is only
         /// logged and nothing changes.
         /// </summary>
         public void UpdateRadialOffset(double offset)
