@@ -400,8 +400,9 @@ namespace API.Globals {
             try
             {
                 Matrix3d matrix3D = new Matrix3d(rotationMatrix);
-                matrix3D.Inverse().Multiply(ref origin);
-                return new Frame3d(-origin, this.rotationMatrix.Inverse());
+                Vector3D rotatedOrigin = new Vector3D(this.origin);
+                matrix3D.Inverse().Multiply(ref rotatedOrigin);
+                return new Frame3d(-rotatedOrigin, this.rotationMatrix.Inverse());
             }
             catch (Exception ex)
             {
@@ -677,8 +678,10 @@ namespace API.Globals {
 
         public static bool operator ==(Frame3d f1, Frame3d f2)
         {
-            // A null on either side makes the frames compare unequal, even when both sides are
-            // null.
+            // Two nulls compare equal, and a null on only one side makes the frames compare
+            // unequal.
+            if ((object)f1 == null && (object)f2 == null)
+                return true;
             if ((object)f1 == null || (object)f2 == null)
                 return false;
             // Equality allows a tolerance of 1e-5 on both the origin and the rotation, so frames
