@@ -88,6 +88,8 @@ namespace API.Globals
                 this.Type = other.Type;
                 this.Value = other.Value;
                 this.Tolerance = other.Tolerance;
+                this.BonusTolerance = other.BonusTolerance;
+                this.RadialTolerance = other.RadialTolerance;
                 this.FeatureModifier = other.FeatureModifier;
                 // The datums are cloned so that the copy and the source never share one list.
                 // Changing datums on one then leaves the other untouched.
