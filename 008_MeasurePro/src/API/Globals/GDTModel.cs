@@ -114,6 +114,8 @@ namespace API.Globals
                     // Reading the clouds happens between WaitOne and ReleaseMutex on the tree's
                     // point-cloud lock. The same lock guards appending to clouds.
                     MainWindow.TreeModel.append_pointcloud_lock_.WaitOne(1000);
+                    try
+                    {
                     var pc = MainWindow.TreeModel.GetPointCloud(kv.Key);
                     if (pc != null)
                     {
@@ -143,7 +145,11 @@ namespace API.Globals
                         var pt = MainWindow.TreeModel.GetPoint(kv.Key);
                         point3s.Add(new Point3(pt.X, pt.Y, pt.Z));
                     }
-                    MainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
+                    }
+                    finally
+                    {
+                        MainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
+                    }
                 }
                 return point3s;
             }
@@ -952,7 +958,7 @@ namespace API.Globals
                     {
                         if (mod == MaterialConditionModifier.MMC)
                         {
-                            if (featMea.FeatureDetails.FeatureInSpaceOrientation == FeatureInSpaceOrientation.Internal)
+                            if (datumMea.FeatureDetails.FeatureInSpaceOrientation == FeatureInSpaceOrientation.Internal)
                             {
                                 var low = dnNomDia - tol;
                                 var mmcCalc = dnMcDia - low;
@@ -985,7 +991,7 @@ namespace API.Globals
                         }
                         else
                         {
-                            if (featMea.FeatureDetails.FeatureInSpaceOrientation == FeatureInSpaceOrientation.Internal)
+                            if (datumMea.FeatureDetails.FeatureInSpaceOrientation == FeatureInSpaceOrientation.Internal)
                             {
                                 var high = dnNomDia + tol;
                                 var lmcCalc = high - dnMcDia;
@@ -1683,6 +1689,10 @@ namespace API.Globals
                     if (answer is Segment3d)
                     {
                         gdtValue = CalculateStraightness(answer as Segment3d);
+                    }
+                    else if (answer is CylinderFeature)
+                    {
+                        gdtValue = CalculateStraightness(answer as CylinderFeature);
                     }
                 }
                 else if (gdt.Type == GDTType.Parallelism ||
