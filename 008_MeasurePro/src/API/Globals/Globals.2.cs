@@ -354,7 +354,7 @@ namespace API.Globals
         // Nominal File Types
         NomMeasData = 6, // (X - Y - Z - NomX - NomY - NomZ)
         // Nominal Distance File Types
-        NomMeasDistanceData = 8, // (X - Y - Z - Distance - %Difference - NomX - NomY - NomZ - NomDistance)
+        NomMeasDistanceData = 9, // (X - Y - Z - Distance - %Difference - NomX - NomY - NomZ - NomDistance)
     }
     [Serializable]
     public enum ReportItemProperty
