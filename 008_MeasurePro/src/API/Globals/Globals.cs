@@ -859,7 +859,7 @@ namespace API.Globals
             // Writes the coordinate and normal as six comma-separated values, x,y,z,i,j,k, using
             // the current culture's number format.
             return CoordinatePoint.X.ToString() + "," + CoordinatePoint.Y.ToString() + "," + CoordinatePoint.Z.ToString() + "," +
-                NormalVector.I.ToString() + "," + NormalVector.J.ToString() + "," + NormalVector.K.ToString();
+                NormalVector?.I.ToString() + "," + NormalVector?.J.ToString() + "," + NormalVector?.K.ToString();
         }
 
         public PointInPointCloudWCF(Point3D coordinate)
@@ -870,8 +870,8 @@ namespace API.Globals
         public PointInPointCloudWCF(Point3D coordinate, Vector3D normal)
         {
             CoordinatePoint = new Point3D(coordinate.X, coordinate.Y, coordinate.Z);
-            // A null normal leaves NormalVector null, which makes ToString throw because it reads
-            // the normal's components without a check.
+            // A null normal leaves NormalVector null, and ToString then writes the normal's three
+            // fields empty.
             if (normal != null)
             {
                 NormalVector = new Vector3D(normal.I, normal.J, normal.K);
