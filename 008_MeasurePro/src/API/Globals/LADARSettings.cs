@@ -112,6 +112,7 @@ namespace API.Globals
                 // This assigns whatever rhs holds for this member, so the two instances may refer
                 // to the same settings object.
                 this.LDCADContourPathSettings = rhs.LDCADContourPathSettings;
+                this.LADARPathGenerationSettings = rhs.LADARPathGenerationSettings;
                 LDSinglePointAvgTime = rhs.LDSinglePointAvgTime;
                 LDScaleBarCalibrationTestSBNominalLength = rhs.LDScaleBarCalibrationTestSBNominalLength;
                 CalculateGrid = rhs.CalculateGrid;
@@ -187,6 +188,12 @@ namespace API.Globals
                     {
                         LDScanResolutionSettings = JsonConvert.DeserializeObject<LadarGuiSettings.ScanResolution>(
                             (string)val[nameof(LDScanResolutionSettings)]
+                            );
+                    }
+                    else if (val["LDScanQualitySettings"] != null)
+                    {
+                        LDScanResolutionSettings = JsonConvert.DeserializeObject<LadarGuiSettings.ScanResolution>(
+                            (string)val["LDScanQualitySettings"]
                             );
                     }
                     if (val[nameof(DeviceSerialNumber)] != null)
