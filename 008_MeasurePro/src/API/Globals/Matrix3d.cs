@@ -78,6 +78,7 @@ namespace API.Globals
                 RotMatrix = a.DenseOfRowArrays(new double[3][]{new double[3] { v1.x, v1.y, v1.z },
                                                                     new double[3] { v2.x, v2.y, v2.z },
                                                                     new double[3] { v3.x, v3.y, v3.z }});
+                if (!bRows) RotMatrix = RotMatrix.Transpose();
             }
             catch (Exception ex)
             {
@@ -501,15 +502,15 @@ namespace API.Globals
         //Check equality:
         public static bool operator ==(Matrix3d mat1, Matrix3d mat2)
         {
-            // The left operand is dereferenced, so a null mat1 throws. Comparing x == null
-            // therefore fails unless x is non-null, in which case it returns false.
+            // A null operand is equal only to another null.
+            if (ReferenceEquals(mat1, null)) return ReferenceEquals(mat2, null);
             return mat1.EpsilonEqual(mat2, 2.220446049250313e-16);
         }
 
         //Check inequality:
         public static bool operator !=(Matrix3d mat1, Matrix3d mat2)
         {
-            return !mat1.EpsilonEqual(mat2, 2.220446049250313e-16);
+            return !(mat1 == mat2);
         }
         #endregion
 
@@ -544,9 +545,8 @@ namespace API.Globals
 
         public static Matrix3d FromEulerAngles(RPW rpw, EulerType eulerType = EulerType.EulerRxRypRzpp)
         {
-            // For EulerQuaternion or an unknown type, this returns the shared Identity instance
-            // itself rather than a copy.
-            Matrix3d matRpw = Matrix3d.Identity;
+            // For EulerQuaternion or an unknown type, this returns a new identity matrix.
+            Matrix3d matRpw = new Matrix3d(true);
             double roll  = rpw.Roll;
             double pitch = rpw.Pitch;
             double yaw   = rpw.Yaw;
