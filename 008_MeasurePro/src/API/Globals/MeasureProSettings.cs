@@ -278,7 +278,6 @@ namespace API.Globals
                     if (val["MaxPointsImportFromFileOrFromPointClouds"] != null)
                     {
                         MaxPointsImportFromFileOrFromPointClouds = (int)val["MaxPointsImportFromFileOrFromPointClouds"];
-                        MaxPointsImportFromFileOrFromPointClouds = 10000;
                     }
 
                     if (val["MeasureProCheckUnSavedProjectAfterStart"] != null)
