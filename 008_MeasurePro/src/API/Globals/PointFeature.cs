@@ -772,13 +772,13 @@ namespace API.Globals
                 if (WeatherData.Count != 0)
                 {
                     //BodyTemperature
-                    result.Add(MeasurePro.Properties.Resources.BodyTemperature + ": " + MeasurePro.ResourceConverters.UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].BodyTemperature));
+                    result.Add(MeasurePro.Properties.Resources.BodyTemperature + ": " + WeatherData[0].BodyTemperature.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
                     //AirTemperature
-                    result.Add(MeasurePro.Properties.Resources.AirTemperature + ": " + MeasurePro.ResourceConverters.UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirTemperature));
+                    result.Add(MeasurePro.Properties.Resources.AirTemperature + ": " + WeatherData[0].AirTemperature.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
                     //AirPressure
-                    result.Add(MeasurePro.Properties.Resources.DialogueAirPressure + ": " + MeasurePro.ResourceConverters.UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirPressure));
+                    result.Add(MeasurePro.Properties.Resources.DialogueAirPressure + ": " + WeatherData[0].AirPressure.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
                     //AirHumdity
-                    result.Add(MeasurePro.Properties.Resources.AirHumidity + ": " + MeasurePro.ResourceConverters.UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirHumdity));
+                    result.Add(MeasurePro.Properties.Resources.AirHumidity + ": " + WeatherData[0].AirHumdity.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
                 }
 
                 // The culture is rebuilt from the current IETF tag, so the date follows the user's
