@@ -244,8 +244,7 @@ namespace API.Globals
         }
 
         /// <summary>
-        /// This does not clear Vertices, so CalculateVertices only builds corners when the list is
-        /// already empty. A feature that already has corners keeps its old ones.
+        /// This clears Vertices, so CalculateVertices rebuilds the corners from the new values.
         /// </summary>
         public void UpdateFeature(Point3D center, SpatialVector3d normal, Vector3D axis, double length, double width)
         {
@@ -256,6 +255,7 @@ namespace API.Globals
                 Axis = axis.Copy();
                 Length = length;
                 Width = width;
+                Vertices = new List<Point3D>();
                 CalculateVertices();
             }
             catch (Exception ex)
@@ -746,10 +746,11 @@ namespace API.Globals
                 // Only the first weather record is shown.
                 if (WeatherData.Count != 0)
                 {
-                    toString.Add(Properties.Resources.BodyTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].BodyTemperature));
-                    toString.Add(Properties.Resources.AirTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirTemperature));
-                    toString.Add(Properties.Resources.DialogueAirPressure + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirPressure));
-                    toString.Add(Properties.Resources.AirHumidity + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirHumdity));
+                    var digitDisplay = "F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString();
+                    toString.Add(Properties.Resources.BodyTemperature + ": " + WeatherData[0].BodyTemperature.ToString(digitDisplay));
+                    toString.Add(Properties.Resources.AirTemperature + ": " + WeatherData[0].AirTemperature.ToString(digitDisplay));
+                    toString.Add(Properties.Resources.DialogueAirPressure + ": " + WeatherData[0].AirPressure.ToString(digitDisplay));
+                    toString.Add(Properties.Resources.AirHumidity + ": " + WeatherData[0].AirHumdity.ToString(digitDisplay));
                 }
                 // The current culture is rebuilt from its language tag, so the creation time uses
                 // that language's default formats rather than any user overrides.
