@@ -279,7 +279,7 @@ namespace API.Globals
             {
                 alpha = 0;
                 beta = Math.PI;
-                gamma = Math.Atan2(mat[1, 0], mat[1, 1]);
+                gamma = Math.Atan2(-mat[1, 0], -mat[1, 1]);
             }
             else
             {
