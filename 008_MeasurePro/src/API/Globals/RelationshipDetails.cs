@@ -173,6 +173,12 @@ namespace API.Globals
 
                 Tolerance = rhs.Tolerance;
 
+                IsValid = rhs.IsValid;
+
+                Feature1Distance = rhs.Feature1Distance;
+
+                Feature2Distance = rhs.Feature2Distance;
+
                 // Annotation placement and field flags are deep-cloned so that editing the copy
                 // does not move or change the source's annotation. The remaining members are
                 // assigned directly.
