@@ -660,7 +660,7 @@ public class PointInPointCloud : System.Runtime.Serialization.ISerializable
 	}
 
 	/// <summary>
-	/// Normals are passed through the same length conversion as the coordinates. The list stays
+	/// Normals have no length unit, so they are returned as stored. The list stays
 	/// empty when there is no normal.
 	/// </summary>
 	public List<double> GetPointNormalsAsAList()
@@ -670,9 +670,9 @@ public class PointInPointCloud : System.Runtime.Serialization.ISerializable
 		{
 			if (NormalVector != null)
 			{
-				tmp.Add(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(NormalVector.I));
-				tmp.Add(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(NormalVector.J));
-				tmp.Add(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(NormalVector.K));
+				tmp.Add(NormalVector.I);
+				tmp.Add(NormalVector.J);
+				tmp.Add(NormalVector.K);
 			}
 		}
 		catch (Exception ex)
