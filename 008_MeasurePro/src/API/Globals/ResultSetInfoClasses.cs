@@ -343,10 +343,9 @@ namespace API.Globals
                 AlignmentFrameName = rhs.AlignmentFrameName;
                 IsThisDeviceActive = rhs.IsThisDeviceActive;
                 ActiveFrameName = rhs.ActiveFrameName;
-                // The dictionary is assigned by reference. Both positions share one measured-data
-                // dictionary, so an add, remove or rename through either one shows up in the
-                // other.
-                ListOfMeasuredDataAssociated = rhs.ListOfMeasuredDataAssociated;
+                // The dictionary and its lists are copied, so an add, remove or rename through
+                // either position stays in that position.
+                ListOfMeasuredDataAssociated = rhs.ListOfMeasuredDataAssociated?.ToDictionary(kv => kv.Key, kv => kv.Value == null ? null : new List<string>(kv.Value));
                 OriginalFrameName = rhs.OriginalFrameName;
                 InstrumentName = rhs.InstrumentName;
             }
@@ -408,12 +407,12 @@ namespace API.Globals
                 copy.DevicePositionName = DisplayName;
                 LogError.logger.Info("oldName: " + oldName + ", DisplayName : " + coord3D.DisplayName + ", IsThisActive: " + copy.IsThisActive);
                 // The old entry is removed first, so renaming a frame to the same name replaces it
-                // instead of colliding.
-                if (FramesInThisPosition.ContainsKey(oldName))
+                // instead of colliding. It stays when another frame already holds the new name.
+                if (FramesInThisPosition.ContainsKey(oldName) && (string.Compare(oldName, coord3D.DisplayName) == 0 || !FramesInThisPosition.ContainsKey(coord3D.DisplayName)))
                     FramesInThisPosition.Remove(oldName);
 
                 // The new key is the frame's current DisplayName. If another frame already holds
-                // that name, Add throws after the old entry is gone, and the catch only logs it.
+                // that name, Add throws, the old entry is kept, and the catch only logs it.
                 // This overload never concatenates with the active frame.
                 FramesInThisPosition.Add(coord3D.DisplayName, copy);
                 // The active name follows the incoming frame's flag. When the flag is set, every
@@ -900,7 +899,7 @@ namespace API.Globals
             var retVal = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                if (FramesInThisPosition.ContainsKey(currentName))
+                if (FramesInThisPosition.ContainsKey(currentName) && (string.Compare(currentName, newName) == 0 || !FramesInThisPosition.ContainsKey(newName)))
                 {
                     // The same frame object is put back under the new key, so any reference held
                     // elsewhere sees the new DisplayName.
