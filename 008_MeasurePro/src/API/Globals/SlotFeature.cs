@@ -89,8 +89,8 @@ namespace API.Globals
         }
 
         /// <summary>
-        /// Unlike the overload that takes feature details, this one leaves the arc centres null, so
-        /// GetCenter and the point lists do not work until they are set.
+        /// Unlike the overload that takes feature details, this one sets no feature details. The arc
+        /// centres are derived from Center, Axis, Length and Width.
         /// </summary>
         public SlotFeature(Point3D center, Vector3D axis, SpatialVector3d normal, double length, double width)
         {
@@ -103,6 +103,7 @@ namespace API.Globals
                 ApexLength = length + width;
                 Width = width;
                 Normal = normal.Copy();
+                CalculateCircleCenters();
             }
             catch (Exception ex)
             {
@@ -298,6 +299,7 @@ namespace API.Globals
                     Width += 2.0 * offset;
                     Length += 2.0 * offset;
                 }
+                ApexLength = Length + Width;
                 if (updateOffset)
                     FeatureProperties.UpdateRadialOffset(offset);
             }
@@ -464,7 +466,7 @@ namespace API.Globals
                 var pn = Normal.Cross(Axis);
                 boundPoints = new List<Point3D> {
                         // Arcs
-                        new Point3D(CircleCenter1.X + pn.X * (Width / 2 + radiusOffset) - Axis.x * (Length / 2 + radiusOffset),CircleCenter1.Y + pn.Y * (Width / 2 + radiusOffset) + Axis.y * (Length / 2 + radiusOffset),CircleCenter1.Z + pn.Z * (Width / 2 + radiusOffset)+ Axis.z * (Length / 2 + radiusOffset)),
+                        new Point3D(CircleCenter1.X + pn.X * (Width / 2 + radiusOffset) + Axis.x * (Length / 2 + radiusOffset),CircleCenter1.Y + pn.Y * (Width / 2 + radiusOffset) + Axis.y * (Length / 2 + radiusOffset),CircleCenter1.Z + pn.Z * (Width / 2 + radiusOffset)+ Axis.z * (Length / 2 + radiusOffset)),
                         new Point3D(CircleCenter2.X - pn.X * (Width / 2 + radiusOffset) + Axis.x * (Length / 2 + radiusOffset),CircleCenter2.Y - pn.Y * (Width / 2 + radiusOffset) + Axis.y * (Length / 2 + radiusOffset),CircleCenter2.Z - pn.Z * (Width / 2 + radiusOffset) + Axis.z * (Length / 2 + radiusOffset)),
                     };
             }
@@ -560,12 +562,13 @@ namespace API.Globals
                 // 1. weather
                 if (WeatherData.Count != 0)
                 {
-                    // Only the first weather entry is listed. All four values go through the
-                    // length converter.
-                    collection.Add($"{Resources.BodyTemperature}: {UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].BodyTemperature)}");
-                    collection.Add($"{Resources.AirTemperature}: {UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirTemperature)}");
-                    collection.Add($"{Resources.DialogueAirPressure}: {UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirPressure)}");
-                    collection.Add($"{Resources.AirHumidity}: {UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirHumdity)}");
+                    // Only the first weather entry is listed. The values are not lengths, so
+                    // they are shown unconverted.
+                    string format = "F" + MPSettings.DisplayPrecision.ToString();
+                    collection.Add($"{Resources.BodyTemperature}: {WeatherData[0].BodyTemperature.ToString(format)}");
+                    collection.Add($"{Resources.AirTemperature}: {WeatherData[0].AirTemperature.ToString(format)}");
+                    collection.Add($"{Resources.DialogueAirPressure}: {WeatherData[0].AirPressure.ToString(format)}");
+                    collection.Add($"{Resources.AirHumidity}: {WeatherData[0].AirHumdity.ToString(format)}");
                 }
 
                 // 4. Time stamp
