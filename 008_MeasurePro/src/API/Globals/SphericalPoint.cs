@@ -5,11 +5,11 @@ using MessagePack;
 namespace API.Globals
 {
     /// <summary>
-    /// Stores azimuth, elevation and distance. MessagePackObject(false) needs a Key on every
-    /// serialized member, and these public fields have none.
+    /// Stores azimuth, elevation and distance. MessagePackObject(true) keys every serialized
+    /// member by its name.
     /// </summary>
     [Serializable]
-    [MessagePackObject(false)]
+    [MessagePackObject(true)]
     public class SphericalPoint
     {
         public double Distance;
@@ -46,9 +46,8 @@ namespace API.Globals
         }
 
         /// <summary>
-        /// The elevation returned here is the polar angle from +Z, so (0,0,1) gives El 0, whereas
-        /// ToCartesian treats El as measured up from the XY plane. The two methods are therefore
-        /// not inverses.
+        /// The elevation returned here is measured up from the XY plane and the azimuth uses the
+        /// same 90 degree shift as ToCartesian, so the two methods are inverses.
         /// </summary>
         public static SphericalPoint CartesianToSpherical(double x, double y, double z)
         {
@@ -63,8 +62,8 @@ namespace API.Globals
                     return new SphericalPoint(0, 0, 0);
                 }
 
-                double elevationAngle = Math.Acos(z / dist);
-                return new SphericalPoint(Math.Atan2(y, x), elevationAngle, dist);
+                double elevationAngle = Math.Asin(z / dist);
+                return new SphericalPoint(Math.Atan2(y, x) - Constants.RADIAN_90, elevationAngle, dist);
             }
             catch (Exception e)
             {
