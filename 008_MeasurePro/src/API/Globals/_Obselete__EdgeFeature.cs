@@ -256,10 +256,10 @@ namespace API.Globals
                 // the creation time.
                 if (WeatherData.Count != 0)
                 {
-                    additionalItemList.Add(MeasurePro.Properties.Resources.BodyTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].BodyTemperature));
-                    additionalItemList.Add(MeasurePro.Properties.Resources.AirTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirTemperature));
-                    additionalItemList.Add(MeasurePro.Properties.Resources.DialogueAirPressure + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirPressure));
-                    additionalItemList.Add(MeasurePro.Properties.Resources.AirHumidity + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirHumdity));
+                    additionalItemList.Add(MeasurePro.Properties.Resources.BodyTemperature + ": " + WeatherData[0].BodyTemperature.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision));
+                    additionalItemList.Add(MeasurePro.Properties.Resources.AirTemperature + ": " + WeatherData[0].AirTemperature.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision));
+                    additionalItemList.Add(MeasurePro.Properties.Resources.DialogueAirPressure + ": " + WeatherData[0].AirPressure.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision));
+                    additionalItemList.Add(MeasurePro.Properties.Resources.AirHumidity + ": " + WeatherData[0].AirHumdity.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision));
                 }
                 // A fresh CultureInfo is built from the current language tag, so the creation time
                 // follows the user's regional format at the moment of the call.
@@ -325,13 +325,14 @@ namespace API.Globals
                 // Only the first linked nominal or measured feature is compared. It is moved into
                 // the active frame too, so both centres are given in the same coordinates.
                 var nominal = CorrespondingNominalOrMeasuredFeatures.Count > 0 ? (EdgeFeature)CorrespondingNominalOrMeasuredFeatures.First().Value.ConvertToCoordNew(MeasurePro.Models.TreeModel.ActiveCoordinateFrame) : null;
+                var nominalCenter = nominal?.GetCenter();
                 if (AnnotationFields.ContainsKey(ReportItemProperty.Center) && AnnotationFields[ReportItemProperty.Center])
                 {
                     values.AddRange(new List<(ReportItemProperty, string, double, double)>
                     {
-                        (ReportItemProperty.Center, "X", temp.Center.X, CorrespondingNominalOrMeasuredFeatures.Count > 0 ? nominal.GetCenter().X : 0),
-                        (ReportItemProperty.Center, "Y", temp.Center.Y, CorrespondingNominalOrMeasuredFeatures.Count > 0 ? nominal.GetCenter().Y : 0),
-                        (ReportItemProperty.Center, "Z", temp.Center.Z, CorrespondingNominalOrMeasuredFeatures.Count > 0 ? nominal.GetCenter().Z : 0)
+                        (ReportItemProperty.Center, "X", temp.Center.X, nominalCenter != null ? nominalCenter.X : 0),
+                        (ReportItemProperty.Center, "Y", temp.Center.Y, nominalCenter != null ? nominalCenter.Y : 0),
+                        (ReportItemProperty.Center, "Z", temp.Center.Z, nominalCenter != null ? nominalCenter.Z : 0)
                     });
                 }
 
@@ -688,10 +689,10 @@ namespace API.Globals
             {
                 if (WeatherData.Count != 0)
                 {
-                    additionalItemList.Add(MeasurePro.Properties.Resources.BodyTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].BodyTemperature));
-                    additionalItemList.Add(MeasurePro.Properties.Resources.AirTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirTemperature));
-                    additionalItemList.Add(MeasurePro.Properties.Resources.DialogueAirPressure + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirPressure));
-                    additionalItemList.Add(MeasurePro.Properties.Resources.AirHumidity + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(WeatherData[0].AirHumdity));
+                    additionalItemList.Add(MeasurePro.Properties.Resources.BodyTemperature + ": " + WeatherData[0].BodyTemperature.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision));
+                    additionalItemList.Add(MeasurePro.Properties.Resources.AirTemperature + ": " + WeatherData[0].AirTemperature.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision));
+                    additionalItemList.Add(MeasurePro.Properties.Resources.DialogueAirPressure + ": " + WeatherData[0].AirPressure.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision));
+                    additionalItemList.Add(MeasurePro.Properties.Resources.AirHumidity + ": " + WeatherData[0].AirHumdity.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision));
                 }
                 var culture = new System.Globalization.CultureInfo(System.Globalization.CultureInfo.CurrentCulture.IetfLanguageTag);
                 additionalItemList.Add(MeasurePro.Properties.Resources.ReportCreationTime + ": " + CreationTime.ToString(culture));
@@ -737,8 +738,8 @@ namespace API.Globals
         public override Point3D GetCenter()
         {
             // Null is returned even when Center is set, so code that asks for a centre treats
-            // curves as having none. The base AllToAnnotationString therefore fails on a curve
-            // used as the linked nominal.
+            // curves as having none. The base AllToAnnotationString therefore shows zero nominal
+            // centre values for a curve used as the linked nominal.
             return null;
         }
 
