@@ -251,9 +251,8 @@ namespace MeasurePro.Wrappers
 
         public HoopsExchangeCADDetails(int[] featureSizes, int assemblyFilesCount, API.Globals.LengthUnitType lengthUnitType, double CADScale)
         {
-            // A fresh array of 7 zeros is always allocated; the featureSizes argument is not
-            // stored.
-            FeatureSizes = new int[7];
+            // The featureSizes argument is stored as given.
+            FeatureSizes = featureSizes;
             AssemblyFilesCount = assemblyFilesCount;
             LengthUnitType = lengthUnitType;
             this.CADScale = CADScale;
