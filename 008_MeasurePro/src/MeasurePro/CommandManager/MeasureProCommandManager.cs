@@ -138,7 +138,7 @@ namespace MeasurePro.CommandManager
                     if (ret is Task<ErrorCode>)
                     {
                         Task<ErrorCode> rett = (Task<ErrorCode>)ret;
-                        rett.Wait();
+                        await rett;
                         if (ErrorCode.MP_TASK_STARTED == rett.Result)
                         {
                             await (Task.Run(() => { return CommandFinishedResetEvet[sName].Peek().WaitOne(); }));
@@ -222,7 +222,7 @@ namespace MeasurePro.CommandManager
                         ret = (ErrorCode)retObj;
                         if (ErrorCode.MP_TASK_STARTED == ret)
                         {
-                            Task.Run(() => { return CommandFinishedResetEvet[sName].Peek().WaitOne(); }).ConfigureAwait(false);
+                            CommandFinishedResetEvet[sName].Peek().WaitOne();
                             CommandFinishedResetEvet[sName].Pop();
                             ret = MainWinM.ScriptHandle.PreviousCommandCompletionStatus;
                         }
@@ -240,7 +240,7 @@ namespace MeasurePro.CommandManager
                         rett.Wait();
                         if (ErrorCode.MP_TASK_STARTED == rett.Result)
                         {
-                            Task.Run(() => { return CommandFinishedResetEvet[sName].Peek().WaitOne(); });
+                            CommandFinishedResetEvet[sName].Peek().WaitOne();
                             CommandFinishedResetEvet[sName].Pop();
                             ret = MainWinM.ScriptHandle.PreviousCommandCompletionStatus;
                         }
