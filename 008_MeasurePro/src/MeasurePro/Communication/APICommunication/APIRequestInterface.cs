@@ -292,9 +292,9 @@ namespace MeasurePro.Communication.APICommunication
                         }
                         if (pointinfo == "AssociatedNodes")
                         {
-                            // This calls ToString on the list itself, so the value added is the
-                            // list's type name rather than its items.
-                            returnValue.Names.Add(pointInfo.AssociatedNodes.ToString());
+                            // The associated node names are joined into a single comma-separated
+                            // value.
+                            returnValue.Names.Add(string.Join(",", pointInfo.AssociatedNodes));
                         }
                     }
                     // Count is set only after the loop. It matches the number of recognised
@@ -531,7 +531,7 @@ namespace MeasurePro.Communication.APICommunication
                         }
                         if (featureinfo == "AssociatedNodes")
                         {
-                            returnValue.Names.Add(featureInfo.AssociatedNodes.ToString());
+                            returnValue.Names.Add(string.Join(",", featureInfo.AssociatedNodes));
                         }
                     }
                     returnValue.Count = returnValue.Names.Count;
