@@ -23,8 +23,8 @@ namespace MeasurePro.Communication.APICommunication
         public Queue<SubScriptExecutionHandle> CommandQueue;
 
         /// <summary>
-        /// Set by the caller thread and cleared by the worker with no lock, so two calls at once
-        /// could both start a worker.
+        /// Set by the caller thread and cleared by the worker, both under queueLock, so only one
+        /// worker is started at a time.
         /// </summary>
         public bool isExecuting;
 
@@ -34,6 +34,7 @@ namespace MeasurePro.Communication.APICommunication
         /// </summary>
         public Dictionary<int, CommandResponse> CommandDictionary;
         public ScriptHandle ScriptHandle;
+        private readonly object queueLock = new object();
 
         public APITaskManager()
         {
@@ -223,6 +224,7 @@ namespace MeasurePro.Communication.APICommunication
                 while (!Found)
                 {
                     identifier = random.Next(10000);
+                    lock (queueLock)
                     if (!CommandDictionary.ContainsKey(identifier))
                     {
                         returnResponse.TaskID = identifier;
@@ -232,23 +234,26 @@ namespace MeasurePro.Communication.APICommunication
                     }
                 }
 
-                CommandQueue.Enqueue(handle);
+                lock (queueLock)
+                {
+                    CommandQueue.Enqueue(handle);
 
-                // Only one worker runs at a time; popups are hidden and sub-queue mode is turned
-                // on while it runs.
-                if (!isExecuting)
-                {
-                    Task task = new Task(() => ExecuteQueue());
-                    task.Start();
-                    isExecuting = true;
-                    MeasureProUtilities.HidePopups = true;
-                    ScriptHandle.SubQueueExecution = true;
-                }
-                else
-                {
-                    // The same response object is stored, so pollers see Pending until the worker
-                    // finishes it.
-                    returnResponse.Status = MeasureProUtilities.ToEnumString<CommandStatus>(CommandStatus.Pending);
+                    // Only one worker runs at a time; popups are hidden and sub-queue mode is turned
+                    // on while it runs.
+                    if (!isExecuting)
+                    {
+                        isExecuting = true;
+                        Task task = new Task(() => ExecuteQueue());
+                        task.Start();
+                        MeasureProUtilities.HidePopups = true;
+                        ScriptHandle.SubQueueExecution = true;
+                    }
+                    else
+                    {
+                        // The same response object is stored, so pollers see Pending until the worker
+                        // finishes it.
+                        returnResponse.Status = MeasureProUtilities.ToEnumString<CommandStatus>(CommandStatus.Pending);
+                    }
                 }
             }
             catch (Exception e)
@@ -268,6 +273,7 @@ namespace MeasurePro.Communication.APICommunication
             CommandResponse response = null;
             try
             {
+                lock (queueLock)
                 if (CommandDictionary.ContainsKey(TaskID))
                 {
                     response = CommandDictionary[TaskID];
@@ -301,13 +307,14 @@ namespace MeasurePro.Communication.APICommunication
         {
             try
             {
-                while (CommandQueue.Count != 0)
+                while (HasQueuedCommands())
                 {
                     // While another sub-queue is still running, this loop keeps spinning and does
                     // not sleep.
                     if (ScriptHandle.SubQueueHandle.Count == 0)
                     {
-                        SubScriptExecutionHandle handle = CommandQueue.Dequeue();
+                        SubScriptExecutionHandle handle;
+                        lock (queueLock) handle = CommandQueue.Dequeue();
                         // The handle is pushed before it runs so that other code can see it is the
                         // active sub-queue.
                         ScriptHandle.SubQueueHandle.Push(handle);
@@ -315,7 +322,8 @@ namespace MeasurePro.Communication.APICommunication
                         if (handle != null)
                         {
                             await handle.ExecuteScript(false);
-                            CommandResponse response = CommandDictionary[handle.Identifier];
+                            CommandResponse response;
+                            lock (queueLock) response = CommandDictionary[handle.Identifier];
                             List<CommandResponse.Variable> results = new List<CommandResponse.Variable>();
                             foreach (var variable in handle.Variables)
                             {
@@ -339,14 +347,23 @@ namespace MeasurePro.Communication.APICommunication
                         }
                     }
                 }
-                // Skipped if an exception is thrown, which leaves isExecuting true, so no new
-                // worker starts and queued commands stay Pending.
-                isExecuting = false;
+                // isExecuting is cleared by HasQueuedCommands when it finds the queue empty.
             }
             catch (Exception e)
             {
+                lock (queueLock) isExecuting = false;
                 Utilities.ErrorHandle.LogError.logger.Error($"Exception Message: {e.Message}");
                 Utilities.ErrorHandle.LogError.logger.Error($"Exception Stack Trace: {e.StackTrace}");
+            }
+        }
+
+        private bool HasQueuedCommands()
+        {
+            lock (queueLock)
+            {
+                if (CommandQueue.Count == 0)
+                    isExecuting = false;
+                return CommandQueue.Count != 0;
             }
         }
 
