@@ -166,8 +166,8 @@ namespace MeasurePro.Communication.TCPCommunication
         {
             try
             {
-                // Stops the listener only while the last recorded client is still connected.
-                if (SimpleTcpServer is not null && SimpleTcpServer.IsConnected(ConnectedClientIPPort.ToString()) is true)
+                // Stops the listener only while it is listening.
+                if (SimpleTcpServer is not null && SimpleTcpServer.IsListening)
                 {
                     SimpleTcpServer.Stop();
                     LogError.logger.Info("SimpleTcpServer DisConnected");
@@ -298,8 +298,8 @@ namespace MeasurePro.Communication.TCPCommunication
             }
         }
         /// <summary>
-        /// The port number text is passed as the client key to DisconnectClient. The empty check
-        /// always passes for an int.
+        /// The connected client whose key ends with this port is passed to DisconnectClient. The
+        /// empty check always passes for an int.
         /// </summary>
         public void RemoveClient(int portNumber)
         {
@@ -307,7 +307,8 @@ namespace MeasurePro.Communication.TCPCommunication
             {
                 if (string.IsNullOrEmpty(portNumber.ToString()) is false)
                 {
-                    SimpleTcpServer.DisconnectClient(portNumber.ToString());
+                    var clientKey = SimpleTcpServer.GetClients().FirstOrDefault(c => c.EndsWith(":" + portNumber.ToString()));
+                    SimpleTcpServer.DisconnectClient(clientKey ?? portNumber.ToString());
 
                 }
             }
@@ -443,15 +444,14 @@ namespace MeasurePro.Communication.TCPCommunication
                 {
                     if (SimpleTcpClient.IsConnected is false)
                     {
-                        // The connect call runs before the handlers are attached. A Connected
-                        // event raised during this call may therefore not reach Events_Connected,
-                        // leaving ServerConnected false.
-                        SimpleTcpClient.ConnectWithRetries(10);
+                        // The handlers are attached before the connect call, so a Connected
+                        // event raised during that call reaches Events_Connected.
                         // Disconnect removes these four handlers, so keep the two lists matched.
                         SimpleTcpClient.Events.Connected += Events_Connected;
                         SimpleTcpClient.Events.Disconnected += Events_Disconnected;
                         SimpleTcpClient.Events.DataReceived += Events_DataReceived;
                         SimpleTcpClient.Events.DataSent += Events_DataSent;
+                        SimpleTcpClient.ConnectWithRetries(10);
                         LogError.logger.Info("SimpleTcpClient Connected");
                     }
                 }
