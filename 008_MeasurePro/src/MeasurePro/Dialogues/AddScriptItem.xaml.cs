@@ -260,6 +260,7 @@ namespace MeasurePro.Dialogues
                             return;
                         }
                         textboxArg = ScriptArgument.Text;
+                        MainWinM.ScriptHandle.RecordCommand("LT Change PartID", new object[] { textboxArg });
                     }
                     catch (Exception ex)
                     {
