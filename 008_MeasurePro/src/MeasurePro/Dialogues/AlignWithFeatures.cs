@@ -260,13 +260,14 @@ namespace MeasurePro.Dialogues
 
                         // A fit can report success yet yield non-finite terms (for example from
                         // degenerate centres); this check keeps such a matrix from being shown or
-                        // saved, and FitSuccess stays as it was.
+                        // saved, and FitSuccess is cleared.
                         if (MeasureProUtilities.IsNanOrInfinity(transformation_matrix) == true)
                         {
                             MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, 
                             Properties.Resources.PopUpAlignmentFailedPleaseCheckWhetherTheNominalAndMeasuredFeaturesAreCorrect,
                             Properties.Resources.PopUpMeasureProAlignmentHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, "Button_FitClick", true);
                             LogError.logger.Error("transformation_matrix contains NAN or Inf" + transformation_matrix.ToString());
+                            FitSuccess = false;
                             return;
                         }
                         FitInformationListBox.Text = MeasureProUtilities.SummarizeFitInfo(transformation_matrix, residualStatistics._residuals);
