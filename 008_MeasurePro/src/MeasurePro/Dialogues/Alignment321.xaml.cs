@@ -341,13 +341,14 @@ namespace MeasurePro.Dialogues
                 // The matrix is reset to the 4x4 identity before each fit. Align321 writes its
                 // result into this same array.
                 transformation_matrix = new Double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
+                FitSuccess = false;
                 var success = MainWinM.TreeModel.Align321(MeasuredPointsNames, ReferencePointsNames, transformation_matrix);
                 // A return value of 0 is treated as success. Any other value leaves FitSuccess
-                // unchanged and shows no message.
+                // false and shows no message.
                 if (success == 0)
                 {
-                    // A result containing NaN or infinity counts as a failed fit. FitSuccess keeps
-                    // its earlier value in that case.
+                    // A result containing NaN or infinity counts as a failed fit. FitSuccess stays
+                    // false in that case.
                     if (MeasureProUtilities.IsNanOrInfinity(transformation_matrix))
                     {
                         MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodInfo.GetCurrentMethod().Name, Properties.Resources.PopUpAlignmentFailedPleaseCheckWhetherTheNominalAndMeasuredFeaturesAreCorrect, Properties.Resources.PopUpMeasureProAlignmentHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, "Button_FitClick", true);
@@ -355,8 +356,8 @@ namespace MeasurePro.Dialogues
                         return;
                     }
                     FitInformationListBox.Text = MeasureProUtilities.SummarizeFitInfo(transformation_matrix);
-                    // Once set, FitSuccess is never cleared here. After one good fit, OK uses
-                    // whatever transformation_matrix holds at that time.
+                    // FitSuccess is cleared before each fit, so OK uses the matrix only after the
+                    // latest fit succeeded.
                     FitSuccess = true;
                 }
             }
