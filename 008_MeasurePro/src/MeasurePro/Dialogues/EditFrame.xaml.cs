@@ -127,6 +127,10 @@ namespace MeasurePro.Dialogues
                     return;
                 }
 
+                float t1 = float.Parse(M14.Text);
+                float t2 = float.Parse(M24.Text);
+                float t3 = float.Parse(M34.Text);
+
                 // Suppresses RotMatrix_TextChanged while cells are swapped one at a time; each
                 // half-swapped state would otherwise be re-validated and could show N/A or a
                 // message box mid-update.
@@ -150,9 +154,9 @@ namespace MeasurePro.Dialogues
                 // M12/M13/M23 already hold the transposed rotation here, so this computes -Rᵀ·t,
                 // the translation of the inverse of a rigid transform. Example: identity rotation
                 // with t = (1,2,3) gives (-1,-2,-3).
-                float X = -(float.Parse(M11.Text) * float.Parse(M14.Text)) - (float.Parse(M12.Text) * float.Parse(M24.Text)) - (float.Parse(M13.Text) * float.Parse(M34.Text));
-                float Y = -(float.Parse(M21.Text) * float.Parse(M14.Text)) - (float.Parse(M22.Text) * float.Parse(M24.Text)) - (float.Parse(M23.Text) * float.Parse(M34.Text));
-                float Z = -(float.Parse(M31.Text) * float.Parse(M14.Text)) - (float.Parse(M32.Text) * float.Parse(M24.Text)) - (float.Parse(M33.Text) * float.Parse(M34.Text));
+                float X = -(float.Parse(M11.Text) * t1) - (float.Parse(M12.Text) * t2) - (float.Parse(M13.Text) * t3);
+                float Y = -(float.Parse(M21.Text) * t1) - (float.Parse(M22.Text) * t2) - (float.Parse(M23.Text) * t3);
+                float Z = -(float.Parse(M31.Text) * t1) - (float.Parse(M32.Text) * t2) - (float.Parse(M33.Text) * t3);
 
                 M14.Text = X.ToString(DecimalPrecisionTranslation);
                 M24.Text = Y.ToString(DecimalPrecisionTranslation);
