@@ -230,9 +230,13 @@ namespace MeasurePro.Dialogues
         private bool FitSuccess { get; set; }
 
         /// <summary>
-        /// Once set, the Fit button takes the refit path in point-group mode.
+        /// Once set, the Fit button takes the refit path in point-group mode while the fitted
+        /// groups stay selected.
         /// </summary>
         private bool FitPointsSuccess { get; set; }
+
+        private string fittedNominalGroupName;
+        private string fittedMeasuredGroupName;
 
         Visibility _ResultVisibility;
         public Visibility ResultVisibility
@@ -517,10 +521,12 @@ namespace MeasurePro.Dialogues
         {
             try
             {
-                // After a successful point-group fit, Fit no longer reads new groups. It refits
-                // from the current table, using the Use checkboxes and any edited weights.
+                // After a successful point-group fit, Fit refits from the current table while the
+                // same groups stay selected, using the Use checkboxes and any edited weights.
                 // Point-cloud mode always does a fresh fit.
-                if (FitPointsSuccess && this._PointCloudSelected == false)
+                if (FitPointsSuccess && this._PointCloudSelected == false
+                    && (string)NominalPointCloudComboBox.SelectedValue == fittedNominalGroupName
+                    && (string)MeasuredComboBox.SelectedValue == fittedMeasuredGroupName)
                 {
                     FitAgainWithSelectedPoints();
                     return;
@@ -542,6 +548,7 @@ namespace MeasurePro.Dialogues
                 // Reset to identity before each fit, so a failed fit never leaves an earlier
                 // result in the array.
                 TransformationMatrix = new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
+                FitSuccess = false;
                 MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode err = Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
 
                 if (_PointCloudSelected)
@@ -603,6 +610,8 @@ namespace MeasurePro.Dialogues
                     // Set even when err is not OK, as long as the matrix is finite, so the next
                     // Fit click takes the refit path.
                     FitPointsSuccess = true;
+                    fittedNominalGroupName = nominalPointCloudName;
+                    fittedMeasuredGroupName = measuredPointCloudName;
                 }
 
                 // Results and FitSuccess are only updated on MP_TASK_OK. On any other code the
@@ -692,7 +701,8 @@ namespace MeasurePro.Dialogues
                     }
 
 
-                    // The field takes this refit's statistics, replacing those of the first fit.
+                    // The fields take this refit's matrix and statistics, replacing those of the first fit.
+                    TransformationMatrix = transformation_matrix;
                     this.FitStatistics = FitStatistics;
                     _residualErrors = FitStatistics._residuals;
 
