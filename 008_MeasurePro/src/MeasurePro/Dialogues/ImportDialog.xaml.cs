@@ -234,12 +234,17 @@ public partial class ImportDialog {
     }
 
     /// <summary>
-    /// This handler is wired only to Checked, so toggling the flag here assumes each Checked event
-    /// follows an uncheck.
+    /// This handler is wired to Checked and attaches itself to Unchecked, so the flag follows the
+    /// checkbox state.
     /// </summary>
     void CheckBoxDoThis_Checked(object sender, RoutedEventArgs e) {
         try {
-            CheckedAll = !CheckedAll;
+            if (sender is CheckBox checkBox) {
+                CheckedAll = checkBox.IsChecked == true;
+                checkBox.Unchecked -= CheckBoxDoThis_Checked;
+                checkBox.Unchecked += CheckBoxDoThis_Checked;
+            }
+            else CheckedAll = !CheckedAll;
         }
         catch (Exception exception) {
             ErrorHandle.LogError.logger.Error("Exception Message: " + exception.Message);
