@@ -104,6 +104,11 @@ namespace MeasurePro.Dialogues
                 LogError.logger.Error("FormatException Message: " + formatException.Message);
                 LogError.logger.Error("FormatException Stack Trace: " + formatException.StackTrace);
             }
+            catch (OverflowException overflowException)
+            {
+                LogError.logger.Error("OverflowException Message: " + overflowException.Message);
+                LogError.logger.Error("OverflowException Stack Trace: " + overflowException.StackTrace);
+            }
 
             // The window closes only on valid input; otherwise it stays open so the user can
             // correct the values.
