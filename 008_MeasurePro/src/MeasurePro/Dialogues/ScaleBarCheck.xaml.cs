@@ -325,9 +325,10 @@ namespace MeasurePro.Dialogues
         {
             try
             {
-                // The row removed is the grid's current item, not necessarily the row whose button
-                // was clicked; -1 means no current item, and nothing is removed.
-                int index = scalecheck.Items.IndexOf(scalecheck.CurrentItem);
+                // The row removed is the one whose button was clicked, or else the grid's current
+                // item; -1 means no such row, and nothing is removed.
+                ScaleBarCheckData item = ((sender as FrameworkElement)?.DataContext as ScaleBarCheckData) ?? (scalecheck.CurrentItem as ScaleBarCheckData);
+                int index = ScaleBarCheckModel.ScaleBarCheckDataCollection.IndexOf(item);
                 if (index != -1)
                 {
                     //remove from the context
