@@ -151,8 +151,12 @@ namespace MeasurePro.Dialogues
 
 		private void UpdateCombobox()
 		{
-			_ComboBoxPoint1 = new System.Collections.ObjectModel.ObservableCollection<string>();
-			_ComboBoxPoint2 = new System.Collections.ObjectModel.ObservableCollection<string>();
+			if (PointNames == null)
+			{
+				return;
+			}
+			ComboBoxPoint1 = new System.Collections.ObjectModel.ObservableCollection<string>();
+			ComboBoxPoint2 = new System.Collections.ObjectModel.ObservableCollection<string>();
 			foreach (var feature in PointNames)
 			{
 				// && binds tighter than ||, so a feature is kept when it matches whichever
@@ -163,9 +167,12 @@ namespace MeasurePro.Dialogues
 					_ComboBoxPoint2.Add(feature.FeatureDetails.FeatureName);
 				}
 			}
-			// Backing lists are replaced without raising ComboBoxPoint1/2 change notifications.
-			ComboBoxPoint1IndexSelected = 0;
-			ComboBoxPoint2IndexSelected = 1;
+			// Indexes are reset on the backing fields so the distinct-index rule cannot refuse
+			// them, then the view is notified.
+			_ComboBoxPoint1IndexSelected = 0;
+			_ComboBoxPoint2IndexSelected = 1;
+			RaisedPropertyChanged(nameof(ComboBoxPoint1IndexSelected));
+			RaisedPropertyChanged(nameof(ComboBoxPoint2IndexSelected));
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;
