@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -118,7 +119,7 @@ namespace MeasurePro.Dialogues
                     return;
                 }
 
-                if (!IsShortCutAlreadyPresent())
+                if (!IsShortCutAlreadyPresent() && !ShortcutGesturesPairEdited.Any(p => p.Key != userEnteredValue.Name && p.Value == recentlyEntered))
                 {
                     if (ShortcutGesturesPairEdited.ContainsKey(userEnteredValue.Name))
                     {
