@@ -553,7 +553,8 @@ namespace MeasurePro.Dialogues
                 // with the previous values.
                 MainWinM.FeaturesModel.features_viewmodel_.TrackerOffsetChecked = ApplyOffsetChecked;
                 MainWinM.FeaturesModel.features_viewmodel_.PlanarReverse = ReverseOffsetChecked;
-                MainWinM.FeaturesModel.FitPlane(plane, true);
+                if (MainWinM.FeaturesModel.FitPlane(plane, true) != MPError.ErrorCode.MP_TASK_SUCCESS)
+                    plane = null;
 
             }
             catch (Exception ex)
@@ -561,6 +562,7 @@ namespace MeasurePro.Dialogues
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
                 LogError.logger.Error("Exception Input Details: Plane Fitting: FeatureName: Alignment-Plane");
+                plane = null;
             }
 
 
@@ -577,6 +579,7 @@ namespace MeasurePro.Dialogues
         {
             try
             {
+                fitSuccess = false;
                 if (OfflineMode)
                 {
                     // Each combo box lists names in the same order as its ItemsSource collection,
@@ -619,7 +622,7 @@ namespace MeasurePro.Dialogues
                          0, 0, 0, 1
                          };
                     AxisForAlignment _axisAlignment = DecideAxisSequenceSelectedForConstruction();
-                    // A false return leaves fitSuccess unchanged. The fit-information text also
+                    // A false return leaves fitSuccess false. The fit-information text also
                     // keeps whatever the previous successful fit showed.
                     if (MainWinM.TreeModel.AlignPLP(plane, line, point, _axisAlignment, transformation_matrix, GetAxisInverses()))
                     {
