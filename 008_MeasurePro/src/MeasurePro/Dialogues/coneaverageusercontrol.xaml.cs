@@ -46,8 +46,13 @@ namespace MeasurePro.Dialogues
                 ConstructFeaturesViewModel = featuresViewModel;
                 DataContext = featuresViewModel;
                 // The handler is detached on unload, so hidden panels stop editing the second
-                // list.
+                // list, and attached again on load.
                 Unloaded += Exit_Click;
+                Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }
             catch (Exception ex)
