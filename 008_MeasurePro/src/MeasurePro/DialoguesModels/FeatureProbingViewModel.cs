@@ -170,15 +170,6 @@ namespace MeasurePro.DialoguesModels
             }
         }
 
-        /// <summary>
-        /// The finalizer routes through OkClickedCommand so an active run is ended if the object is
-        /// collected while probing.
-        /// </summary>
-        ~FeatureProbingViewModel()
-        {
-            OkClickedCommand();
-        }
-
         private void PopulateFeaturesList()
         {
             try
