@@ -119,6 +119,7 @@ namespace MeasurePro.DialoguesModels
             {
                 this.mainWindow = mainWindow;
                 TreeModel.PointFeatureAddedEvent += TreeModel_PointFeatureAddedEvent;
+                TreeModel.FeatureAddedEvent += TreeModel_FeatureAddedEvent;
                 LADARHandle.ToolBallDataCompleteEvent += LADARHandle_ToolBallDataCompleteEvent;
                 MainWindowM.UnitsUpdateEvent += UnitsChangedUpdate;
                 InitializeBindings();
@@ -182,6 +183,7 @@ namespace MeasurePro.DialoguesModels
             try
             {
                 TreeModel.PointFeatureAddedEvent -= TreeModel_PointFeatureAddedEvent;
+                TreeModel.FeatureAddedEvent -= TreeModel_FeatureAddedEvent;
                 LADARHandle.ToolBallDataCompleteEvent -= LADARHandle_ToolBallDataCompleteEvent;
             }
             catch (Exception ex)
@@ -1148,9 +1150,9 @@ namespace MeasurePro.DialoguesModels
         }
 
         /// <summary>
-        /// This dispatches by the accessory found at construction. Every path returns true, and the
-        /// result of the inner save is discarded, so callers must check IFCFinishedAndSaved to
-        /// learn whether the save succeeded.
+        /// This dispatches by the accessory found at construction and returns the inner save's
+        /// result, which is false when the user chooses to stay on the window. Callers must check
+        /// IFCFinishedAndSaved to learn whether the save succeeded.
         /// </summary>
         public bool SaveTransformationFileCommandFunc()
         {
@@ -1160,15 +1162,15 @@ namespace MeasurePro.DialoguesModels
                 // saved.
                 if (LDLTComboStitchingAccessory == LDLTComboStitchingAccessory.i360)
                 {
-                    Savei360TransformationFileCommandFunc();
+                    return Savei360TransformationFileCommandFunc();
                 }
                 else if (LDLTComboStitchingAccessory == LDLTComboStitchingAccessory.ThreeSMRs)
                 {
-                    Save3SMRsTransformationFileCommandFunc();
+                    return Save3SMRsTransformationFileCommandFunc();
                 }
                 else if (LDLTComboStitchingAccessory == LDLTComboStitchingAccessory.STS)
                 {
-                    SaveSTSTransformationFileCommandFunc();
+                    return SaveSTSTransformationFileCommandFunc();
                 }
 
             }
@@ -1183,8 +1185,8 @@ namespace MeasurePro.DialoguesModels
 
         /// <summary>
         /// Every laser tracker point and every sphere in the project replaces the stored lists. The
-        /// display lists are appended to, not cleared, so existing entries stay listed and the
-        /// indexes can fall out of step with the stored points.
+        /// display lists are cleared and rebuilt with them, so their indexes stay in step with the
+        /// stored points.
         /// </summary>
         public void PopulateDataFromProjectCommandFunc()
         {
@@ -1196,6 +1198,7 @@ namespace MeasurePro.DialoguesModels
                     if (laserTrackerList != null && laserTrackerList.Count > 0)
                     {
                         LTPointsCollected = new List<Point3D>();
+                        ListBoxLT.Clear();
                         foreach (var item in laserTrackerList)
                         {
                             var x = item.GetCenter();
@@ -1217,6 +1220,7 @@ namespace MeasurePro.DialoguesModels
                     if (sphereList != null && sphereList.Count > 0)
                     {
                         LDPointsCollected = new List<Point3D>();
+                        ListBoxLADAR.Clear();
                         foreach (var item in sphereList)
                         {
                             var x = item.GetCenter();
