@@ -40,7 +40,7 @@ namespace MeasurePro.DialoguesModels
 
                 // Both paths are made absolute and lose any trailing backslash before the
                 // case-insensitive compare. That way "C:\x\" and "c:\X" count as the same folder.
-                var compareResultValue = string.Compare(System.IO.Path.GetFullPath(MeasureProSetting.MPSettings.ParameterDirectorySettings).TrimEnd('\\'), System.IO.Path.GetFullPath(originalParmaDirectory).TrimEnd('\\'), StringComparison.InvariantCultureIgnoreCase);
+                var compareResultValue = string.IsNullOrEmpty(MeasureProSetting.MPSettings.ParameterDirectorySettings) ? -1 : string.Compare(System.IO.Path.GetFullPath(MeasureProSetting.MPSettings.ParameterDirectorySettings).TrimEnd('\\'), System.IO.Path.GetFullPath(originalParmaDirectory).TrimEnd('\\'), StringComparison.InvariantCultureIgnoreCase);
 
                 // && binds tighter than ||. So the default path is taken when the setting is
                 // empty, or when it points at the Documents\MeasurePro folder on the first start
@@ -923,11 +923,12 @@ namespace MeasurePro.DialoguesModels
                 // Any other count shows the error and returns early, which leaves the flag set and
                 // skips the background refresh.
                 var colorValues = VizBackgroundColor1TextBox.Split(',');
-                if (colorValues.Length == 3)
+                float colorR, colorG, colorB;
+                if (colorValues.Length == 3 && float.TryParse(colorValues[0], out colorR) && float.TryParse(colorValues[1], out colorG) && float.TryParse(colorValues[2], out colorB))
                 {
-                    // float.Parse is culture-sensitive and throws on non-numeric text. This method
-                    // has no try block, so such text is not caught here.
-                    MeasureProSetting.MPSettings.VisualizeSettings.VizBackgroundColor1 = new PointColor(float.Parse(colorValues[0]), float.Parse(colorValues[1]), float.Parse(colorValues[2]), ColorFormat.EightBitImage);
+                    // float.TryParse is culture-sensitive. Non-numeric text shows the same error
+                    // as a wrong count.
+                    MeasureProSetting.MPSettings.VisualizeSettings.VizBackgroundColor1 = new PointColor(colorR, colorG, colorB, ColorFormat.EightBitImage);
                 }
                 else
                 {
@@ -940,9 +941,9 @@ namespace MeasurePro.DialoguesModels
                 if (GradientBackgroundCheckBox)
                 {
                     colorValues = VizBackgroundColor2TextBox.Split(',');
-                    if (colorValues.Length == 3)
+                    if (colorValues.Length == 3 && float.TryParse(colorValues[0], out colorR) && float.TryParse(colorValues[1], out colorG) && float.TryParse(colorValues[2], out colorB))
                     {
-                        MeasureProSetting.MPSettings.VisualizeSettings.VizBackgroundColor2 = new PointColor(float.Parse(colorValues[0]), float.Parse(colorValues[1]), float.Parse(colorValues[2]), ColorFormat.EightBitImage);
+                        MeasureProSetting.MPSettings.VisualizeSettings.VizBackgroundColor2 = new PointColor(colorR, colorG, colorB, ColorFormat.EightBitImage);
                     }
                     else
                     {
