@@ -28,7 +28,7 @@ namespace MeasurePro.DialoguesModels
         private double CurrentFilterSelectedMinValue, CurrentFilterSelectedMaxValue;
         public bool keepTheThreadRunning = false;
         private FilterWindow FilterWindow;
-        private static ManualResetEvent FilterValueChangedEvent = new ManualResetEvent(false);
+        private ManualResetEvent FilterValueChangedEvent = new ManualResetEvent(false);
         public PointCloudDetailsAndFilteringViewModel(MainWindowM MainWindowM_, string internalName, string displayName)
         {
             try
@@ -58,7 +58,7 @@ namespace MeasurePro.DialoguesModels
                     InvertNormalsButtonVisibility = Visibility.Collapsed;
                 }
                 // The slider assignments above, and FilterChecked switching the index to 0, have
-                // already set the shared event. Resetting it here keeps the new thread from
+                // already set the event. Resetting it here keeps the new thread from
                 // running a filter pass for those start-up values; the direct UpdateFilter call
                 // further down does that first pass instead.
                 FilterValueChangedEvent.Reset();
@@ -186,9 +186,9 @@ namespace MeasurePro.DialoguesModels
             SliderEndValue = TreeModel.GetMaxValue(DisplayName, (FilterDataType)FilterComboboxIndexChanged);
 
             FilterDataType filterDataTypeValue = (FilterDataType)_FilterComboboxIndexChanged;
-            SliderMinimumValue = TreeModel.GetMinValue(DisplayName, filterDataTypeValue);
-            SliderMaximumValue = TreeModel.GetMaxValue(DisplayName, filterDataTypeValue);
-            UpdateMinMaxLabels(SliderMinimumValue, SliderMaximumValue);
+            SliderMinimumValue = SliderStartValue;
+            SliderMaximumValue = SliderEndValue;
+            UpdateMinMaxLabels(TreeModel.GetMinValue(DisplayName, filterDataTypeValue), TreeModel.GetMaxValue(DisplayName, filterDataTypeValue));
         }
         public ObservableCollection<string> FilterComboBoxItems
         {
@@ -224,10 +224,10 @@ namespace MeasurePro.DialoguesModels
                 detailsList.Add(Properties.Resources.ReportCreationTime + ": " + pc.PointCloudDetails.CreationTime.ToString(cur_culture));
                 if (pc.PointCloudDetails.WeatherData.Count != 0)
                 {
-                    detailsList.Add(Properties.Resources.BodyTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(pc.PointCloudDetails.WeatherData[0].BodyTemperature));   ///< Device Weather Data Temperture
-                    detailsList.Add(Properties.Resources.AirTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(pc.PointCloudDetails.WeatherData[0].AirTemperature));    ///< Environment Temperture
-                    detailsList.Add(Properties.Resources.DialogueAirPressure + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(pc.PointCloudDetails.WeatherData[0].AirPressure));    ///< Environment Pressure
-                    detailsList.Add(Properties.Resources.AirHumidity + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(pc.PointCloudDetails.WeatherData[0].AirHumdity));   ///< relHumidity 
+                    detailsList.Add(Properties.Resources.BodyTemperature + ": " + pc.PointCloudDetails.WeatherData[0].BodyTemperature.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString()));   ///< Device Weather Data Temperture
+                    detailsList.Add(Properties.Resources.AirTemperature + ": " + pc.PointCloudDetails.WeatherData[0].AirTemperature.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString()));    ///< Environment Temperture
+                    detailsList.Add(Properties.Resources.DialogueAirPressure + ": " + pc.PointCloudDetails.WeatherData[0].AirPressure.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString()));    ///< Environment Pressure
+                    detailsList.Add(Properties.Resources.AirHumidity + ": " + pc.PointCloudDetails.WeatherData[0].AirHumdity.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision.ToString()));   ///< relHumidity 
                 }
                 PCDetails = detailsList;
                 if (!string.IsNullOrEmpty(pc.DevicePositionName))
@@ -577,8 +577,8 @@ namespace MeasurePro.DialoguesModels
                             // The raw range is passed to the start and end setters, which convert
                             // it for display. The minimum and maximum then take the converted
                             // values.
-                            SliderMinimumValue = SliderStartValue = CurrentFilterSelectedMinValue;
-                            SliderMaximumValue = SliderEndValue = CurrentFilterSelectedMaxValue;
+                            SliderStartValue = CurrentFilterSelectedMinValue; SliderMinimumValue = SliderStartValue;
+                            SliderEndValue = CurrentFilterSelectedMaxValue; SliderMaximumValue = SliderEndValue;
                             SliderEnabled = true;
                         }
                         TreeModel.SetFilterPCSelected(DisplayName, filterDataTypeValue);
@@ -809,10 +809,10 @@ namespace MeasurePro.DialoguesModels
                 {
                     if (FilterValueChangedEvent.WaitOne(100))
                     {
-                        UpdateFilter(_SliderEndValue, _SliderStartValue);
-                        // The reset comes after the filter pass. Signals raised during the pass
-                        // are therefore cleared together with the one that started it.
+                        // The reset comes before the filter pass. Signals raised during the pass
+                        // therefore stay set and start another pass with the latest values.
                         FilterValueChangedEvent.Reset();
+                        UpdateFilter(_SliderEndValue, _SliderStartValue);
                     }
                 }
             }
