@@ -14,8 +14,8 @@ namespace MeasurePro.DialoguesModels
     public class RapidScanReconstructionCameraSettingsViewModel : WithNotification
     {
         /// <summary>
-        /// This set is what GetConfigurationParameter returns. It is only changed through the
-        /// property setters.
+        /// This set is what GetConfigurationParameter returns. It is taken from the loaded set in
+        /// InitializeBindings and is otherwise only changed through the property setters.
         /// </summary>
         private ConfigurationParameters ConfigurationParameters;
 
@@ -49,12 +49,13 @@ namespace MeasurePro.DialoguesModels
         /// <summary>
         /// Each value is copied through its property setter rather than into the backing field.
         /// That way the internal parameter set is updated at the same moment as the bound field,
-        /// and range checks apply to the loaded values too. Properties that are not assigned here,
-        /// such as the sphere settings, keep whatever the internal set already held. Always returns
-        /// 0.
+        /// and range checks apply to the loaded values too. The internal set starts from the loaded
+        /// set, so values that are not assigned here, such as the sphere settings, or that a range
+        /// check rejects keep their loaded values. Always returns 0.
         /// </summary>
         public int InitializeBindings(ConfigurationParameters configurationParameters)
         {
+            this.ConfigurationParameters = configurationParameters;
             this.RSReconstructSettingsSubtractBackground = configurationParameters.subtract_background;
             this.RSReconstructSettingsPointCloudResolution = configurationParameters.point_clouds_resolution;
             this.RSReconstructSettingsBilateralEdge = configurationParameters.bilateral_edge;
