@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Linq;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 
@@ -171,7 +172,7 @@ namespace MeasurePro.DialoguesModels
                 {
                     // TryParse does not throw, and on failure it sets the field to 0, not back to
                     // its -1 default. For example, null or "abc" gives 0, while "0.75" gives 0.75.
-                    float.TryParse(_PhotoGrammetryMatchThreshold, out photogrammetry_stitch_threshold_);
+                    float.TryParse(_PhotoGrammetryMatchThreshold, NumberStyles.Float, CultureInfo.InvariantCulture, out photogrammetry_stitch_threshold_);
                 }
                 catch (Exception) { }
             }
@@ -265,8 +266,8 @@ namespace MeasurePro.DialoguesModels
                 SubtractBkgd = (String)node.Element("SubtractBkgd");
                 PointCloudsMode = (String)node.Element("PointCloudsMode");
                 // Uses .Value and float.Parse, so a missing element or a non-numeric value throws
-                // and fails the whole load. Parsing uses the current culture.
-                PointCloudResolution = float.Parse((String)node.Element("PointCloudResolution").Value);
+                // and fails the whole load. Parsing uses the invariant culture.
+                PointCloudResolution = float.Parse((String)node.Element("PointCloudResolution").Value, CultureInfo.InvariantCulture);
                 SparseCensusStep = (String)node.Element("SparseCensusStep");
                 BilateralEdge = (String)node.Element("BilateralEdge");
                 BFWindowSize = (String)node.Element("BFWindowSize");
@@ -393,8 +394,8 @@ namespace MeasurePro.DialoguesModels
             rootNode.Add(new XElement("SubtractBkgd", SubtractBkgd));
             rootNode.Add(new XElement("PointCloudsMode", PointCloudsMode));
             // The float is written through XElement's own conversion, which uses invariant
-            // culture, while ParseNode reads it with float.Parse in the current culture; on a
-            // comma-decimal system the saved value may not load back the same way.
+            // culture, matching the invariant-culture float.Parse in ParseNode, so the saved
+            // value loads back the same way.
             rootNode.Add(new XElement("PointCloudResolution", PointCloudResolution));
             rootNode.Add(new XComment("Implement sparse CENSUS match"));
             rootNode.Add(new XComment(" "));
