@@ -83,7 +83,7 @@ namespace MeasurePro.Hoops.Operators
                         PolyEndPoint = in_state.GetLocation();
                         var endPt = PolyEndPoint;
                         var point1 = PolyEndPoint;
-                        pointsArray.Add(new Point((float)PolyEndPoint.x, (float)PolyEndPoint.y, 0));
+                        pointsArray = new List<Point>(pointsArray) { new Point((float)PolyEndPoint.x, (float)PolyEndPoint.y, 0) };
                         mouseDownCounts += 1;
                         // Selection starts from the third vertex onward and runs again on every
                         // later click, each time with the whole growing list. The list is never
@@ -92,8 +92,8 @@ namespace MeasurePro.Hoops.Operators
                         {
                             MeasureProUtilities.InvokeUIAction(() =>
                             {
-                                // The worker reads pointsArray while the UI thread can still
-                                // append to it on later clicks.
+                                // The worker reads pointsArray; later clicks publish a new list
+                                // instead of appending to the one being read.
                                 new Thread(() => StartSelectTh()).Start();
                             }, true, DispatcherPriority.Normal);
                             mouseDownCounts = 0;
