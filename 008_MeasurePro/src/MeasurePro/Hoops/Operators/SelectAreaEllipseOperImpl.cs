@@ -61,7 +61,7 @@ namespace MeasurePro.Hoops.Operators
             {
                 // Positions left over from an earlier stroke are dropped so that each stroke is
                 // processed on its own.
-                selectQueue.Clear();
+                lock (selectQueue) selectQueue.Clear();
                 // Starts a brush stroke either when the exact modifier combination given at
                 // construction is held, or when point cloud selection mode is on with the circular
                 // brush type and a mode other than None. Otherwise the stroke flag is cleared
@@ -180,7 +180,7 @@ namespace MeasurePro.Hoops.Operators
                 xMultiplier = MainWinM.ToolGrid.selectScale / MainWinM.ToolGrid.borderW;
                 yMultiplier = MainWinM.ToolGrid.selectScale / MainWinM.ToolGrid.borderH;
                 var selectPos = new SelectionPosition(selectX, selectY, xMultiplier, yMultiplier);
-                selectQueue.Enqueue(selectPos);
+                lock (selectQueue) selectQueue.Enqueue(selectPos);
             }
             catch (Exception ex)
             {
@@ -200,9 +200,12 @@ namespace MeasurePro.Hoops.Operators
                 // The queue is drained into a list so the selection call receives one fixed batch
                 // of positions.
                 List<SelectionPosition> tmpList = new List<SelectionPosition>();
-                while (selectQueue.Count > 0)
+                lock (selectQueue)
                 {
-                    tmpList.Add(selectQueue.Dequeue());
+                    while (selectQueue.Count > 0)
+                    {
+                        tmpList.Add(selectQueue.Dequeue());
+                    }
                 }
 
                 // Deselect applies only while point cloud selection mode is on. In every other
@@ -242,7 +245,7 @@ namespace MeasurePro.Hoops.Operators
                     // the batch that is being processed.
                     bSelectMode = false;
                     // Selection runs on a separate thread to keep the UI responsive. It reads
-                    // selectQueue without locking, and the next press clears that same queue.
+                    // selectQueue under a lock, and the next press clears that same queue.
                     Thread t = new Thread(() => StartSelectTh());
                     t.Start();
                     return true;
