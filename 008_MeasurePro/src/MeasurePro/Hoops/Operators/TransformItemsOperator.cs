@@ -1023,15 +1023,15 @@ namespace MeasurePro.Hoops.Operators
                             // in place.
                             if (TextKeyMove == null)
                             {
-                                TextKitMove.SetText(UnitsConverter.ConvertToSelectedLengthUnitAndToString(VisualizeUtilities.DistanceBetween2HPSPoints(trailing_line_start, in_location)));
-                                TextKitMove.SetPosition(Point.Midpoint(trailing_line_start, in_location));
+                                TextKitMove.SetText(UnitsConverter.ConvertToSelectedLengthUnitAndToString(VisualizeUtilities.DistanceBetween2HPSPoints(trailing_line_start, movement_end_point)));
+                                TextKitMove.SetPosition(Point.Midpoint(trailing_line_start, movement_end_point));
                                 TextKeyMove = handles_trail.InsertText(TextKitMove);
                             }
                             else
                             {
                                 TextKeyMove.Delete();
-                                TextKitMove.SetText(UnitsConverter.ConvertToSelectedLengthUnitAndToString(VisualizeUtilities.DistanceBetween2HPSPoints(trailing_line_start, in_location)));
-                                TextKitMove.SetPosition(Point.Midpoint(trailing_line_start, in_location));
+                                TextKitMove.SetText(UnitsConverter.ConvertToSelectedLengthUnitAndToString(VisualizeUtilities.DistanceBetween2HPSPoints(trailing_line_start, movement_end_point)));
+                                TextKitMove.SetPosition(Point.Midpoint(trailing_line_start, movement_end_point));
                                 TextKeyMove = handles_trail.InsertText(TextKitMove);
                             }
 
@@ -1232,7 +1232,7 @@ namespace MeasurePro.Hoops.Operators
                             {
                                 TextKeyMove.Delete();
                                 TextKitMove.SetText(UnitsConverter.ConvertToSelectedAngleUnitAndToString(TotalAngleMoved));
-                                TextKitMove.SetPosition(Point.Midpoint(trailing_circle_start, in_location));
+                                TextKitMove.SetPosition(Point.Midpoint(trailing_circle_start, circle_end));
                                 TextKeyMove = handles_trail.InsertText(TextKitMove);
                             }
 
