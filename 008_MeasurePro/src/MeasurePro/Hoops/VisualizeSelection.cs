@@ -1277,13 +1277,16 @@ namespace MeasurePro.Hoops
 
                 HPS.SimpleCuboid simpleCuboid = new HPS.SimpleCuboid(simpleSphere);
 
-                // Puts a shell built from the search sphere under the root segment on every call.
+                // Puts a temporary shell built from the search sphere under the root segment for the pick.
                 HPS.SphereKit pt = new HPS.SphereKit();
                 pt.SetCenter(input_point.ToHPSPoints).SetRadius(searchRadius);
-                HPS.SphereKey pick_pt_center_key = HPS.Database.CreateRootSegment().InsertSphere(pt);
-                HoopsSprocketControl.RootSegmentKey.InsertShellFromGeometry(pick_pt_center_key);
+                HPS.SegmentKey pick_pt_segment = HPS.Database.CreateRootSegment();
+                HPS.SphereKey pick_pt_center_key = pick_pt_segment.InsertSphere(pt);
+                HPS.ShellKey pick_pt_shell_key = HoopsSprocketControl.RootSegmentKey.InsertShellFromGeometry(pick_pt_center_key);
 
                 hoopsWindowKey.GetSelectionControl().SelectByVolume(simpleCuboid, okit, out results);
+                pick_pt_shell_key.Delete();
+                pick_pt_segment.Delete();
 
 				HPS.SelectionResultsIterator iter = results.GetIterator();
 				List<PointFeature> corresponding_points = new List<PointFeature>();
