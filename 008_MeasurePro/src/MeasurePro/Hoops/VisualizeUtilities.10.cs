@@ -337,6 +337,7 @@ namespace MeasurePro.Hoops
             MeasurePro.Wrappers.Rectangle[] extractedRectangles;
             Slot[] extractedSlots;
             MeasurePro.Wrappers.Plane[] extractedPlanes;
+            bool exchangeLocked = false;
 
             try
             {
@@ -357,6 +358,7 @@ namespace MeasurePro.Hoops
                 // the mutex exactly once; each early return below releases it itself before
                 // returning.
                 MutexForHoopsExchange.WaitOne();
+                exchangeLocked = true;
 
                 sizeArray = new int[8];
 
@@ -517,6 +519,7 @@ namespace MeasurePro.Hoops
                     // are built, so the display work below runs without holding the Exchange lock.
                     ExchangeModelProcessor.ReleaseFunc();
                     MutexForHoopsExchange.ReleaseMutex();
+                    exchangeLocked = false;
 
                     // making all dictionaries
                     cad.ToggleExtractedFeaturesVisibility(false, ExtractFeaturesEnum.All);
@@ -653,6 +656,7 @@ namespace MeasurePro.Hoops
                         LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
                         // Unlike the other feature kinds, a failure while adding cones ends the
                         // method with false and skips the remaining kinds and the view refresh.
+                        EnableHoopsViewUpdate = true;
                         return false;
                     }
 
@@ -757,6 +761,12 @@ namespace MeasurePro.Hoops
                 {
                     LogError.logger.Error("Exception Message: " + e.Message);
                     LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
+                    if (exchangeLocked)
+                    {
+                        ExchangeModelProcessor.ReleaseFunc();
+                        MutexForHoopsExchange.ReleaseMutex();
+                        exchangeLocked = false;
+                    }
                 }
             }
             catch (Exception e)
@@ -766,7 +776,8 @@ namespace MeasurePro.Hoops
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
                 // This catch also runs for failures before WaitOne, such as a missing segment,
                 // when the mutex was never taken.
-                MutexForHoopsExchange.ReleaseMutex();
+                if (exchangeLocked)
+                    MutexForHoopsExchange.ReleaseMutex();
 
                 return false;
             }
