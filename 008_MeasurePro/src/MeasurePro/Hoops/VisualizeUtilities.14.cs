@@ -235,18 +235,18 @@ namespace MeasurePro.Hoops
                                 // Empty text items are left untouched.
                                 if (text.Length > 0)
                                 {
+                                    string replacement = new_name;
                                     if (update_just_the_name && !string.IsNullOrEmpty(old_name))
                                     {
-                                        // new_name is overwritten here, so with several text items
-                                        // the second one replaces old_name using the first item's
-                                        // result.
-                                        new_name = text.Replace(old_name, new_name);
+                                        // Each text item gets its own replacement, built from its
+                                        // own text and the caller's new_name.
+                                        replacement = text.Replace(old_name, new_name);
                                     }
                                     // The old text is deleted in full before the new one is
                                     // inserted at position 0, so the item ends up holding exactly
-                                    // new_name.
+                                    // the replacement.
                                     txtKey.EditTextByDeletion(0, 0, (UInt64)text.Length);
-                                    txtKey.EditTextByInsertion(0, 0, (UInt64)new_name.Length, new_name);
+                                    txtKey.EditTextByInsertion(0, 0, (UInt64)replacement.Length, replacement);
                                 }
                             }
 
@@ -436,9 +436,9 @@ namespace MeasurePro.Hoops
                                 if (iType == HoopsSegmentKeyIdentifier.POINT_CLOUD)
                                 {
                                     // The visibility change is applied only when UnsetHideShow
-                                    // returns 1. Its argument is always the first name in the
-                                    // list, whichever segment the loop is on.
-                                    int count = UnsetHideShow(sName[0], false);
+                                    // returns 1. Its argument is the name of the segment the
+                                    // loop is on.
+                                    int count = UnsetHideShow(segmentKey.Name(), false);
                                     if (count == 1)
                                         segmentKey.GetVisibilityControl().SetVertices(false).SetLines(false);
                                 }
@@ -488,10 +488,10 @@ namespace MeasurePro.Hoops
                                 }
                                 else if (iType == HoopsSegmentKeyIdentifier.POINT_CLOUD)
                                 {
-                                    // As with Hide, the first name decides the count, and only a
-                                    // count of 1 turns vertices and lines back on and refreshes at
-                                    // once.
-                                    int count = UnsetHideShow(sName[0], true);
+                                    // As with Hide, the segment's own name decides the count, and
+                                    // only a count of 1 turns vertices and lines back on and
+                                    // refreshes at once.
+                                    int count = UnsetHideShow(segmentKey.Name(), true);
                                     if (count == 1)
                                     {
                                         segmentKey.GetVisibilityControl().SetVertices(true).SetLines(true);
