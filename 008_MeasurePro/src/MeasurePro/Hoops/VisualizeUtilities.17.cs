@@ -395,9 +395,8 @@ namespace MeasurePro.Hoops
                     // flushing first adds more circles to any segment that already exists.
                     HPS.SegmentKey newKey = localKey.Subsegment(sName + number_of_circles_added.ToString());
                     HPS.CircleKit circle = new HPS.CircleKit();
-                    // Circles are centred on the frame origin in world coordinates, unlike in
-                    // Update, which draws them at the local origin.
-                    circle.SetCenter(new HPS.Point((float)activeFrame.Origin.X, (float)activeFrame.Origin.Y, (float)activeFrame.Origin.Z));
+                    // Circles are centred on the local origin, the same as in Update.
+                    circle.SetCenter(new HPS.Point(0.0f, 0.0f, 0.0f));
                     circle.SetNormal(new HPS.Vector(0.0f, 0.0f, 1.0f));
                     // The radius is half the loop value, so the loop value is a diameter. A circle
                     // at distance 15000 has a radius of 7500.
@@ -617,9 +616,8 @@ namespace MeasurePro.Hoops
                         if (final.Type() != HPS.Type.None)
                         {
                             final.ShowSubsegments(out HPS.SegmentKey[] segmentKeys);
-                            // With exactly one child feature nothing happens; a segment is only
-                            // changed when it has two or more.
-                            if (segmentKeys.Length > 1)
+                            // A segment is changed when it has one or more child features.
+                            if (segmentKeys.Length > 0)
                             {
                                 foreach (var key in segmentKeys)
                                 {
@@ -655,8 +653,8 @@ namespace MeasurePro.Hoops
                     // There is no Type check on this branch; a missing feature segment throws or
                     // yields no children, which ends up in the catch and gets logged.
                     final.ShowSubsegments(out HPS.SegmentKey[] segmentKeys);
-                    // The same rule applies: a single extracted feature is left as it is.
-                    if (segmentKeys.Length > 1)
+                    // The same rule applies: a segment with any extracted feature is changed.
+                    if (segmentKeys.Length > 0)
                     {
                         foreach (var key in segmentKeys)
                         {
