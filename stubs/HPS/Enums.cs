@@ -82,7 +82,7 @@ namespace HPS
 
 	public static class Grid { public enum Type { Quadrilateral } }
 
-	public static class Subwindow { public enum Background { GradientRightToLeft } }
+	public static class Subwindow { public enum Background { SolidColor, GradientRightToLeft } }
 
 	public static class Selection
 	{

@@ -112,6 +112,7 @@ namespace MeasurePro.Hoops
                 }
                 else
                 {
+                    ToolGrid.HoopsSprocketControl.Canvas.GetFrontView().GetSegmentKey().GetSubwindowControl().SetBackground(Subwindow.Background.SolidColor);
                     ToolGrid.HoopsSprocketControl.Canvas.GetFrontView().GetSegmentKey().GetMaterialMappingControl().SetWindowColor(MPSettings.VisualizeSettings.VizBackgroundColor1.GetColorAsHoopsColorRGBAStruct());
                 }
                 RefreshHoopsView();
@@ -230,9 +231,9 @@ namespace MeasurePro.Hoops
             {
                 // Order matters: the coordinate matrix is set first as an absolute placement, then
                 // the alignment is concatenated onto it. Swapping the calls would let the absolute
-                // set wipe the alignment. The fitVizThisSegment flag is passed in the move_all_
-                // position, so when it is true the matrix goes on the whole INSTRUMENTS segment.
-                if (ApplyMatrixToItem(API.Globals.HoopsSegmentKeyIdentifier.INSTRUMENTS, sName, coordMatrix, fitVizThisSegment, true))
+                // set wipe the alignment. Only the named instrument is moved, and the
+                // fitVizThisSegment flag controls whether the view is fitted to it.
+                if (ApplyMatrixToItem(API.Globals.HoopsSegmentKeyIdentifier.INSTRUMENTS, sName, coordMatrix, false, fitVizThisSegment))
                 {
                     return ApplyAdditionalMatrixToInstrument(sName, alignMatrix, fitVizThisSegment);
                 }
