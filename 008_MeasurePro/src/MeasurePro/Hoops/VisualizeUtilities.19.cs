@@ -23,7 +23,7 @@ namespace MeasurePro.Hoops
             {
                 SegmentKey cadParentSK;
                 cadParentSK = Views.ToolGrid.RootSegmentKey.Subsegment(API.Globals.HoopsSegmentKeyIdentifier.CAD_MODEL.ToString(), false);
-                cadParentSK.Down(segment_name);
+                cadParentSK = cadParentSK.Down(segment_name);
                 HPS.SearchResults segmentKeyList = null;
                 cadParentSK.Find(HPS.Search.Type.Shell | HPS.Search.Type.CircularArc | HPS.Search.Type.BlendArc | HPS.Search.Type.NurbsCurve, HPS.Search.Space.SubSegmentTree, out segmentKeyList);
                 SearchResultsIterator iterat = segmentKeyList.GetIterator();
