@@ -52,14 +52,14 @@ namespace MeasurePro.Hoops
                 floorSegmentKey.GetVisibilityControl().SetEdges(MPSettings.VisualizeSettings.DisplayFloorInViz);
                 floorSegmentKey.GetVisibilityControl().SetFaces(false);
                 floorSegmentKey.GetVisibilityControl().SetLines(MPSettings.VisualizeSettings.DisplayFloorInViz);
+                success = true;
             }
             catch (Exception ex)
             {
                 LogError.logger.Error("IOException Message: " + ex.Message);
                 LogError.logger.Error("IOException Stack Trace: " + ex.StackTrace);
             }
-            // The result is never set to true in this method, so callers get false even when the
-            // floor was added.
+            // The result is true only when the floor was added without an error.
             return success;
         }
 
@@ -171,6 +171,7 @@ namespace MeasurePro.Hoops
                         // instrument position set when the line was made.
                         laserLineHome.ShowPoints(out HPS.Point[] pts);
                         laserLineHome.EditPointsByReplacement(1, new HPS.Point[] { newEndPoint });
+                        laserLineHome.Owner().GetVisibilityControl().SetLines(true);
                         laserLineHome.ShowPoints(out HPS.Point[] pts2);
 
                         // Cad display Update
@@ -447,9 +448,17 @@ namespace MeasurePro.Hoops
                     // Features and tessellation take the matrix in row-major order, while the HPS
                     // elements are in column-major order, hence the conversion.
                     cad.UpdateFeaturesAndTessalationAfterCADMove(MeasureProUtilities.GetRowMajorFromColumnMajor(matElements));
-                    // Only the matrix from this move is stored, not the combined one, so what is
-                    // saved holds the last move alone.
-                    cad.CurrentTransformationMatrixColumnMajor = matElements.ToList();
+                    // The stored matrix combines every move so far, so what is saved holds the
+                    // accumulated pose.
+                    if (cad.CurrentTransformationMatrixColumnMajor != null)
+                    {
+                        var prevKit = new MatrixKit();
+                        prevKit.SetElements(cad.CurrentTransformationMatrixColumnMajor.ToArray());
+                        prevKit.Multiply(curr_matrix).ShowElements(out float[] totalElements);
+                        cad.CurrentTransformationMatrixColumnMajor = totalElements.ToList();
+                    }
+                    else
+                        cad.CurrentTransformationMatrixColumnMajor = matElements.ToList();
                 }
                 RefreshHoopsView();
                 returnValue = MPError.ErrorCode.MP_TASK_SUCCESS;
@@ -719,8 +728,9 @@ namespace MeasurePro.Hoops
                     HPS.SegmentKey mySegKey = segKey.Down(key);
                     if (mySegKey != null && mySegKey.Type() != HPS.Type.None)
                     {
-                        segKey.GetMaterialMappingControl().
+                        mySegKey.GetMaterialMappingControl().
                               SetBackFaceColor(MPSettings.VisualizeSettings.PointCloudNormalsColor.GetColorAsHoopsColorRGBAStruct());
+                        mySegKey.GetCullingControl().SetBackFace(!showOrHide);
                     }
                 }
                 RefreshHoopsView();
