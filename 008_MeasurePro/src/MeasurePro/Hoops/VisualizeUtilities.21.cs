@@ -269,13 +269,16 @@ namespace MeasurePro.Hoops
                 vectorPointPoint = normal.ToMathVector() * (cylinderConeLength + coneAdditionalHeight) * fSize;
                 HPS.Point conePointPoint = new HPS.Point(vectorOriginPoint.x + (float)vectorPointPoint.x, vectorOriginPoint.y + (float)vectorPointPoint.y, vectorOriginPoint.z + (float)vectorPointPoint.z);
 
-                // When invert is set, every coordinate of the tip point is negated as a position.
-                // The shaft is left as it is.
+                // When invert is set, the joining point and the tip are mirrored through the
+                // feature centre, so the whole arrow points along the reversed normal.
                 if (invert)
                 {
-                    conePointPoint.x = -1 * conePointPoint.x;
-                    conePointPoint.y = -1 * conePointPoint.y;
-                    conePointPoint.z = -1 * conePointPoint.z;
+                    cylinderConeJoiningPoint.x = 2 * vectorOriginPoint.x - cylinderConeJoiningPoint.x;
+                    cylinderConeJoiningPoint.y = 2 * vectorOriginPoint.y - cylinderConeJoiningPoint.y;
+                    cylinderConeJoiningPoint.z = 2 * vectorOriginPoint.z - cylinderConeJoiningPoint.z;
+                    conePointPoint.x = 2 * vectorOriginPoint.x - conePointPoint.x;
+                    conePointPoint.y = 2 * vectorOriginPoint.y - conePointPoint.y;
+                    conePointPoint.z = 2 * vectorOriginPoint.z - conePointPoint.z;
                 }
 
 
@@ -436,7 +439,7 @@ namespace MeasurePro.Hoops
 
 
             }
-            catch (HPS.IOException ex)
+            catch (Exception ex)
             {
                 LogError.logger.Error("IOException Message: " + ex.Message);
                 LogError.logger.Error("IOException Stack Trace: " + ex.StackTrace);
