@@ -211,9 +211,11 @@ namespace MeasurePro.Hoops
                 {
                     string importFailedText = "Exchange Import Unsuccessful";
                     textKit.SetText(importFailedText);
+                    instanceSegmentKey = hoopsView.GetSegmentKey();
                     instanceSegmentKey.InsertText(textKit);
                     instanceSegmentKey.SetMaterialMapping(materialMappingKit);
                     FitView();
+                    return;
                 }
 
                 // Get the CAD Model's components and write them to a text file...
