@@ -335,10 +335,10 @@ namespace MeasurePro.Hoops
 
                 //start with the segment we know is selected
                 SearchResults results = null;
-                // Only the root segment's own geometry is searched (LocalOnly). Annotation
+                // The root segment and its subsegments are searched. Annotation
                 // rectangles are shells found under "Rectangle" segments whose parent is named
                 // "Annotation".
-                ToolGrid.RootSegmentKey.Find(Search.Type.Line | Search.Type.Circle | Search.Type.Conic | Search.Type.Unicode, Search.Space.LocalOnly, out results);
+                ToolGrid.RootSegmentKey.Find(Search.Type.Line | Search.Type.Circle | Search.Type.Conic | Search.Type.Unicode | Search.Type.Shell, Search.Space.Subsegments, out results);
                 SearchResultsIterator iterator = results.GetIterator();
 
                 (int index, HPS.Point[] points) leftBound = (0, null);
