@@ -30,7 +30,7 @@ namespace MeasurePro.Hoops
                 foreach (AlignmentFrame f in listOfFrame)
                 {
                     //Clear the Segment:
-                    frameSegement.Subsegment(f.DisplayName, false).Flush();
+                    frameSegement.Subsegment(f.DisplayName, true).Flush();
 
                     AddFrame(f, f.DisplayName);
                     lstFrameNames.Add(f.DisplayName);
@@ -399,8 +399,8 @@ namespace MeasurePro.Hoops
                 {
                     ShellKit shellKit = new ShellKit();
                     shellKit.SetPoints(P.ToArray());
-                    // Here the normals are set as face normals by range, starting at index 0.
-                    shellKit.SetFaceNormalsByRange(0, N.ToArray());
+                    // Here the normals are set as vertex normals by range, starting at index 0.
+                    shellKit.SetVertexNormalsByRange(0, N.ToArray());
 
                     if (MPSettings.VisualizeSettings.NormalLinesDisplaySettings == NormalLinesDisplaySettings.NormalLines)
                     {
