@@ -137,7 +137,7 @@ namespace MeasurePro.Hoops
                 }
                 else
                 {
-                    shell = currentPointCloudSegment.InsertShell(points.ToArray(), multi_counter);
+                    shell = currentPointCloudSegment.InsertShell(new HPS.Point[0], multi_counter);
                 }
 
                 if (points.Count > 0)
