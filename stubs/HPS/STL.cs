@@ -24,7 +24,7 @@ namespace HPS
 
 			internal ImportResultsKit() { }
 
-			public bool ShowSegment(ref SegmentKey out_segment)
+			public bool ShowSegment(out SegmentKey out_segment)
 			{
 				out_segment = new SegmentKey(Segment);
 				return Segment != null;

@@ -73,7 +73,7 @@ namespace MeasurePro.Hoops
                         if (statusResult == HPS.IOResult.Success)
                         {
 
-                            Stlnotifier.GetResults().ShowSegment(ref cadkey);
+                            Stlnotifier.GetResults().ShowSegment(out cadkey);
                             string s = cadkey.Name();
 
                             if (cadFrame != null)
