@@ -81,7 +81,7 @@ namespace MeasurePro.Hoops
             GetResamplingMultiplier = (API.Globals.ResamplingCrtiteria resampling_rate) =>
                 resampling_rate switch
                 {
-                    API.Globals.ResamplingCrtiteria.Resampling_2 => 3,
+                    API.Globals.ResamplingCrtiteria.Resampling_2 => 2,
                     API.Globals.ResamplingCrtiteria.Resampling_4 => 4,
                     API.Globals.ResamplingCrtiteria.Resampling_8 => 8,
                     API.Globals.ResamplingCrtiteria.Resampling_16 => 16,
