@@ -3,6 +3,7 @@ using System.Xml.Linq;
 using System.IO;
 using System.Text;
 using System.Xml;
+using System.Globalization;
 
 namespace MeasurePro.Models
 {
@@ -121,7 +122,7 @@ namespace MeasurePro.Models
             {
                 XElement xe = XElement.Load(reconSetFile);
                 xe.Element("EdgeDetectionThreshold").Value = fValue
-                    .ToString("F2");
+                    .ToString("F2", CultureInfo.InvariantCulture);
                 // UTF8Encoding(false) writes the file without a byte order mark.
                 using (XmlTextWriter writer = new XmlTextWriter
                     (reconSetFile, new UTF8Encoding(false)))
@@ -143,7 +144,7 @@ namespace MeasurePro.Models
             {
                 XElement xe = XElement.Load(reconSetFile);
                 xe.Element("RatioThreshold").Value = fValue
-                    .ToString("F2");
+                    .ToString("F2", CultureInfo.InvariantCulture);
                 using (XmlTextWriter writer = new XmlTextWriter
                     (reconSetFile, new UTF8Encoding(false)))
                 {
