@@ -460,6 +460,9 @@ namespace MeasurePro.Models
         {
             try
             {
+                string cadName = CADName;
+                List<ColorMapPoint> inspectPoints = colormapInspectPoints;
+                List<string> pointClouds = collectedPointClouds;
                 if (colormapInspectPoints.Count > 0 && colormapMin != Double.MaxValue && colormapMax != Double.MinValue)
                 {
                     // Each map is built on its own thread; each thread gets the list objects as
@@ -469,10 +472,10 @@ namespace MeasurePro.Models
                         delegate ()
                         { 
                             // create point colormap
-                            string frameDisplayName = mainWindow.TreeModel.CreateColorMapNode(colormapInspectPoints, Resources.InspectionColorMap, CADName, 
+                            string frameDisplayName = mainWindow.TreeModel.CreateColorMapNode(inspectPoints, Resources.InspectionColorMap, cadName, 
                                 MPSettings.VisualizeSettings.CADInspectionColorMapMin, MPSettings.VisualizeSettings.CADInspectionColorMapMax, 
                                 false);
-                            if (collectedPointClouds.Count == 0)
+                            if (pointClouds.Count == 0)
                             {
                                 mainWindow.TreeModel.ShowOrHidesColorMap(true, new List<string>() { frameDisplayName });
                             }
@@ -485,7 +488,7 @@ namespace MeasurePro.Models
                         delegate ()
                         {
                             // create cad colormap
-                            mainWindow.TreeModel.CreateCADColorMap(CADName, collectedPointClouds, ColorMapType.CADInspectionColorMap);
+                            mainWindow.TreeModel.CreateCADColorMap(cadName, pointClouds, ColorMapType.CADInspectionColorMap);
                         }
                     ).Start();
                 }
