@@ -343,8 +343,8 @@ namespace MeasurePro.Models
             try
             {
                 // Records the scan number the next reconstruction will get; the calculation later
-                // looks up the point cloud by this number and uses number - 1 as the SMR list
-                // index.
+                // looks up the point cloud by this number and uses its position in this list as
+                // the SMR list index.
                 rsScanCountIndex.Add(VisualizeUtilities.TotalScanCount + 1);
                 MainWinM.RapidScanControl.RapidScanReconstructAlone();
                 if (MainWinM.RapidScanControl.UseTrackerStitch)
@@ -455,7 +455,7 @@ namespace MeasurePro.Models
                                 sphePointsList.Add(point.z);
                             }
                             spheSizeList.Add(pointCloud.Count);
-                            sphIndexList.Add(i - 1);
+                            sphIndexList.Add(rsScanCountIndex.IndexOf(i));
                         }
                     }
 
@@ -475,8 +475,8 @@ namespace MeasurePro.Models
                     AllSmr.Add(rsInfieldCalSphereCenter[2]);
                     foreach (int i in sphIndexList)
                     {
-                        // The index is the scan number minus one, which assumes scan numbers and
-                        // SMR entries start together; otherwise the lookup can go out of range.
+                        // The index is the scan's position in rsScanCountIndex, which pairs each
+                        // recorded scan with the SMR entry stored for it.
                         foreach (float temp in rsInfieldCalSmrs[i])
                         {
                             AllSmr.Add(temp);
@@ -489,10 +489,10 @@ namespace MeasurePro.Models
 
                     calInfield.Calculate();
                     string output = "";
-                    // The 13 result values are formatted into output, but output is not shown or
-                    // stored.
+                    // The 13 result values are formatted into output and shown to the operator.
                     for (int i = 0; i < 13; i++)
                         output += calInfield.calculatedResults[i].ToString("F6") + ", ";
+                    MessageBox.Show(output, "MeasurePro RapidScan Infield Calibration");
 
                     calInfield.Delete();
                 }
