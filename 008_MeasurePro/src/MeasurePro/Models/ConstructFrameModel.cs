@@ -49,8 +49,8 @@ namespace MeasurePro.Models
                                 0, 0, 1, 0,
                                 0, 0, 0, 1 };
         /// <summary>
-        /// Set only after a fit returns true and yields a finite matrix. It is never reset, so a
-        /// later failed fit leaves the previous success standing.
+        /// Set only after a fit returns true and yields a finite matrix. It is cleared when a new
+        /// fit starts, so a later failed fit does not keep the previous success.
         /// </summary>
         private bool FitSuccess { get; set; } = false;
         private DelegateCommand _FitCommand;
@@ -249,8 +249,9 @@ namespace MeasurePro.Models
         {
             try
             {
-                // The null check plus nulling makes repeat calls, such as an explicit Destroy
-                // followed by the finalizer, skip the close.
+                // The null check plus nulling makes repeat calls, such as a second explicit
+                // Destroy, skip the close.
+                GC.SuppressFinalize(this);
                 if (constructWindow != null)
                 {
                     if (constructWindow.IsOpen)
@@ -934,6 +935,7 @@ namespace MeasurePro.Models
             try
             {
                 Views.LoadingAnimationModel.Instance.ShowAnimation();
+                FitSuccess = false;
 
                 FrameConstructionType frameConstructionTypeSelected = (FrameConstructionType)ConstructionTypeSelectedIndex;
                 AxisForAlignment axisForConstruction = DecideAxisSequenceSelectedForConstruction();
@@ -1039,7 +1041,7 @@ namespace MeasurePro.Models
                 if (constructFrameResult)
                 {
                     // A construct call can report success and still produce NaN/Inf, for example
-                    // from nearly collinear input. FitSuccess stays as before so OK cannot insert
+                    // from nearly collinear input. FitSuccess stays false so OK cannot insert
                     // it.
                     if (MeasureProUtilities.IsNanOrInfinity(TransformationMatrix))
                     {
