@@ -43,8 +43,9 @@ namespace MeasurePro.Models
                 {
                     T data = Data[old_name];
                     Data.Remove(old_name);
-                    // Indexer assignment overwrites any item already stored under new_name, so a
-                    // rename onto an existing name discards that item silently.
+                    // An item already stored under new_name is removed and disposed first, so a
+                    // rename onto an existing name replaces that item.
+                    Remove(new_name);
                     Data[new_name] = data;
                     rename_ok = 0;
                 }
