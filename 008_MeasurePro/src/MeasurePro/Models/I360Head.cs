@@ -22,6 +22,8 @@ namespace MeasurePro.Models
         #region PrivateProperties
         [field: NonSerialized]
         private SerialCommunication SerialCommunication { get; set; }
+        [NonSerialized]
+        private List<byte> receiveBuffer = new List<byte>();
         #endregion PrivateProperties
         #region PublicProperties
         [field: NonSerialized]
@@ -258,27 +260,43 @@ namespace MeasurePro.Models
                 SerialPort serialPort = (SerialPort)sender;
                 LogError.logger.Info($"Received Data BytesToRead : {serialPort.BytesToRead.ToString()}");
                 // |7E|5E|CommandType|Value (4 bytes, 0.1 units)|LRC|
-                byte[] buffer = new byte[8];
-                // Each event decodes one 8-byte frame from the start of the buffer. nBytesRead is
-                // logged, and DeserializeData rejects the frame by header or checksum when the
-                // bytes are not a valid frame.
-                int nBytesRead = serialPort.Read(buffer, 0, 8);
+                byte[] buffer = new byte[Math.Max(8, serialPort.BytesToRead)];
+                // Received bytes are accumulated across events, and complete 8-byte frames are
+                // taken from the start of the accumulated bytes once headers and checksum match.
+                int nBytesRead = serialPort.Read(buffer, 0, buffer.Length);
                 LogError.logger.Info($"Received Data Byte: " +  buffer.ToString2(",")   +
                                         ", No Of Bytes Read " + nBytesRead.ToString());
-                string data = string.Empty;
-
-                data = DeserializeData(buffer.ToList(), out Commands commands);
-                if (!string.IsNullOrEmpty(data))
+                if (receiveBuffer == null)
                 {
-                    LogError.logger.Info($"Deserialized Data: {data},Command Type: {commands.ToString()}");
-                    if (I360HeadViewModel != null)
+                    receiveBuffer = new List<byte>();
+                }
+                receiveBuffer.AddRange(buffer.Take(nBytesRead));
+                while (receiveBuffer.Count >= 8)
+                {
+                    if (receiveBuffer[0] != (byte)CommHeaderIdentifiers.Head1 ||
+                        receiveBuffer[1] != (byte)CommHeaderIdentifiers.Head2Recv ||
+                        receiveBuffer[7] != LRC(receiveBuffer, 7))
                     {
-                        if (commands == Commands.RealTimeDataReceived)
+                        receiveBuffer.RemoveAt(0);
+                        continue;
+                    }
+                    List<byte> frame = receiveBuffer.GetRange(0, 8);
+                    receiveBuffer.RemoveRange(0, 8);
+                    string data = string.Empty;
+
+                    data = DeserializeData(frame, out Commands commands);
+                    if (!string.IsNullOrEmpty(data))
+                    {
+                        LogError.logger.Info($"Deserialized Data: {data},Command Type: {commands.ToString()}");
+                        if (I360HeadViewModel != null)
                         {
-                            // This runs on the serial port's event thread. CheckIfGoToIsCompleted
-                            // polls this same property from the caller's thread to detect arrival.
-                            I360HeadViewModel.RTDataPosition = Double.Parse(data);
-                            LogError.logger.Info($"RT Data: {I360HeadViewModel.RTDataPosition.ToString()}");
+                            if (commands == Commands.RealTimeDataReceived)
+                            {
+                                // This runs on the serial port's event thread. CheckIfGoToIsCompleted
+                                // polls this same property from the caller's thread to detect arrival.
+                                I360HeadViewModel.RTDataPosition = Double.Parse(data);
+                                LogError.logger.Info($"RT Data: {I360HeadViewModel.RTDataPosition.ToString()}");
+                            }
                         }
                     }
                 }
