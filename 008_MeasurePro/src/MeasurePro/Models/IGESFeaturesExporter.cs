@@ -51,8 +51,13 @@ namespace MeasurePro.Models
                 angle = Math.PI - angle; // yields angles in range [0, PI]
             }
             // If the two vectors are parallel or opposite, the cross product is zero and its
-            // direction is undefined, so the axis that comes back from Normalize carries no usable
-            // direction.
+            // direction is undefined, so an axis perpendicular to the first vector is used instead.
+            if (axis_length == 0)
+            {
+                axis = a.Cross(new IgesVector(1, 0, 0));
+                if (axis.Length == 0)
+                    axis = a.Cross(new IgesVector(0, 1, 0));
+            }
             return axis.Normalize() * angle;
         }
 
@@ -68,6 +73,8 @@ namespace MeasurePro.Models
             // done by GetRotationAxisAndAmount. This is Rodrigues' rotation formula about an axis
             // through the origin, so points must be rotated before they are translated.
             var theta = axis_and_amount.Length;
+            if (theta == 0)
+                return p;
             var axis = axis_and_amount.Normalize();
             var rotpt = p * Math.Cos(theta) +
                       axis.Cross(p) * Math.Sin(theta) +
@@ -190,15 +197,17 @@ namespace MeasurePro.Models
                     // Cones aren't the same as right circular cones frustrum.
                     var igesCone = new IgesRightCircularConeFrustrum();
                     var coneFeature = featureToAdd as Cone;
-                    // Unlike the other branches, the height, radii and face center here are passed
-                    // through without ConvertLengthToDisplay.
-                    igesCone.Height = coneFeature.Height;
-                    igesCone.LargeFaceRadius = coneFeature.Radius1;
-                    igesCone.SmallFaceRadius = coneFeature.Radius2;
+                    // As in the other branches, the height, radii and face center are converted
+                    // with ConvertLengthToDisplay.
+                    igesCone.Height = ResourceConverters.UnitsConverter.ConvertLengthToDisplay(coneFeature.Height);
+                    igesCone.LargeFaceRadius = ResourceConverters.UnitsConverter.ConvertLengthToDisplay(coneFeature.Radius1);
+                    igesCone.SmallFaceRadius = ResourceConverters.UnitsConverter.ConvertLengthToDisplay(coneFeature.Radius2);
                     igesCone.AxisDirection = new IgesVector(coneFeature.Axis.x, coneFeature.Axis.y, coneFeature.Axis.z);
                     // The large face center is taken from CircleCenter1, so Radius1 must be the
                     // radius at that face.
-                    igesCone.LargeFaceCenter = new IgesPoint(coneFeature.CircleCenter1.X, coneFeature.CircleCenter1.Y, coneFeature.CircleCenter1.Z);
+                    igesCone.LargeFaceCenter = new IgesPoint(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(coneFeature.CircleCenter1.X)),
+                                                             ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(coneFeature.CircleCenter1.Y)),
+                                                             ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(coneFeature.CircleCenter1.Z)));
                     igesFeature = igesCone;
                     break;
                 case API.Globals.FeatureType.Line:
@@ -240,14 +249,14 @@ namespace MeasurePro.Models
                         // control point.
                         for (int i = 0; i < conDeg + 1; i++)
                             Ks[i] = 0;
-                        // The last three knots all equal numKnots - degree - 1 (3 in the 8-knot
+                        // The last three knots all equal numKnots - 2 * degree - 1 (3 in the 8-knot
                         // example), which clamps the curve to end at the last control point.
                         for (int i = numKnots - 2 - 1; i < numKnots; i++)
-                            Ks[i] = (numKnots - conDeg - 1);
+                            Ks[i] = (numKnots - 2 * conDeg - 1);
                         // Interior knots are evenly spaced by 1, starting at 1 right after the
                         // clamped start.
                         for (int i = conDeg + 1; i < numKnots - 2 - 1; i++)
-                            Ks[i] = i - conDeg + 1;
+                            Ks[i] = i - conDeg;
                         foreach (var knot in Ks)
                             igesCirc2.KnotValues.Add(knot);
                         // The knot count comes from PointsUsedForFitting while the control points
