@@ -58,8 +58,8 @@ namespace MeasurePro.Models
         /// <returns></returns>
         public ErrorCode GeneratePlanarPathOfflineForSphere(Sphere sphereFeature, bool runInAThread, bool is_gimble_fronsight = true)
         {
-            // Starts as failure. Every exit path below leaves this value unchanged, so callers
-            // cannot rely on it to detect success.
+            // Starts as failure and is set to success only once a path has been generated and
+            // inserted.
             ErrorCode result = ErrorCode.MP_TASK_FAILED;
 
             try
@@ -161,6 +161,7 @@ namespace MeasurePro.Models
                                                                                                             path_generated_set_point_for_offline_scanning.Paths[path.Length - 1].position.point.y,
                                                                                                             path_generated_set_point_for_offline_scanning.Paths[path.Length - 1].position.point.z),
                                                                                                   sphereFeature, numberOfSimulatedPoints);
+                        result = ErrorCode.MP_TASK_SUCCESS;
                         // The simulation runs on a separate task, so this method returns while
                         // points are still being streamed.
                         new Task(() =>
@@ -281,6 +282,7 @@ namespace MeasurePro.Models
                                                                                                             path_generated_set_point_for_offline_scanning.Paths[path.Length - 1].position.point.y,
                                                                                                             path_generated_set_point_for_offline_scanning.Paths[path.Length - 1].position.point.z),
                                                                                                   polygon3D, numberOfSimulatedPoints);
+                        result = ErrorCode.MP_TASK_SUCCESS;
                         new Task(() =>
                         {
                             RunPointCloudCollectionSimulation(simulatedPointClouds);
@@ -391,6 +393,7 @@ namespace MeasurePro.Models
                                                                                                             path_generated_set_point_for_offline_scanning.Paths[path.Length - 1].position.point.y,
                                                                                                             path_generated_set_point_for_offline_scanning.Paths[path.Length - 1].position.point.z), 
                                                                                                   polygon3D, numberOfSimulatedPoints);
+                        result = ErrorCode.MP_TASK_SUCCESS;
                         new Task(() =>
                         {
                             RunPointCloudCollectionSimulation(simulatedPointClouds);
@@ -517,6 +520,7 @@ namespace MeasurePro.Models
                                                                                                             path_generated_set_point_for_offline_scanning.Paths[path.Length - 1].position.point.y,
                                                                                                             path_generated_set_point_for_offline_scanning.Paths[path.Length - 1].position.point.z),
                                                                                                   slotFeature, numberOfSimulatedPoints);
+                        result = ErrorCode.MP_TASK_SUCCESS;
                         new Task(() =>
                         {
                             RunPointCloudCollectionSimulation(simulatedPointClouds);
