@@ -421,6 +421,7 @@ namespace MeasurePro.Models
                                 {
                                     LogError.logger.Warn($"Scanning Interrupted. Path: {path.DisplayName}.Returning");
                                     ScanAllInProgress = false;
+                                    MeasureProCommandManager.CommandFinished("LD Start All Scan", false);
                                     return;
                                 }
                                 timeCounter++;
@@ -442,11 +443,13 @@ namespace MeasurePro.Models
                         {
                             LogError.logger.Info($"StartAllScan : Scanning Stopped after scan was finished "+path.DisplayName);
                             ScanAllInProgress = false;
+                            MeasureProCommandManager.CommandFinished("LD Start All Scan", false);
                             return;
                         }
                     }
                     LogError.logger.Info("Scanning All Paths Completed.");
                     ScanAllInProgress = false;
+                    MeasureProCommandManager.CommandFinished("LD Start All Scan", true);
                 }
             }
             catch (Exception ex)
