@@ -217,7 +217,7 @@ namespace MeasurePro.Models
                         });
 
                         //we need this to occur last to guarantee that the PointCloud Name exists
-                        if (LADARViewModel.LRAutoFitSphereAfterToolBall == true)
+                        if (LADARViewModel.LRAutoFitSphereAfterToolBall == true && ScaleBarTestInProgress == false)
                         {
                             Dictionary<string, List<ulong>> uidsDictForSFitting = new Dictionary<string, List<ulong>>();
                             uidsDictForSFitting.Add(treeCurrentInternalName, PointsUsedForFitting);
@@ -231,12 +231,13 @@ namespace MeasurePro.Models
                         ScanCompletedArgs = new ToolBallScanCompletedArgs(true, SphereFeature, treeCurrentInternalName,
                             DisplayName);
                         LDTaskUpdateArgs.DataAssociated = CurrentToolBallScanName;
+                        ReturnStatus = 0;
                     }
                     else
                     {
-                        // ReturnStatus is still -1 here because simulation never sets it, so
-                        // CommandFinished below reports failure for every simulated tool-ball
-                        // scan, including ones that produced points.
+                        // ReturnStatus is still -1 here because no points were generated, so
+                        // CommandFinished below reports failure for this simulated tool-ball
+                        // scan.
                         SetInstrumentErrorMessageForScript(ReturnStatus);
                         LDTaskUpdateArgs = new API.Globals.LDTaskUpdateArgs(false, DisplayName);
                     }
@@ -251,9 +252,9 @@ namespace MeasurePro.Models
                     LogError.logger.Warn("LD Not Connected");
                 }
 
-                // Both the simulated path and the not-connected path end here with false, so
-                // callers cannot tell a completed simulation from a failure by this return value.
-                return false;
+                // A simulation that generated points ends here with true; the not-connected path
+                // and a simulation without points end here with false.
+                return ReturnStatus == 0;
             }
             catch (Exception e)
             {
