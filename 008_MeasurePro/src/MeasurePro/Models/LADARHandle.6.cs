@@ -183,6 +183,11 @@ namespace MeasurePro.Models
                         (float)CF[12], (float)CF[13], (float)CF[14], (float)CF[15]
                        );
                 }
+                else
+                {
+                    LogError.logger.Warn($"Probed SMRs could not be matched to the LT SMR source");
+                    return result;
+                }
                 double[] CoordinateFrame = { 1, 0, 0, 0,
                                          0, 1, 0, 0,
                                          0, 0, 1, 0,
@@ -532,9 +537,10 @@ namespace MeasurePro.Models
                     this.SetInstrumentErrorMessageForScript(IntRes);
                     return;
                 }
-                // Position A waits until the completion flag is set by the observer, with no time
-                // limit, before the timed wait below.
-                while (!this.IsQvcStepCompleted)
+                // Position A waits up to 30 seconds for the completion flag to be set by the
+                // observer, before the timed wait below.
+                DateTime positionADeadline = DateTime.Now.AddSeconds(30);
+                while (!this.IsQvcStepCompleted && DateTime.Now < positionADeadline)
                 {
                     Thread.Sleep(10);
                 }
