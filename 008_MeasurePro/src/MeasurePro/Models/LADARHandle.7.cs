@@ -60,13 +60,13 @@ namespace MeasurePro.Models
                     rtnCode = laserRadarDevice.PerformFullQvcCalibration(ignore_warmup, positions.ToArray(),
                                                                          (uint)(positions.Count), LADARViewModel.LRToolBallRadiusValue, true, reportPath.ToString());
                     // SDK code 55 means the instrument is not warmed up. If the user agrees to
-                    // continue, the same call is repeated with the same ignore_warmup value.
+                    // continue, the same call is repeated with the warm-up check ignored.
                     // Declining returns MP_TASK_FAILED after the animation is hidden.
                     if (rtnCode == 55)// instrument not warmed up
                     {
                         SetInstrumentErrorMessageForScript(rtnCode);
                         if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpLadarIsNotWarmedUpYet + " " + MeasurePro.Properties.Resources.GenericMessDoYouWishToContinue, MeasurePro.Properties.Resources.PopUpMeasureProLADARHandle, MessageBoxButton.YesNo, MessageBoxImage.Information, false, "AutoQVC") == MessageBoxResult.Yes)
-                            rtnCode = laserRadarDevice.PerformFullQvcCalibration(ignore_warmup, positions.ToArray(), (uint)(positions.Count), LADARViewModel.LRToolBallRadiusValue, true, reportPath.ToString());
+                            rtnCode = laserRadarDevice.PerformFullQvcCalibration(true, positions.ToArray(), (uint)(positions.Count), LADARViewModel.LRToolBallRadiusValue, true, reportPath.ToString());
                         else
                         {
                             LoadingAnimationModel.Instance.HideAnimation();
@@ -109,6 +109,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + exp.Message);
                 LogError.logger.Error("Exception Stack Trace: " + exp.StackTrace);
+                LoadingAnimationModel.Instance.HideAnimation();
             }
             return result;
         }                        
@@ -333,6 +334,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + exp.Message);
                 LogError.logger.Error("Exception Stack Trace: " + exp.StackTrace);
+                LoadingAnimationModel.Instance.HideAnimation();
             }
 
             return result;
@@ -419,6 +421,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + exp.Message);
                 LogError.logger.Error("Exception Stack Trace: " + exp.StackTrace);
+                LoadingAnimationModel.Instance.HideAnimation();
             }
 
             return result;
@@ -599,13 +602,14 @@ namespace MeasurePro.Models
                     // Every kept point is copied into ScannedData so that the deferred append
                     // below does not share objects with scannedPointCloud, which is cleared at the
                     // end of this method.
-                    ScannedData = scannedPointCloud.ConvertAll(x => new PointInPointCloud(x));
+                    ScannedData = (ScannedData ?? Enumerable.Empty<PointInPointCloud>()).Concat(scannedPointCloud.ConvertAll(x => new PointInPointCloud(x))).ToList();
                 }
                 LogError.logger.Debug("2");
                 // scanIndex 0 is the first line of a scan. It creates the tree entry without
-                // visualising it, stores a weather snapshot, clears the line counts and returns
-                // before any append, so this line is never appended a second time. Its count is
-                // still carried into numberOfPointsToUpdateInVisualize for the first refresh.
+                // visualising it, stores a weather snapshot, clears the line counts and gathered
+                // lines and returns before any append, so this line is never appended a second
+                // time. Its count is still carried into numberOfPointsToUpdateInVisualize for the
+                // first refresh.
                 if (scanIndex == 0)
                 {
                     numberOfPointsToUpdateInVisualize += count;
@@ -628,14 +632,15 @@ namespace MeasurePro.Models
                     }
                     scanIndex++;
                     this.ScannedLineCount.Clear();
+                    this.ScannedData.Clear();
                     return;
                 }
                 if (MeasureProSetting.MPSettings.CalculateNormalDuringScan)
                 {
                     // When normals are calculated, appends happen only every (scanVizUpdateRate -
-                    // 2) lines, using ScannedData. ScannedData is replaced with a copy of the
-                    // current line on every call, so at the moment of the append it holds only the
-                    // most recent line. The divisor is zero when scanVizUpdateRate is 2; the
+                    // 2) lines, using ScannedData. ScannedData gathers a copy of each line on every
+                    // call, so at the moment of the append it holds every line since the previous
+                    // append. The divisor is zero when scanVizUpdateRate is 2; the
                     // modulo then throws and the catch below logs it, which drops the line.
                     if (scanIndex % (this.scanVizUpdateRate - 2) == 0)
                     {
