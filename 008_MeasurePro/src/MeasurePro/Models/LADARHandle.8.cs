@@ -50,6 +50,7 @@ namespace MeasurePro.Models
                     // To notify the script process that the toolball scan has failed, raise event 
                     ToolBallDataCompleteEvent?.Invoke(this, returnEventArgs);
                     SetInstrumentErrorMessageForScript(results.error_code);
+                    MeasureProCommandManager.CommandFinished("LD Tool Ball Scan", false);
 
                     return;
                 }
@@ -63,6 +64,7 @@ namespace MeasurePro.Models
 
                     // To notify the script process that the toolball scan has failed, raise event 
                     ToolBallDataCompleteEvent?.Invoke(this, returnEventArgs);
+                    MeasureProCommandManager.CommandFinished("LD Tool Ball Scan", false);
 
                     return;
                 }
@@ -109,8 +111,7 @@ namespace MeasurePro.Models
                     InvokeUIAction(new Action(() =>
                     {
                         // During a scale bar test, no cloud is added and the script variable is
-                        // cleared. The name used below is then whatever treeCurrentInternalName
-                        // held before.
+                        // cleared, so the sphere's fitting points below are not keyed to a cloud.
                         if (!ScaleBarTestInProgress)
                         {
                             treeCurrentInternalName = MainWinM.TreeModel.AddPointCloudFromInstrument(scanned_data, defaultPointCloudsScanName_, CoordinateFrame, DisplayName);
@@ -136,7 +137,7 @@ namespace MeasurePro.Models
 
                     // This must run after the UI action above, because it reads the tree name that
                     // the action assigned.
-                    if (LADARViewModel.LRAutoFitSphereAfterToolBall)
+                    if (LADARViewModel.LRAutoFitSphereAfterToolBall && !ScaleBarTestInProgress)
                     {
                         Dictionary<string, List<ulong>> points = new Dictionary<string, List<ulong>>();
                         points.Add(treeCurrentInternalName, points_used_for_sphere);
@@ -154,6 +155,7 @@ namespace MeasurePro.Models
                 else
                 {
                     SetInstrumentErrorMessageForScript(toolball_ret);
+                    LoadingAnimationModel.Instance.HideAnimation();
                 }
 
                 // The command is closed here even when reading points failed, so the command
@@ -327,9 +329,9 @@ namespace MeasurePro.Models
                 scanIndex = 0;
                 ErrorHandle.LogError.logger.Info($"{activetreeName} Scan Finished");
                 
-                // pointCloudSize starts at 1 and changes only on the filtered branch, so the task
-                // is reported as successful only when that branch returned more than one point.
-                if (pointCloudSize > 1) 
+                // With the area filter off the raw data is used and the task is successful; on the
+                // filtered branch it is successful only when more than one point was returned.
+                if (!LADARViewModel.LADARSettings.LDUseAreaFilter || pointCloudSize > 1) 
                 { 
                     taskUpdateArgs.Sucess = true; 
                 }
