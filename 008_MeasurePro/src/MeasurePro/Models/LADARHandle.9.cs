@@ -515,9 +515,14 @@ namespace MeasurePro.Models
                     {
                         ScanParamsCircleCSharp circle_scan_params = new ScanParamsCircleCSharp();
 
-                        // The circle is passed in feature coordinates with no frame conversion.
-                        Vector3 center = new Vector3 { x = (float)circleFeature.GetCenter().X, y = (float)circleFeature.GetCenter().Y, z = (float)circleFeature.GetCenter().Z };
-                        Vector3 normal = new Vector3 { x = (float)circleFeature.GetNormal().X, y = (float)circleFeature.GetNormal().Y, z = (float)circleFeature.GetNormal().Z };
+                        // The circle is taken out of the active frame and brought into instrument coordinates.
+                        Point3D circleCenter = new Point3D((float)circleFeature.GetCenter().X, (float)circleFeature.GetCenter().Y, (float)circleFeature.GetCenter().Z);
+                        circleCenter.ConvertToFrameInverse(MainWinM.TreeModel.GetActiveFrameInActiveDevicePosition(DisplayName));
+                        MeasureProUtilities.InversePoint(circleCenter, out Point3D ladarCenter, DisplayName);
+                        Vector3D circleNormal = new Vector3D(circleFeature.GetNormal().X, circleFeature.GetNormal().Y, circleFeature.GetNormal().Z);
+                        MeasureProUtilities.InverseRotateNormals(circleNormal.ConvertToNormalToFrame(MainWinM.TreeModel.GetActiveFrameInActiveDevicePosition()), out Vector3D ladarNormal, DisplayName);
+                        Vector3 center = new Vector3 { x = (float)ladarCenter.X, y = (float)ladarCenter.Y, z = (float)ladarCenter.Z };
+                        Vector3 normal = new Vector3 { x = (float)ladarNormal.x, y = (float)ladarNormal.y, z = (float)ladarNormal.z };
                         circle_scan_params.circle_centre = center;
                         circle_scan_params.circle_radius = (float)circleFeature.Radius;
                         circle_scan_params.direction_vector = normal;
