@@ -365,6 +365,7 @@ namespace MeasurePro.Models
 
                 /* check comments LDDisplayNameSDKCounter in constructor for details */
                 DeviceCounterForMultiDevice++;
+                LDDisplayNameSDKCounter.Remove(this.DisplayName);
                 // Multi-unit numbering: after the increment, a number already held by another
                 // unit, or a count above 4, is replaced by the first free number from 1 to 4.
                 if (LDDisplayNameSDKCounter.ContainsValue(DeviceCounterForMultiDevice) || DeviceCounterForMultiDevice > 4)
@@ -375,7 +376,7 @@ namespace MeasurePro.Models
                         // minus the sum of their numbers is the one free number only when exactly
                         // three are listed. Example: units 1, 2 and 4 give 10 - 7 = 3. With fewer
                         // units listed the result can be 5 or more and is discarded, and the
-                        // incremented counter stands.
+                        // check below picks the number.
                         int newDeviceCount = 10 - LDDisplayNameSDKCounter.Values.Sum(x => x);
                         if (newDeviceCount < 5)
                         {
@@ -383,6 +384,16 @@ namespace MeasurePro.Models
                         }
                     }
                 }
+                // A number still taken, or above 4, is replaced by the first free number from 1 to 4.
+                if (LDDisplayNameSDKCounter.ContainsValue(DeviceCounterForMultiDevice) || DeviceCounterForMultiDevice > 4)
+                {
+                    int freeDeviceNumber = Enumerable.Range(1, 4).FirstOrDefault(n => !LDDisplayNameSDKCounter.ContainsValue(n));
+                    if (freeDeviceNumber != 0)
+                    {
+                        DeviceCounterForMultiDevice = freeDeviceNumber;
+                    }
+                }
+                LDDisplayNameSDKCounter[this.DisplayName] = DeviceCounterForMultiDevice;
 
                 // The device object is created with the numbered slot chosen above, so that number
                 // must be final before this line.
