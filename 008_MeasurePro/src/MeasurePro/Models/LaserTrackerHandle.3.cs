@@ -11,6 +11,7 @@ using MeasurePro.Views;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -59,10 +60,10 @@ namespace MeasurePro.Models
                             Single[] virtual_level_frame = new Single[9];
                             for (var n = 0; n < 9; n++)
                             {
-                                // Convert.ToSingle uses the current culture, so a stored value
-                                // written with a different decimal separator can throw and end in
-                                // the catch as MP_TASK_FAILED.
-                                virtual_level_frame[n] = Convert.ToSingle(vllist[n]);
+                                // Convert.ToSingle uses the invariant culture, so a stored value
+                                // that is not a valid number can throw and end in the catch as
+                                // MP_TASK_FAILED.
+                                virtual_level_frame[n] = Convert.ToSingle(vllist[n], CultureInfo.InvariantCulture);
                             }
                             LogError.logger.Info("virtual_level_frame: " + virtual_level_frame?.ToString());
                             ret = trackerInterface.SetVirtualLevelMatrix(virtual_level_frame);
@@ -179,9 +180,8 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Unlike the overload above, this always waits on FinishedEvent, even when VirtualLevel
-        /// returned success, failure or not connected, so it only resumes once something completes
-        /// FinishedEvent.
+        /// Like the overload above, this waits on FinishedEvent only when VirtualLevel reports that
+        /// a level was started, and resumes once something completes FinishedEvent.
         /// </summary>
         public async Task<Plane3d> CreatePlaneFromVirtualLevel(bool applyLevel)
         {
@@ -189,8 +189,11 @@ namespace MeasurePro.Models
             {
                 var ret = VirtualLevel(applyLevel);
 
-                FinishedEvent = new TaskCompletionSource<bool>();
-                await FinishedEvent.Task;
+                if (MPError.ErrorCode.MP_TASK_STARTED == ret)
+                {
+                    FinishedEvent = new TaskCompletionSource<bool>();
+                    await FinishedEvent.Task;
+                }
 
                 // Only the started path reads the matrix; a direct success from a stored matrix
                 // yields null here.
