@@ -72,9 +72,8 @@ namespace MeasurePro.Models
                     else if (Convert.ToDouble(point_dev) < LaserTrackerViewModel.PointDeviationThreshold)
                     {
                         PlaySound(API.Globals.PlaySound.DataCollectionSuccess);
-                        // Points saved to the tree are not added to collectedData. With
-                        // saveDataToTree true and any points given, the count check below always
-                        // fails and the result is MP_NOT_ENOUGH_DATA_TO_PERFORM_OPERATION.
+                        // Points saved to the tree are also added to collectedData for the
+                        // stitching step below.
                         if (saveDataToTree)
                         {
                             API.Globals.Point3D tempPoint = new(point_out.x, point_out.y, point_out.z);
@@ -101,6 +100,7 @@ namespace MeasurePro.Models
                             fe.InstrumentName = DisplayName;
                             MainWinM.TreeModel.InsertPointFromInstrument(fe, CoordinateFrame, DisplayName, true);
                             MeasurePro.Utilities.ErrorHandle.LogError.logger.Info("Get Single Point:  " + tempPoint.ToString());
+                            collectedData.Add(tempPoint);
                         }
                         else
                         {
@@ -647,9 +647,8 @@ namespace MeasurePro.Models
                                 var currentTime = DateTime.Now;
                                 var timeDiffSpan = currentTime - lastFilterTime;
                                 // Buffered points go out to GetScanDataUpdate in batches at most
-                                // about every 20 ms, not one per point. Points that arrive after
-                                // the last batch and before IsScanning turns false stay in
-                                // tempList and are not sent.
+                                // about every 20 ms, not one per point. Points still in tempList
+                                // when IsScanning turns false are sent after the loop.
                                 if (timeDiffSpan.TotalMilliseconds > 20)
                                 {
                                     lastFilterTime = currentTime;
@@ -673,8 +672,14 @@ namespace MeasurePro.Models
                                 CoordinatePoint = new API.Globals.Point3D(scannedPoint),
                                 PointExtraDetails = new API.Globals.PointExtraDetails()
                             });
+                            tempList.Add(scannedPoint);
                             Thread.Sleep(1);
                         }
+                    }
+                    if (tempList.Count > 0)
+                    {
+                        GetScanDataUpdate(tempList);
+                        tempList.Clear();
                     }
 
                     // The tree is finalised only after the queue has been drained.
