@@ -158,6 +158,7 @@ namespace MeasurePro.Models
                 if (scanIndex == 0)
                 {
                     treeCurrentInternalName = MainWinM.TreeModel.CreatePointCloudWithoutViz(point, DefaultPointCloudsScanName, "", DisplayName, API.Globals.PointCloudType.PointCloudType_Surface, false, 0, null, null, API.Globals.InstrumentType.LaserTracker);
+                    scanIndex++;
                     MainWinM.TreeModel.UpdatePointCloudGeneratedInstrument(treeCurrentInternalName, API.Globals.PointCloudGeneratedInstrument.TRACKER);
                     var pc = MainWinM.TreeModel.GetPointCloud(treeCurrentInternalName);
                     // The ambient values are held as strings and parsed with the current culture.
@@ -166,7 +167,6 @@ namespace MeasurePro.Models
                     API.Globals.PointWeatherData weather_data = new API.Globals.PointWeatherData(double.Parse(LaserTrackerViewModel.TrackerBodyTemp), double.Parse(LaserTrackerViewModel.TrackerAirTemp),
                         double.Parse(LaserTrackerViewModel.TrackerAirPressure), double.Parse(LaserTrackerViewModel.TrackerAirHumidity), MaterialTemp);
                     pc.PointCloudDetails.WeatherData.Add(weather_data);
-                    scanIndex++;
                     return MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
 
@@ -211,7 +211,11 @@ namespace MeasurePro.Models
                 {
                     // Any running mode is stopped first so that the new dynamic measurement starts
                     // from a clean state.
-                    if (TrackerMode != API.Globals.TrackerMode.None)
+                    if (TrackerMode == API.Globals.TrackerMode.iScanDynamic)
+                    {
+                        StopIScan3DMeasurement();
+                    }
+                    else if (TrackerMode != API.Globals.TrackerMode.None)
                     {
                         StopSTSDynamicDataCollection();
                     }
@@ -402,8 +406,8 @@ namespace MeasurePro.Models
 
                             IScan3DScannedLineCount.Add(scan_line.points_size);
                             // The first non-empty line creates the cloud, with its line counts and
-                            // direction vectors. Its points stay in Iscan3DScannedData until the
-                            // next append, while the line-count list is cleared here.
+                            // direction vectors. The data list and the line-count list are both
+                            // cleared here.
                             if (TotalScannedlinesCloudCount == 0)
                             {
                                 NumberOfPointsToUpdateInVisualize_ += scan_line.points_size;
@@ -411,6 +415,7 @@ namespace MeasurePro.Models
                                 MainWinM.TreeModel.UpdatePointCloudGeneratedInstrument(TreeCurrentInternalNamePC, API.Globals.PointCloudGeneratedInstrument.ISCAN3D);
                                 MainWinM.TreeModel.GetPointCloud(TreeCurrentInternalNamePC).IsNormalDirectionVectorsAvailable = true;
                                 TotalScannedlinesCloudCount++;
+                                Iscan3DScannedData.Clear();
                                 IScan3DScannedLineCount.Clear();
 
                                 // A nonzero result leaves the pending count in place, so the next
