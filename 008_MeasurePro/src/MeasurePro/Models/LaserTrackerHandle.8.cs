@@ -324,7 +324,14 @@ namespace MeasurePro.Models
                             break;
                         }
                         finalScannedPointsList.Add(new PointInPointCloud { CoordinatePoint = new Point3D(point), PointExtraDetails = new PointExtraDetails() });
+                        this.MainWinM.PointCloudCount = (++this.TotalPointCloudCount).ToString("#,##");
+                        currentPointCloud.Add(point);
                         Thread.Sleep(1);
+                    }
+                    if (currentPointCloud.Count > 0)
+                    {
+                        GetScanDataUpdate(currentPointCloud);
+                        currentPointCloud.Clear();
                     }
                     // The scan is closed against the tree item recorded for this tracker once the
                     // stream has ended.
