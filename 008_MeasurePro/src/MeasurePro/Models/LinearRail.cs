@@ -8,6 +8,7 @@ using MeasurePro.ViewModels;
 using SuperSimpleTcp;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -587,8 +588,8 @@ namespace MeasurePro.Models
                 IncrementCommandTag();
 
                 // For example, Z with 20 under tag 00011 gives "00011 GoTo(Z(20))". The value uses
-                // current-culture formatting.
-                var data = string.Format("{0} GoTo({1}({2}))", CommandTag, linearRailAxis.ToString(), newValue);
+                // invariant-culture formatting.
+                var data = string.Format(CultureInfo.InvariantCulture, "{0} GoTo({1}({2}))", CommandTag, linearRailAxis.ToString(), newValue);
 
                 mPErrorCode = SendDataAsync(data, APILinearRailCommandTimeout);  // Need to wait for Transaction complete
             }
@@ -674,7 +675,7 @@ namespace MeasurePro.Models
                 {
                     // Axes [X, Z] with values [100, 20] build "X(100), Z(20), ". The next line
                     // cuts at the last comma to leave "X(100), Z(20)".
-                    parameters += string.Format("{0}({1}), ", linearRailAxes[i].ToString(), values[i]);
+                    parameters += string.Format(CultureInfo.InvariantCulture, "{0}({1}), ", linearRailAxes[i].ToString(), values[i]);
                 }
                 // An empty axis list gives LastIndexOf -1, which makes Remove throw. The catch
                 // only logs this, and the method returns success.
@@ -719,7 +720,7 @@ namespace MeasurePro.Models
 
                 // Rotary axes are addressed under "Tool.". For example, A with 90 gives "00014
                 // GoTo(Tool.A(90))".
-                var data = string.Format("{0} GoTo(Tool.{1}({2}))", CommandTag, rotaryAxis.ToString(), value);
+                var data = string.Format(CultureInfo.InvariantCulture, "{0} GoTo(Tool.{1}({2}))", CommandTag, rotaryAxis.ToString(), value);
 
                 mPErrorCode = SendDataAsync(data, APILinearRailCommandTimeout);  // Need to wait for Transaction complete
             }
@@ -750,7 +751,7 @@ namespace MeasurePro.Models
                 var parameters = string.Empty;
                 for (int i = 0; i < rotaryAxes.Count; i++)
                 {
-                    parameters += string.Format("Tool.{0}({1}), ", rotaryAxes[i].ToString(), values[i]);
+                    parameters += string.Format(CultureInfo.InvariantCulture, "Tool.{0}({1}), ", rotaryAxes[i].ToString(), values[i]);
                 }
                 parameters = parameters.Remove(parameters.LastIndexOf(','));
 
@@ -906,11 +907,13 @@ namespace MeasurePro.Models
                 // string is sent unchanged.
                 if (LinearRailRotaryViewModel.LinearRailSettings.InstrumentEncodingType == InstrumentEncodingType.gbk)
                 {
-                    data = Encoding.Convert(
+                    data = Encoding.GetEncoding("gb2312").GetString(Encoding.Convert(
                         Encoding.Default, 
                         Encoding.GetEncoding("gb2312"),
-                        Encoding.Default.GetBytes(data)).ToString();
+                        Encoding.Default.GetBytes(data)));
                 }
+                ManualResetEventSlimAck.Reset();
+                ManualResetEventSlimTransactionComplete.Reset();
                 // The call blocks here on the caller's thread through the waits, even though the
                 // send itself is asynchronous.
                 TCPClient.SendAsync(data);
@@ -1106,8 +1109,8 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Returns false on timeout. The event is reset afterwards whatever the outcome, so an ACK
-        /// that arrives late still leaves it set for the next command's wait.
+        /// Returns false on timeout. The event is reset afterwards whatever the outcome. An ACK
+        /// that arrives late stays set until the next SendDataAsync clears it before sending.
         /// </summary>
         private bool WaitForACK(int timeout = 1000)
         {
@@ -1127,8 +1130,8 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Same reset rule as WaitForACK. A completion that arrives after the timeout stays set and
-        /// satisfies the next command's wait immediately.
+        /// Same reset rule as WaitForACK. A completion that arrives after the timeout stays set
+        /// until the next SendDataAsync clears it before sending.
         /// </summary>
         private bool WaitForTransactionComplete(int timeout = 1000)
         {
