@@ -683,10 +683,13 @@ namespace MeasurePro.Models
                 Instrument ret_instrument = TreeModel.AddInstrument(InstrumentType.RapidScan);
 
                 // Success is also reported when AddInstrument returns null but a RapidScan is
-                // already in the tree. In that case the cast below yields null.
+                // already in the tree. In that case the existing control is kept.
                 if (ret_instrument != null || TreeModel.GetNumberOfInstrumentsOfType(InstrumentType.RapidScan) > 0)
                 {
-                    RapidScanControl = ret_instrument as RapidScanM;
+                    if (ret_instrument != null)
+                    {
+                        RapidScanControl = ret_instrument as RapidScanM;
+                    }
                     UpdateRapidScanInstrumentGUI(true);
                     ret_val = MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
