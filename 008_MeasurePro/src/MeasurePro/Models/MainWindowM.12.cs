@@ -502,7 +502,7 @@ namespace MeasurePro.Models
                 }
 
                 // RobotEnable is set straight from the calling thread here, not through
-                // InvokeUIAction; if GetRobotFrame throws, it stays false.
+                // InvokeUIAction; if GetRobotFrame throws, the catch turns it back on.
                 RobotEnable = false;
                 RobotControl.GetRobotFrame();
                 RobotEnable = true;
@@ -512,6 +512,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
+                RobotEnable = true;
             }
             return ret;
         }
@@ -528,9 +529,9 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
 
-                // If GetRobotJointsPositions throws, RobotEnable stays false and the command is
-                // reported as failed. The joints read are listed as Get Robot Rotation lists its
-                // pose.
+                // If GetRobotJointsPositions throws, the catch turns RobotEnable back on and the
+                // command is reported as failed. The joints read are listed as Get Robot Rotation
+                // lists its pose.
                 RobotEnable = false;
                 List<double> joints = RobotControl.GetRobotJointsPositions();
                 RobotEnable = true;
@@ -545,6 +546,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
+                RobotEnable = true;
             }
             MeasureProCommandManager.CommandFinished("Get Robot Joints", ret);     
             return ret;
@@ -572,6 +574,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
+                RobotEnable = true;
             }
             MeasureProCommandManager.CommandFinished("Get Robot Rotation", ret);
             return ret;
@@ -660,12 +663,10 @@ namespace MeasurePro.Models
                 });
                 LoadingAnimationModel.Instance.ShowAnimation();
                 var deviceConnectTask = System.Threading.Tasks.Task.Factory.StartNew(() => { return RobotControl.ConnectDevice(); });
-                // The wait is bounded by DeviceConnectionTimeout, but the Result read below blocks
-                // until ConnectDevice returns, so a hung connect still stalls this method past the
-                // timeout; an exception thrown by ConnectDevice surfaces here as an
+                // The wait is bounded by DeviceConnectionTimeout; a connect that does not return in
+                // time is treated as failed. An exception thrown by ConnectDevice surfaces here as an
                 // AggregateException and is logged by the catch.
-                deviceConnectTask.Wait(API.Globals.Constants.DeviceConnectionTimeout);
-                MPError.ErrorCode result = deviceConnectTask.Result;
+                MPError.ErrorCode result = deviceConnectTask.Wait(API.Globals.Constants.DeviceConnectionTimeout) ? deviceConnectTask.Result : MPError.ErrorCode.MP_TASK_FAILED;
                 // An instrument that reports it is already connected is treated as a successful
                 // connect, so repeating Connect updates the ribbon to the connected state again
                 // and returns success.
