@@ -75,7 +75,7 @@ namespace MeasurePro.Models
                 }
 
                 // Robot controls are disabled while the step is sent. If RobotRunStep throws, the
-                // catch is reached before they are turned back on, so RobotEnable stays false.
+                // catch turns them back on.
                 RobotEnable = false;
 
                 if (RobotControl.RobotRunStep())
@@ -130,6 +130,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+                RobotEnable = true;
             }
 
             // Reached after a timeout, a failed step or an exception. In each case ret already
@@ -245,6 +246,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+                RobotEnable = true;
             }
 
             // This runs on both the success path and the exception path, so a successful home
