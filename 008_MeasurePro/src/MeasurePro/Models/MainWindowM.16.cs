@@ -279,6 +279,7 @@ namespace MeasurePro.Models
 				// Hides the animation in case ConnectDevice threw between ShowAnimation and
 				// HideAnimation.
 				LoadingAnimationModel.Instance.HideAnimation();
+				MeasureProUtilities.InvokeUIAction(() => { MainWin.EnableDisableRibbonTab(instrumentName, true); });
 			}
 			// CommandFinished is reported for every path that reaches here, including not found,
 			// already connected and exceptions; only the IP conflict return skips it.
@@ -337,6 +338,7 @@ namespace MeasurePro.Models
 			{
 				LogError.logger.Error("Exception Message: " + ex.Message);
 				LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+				LoadingAnimationModel.Instance.HideAnimation();
 			}
 			MeasureProCommandManager.CommandFinished("LT Disconnect", ret);
 			return ret;
