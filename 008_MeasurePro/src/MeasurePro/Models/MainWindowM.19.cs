@@ -176,7 +176,7 @@ namespace MeasurePro.Models
             // CommandFinished is reached on the success, failure and exception paths, but not on
             // the two early returns above, which report only through the message box and status
             // bar.
-            MeasureProCommandManager.CommandFinished("LT Get Single Point Measurement", measureStatus);
+            MeasureProCommandManager.CommandFinished("LT Trigger ixteVio Multi SMR", measureStatus);
             return measureStatus;
         }
 
@@ -205,7 +205,7 @@ namespace MeasurePro.Models
                     ChangeBottomMessage("Tracker " + Resources.StatusBarGenericInstrumentNotFound, StatusBarMessage.Failed, 10000);
                     // The early returns report to the command manager themselves because they
                     // leave before the CommandFinished call at the end of the method.
-                    MeasureProCommandManager.CommandFinished("LT Get STS Single Point Measurement", false);
+                    MeasureProCommandManager.CommandFinished("LT STS Single Point Measurement", false);
 
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_FOUND;
                 }
@@ -215,7 +215,7 @@ namespace MeasurePro.Models
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod()?.Name, Resources.PopUpGenericPleaseConnect + " Tracker", Resources.PopUpMeasureProTrackerHandle, MessageBoxButton.OK, MessageBoxImage.Error, false, "LaserTrackerSinglePointSTSFunc", true);
                     MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("Tracker " + Resources.NotConnected, StatusBarMessage.Failed, 10000, "LaserTrackerSinglePointSTSFunc");
-                    MeasureProCommandManager.CommandFinished("LT Get STS Single Point Measurement", false);
+                    MeasureProCommandManager.CommandFinished("LT STS Single Point Measurement", false);
 
                     return MPError.ErrorCode.MP_INSTRUMENT_NOT_CONNECTED;
                 }
@@ -236,7 +236,7 @@ namespace MeasurePro.Models
 
             // Completion is reported as a bool here, while the other handlers pass the error code
             // itself.
-            MeasureProCommandManager.CommandFinished("LT Get Single Point Measurement", status == MPError.ErrorCode.MP_TASK_SUCCESS);
+            MeasureProCommandManager.CommandFinished("LT STS Single Point Measurement", status == MPError.ErrorCode.MP_TASK_SUCCESS);
 
 
             return status;
