@@ -108,10 +108,10 @@ namespace API.Globals
             {
                 if (feature.WeatherData != null && feature.WeatherData.Count != 0)
                 {
-                    toString.Add(Properties.Resources.BodyTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(feature.WeatherData[0].BodyTemperature));
-                    toString.Add(Properties.Resources.AirTemperature + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(feature.WeatherData[0].AirTemperature));
-                    toString.Add(Properties.Resources.DialogueAirPressure + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(feature.WeatherData[0].AirPressure));
-                    toString.Add(Properties.Resources.AirHumidity + ": " + UnitsConverter.ConvertToSelectedLengthUnitAndToString(feature.WeatherData[0].AirHumdity));
+                    toString.Add(Properties.Resources.BodyTemperature + ": " + feature.WeatherData[0].BodyTemperature.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
+                    toString.Add(Properties.Resources.AirTemperature + ": " + feature.WeatherData[0].AirTemperature.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
+                    toString.Add(Properties.Resources.DialogueAirPressure + ": " + feature.WeatherData[0].AirPressure.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
+                    toString.Add(Properties.Resources.AirHumidity + ": " + feature.WeatherData[0].AirHumdity.ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision.ToString()));
                 }
                 toString.Add(Properties.Resources.ReportCreationTime + ": " + feature.CreationTime.ToString(new CultureInfo(CultureInfo.CurrentCulture.IetfLanguageTag)));
             }
