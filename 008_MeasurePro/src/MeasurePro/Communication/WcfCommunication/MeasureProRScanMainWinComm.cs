@@ -30,6 +30,7 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 Console.WriteLine("An exception occurred: {0}", ex.Message);
                 selfHost.Abort();
+                Utilities.MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("The communication service could not be started: " + ex.Message, API.Globals.StatusBarMessage.Failed);
             }
         }
 
