@@ -179,6 +179,10 @@ namespace MeasurePro.Dialogues
                     return;
                 }
 
+                float t1 = float.Parse(M14.Text);
+                float t2 = float.Parse(M24.Text);
+                float t3 = float.Parse(M34.Text);
+
                 string t;
 
                 // simply transpose the rotation equation
@@ -197,9 +201,9 @@ namespace MeasurePro.Dialogues
                 M32.Text = t;
 
                 // the new translation is the negated transposed rotation applied to the old translation
-                float xx = -((float.Parse(M11.Text) * float.Parse(M14.Text)) + (float.Parse(M12.Text) * float.Parse(M24.Text)) + (float.Parse(M13.Text) * float.Parse(M34.Text)));
-                float yy = -((float.Parse(M21.Text) * float.Parse(M14.Text)) + (float.Parse(M22.Text) * float.Parse(M24.Text)) + (float.Parse(M23.Text) * float.Parse(M34.Text)));
-                float zz = -((float.Parse(M31.Text) * float.Parse(M14.Text)) + (float.Parse(M32.Text) * float.Parse(M24.Text)) + (float.Parse(M33.Text) * float.Parse(M34.Text)));
+                float xx = -((float.Parse(M11.Text) * t1) + (float.Parse(M12.Text) * t2) + (float.Parse(M13.Text) * t3));
+                float yy = -((float.Parse(M21.Text) * t1) + (float.Parse(M22.Text) * t2) + (float.Parse(M23.Text) * t3));
+                float zz = -((float.Parse(M31.Text) * t1) + (float.Parse(M32.Text) * t2) + (float.Parse(M33.Text) * t3));
 
                 M14.Text = xx.ToString(DecimalPrecisionTranslation);
                 M24.Text = yy.ToString(DecimalPrecisionTranslation);

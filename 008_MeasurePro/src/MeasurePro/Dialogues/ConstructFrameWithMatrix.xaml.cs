@@ -149,6 +149,10 @@ namespace MeasurePro.Dialogues
                     return;
                 }
 
+                var m14 = Double.Parse(M14.Text);
+                var m24 = Double.Parse(M24.Text);
+                var m34 = Double.Parse(M34.Text);
+
                 // Raising this flag before the swaps keeps RotMatrix_TextChanged from running on
                 // each swap, where half-transposed cells would fail the orthogonality check and
                 // set the angles to N/A.
@@ -168,9 +172,6 @@ namespace MeasurePro.Dialogues
                 M32.Text = t;
 
                 //calculate the inverse translation with the transposed rotation
-                var m14 = Double.Parse(M14.Text);
-                var m24 = Double.Parse(M24.Text);
-                var m34 = Double.Parse(M34.Text);
                 // m11..m33 were read before the transpose, so m21 here is the original row-2
                 // value, which is row 1 of the transposed rotation. The new translation is -Rᵀ·t.
                 // For example, a rotation of identity with t = (1, 2, 3) gives (-1, -2, -3).
