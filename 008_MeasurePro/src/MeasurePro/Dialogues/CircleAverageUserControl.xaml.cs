@@ -43,6 +43,11 @@ namespace MeasurePro.Dialogues
                 this.ConstructFeaturesViewModel = featuresViewModel;
                 this.DataContext = featuresViewModel;
                 this.Unloaded += Exit_Click;
+                this.Loaded += (s, args) =>
+                {
+                    this.FeatureComboBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    this.FeatureComboBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
                 this.FeatureComboBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }
             catch (Exception ex)

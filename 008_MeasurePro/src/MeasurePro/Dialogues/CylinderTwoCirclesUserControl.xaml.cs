@@ -48,6 +48,11 @@ namespace MeasurePro.Dialogues
                 // Unloaded detaches the handler added below, so a panel taken out of the tree no
                 // longer rebuilds the second list on selection changes.
                 this.Unloaded += Exit_Click;
+                this.Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
 
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }

@@ -43,6 +43,11 @@ namespace MeasurePro.Dialogues
 				this.DataContext = featuresViewModel;
 
 				this.Unloaded += Exit_Click;
+				this.Loaded += (s, args) =>
+				{
+					SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+					SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+				};
 				// The handler rebuilds list two after each change in the first box; it is attached
 				// here and not in the parameterless constructor, which has no view model.
 				SelectionBox1.SelectionChanged += new SelectionChangedEventHandler(FeatureComboBox1_SelectionChanged);

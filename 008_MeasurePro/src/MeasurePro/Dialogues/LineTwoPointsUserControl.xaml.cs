@@ -46,6 +46,11 @@ namespace MeasurePro.Dialogues
                 this.ConstructFeaturesViewModel = featuresViewModel;
                 this.DataContext = featuresViewModel;
                 this.Unloaded += Exit_Click;
+                this.Loaded += (s, args) =>
+                {
+                    this.SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    this.SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
                 this.SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }
             catch (Exception ex)

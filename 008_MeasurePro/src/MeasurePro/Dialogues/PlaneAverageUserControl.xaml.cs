@@ -45,6 +45,11 @@ namespace MeasurePro.Dialogues
                 // Removing the handler on Unload stops a panel that is gone from rewriting the
                 // shared FeatureNameOption2.
                 this.Unloaded += Exit_Click;
+                this.Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }
             catch (Exception ex)

@@ -48,6 +48,11 @@ namespace MeasurePro.Dialogues
 				// Unsubscribes on unload, so a reused view model no longer drives this control's
 				// handler.
 				this.Unloaded += Exit_Click;
+				this.Loaded += (s, args) =>
+				{
+					SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+					SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+				};
 				SelectionBox1.SelectionChanged += new SelectionChangedEventHandler(FeatureComboBox1_SelectionChanged);
 
 			}

@@ -47,6 +47,11 @@ namespace MeasurePro.Dialogues
                 // The handler is detached on Unloaded so that a panel that has been removed stops
                 // rebuilding the second list when the first box changes.
                 Unloaded += Exit_Click;
+                Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }
             catch (Exception ex)

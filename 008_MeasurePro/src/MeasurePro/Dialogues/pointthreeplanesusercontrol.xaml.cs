@@ -40,8 +40,14 @@ namespace MeasurePro.Dialogues
                 ConstructFeaturesViewModel = featuresViewModel;
                 this.DataContext = featuresViewModel;
                 this.Unloaded += Exit_Click;
-                // Handlers are attached only here and removed on Unloaded; a control that is
-                // unloaded and loaded again keeps working without them.
+                this.Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                    SelectionBox2.SelectionChanged -= FeatureComboBox1_SelectionChanged2;
+                    SelectionBox2.SelectionChanged += FeatureComboBox1_SelectionChanged2;
+                };
+                // Handlers are attached here and again on Loaded, and removed on Unloaded.
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
                 SelectionBox2.SelectionChanged += FeatureComboBox1_SelectionChanged2;
             }

@@ -40,6 +40,11 @@ namespace MeasurePro.Dialogues
                 ConstructFeaturesViewModel = featuresViewModel;
                 this.DataContext = featuresViewModel;
                 this.Unloaded += Exit_Click;
+                this.Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }
             catch (Exception ex)

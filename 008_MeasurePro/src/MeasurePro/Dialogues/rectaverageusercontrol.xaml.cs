@@ -40,6 +40,11 @@ namespace MeasurePro.Dialogues
                 // Unhooking on Unloaded stops a removed panel from rebuilding lists in a view
                 // model it may share with the next panel.
                 Unloaded += Exit_Click;
+                Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }
             catch (Exception ex)

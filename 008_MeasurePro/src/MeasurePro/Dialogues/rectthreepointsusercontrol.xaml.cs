@@ -40,6 +40,13 @@ namespace MeasurePro.Dialogues
 
                 // Handlers are unhooked again in Exit_Click when the control unloads.
                 Unloaded += Exit_Click;
+                Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                    SelectionBox2.SelectionChanged -= FeatureComboBox2_SelectionChanged;
+                    SelectionBox2.SelectionChanged += FeatureComboBox2_SelectionChanged;
+                };
 
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
                 SelectionBox2.SelectionChanged += FeatureComboBox2_SelectionChanged;

@@ -36,8 +36,8 @@ namespace MeasurePro.Dialogues
 
         }
         /// <summary>
-        /// The filter on the first box is attached only in this constructor and is detached again
-        /// on Unloaded.
+        /// The filter on the first box is attached in this constructor and again on Loaded, and is
+        /// detached on Unloaded.
         /// </summary>
         public SphereAverageUserControl(ConstructFeaturesViewModel featuresViewModel)
         {
@@ -47,6 +47,11 @@ namespace MeasurePro.Dialogues
                 ConstructFeaturesViewModel = featuresViewModel;
                 DataContext = featuresViewModel;
                 Unloaded += Exit_Click;
+                Loaded += (s, args) =>
+                {
+                    SelectionBox1.SelectionChanged -= FeatureComboBox1_SelectionChanged;
+                    SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
+                };
                 SelectionBox1.SelectionChanged += FeatureComboBox1_SelectionChanged;
             }
             catch (Exception ex)
