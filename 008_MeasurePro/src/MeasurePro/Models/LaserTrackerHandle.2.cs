@@ -670,11 +670,11 @@ namespace MeasurePro.Models
                                 List<float> matrix = new List<float>(9);
                                 for (int i = 0; i < 9; i++)
                                 {
-                                    // float.Parse uses the current culture. A value saved under a
+                                    // float.Parse uses the invariant culture. A value saved under a
                                     // culture that uses ',' as the decimal mark would already have
                                     // split into more than nine parts. A bad number throws, and
                                     // the outer catch returns MP_TASK_FAILED.
-                                    matrix.Add(float.Parse(PersistenceFrame[i]));
+                                    matrix.Add(float.Parse(PersistenceFrame[i], System.Globalization.CultureInfo.InvariantCulture));
                                 }
                                 sdkRet = trackerInterface.SetVirtualLevelMatrix(matrix);
                                 if (sdkRet != ErrorType.SE_OK)
