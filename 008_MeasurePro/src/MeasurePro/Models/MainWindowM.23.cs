@@ -492,12 +492,9 @@ namespace MeasurePro.Models
                         {
                             return plc.ConnectDevice();
                         });
-                    // Wait is bounded by Constants.DeviceConnectionTimeout, but Result below
-                    // blocks until ConnectDevice actually returns, so a hung device keeps this
-                    // thread waiting past the timeout; the timed wait only decides nothing on its
-                    // own.
-                    connectionTask.Wait(Constants.DeviceConnectionTimeout);
-                    ret = connectionTask.Result;
+                    // Wait is bounded by Constants.DeviceConnectionTimeout; a connect that does
+                    // not return in time is treated as failed.
+                    ret = connectionTask.Wait(Constants.DeviceConnectionTimeout) ? connectionTask.Result : MPError.ErrorCode.MP_TASK_FAILED;
                     if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         MeasureProUtilities.InvokeUIAction(() =>
@@ -560,14 +557,14 @@ namespace MeasurePro.Models
                 {
                     return plc.DisconnectDevice();
                 });
-                // As with connect, Result below still blocks until DisconnectDevice returns; the
-                // timed wait does not cut it short.
+                // As with connect, a disconnect that does not return in time is treated as
+                // failed.
                 disconnectionTask.Wait(Constants.DeviceConnectionTimeout);
                 // Any pending wait on the PLC in the tree model is released before the disconnect
                 // result is read, so callers blocked on PLC input do not stay stuck while the
                 // device shuts down.
                 TreeModel.AbortWaitForPLC();
-                ret = disconnectionTask.Result;
+                ret = disconnectionTask.IsCompleted ? disconnectionTask.Result : MPError.ErrorCode.MP_TASK_FAILED;
                 if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     MeasureProUtilities.InvokeUIAction(() =>

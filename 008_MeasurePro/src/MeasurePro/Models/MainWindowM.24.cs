@@ -61,13 +61,11 @@ namespace MeasurePro.Models
                     {
                         return spcHandle.ConnectDevice();
                     });
-                    // Wait with a timeout does not cancel the connect task: reading Result
-                    // afterwards blocks until ConnectDevice returns, so the timeout only bounds
-                    // the Wait call, not this method. If ConnectDevice throws, Result raises an
-                    // AggregateException, which the catch below logs, and ret stays
+                    // Wait with a timeout does not cancel the connect task; a connect that does
+                    // not return in time is treated as failed. If ConnectDevice throws, Wait
+                    // raises an AggregateException, which the catch below logs, and ret stays
                     // MP_TASK_FAILED.
-                    t.Wait(API.Globals.Constants.DeviceConnectionTimeout);
-                    ret = t.Result;
+                    ret = t.Wait(API.Globals.Constants.DeviceConnectionTimeout) ? t.Result : Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
 
                     if (ret == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
@@ -132,11 +130,9 @@ namespace MeasurePro.Models
                 {
                     return spcHandle.DisconnectDevice();
                 });
-                // As with connect, Result blocks until DisconnectDevice finishes regardless of the
-                // timeout passed to Wait, and a thrown exception surfaces here as an
-                // AggregateException.
-                t.Wait(API.Globals.Constants.DeviceConnectionTimeout);
-                ret = t.Result;
+                // As with connect, a DisconnectDevice that does not finish in time is treated as
+                // failed, and a thrown exception surfaces here as an AggregateException.
+                ret = t.Wait(API.Globals.Constants.DeviceConnectionTimeout) ? t.Result : Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
                 // This runs whether or not the disconnect succeeded, so anything waiting on the
                 // SPC in the tree is released even when the device reports a failure.
                 TreeModel.AbortWaitForSPC();
@@ -355,10 +351,8 @@ namespace MeasurePro.Models
                     {
                         return LinearRailHandle.ConnectDevice();
                     });
-                    // Result below still blocks until ConnectDevice returns, so the timeout does
-                    // not bound the total time spent here.
-                    t.Wait(API.Globals.Constants.DeviceConnectionTimeout);
-                    ret = t.Result;
+                    // A connect that does not return within the timeout is treated as failed.
+                    ret = t.Wait(API.Globals.Constants.DeviceConnectionTimeout) ? t.Result : Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
 
                     if (ret == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
@@ -425,10 +419,8 @@ namespace MeasurePro.Models
                 {
                     return linearRailHandle.DisconnectDevice();
                 });
-                // Result below still blocks until DisconnectDevice returns, even if the timeout
-                // passes first.
-                t.Wait(API.Globals.Constants.DeviceConnectionTimeout);
-                ret = t.Result;
+                // A disconnect that does not return within the timeout is treated as failed.
+                ret = t.Wait(API.Globals.Constants.DeviceConnectionTimeout) ? t.Result : Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
 
                 if (ret == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS)
                 {

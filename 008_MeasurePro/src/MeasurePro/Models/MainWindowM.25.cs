@@ -157,6 +157,7 @@ namespace MeasurePro.Models
             {
                 ErrorHandle.LogError.logger.Error("Exception Message: "+ex.Message);
                 ErrorHandle.LogError.logger.Error("Exception Stack Trace: "+ex.StackTrace);
+                LoadingAnimationModel.Instance.HideAnimation();
             }
             // Listeners are always told the probe is not connected here, even when
             // DisconnectDevice failed or threw; only the ribbon labels depend on the result.
@@ -559,12 +560,8 @@ namespace MeasurePro.Models
                         return i360Handle.ConnectDevice();
                     });
 
-                    program.Wait(API.Globals.Constants.DeviceConnectionTimeout);
-
-                    // Result is read whatever Wait returned, so when ConnectDevice outlasts
-                    // DeviceConnectionTimeout this line still blocks until the task finishes, and
-                    // ret then holds the device's own code.
-                    ret = program.Result;
+                    // A ConnectDevice that outlasts DeviceConnectionTimeout is treated as failed.
+                    ret = program.Wait(API.Globals.Constants.DeviceConnectionTimeout) ? program.Result : MPError.ErrorCode.MP_TASK_FAILED;
 
                     if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
@@ -638,12 +635,9 @@ namespace MeasurePro.Models
                     return i360Handle.DisconnectDevice();
                 });
 
-                program.Wait(API.Globals.Constants.DeviceConnectionTimeout);
-
-                // As in ConnectI360Head, Result is read whatever Wait returned, so a
-                // DisconnectDevice call that outlasts DeviceConnectionTimeout still holds this
-                // thread here until it completes.
-                ret = program.Result;
+                // As in ConnectI360Head, a DisconnectDevice call that outlasts
+                // DeviceConnectionTimeout is treated as failed.
+                ret = program.Wait(API.Globals.Constants.DeviceConnectionTimeout) ? program.Result : MPError.ErrorCode.MP_TASK_FAILED;
 
                 if (ret == MPError.ErrorCode.MP_TASK_SUCCESS)
                 {

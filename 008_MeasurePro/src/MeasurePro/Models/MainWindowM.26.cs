@@ -298,6 +298,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
+                LoadingAnimationModel.Instance.HideAnimation();
             }
 
             // Raised whether or not the device disconnected, so listeners always see the
