@@ -3599,10 +3599,10 @@ namespace MeasurePro.Utilities
                     // per facet.
                     for (int i = 0; i < triangles.Count; faceInd++) //Face normals and triangles have a 1 to 1 correspondence
                     {
-                       // Normals and vertices are both passed through the length display
-                       // conversion.
-                       file.WriteLine("facet normal " + ResourceConverters.UnitsConverter.ConvertLengthToDisplay(faceNormals[faceInd].x).ToString()
-                            + " " + ResourceConverters.UnitsConverter.ConvertLengthToDisplay(faceNormals[faceInd].y).ToString() + " " + ResourceConverters.UnitsConverter.ConvertLengthToDisplay(faceNormals[faceInd].z).ToString());
+                       // Vertices are passed through the length display conversion; normals
+                       // have no length unit and are written as stored.
+                       file.WriteLine("facet normal " + faceNormals[faceInd].x.ToString()
+                            + " " + faceNormals[faceInd].y.ToString() + " " + faceNormals[faceInd].z.ToString());
                        file.WriteLine("outer loop");
                        file.WriteLine("vertex " + ResourceConverters.UnitsConverter.ConvertLengthToDisplay(vertices[triangles[i]].X).ToString() + " " + ResourceConverters.UnitsConverter.ConvertLengthToDisplay(vertices[triangles[i]].Y).ToString() + " " + ResourceConverters.UnitsConverter.ConvertLengthToDisplay(vertices[triangles[i]].Z).ToString());
                         i++;
@@ -3646,9 +3646,9 @@ namespace MeasurePro.Utilities
                     for (int i = 0; i < triangles.Count; faceInd++) //Face normals and triangles have a 1 to 1 correspondence
                     {
                         //Normals
-                        normal[0] = (float)ResourceConverters.UnitsConverter.ConvertLengthToDisplay(faceNormals[faceInd].x);
-                        normal[1] = (float)ResourceConverters.UnitsConverter.ConvertLengthToDisplay(faceNormals[faceInd].y);
-                        normal[2] = (float)ResourceConverters.UnitsConverter.ConvertLengthToDisplay(faceNormals[faceInd].z);
+                        normal[0] = (float)faceNormals[faceInd].x;
+                        normal[1] = (float)faceNormals[faceInd].y;
+                        normal[2] = (float)faceNormals[faceInd].z;
 
                         //Vertices for the triangle
                         vertex[0] = (float)ResourceConverters.UnitsConverter.ConvertLengthToDisplay(vertices[triangles[i]].X);
