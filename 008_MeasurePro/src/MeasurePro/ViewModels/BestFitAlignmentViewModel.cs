@@ -294,6 +294,7 @@ namespace MeasurePro.ViewModels
                 }
 
                 LoadingAnimationModel.Instance.ShowAnimation(disable_ribbon: false, disableDataTree: false);
+                FitSuccess = false;
                 string pointCloudDisplayPath = PointCloudSelectedValue;
                 string cadDisplayPath = CADItemSelectedValue;
                 // A zero status means success; the matrix array is filled in place.
@@ -301,7 +302,7 @@ namespace MeasurePro.ViewModels
 
                 LoadingAnimationModel.Instance.HideAnimation();
 
-                // On a non-zero status, FitSuccess keeps its previous value and ResultText is left
+                // On a non-zero status, FitSuccess stays false and ResultText is left
                 // unchanged, while the views below are still torn down.
                 if (status == 0)
                 {
