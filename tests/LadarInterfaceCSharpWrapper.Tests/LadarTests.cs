@@ -137,6 +137,21 @@ namespace LadarInterfaceCSharpWrapper.Tests
         }
 
         [Fact]
+        public void ADisconnectedDeviceCollectedLater_LeavesTheNewConnectionOnItsSlot()
+        {
+            // A second device object on index 0 connects and disconnects; then Device connects again and the
+            // collector runs the second object's finalizer.
+            var old = (LadarInterface)FormatterServices.GetUninitializedObject(typeof(Ladar));
+            Assert.Equal(0, Device.DisconnectDevice());
+            Assert.Equal(0, old.ConnectDevice(taskCallBack, IntPtr.Zero, Path.GetTempPath(), "127.0.0.1", Path.GetTempPath()));
+            Assert.Equal(0, old.DisconnectDevice());
+            Assert.Equal(0, Device.ConnectDevice(taskCallBack, IntPtr.Zero, Path.GetTempPath(), "127.0.0.1", Path.GetTempPath()));
+            typeof(Ladar).GetMethod("Finalize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(old, null);
+            GC.SuppressFinalize(old);
+            Assert.NotEqual(0, Device.IsDeviceConnected());
+        }
+
+        [Fact]
         public void CallsWhileDisconnected_FailWithNoData()
         {
             Assert.Equal(0, Device.DisconnectDevice());

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using API.Globals;
+using MeasurePro.CommandManager;
 using MeasurePro.Communication.WcfCommunication;
 using MeasurePro.Utilities;
 using MeasurePro.Utilities.ErrorHandle;
@@ -68,6 +71,30 @@ namespace MeasurePro.Tests
             Assert.Equal(new object[] { nominal, measured, "", false, true, true, new List<string>() }, Calls["align"]);
             Assert.Equal(new object[] { 2.5f }, Calls["exposure"]);
             Assert.Same(settings, Calls["settings"][0]);
+        }
+
+        [Fact]
+        public void AnAsyncCommandReturnsToItsCallerBeforeItFinishes()
+        {
+            ScriptTests.LoadTable();
+            var finish = new TaskCompletionSource<MPError.ErrorCode>();
+            MethodDictionary.Register("iScanLite Stop Scan", new MethodDictionary.TErrorDel(() => finish.Task));
+            new WcfApiCommServer().RSCalibrationTubeGroup().Wait();   // Mono fails the first RunCommandAsync in a process
+            Task<MPError.ErrorCode> run = null;
+            var caller = new Thread(() => run = MeasureProCommandManager.RunCommandAsync("iScanLite Stop Scan", null));
+            caller.Start();
+            try
+            {
+                // The caller (the UI thread, for a button) gets the command's task back while the handler still runs.
+                Assert.True(caller.Join(3000));
+                Assert.False(run.IsCompleted);
+            }
+            finally
+            {
+                finish.SetResult(MPError.ErrorCode.MP_TASK_SUCCESS);
+                caller.Join();
+            }
+            run.Wait();
         }
     }
 }

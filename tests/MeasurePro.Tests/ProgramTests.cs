@@ -169,6 +169,22 @@ namespace MeasurePro.Tests
         }
 
         [Fact]
+        public void InvertingAPoseLeavesThePoseAsItWas()
+        {
+            var frame = new Frame3d(Pose);
+            Frame3d inverse = frame.Inverse();
+            Assert.Equal(Pose, frame.GetDoubleMatrix());
+            Same(1, 2, 3, inverse.Transform(frame.Transform(new Vector3D(1, 2, 3))));
+        }
+
+        [Fact]
+        public void AFrameBuiltFromItsAxesMapsItsOwnXOntoTheFirstAxis()   // AlignmentFrame/CoordinateFrame: Axes from three vectors
+        {
+            var frame = new Frame3d(new Vector3D(10, 20, 30), new Matrix3d(new Vector3D(0, 1, 0), new Vector3D(-1, 0, 0), new Vector3D(0, 0, 1)));
+            Same(10, 21, 30, frame.Transform(new Vector3D(1, 0, 0)));
+        }
+
+        [Fact]
         public void AProductThatIsNoRigidMoveIsRefusedAndThePoseKept()
         {
             var frame = new Frame3d(Pose);
