@@ -143,13 +143,15 @@ namespace MeasurePro.Models
                             if (System.IO.Path.GetFileName(path) == string.Empty)
                             {
                                 // Path.Combine and Path.ChangeExtension return new strings; the
-                                // result is not assigned, so path reaches ExportFileDetails
-                                // unchanged.
-                                System.IO.Path.Combine(path, (names[0] + extension.ToString().ToLower()).Replace("_", ""));
+                                // result is assigned back to path before ExportFileDetails is
+                                // built. A folder given for several names stays a folder, and
+                                // ExportData writes one file per name into it.
+                                if (names.Count == 1)
+                                    path = System.IO.Path.Combine(path, (names[0] + "." + extension.ToString().ToLower()).Replace("_", ""));
                             }
-                            else
+                            else if (names.Count == 1 || System.IO.Path.HasExtension(path))
                             {
-                                System.IO.Path.ChangeExtension(path, extension.ToString().ToLower());
+                                path = System.IO.Path.ChangeExtension(path, extension.ToString().ToLower());
                             }
                         }
 
