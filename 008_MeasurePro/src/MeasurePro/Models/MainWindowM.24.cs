@@ -90,12 +90,13 @@ namespace MeasurePro.Models
             // in DisconnectSPC skips this block.
             Utilities.MeasureProUtilities.InvokeUIAction(() => { SPCEnable = true; });
 
-            // The event always reports NotConnected here, even after a successful connect. The
-            // actual connected state is carried by SPCInstrumentConnectionStatus set above.
+            // The event reports Connected after a successful connect and NotConnected otherwise,
+            // matching SPCInstrumentConnectionStatus set above.
             Utilities.MeasureProUtilities.InvokeUIAction(() =>
             {
                 SupportingInstrumentConnectionTaskUpdateEvent?.Invoke(this,
-                    new SupportingInstrumentConnectionTaskUpdateArgs(InstrumentConnectionStatus.InstrumentStatus_NotConnected,
+                    new SupportingInstrumentConnectionTaskUpdateArgs(ret == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS
+                    ? InstrumentConnectionStatus.InstrumentStatus_Connected : InstrumentConnectionStatus.InstrumentStatus_NotConnected,
                     SupportingInstrumentType.SPC));
             });
 
@@ -381,8 +382,8 @@ namespace MeasurePro.Models
 
             Utilities.MeasureProUtilities.InvokeUIAction(() => { LinearRailEnable = true; });
 
-            // The event carries a bool for success, unlike the SPC path, which passes a fixed
-            // NotConnected status.
+            // The event carries a bool for success, unlike the SPC path, which passes a
+            // connection status value.
             Utilities.MeasureProUtilities.InvokeUIAction(() =>
             {
                 SupportingInstrumentConnectionTaskUpdateEvent?.Invoke(this,
