@@ -279,8 +279,8 @@ namespace MeasurePro.Models
                     IScanEnable = false;
                 });
 
-                // Any running scan is asked to stop before the device is disconnected.
-                IScanStopScanCommandFunc();
+                // Any running scan is stopped, and the stop completes, before the device is disconnected.
+                Task.Run(() => IScanStopScanCommandFunc()).GetAwaiter().GetResult();
 
                 LoadingAnimationModel.Instance.ShowAnimation(false, false);
                 var err = iScanHandle.DisconnectDevice();
