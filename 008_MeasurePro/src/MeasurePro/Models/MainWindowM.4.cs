@@ -261,9 +261,8 @@ namespace MeasurePro.Models
 
                 MethodDictionary.Register("LT iScan3D Start Stop Scanning", LaserTrackeriScan3DStartStopScanningFuncDelegate);
                 MethodDictionary.Register("LT iScan3D Start Scanning", LaserTrackeriScan3DStartScanningFuncDelegate);
-                // "LT iScan3D Stop Scanning" is bound to the same delegate as "LT Probe Stop All
-                // Measurement".
-                MethodDictionary.Register("LT iScan3D Stop Scanning", LaserTrackerStopAllProbingCommandFuncDelegate);
+                // "LT iScan3D Stop Scanning" is bound to the dedicated iScan3D stop delegate.
+                MethodDictionary.Register("LT iScan3D Stop Scanning", LaserTrackeriScan3DStopScanningFuncDelegate);
                 MethodDictionary.Register("LT Set iScan Exposure", LaserTrackerSetiScan3DExposureDelegate);
                 // The ribbon's Reset Teach button sends this name with false.
                 MethodDictionary.ErrorBlDel LaserTrackerResetTeachDelegate = LaserTrackerResetTeach;
