@@ -373,10 +373,10 @@ namespace MeasurePro.Models
                     numberOfFiles = MeasureProSetting.MPSettings.OpenRecentFilesShortCutNumberOfFiles;
                 }
 
-                // When the recent list holds fewer entries than the configured shortcut count, the
+                // When the recent list holds fewer entries than the requested count, the
                 // count is cut to the list size. For example, 3 entries with a setting of 10 loads
                 // 3 files.
-                if (MainWinM.RecentFilesList.Count < MeasureProSetting.MPSettings.OpenRecentFilesShortCutNumberOfFiles)
+                if (MainWinM.RecentFilesList.Count < numberOfFiles)
                 {
                     numberOfFiles = MainWinM.RecentFilesList.Count;
                 }
@@ -456,7 +456,7 @@ namespace MeasurePro.Models
                     string LicensePendingMessage = "MeasurePro Is Disabled Due To Invalid License. Please Plug In Dongle or Enter "
                                                     + KeyName + " To Update License.";
 
-                    VizStepsContent = "";
+                    VizStepsContent = VizStepsContent ?? "";
 
                     if (!enableOrDisable)
                     {
