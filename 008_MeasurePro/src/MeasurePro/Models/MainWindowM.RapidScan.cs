@@ -647,8 +647,9 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
-            // Runs on every path after the try block, including after a successful report above.
-            MeasureProCommandManager.CommandFinished("SetRSExposure", false);
+            // Runs after the try block on every path except a successful report above.
+            if (eRet != MPError.ErrorCode.MP_TASK_SUCCESS)
+                MeasureProCommandManager.CommandFinished("SetRSExposure", false);
             return eRet;
         }
 
