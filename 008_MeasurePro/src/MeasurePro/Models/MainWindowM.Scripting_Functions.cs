@@ -438,6 +438,7 @@ namespace MeasurePro.Models
                     return;
                 }
                 string file_extn = Path.GetExtension(file_location);
+                bool loaded = false;
                 // The extension is rejected only for an existing, non-empty path. A missing or
                 // empty path skips the check and goes to Load.
                 if (!string.IsNullOrEmpty(file_location) && File.Exists(file_location) && (file_extn != ".apispt" && file_extn != ".apisptree"))
@@ -455,6 +456,7 @@ namespace MeasurePro.Models
                         MainWin.ScriptTab.IsSelected = true;
 
                         TreeModel.UpdateRegistrywithRecentProjectLoad(file_location);//Keep Track of the script that has been Loaded Last
+                        loaded = true;
                     }
                     else
                     {
@@ -471,8 +473,9 @@ namespace MeasurePro.Models
                 }
                 RecordScript = false;//if the script is played; recording mode will be reset to false; we do not want to record while if in playblack mode  //When scrit is played
 
-                // The run starts regardless of the Load result.
-                ScriptHandle.RunScriptFrom(); //Avoid Issues with line 0 being referenced
+                // The run starts only if Load succeeded.
+                if (loaded)
+                    ScriptHandle.RunScriptFrom(); //Avoid Issues with line 0 being referenced
             }
             catch (Exception exc)
             {
