@@ -360,9 +360,9 @@ namespace MeasurePro.Models
                 FeaturesModel.SetFitType(groupName);
                 error = FeaturesModel.FitLine(p);
                 FeaturesModel.Reset();
-                // The outcome is reported as true regardless of the code. The returned error still
-                // carries the real result, so callers should check that.
-                CommandManager.MeasureProCommandManager.CommandFinished("Fit Line to Group", new object[] { circleName, fittingType, outlierRejection, groupName }, true);
+                // The outcome is reported with the returned code, so a failed fit is reported as
+                // failed.
+                CommandManager.MeasureProCommandManager.CommandFinished("Fit Line to Group", new object[] { circleName, fittingType, outlierRejection, groupName }, error);
             }
             catch (Exception ex)
             {
