@@ -90,6 +90,7 @@ namespace MeasurePro.Models
         {
             // Runs on its own thread so the conversion commands do not run on the calling thread.
             System.Threading.Thread useTransferThread = new System.Threading.Thread(TransferPathThread);
+            useTransferThread.SetApartmentState(System.Threading.ApartmentState.STA);
             useTransferThread.Start();
         }
 
@@ -135,6 +136,7 @@ namespace MeasurePro.Models
                 catch (Exception e)
                 {
                     LoadingAnimationModel.Instance.HideAnimation();
+                    System.Windows.MessageBox.Show("Program transfer failed: " + e.Message, "MeasurePro");
                     return;
                 }
                 LoadingAnimationModel.Instance.HideAnimation();
@@ -320,7 +322,8 @@ namespace MeasurePro.Models
                         }
                         if (line.Contains("CALL INSPECT"))
                         {
-                            int.TryParse((pre_line.Substring(9, 3)).Replace(']', ' '), out step);
+                            if (pre_line.Length >= 12)
+                                int.TryParse((pre_line.Substring(9, 3)).Replace(']', ' '), out step);
                             index++;
                             // bScanStep is indexed by the count of inspect calls seen so far, not
                             // by the program line number.
