@@ -129,11 +129,11 @@ namespace MeasurePro.Models
                 {
                     if (PLCPythonCommProcess != null)
                     {
-                        bool hasExited = false;
+                        bool hasExited = true;
                         try
                         {
                             // HasExited can throw when the process handle is no longer usable. In
-                            // that case the value stays false and nothing is killed.
+                            // that case the value stays true and nothing is killed.
                             hasExited = PLCPythonCommProcess.HasExited;
                         }
                         catch (Exception E)
@@ -142,17 +142,11 @@ namespace MeasurePro.Models
                             LogError.logger.Error("Exception Stack Trace: " + E.StackTrace);
                         }
 
-                        // A leftover process is looked for only when the earlier script has
-                        // exited. The break means at most one process with that name is killed.
-                        if (hasExited)
+                        // The earlier script process is killed only while it is still running.
+                        if (!hasExited)
                         {
                             {
-                                foreach (Process p in Process.GetProcessesByName(
-                                    PLCPythonCommProcess.ProcessName))
-                                {
-                                    p.Kill();
-                                    break;
-                                }
+                                PLCPythonCommProcess.Kill();
                             }
                         }
                     }
@@ -248,16 +242,11 @@ namespace MeasurePro.Models
                 TCPServer.Disconnect();
                 TCPServer = null;
 
-                // Only the first running process with the script's name is killed.
+                // Only the started script process is killed.
                 if (PLCPythonCommProcess != null && !PLCPythonCommProcess.HasExited)
                 {
                     {
-                        foreach (Process p in Process.GetProcessesByName(
-                            PLCPythonCommProcess.ProcessName))
-                        {
-                            p.Kill();
-                            break;
-                        }
+                        PLCPythonCommProcess.Kill();
                     }
                 }
             }
