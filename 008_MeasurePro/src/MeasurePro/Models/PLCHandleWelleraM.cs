@@ -123,14 +123,8 @@ namespace MeasurePro.Models
                         }
                         if (!processExited)
                         {
-                            // Processes are found by name, and the loop breaks after the first
-                            // kill. Only one matching process is stopped per call.
-                            Process[] chromeDriverProcesses = Process.GetProcessesByName(PLCOtherApplicationCommProcess.ProcessName);
-                            for (int i = 0; i < chromeDriverProcesses.Length; i++)
-                            {
-                                chromeDriverProcesses[i].Kill();
-                                break;
-                            }
+                            // Only the helper process started by this object is stopped.
+                            PLCOtherApplicationCommProcess.Kill();
 
                         }
                     }
@@ -267,12 +261,7 @@ namespace MeasurePro.Models
                 {
                     if (!PLCOtherApplicationCommProcess.HasExited)
                     {
-                        Process[] chromeDriverProcesses = Process.GetProcessesByName(PLCOtherApplicationCommProcess.ProcessName);
-                        for (int i = 0; i < chromeDriverProcesses.Length; i++)
-                        {
-                            chromeDriverProcesses[i].Kill();
-                            break;
-                        }
+                        PLCOtherApplicationCommProcess.Kill();
                     }
                 }
             }
@@ -630,6 +619,11 @@ namespace MeasurePro.Models
                 // This blocks the calling thread for up to 1000 ms. It returns false on timeout,
                 // so a late ACK still gets logged but the send counts as failed.
                 waitresult = ManualResetEventSlimAck.Wait(1000);
+                if (!waitresult)
+                {
+                    // No ACK is expected any more once the wait has timed out.
+                    PLCProtocolIdentifiersWaitingForACK = PLCProtocolIdentifiers.None;
+                }
                 LogError.logger.Info("Ack received : " + waitresult.ToString());
             }
             catch (Exception ex)
