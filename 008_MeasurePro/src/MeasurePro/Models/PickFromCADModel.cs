@@ -36,6 +36,7 @@ namespace MeasurePro.Models
             mainWindow.VizOverlayContentVis = System.Windows.Visibility.Collapsed;
             UpdateText("");
             TreeModel.MPCurrentOperationMode = API.Globals.MPOperationMode.None;
+            GC.SuppressFinalize(this);
         }
 
         private void UpdateText(string val)
