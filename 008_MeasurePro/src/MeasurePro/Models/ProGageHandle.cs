@@ -411,6 +411,14 @@ namespace MeasurePro.Models
         {
             try
             {
+                // The probe diameter bytes are copied while the callback is still running, because
+                // the native memory is only valid during the call.
+                byte[] probeDiaBytes = null;
+                if ((PROGAGE_EVENT_CODE)eventCode == PROGAGE_EVENT_CODE.PROBEUPDATE)
+                {
+                    probeDiaBytes = new byte[8];
+                    Marshal.Copy(probeDiaPtr, probeDiaBytes, 0, probeDiaBytes.Length);
+                }
                 // Each event runs on its own task, so the SDK callback returns without waiting for
                 // the handling.
                 System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(
@@ -467,11 +475,7 @@ namespace MeasurePro.Models
                             LogError.logger.Debug("Event: PROBE UPDATE");
                             // The SDK passes the probe diameter as 8 raw bytes read as a double.
                             // Halving it gives the radius, for example 6.0 becomes 3.0.
-                            byte[] pValue = new byte[8];
-                            for (int i = 0; i < pValue.Length; i++)
-                            {
-                                pValue[i] = Marshal.ReadByte(probeDiaPtr, i);
-                            }
+                            byte[] pValue = probeDiaBytes;
                             var result = BitConverter.ToDouble(pValue, 0);
                             this.probeRadius = result / 2.0;
                         }
