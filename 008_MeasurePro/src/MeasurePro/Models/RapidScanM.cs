@@ -272,11 +272,11 @@ namespace MeasurePro.Models
 
                     this.CameraInfoDisplayTask = new Task(() => DisplayCamInfo());
                     this.CameraInfoDisplayTask.Start();
-                    this.DisplayPointCloudTask = new Thread(() => DisplayRapidScanPointCloudThread());
-                    this.DisplayPointCloudTask.Start();
-
                     this.PointCloudAvailable = new AutoResetEvent(false);
                     this.DisplayPointCloudThreadActive = true;
+
+                    this.DisplayPointCloudTask = new Thread(() => DisplayRapidScanPointCloudThread());
+                    this.DisplayPointCloudTask.Start();
 
                     this.imageLVisibility = Visibility.Visible;
                     this.imageRVisibility = Visibility.Visible;
@@ -301,9 +301,9 @@ namespace MeasurePro.Models
                     UpdateReconstructInfo();
                     UpdateConfigFile();
 
-                    // This is integer dixtevio, so 2500 gives 2. The line below sets the slider
+                    // This is float dixtevio, so 2500 gives 2.5. The line below sets the slider
                     // again from the float conversion.
-                    ExpSliderValue = ConfigurationParameters.led_exposure / 1000;
+                    ExpSliderValue = ConfigurationParameters.led_exposure / 1000f;
                     // One capture folder per day and device: yyyyMMdd_RS followed by the serial
                     // number.
                     string capturePath = RSCapturePath + string.Format("{0:yyyyMMdd}_RS", DateTime.Now) + deviceSerialNumberStr + @"\";
@@ -452,10 +452,10 @@ namespace MeasurePro.Models
 
                     this.VideoStreamTask = new Task(() => VideoStreamer());
                     this.VideoStreamTask.Start();
-                    this.DisplayPointCloudTask = new Thread(() => DisplayRapidScanPointCloudThread());
-                    this.DisplayPointCloudTask.Start();
                     this.PointCloudAvailable = new AutoResetEvent(false);
                     this.DisplayPointCloudThreadActive = true;
+                    this.DisplayPointCloudTask = new Thread(() => DisplayRapidScanPointCloudThread());
+                    this.DisplayPointCloudTask.Start();
 
                     string capturePath = MainWindowM.RapidScanCapturePath + string.Format("{0:yyyyMMdd}_RS", DateTime.Now) + 200 + @"\";
                     if (!Directory.Exists(capturePath))
@@ -787,7 +787,19 @@ namespace MeasurePro.Models
                     // The entry is added even when it holds identity, so the point-cloud side
                     // finds it and rejects it without waiting out the 20 s poll. Dictionary.Add
                     // throws if this id is already present.
-                    TrackerTransformationMatrixList.Add(TrackerStitchIdentifier, trans_mat);
+                    lock (TrackerTransformationMatrixList)
+                    {
+                        TrackerTransformationMatrixList.Add(TrackerStitchIdentifier, trans_mat);
+                    }
+                }
+                else
+                {
+                    tRs.Wait();
+                    this.ISRapidScanCapturing = false;
+                    MeasureProUtilities.InvokeUIAction(() =>
+                    {
+                        this.MainWinM.RapidScanEnable = true;
+                    });
                 }
             
             if (ret)
@@ -1038,19 +1050,34 @@ namespace MeasurePro.Models
 
                     // Same keying as in RapidScanReconstructIxtevio: one matrix per stitch id, and
                     // a duplicate id makes Add throw.
-                    TrackerTransformationMatrixList.Add(TrackerStitchIdentifier, trans_mat);
+                    lock (TrackerTransformationMatrixList)
+                    {
+                        TrackerTransformationMatrixList.Add(TrackerStitchIdentifier, trans_mat);
+                    }
 
                     if (ret)
                     {
                         File.WriteAllLines(dump_path + "ixteVioResult.txt", retIxtevio);
                         // Maps the stitch id to its dump folder; the point-cloud task removes the
                         // entry when that id's surface cloud arrives.
-                        RSCalibReconstructCaptureAndPathToDumpDict.Add(TrackerStitchIdentifier, dump_path);
+                        lock (RSCalibReconstructCaptureAndPathToDumpDict)
+                        {
+                            RSCalibReconstructCaptureAndPathToDumpDict.Add(TrackerStitchIdentifier, dump_path);
+                        }
                         if (retTrans != 0)
                         {
                             LogError.logger.Warn("GetSMRTransformationMatrix returned: " + retTrans);
                         }
                     }
+                }
+                else
+                {
+                    t_rs.Wait();
+                    this.ISRapidScanCapturing = false;
+                    MeasureProUtilities.InvokeUIAction(() =>
+                    {
+                        this.MainWinM.RapidScanEnable = true;
+                    });
                 }
 
 
@@ -1574,12 +1601,15 @@ namespace MeasurePro.Models
                             {
                                 // Calibration entries are removed as their cloud comes in, so the
                                 // dictionary does not grow across captures.
-                                if (this.RSCalibReconstructCaptureAndPathToDumpDict.Count > 0 && this.RSCalibReconstructCaptureAndPathToDumpDict.ContainsKey(stitch_id))
+                                lock (this.RSCalibReconstructCaptureAndPathToDumpDict)
                                 {
-                                    LogError.logger.Debug("Dumping point Cloud id " + stitch_id.ToString());
-                                    if (this.RSCalibReconstructCaptureAndPathToDumpDict.TryGetValue(stitch_id, out var path_to_dump))
+                                    if (this.RSCalibReconstructCaptureAndPathToDumpDict.Count > 0 && this.RSCalibReconstructCaptureAndPathToDumpDict.ContainsKey(stitch_id))
                                     {
-                                        this.RSCalibReconstructCaptureAndPathToDumpDict.Remove(stitch_id);
+                                        LogError.logger.Debug("Dumping point Cloud id " + stitch_id.ToString());
+                                        if (this.RSCalibReconstructCaptureAndPathToDumpDict.TryGetValue(stitch_id, out var path_to_dump))
+                                        {
+                                            this.RSCalibReconstructCaptureAndPathToDumpDict.Remove(stitch_id);
+                                        }
                                     }
                                 }
                                 this.StitchPointClouds(ref points, transformation_matrix);
@@ -1699,7 +1729,7 @@ namespace MeasurePro.Models
                             // Polls every 10 ms, up to 2000 times, which is about 20 s. The scan
                             // thread files the matrix under the same stitch id that the SDK hands
                             // back with the cloud.
-                            for (count = 0; !TrackerTransformationMatrixList.ContainsKey(stitch_id) && count < time_out; count++)
+                            for (count = 0; !HasTrackerMatrix(stitch_id) && count < time_out; count++)
                                 Thread.Sleep(10);
                             if (count >= time_out)
                             {
@@ -1710,7 +1740,7 @@ namespace MeasurePro.Models
                             {
                                 try
                                 {
-                                    if (!TrackerTransformationMatrixList.TryGetValue(stitch_id, out matrix))
+                                    if (!TryGetTrackerMatrix(stitch_id, out matrix))
                                     {
                                         ret = false;
                                         LogError.logger.Warn("could not find stitch id from RS SDK " + stitch_id.ToString());
@@ -1720,7 +1750,10 @@ namespace MeasurePro.Models
                                         // The entry is removed once read, so each stitch id is
                                         // consumed by one cloud only. A second lookup for the same
                                         // id would time out.
-                                        TrackerTransformationMatrixList.Remove(stitch_id);
+                                        lock (TrackerTransformationMatrixList)
+                                        {
+                                            TrackerTransformationMatrixList.Remove(stitch_id);
+                                        }
                                         // An identity matrix counts as a failed tracker
                                         // measurement, so the cloud is rejected instead of being
                                         // added in the scanner frame.
@@ -1765,6 +1798,22 @@ namespace MeasurePro.Models
                 return false;
             }
         }
+        private bool HasTrackerMatrix(int stitch_id)
+        {
+            lock (TrackerTransformationMatrixList)
+            {
+                return TrackerTransformationMatrixList.ContainsKey(stitch_id);
+            }
+        }
+
+        private bool TryGetTrackerMatrix(int stitch_id, out double[] matrix)
+        {
+            lock (TrackerTransformationMatrixList)
+            {
+                return TrackerTransformationMatrixList.TryGetValue(stitch_id, out matrix);
+            }
+        }
+
         /// <summary>
         /// This overload also rotates normals when the cloud has them calculated.
         /// </summary>
