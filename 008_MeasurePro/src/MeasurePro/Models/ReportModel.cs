@@ -265,9 +265,8 @@ namespace MeasurePro.Models
                 for(int i = 0; i < ReportObjectsList.Count; i++)
                 {
                     var tableItemsDict = ReportObjectsList[i].Item1;
-                    // This reads the first entry before checking Count, so it relies on every
-                    // stored table dictionary being non-empty.
-                    if (tableItemsDict.First().Value.Item1.GetType() == itemType)
+                    // Empty table dictionaries are skipped before the first entry is read.
+                    if (tableItemsDict.Count > 0 && tableItemsDict.First().Value.Item1.GetType() == itemType)
                     {
                         if(tableItemsDict.Count > 0 && tableItemsDict.ContainsKey(oldName))
                         {
@@ -598,7 +597,7 @@ namespace MeasurePro.Models
                 // with the HTML index, so it relies on the two lists being the same length.
                 for(int i = 0; i < ReportHtmlList.Count; i ++)
                 {
-                    if(!(ReportObjectsList[i].Item1.Values.First().Item1 is ReportGraph))
+                    if(ReportObjectsList[i].Item1.Count == 0 || !(ReportObjectsList[i].Item1.Values.First().Item1 is ReportGraph))
                     {
                         excelHtmlList.Add(ReportHtmlList[i]);
                     }
@@ -894,11 +893,10 @@ namespace MeasurePro.Models
                         colIndexItr++;
                         if (combineWithOthers)
                         {
-                            // The labels are placed at colIndexItr + 1 and + 2 after colIndexItr
-                            // was already advanced, which moves them one column to the right of
-                            // the HTML headers.
-                            MeasureProUtilities.AddLabelToGrid(tableResultGrid, MeasurePro.Properties.Resources.ReportTol + " " + prop, 0, colIndexItr + 1);
-                            MeasureProUtilities.AddLabelToGrid(tableResultGrid, MeasurePro.Properties.Resources.ReportDev + " " + prop, 0, colIndexItr + 2);
+                            // The tolerance and deviation labels take the next two columns,
+                            // matching the HTML headers.
+                            MeasureProUtilities.AddLabelToGrid(tableResultGrid, MeasurePro.Properties.Resources.ReportTol + " " + prop, 0, colIndexItr);
+                            MeasureProUtilities.AddLabelToGrid(tableResultGrid, MeasurePro.Properties.Resources.ReportDev + " " + prop, 0, colIndexItr + 1);
                             htmlText = htmlText + $"<th>{MeasurePro.Properties.Resources.ReportTol} {prop}</th><th>{MeasurePro.Properties.Resources.ReportDev} {prop}</th>";
                             colIndexItr = colIndexItr + 2;
                         }
@@ -1523,9 +1521,9 @@ namespace MeasurePro.Models
                 }
                 else
                 {
-                    // The horizontal statistics path creates only HTML. No grid goes into
-                    // ReportTableList and the object dictionary stays empty, so the parallel lists
-                    // become different lengths from here on.
+                    // The horizontal statistics path creates only HTML. An empty panel goes into
+                    // ReportTableList so the parallel lists keep the same length, and the object
+                    // dictionary stays empty.
                     Dictionary<string, (IReportable, int)> ItemsDict = new Dictionary<string, (IReportable, int)>();
                     List<string> htmlTable = new List<string>();
                     htmlTable.Add(MakeStatisticsTableHeader(stats, verticalOrHorizontal).Item2);
@@ -1536,11 +1534,13 @@ namespace MeasurePro.Models
                         int tableIndexToReplace = tableIndexToReplaceItem.Value;
                         ReportObjectsList[tableIndexToReplace] = (ItemsDict, verticalOrHorizontal, false);
                         ReportHtmlList[tableIndexToReplace] = htmlTable;
+                        ReportTableList[tableIndexToReplace] = new StackPanel();
                     }
                     else
                     {
                         ReportObjectsList.Add((ItemsDict, verticalOrHorizontal, false));
                         ReportHtmlList.Add(htmlTable);
+                        ReportTableList.Add(new StackPanel());
                     }
                 }
             }
