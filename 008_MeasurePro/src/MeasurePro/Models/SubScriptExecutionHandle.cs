@@ -245,8 +245,8 @@ namespace MeasurePro.Models
                             else if (item is List<string>)
                             {
                                 // List parameters are flattened to a list of strings: list
-                                // variables expand to one entry per element and scalars are cast
-                                // to string.
+                                // variables expand to one entry per element and scalars are
+                                // converted to string.
                                 List<string> dataVariable = new List<string>();
 
                                 foreach (var variable in ((List<string>)item))
@@ -275,7 +275,7 @@ namespace MeasurePro.Models
                                         }
                                         else
                                         {
-                                            dataVariable.Add((string)ListVariableValue.Value.VariableValue);
+                                            dataVariable.Add(ListVariableValue.Value.VariableValue?.ToString());
                                         }
 
                                     }
@@ -394,7 +394,9 @@ namespace MeasurePro.Models
                     ScriptLines[CurScriptIdx].bHit = false;
                     PreviousCommandName = ScriptLines[CurScriptIdx].CommandName;
                     LastRan = ScriptLines[CurScriptIdx];
-                    await ExecuteCommand(PreviousCommandName, CurScriptIdx);
+                    MPError.ErrorCode command_status = await ExecuteCommand(PreviousCommandName, CurScriptIdx);
+                    if (command_status != MPError.ErrorCode.MP_TASK_SUCCESS)
+                        Handle.PreviousCommandCompletionStatus = command_status;
                     if (Handle.PreviousCommandCompletionStatus != MPError.ErrorCode.MP_TASK_SUCCESS)
                     {
                         bool pop_up = true;
@@ -549,9 +551,10 @@ namespace MeasurePro.Models
                     while (CurScriptIdx < ScriptLines.Count)
                     {
 
+                        bool stopAtBreakpoint = ScriptLines[CurScriptIdx].bStop && !ScriptLines[CurScriptIdx].bHit;
                         ret = await ScriptLineExecute();
                         Thread.Sleep(10);
-                        if (ret != MPError.ErrorCode.MP_TASK_SUCCESS)
+                        if (ret != MPError.ErrorCode.MP_TASK_SUCCESS || stopAtBreakpoint)
                         {
                             break;
                         }
