@@ -148,7 +148,7 @@ namespace MeasurePro.Models
                 else
                 {
                     string newMeasureProObjectDirectorypath = Path.Combine(cadprojectDirectoryPath, new_name);
-                    string previousMeasureProObjectDirectorypath = Path.Combine(new string[] { (cadprojectDirectoryPath + old_name) });
+                    string previousMeasureProObjectDirectorypath = Path.Combine(new string[] { cadprojectDirectoryPath, old_name });
                     // File.Move throws if the source is absent or the target already exists, and
                     // the catch returns -1.
                     File.Move(previousMeasureProObjectDirectorypath, newMeasureProObjectDirectorypath);
@@ -368,7 +368,7 @@ namespace MeasurePro.Models
                             File.Delete(Path.Combine(newMeasureProObjectDirectorypath, "cms_det_" + old_name + ".apimpcm"));
                         }
                     }
-                    return -1;
+                    return 0;
                 }
             }
             catch (Exception e)
