@@ -289,16 +289,18 @@ namespace MeasurePro.Models
                     bf.Serialize(memoryStream, treeUiStruct);
 
                     System.IO.Stream stream = null;
+                    bool lockTaken = false;
                     try
                     {
                         // The mutex guards the tree details file against other writers; it is
-                        // released only on the success path below, so an exception after WaitOne
-                        // leaves it held by this thread.
+                        // released once the write is done, or in the finally block on failure.
                         project_details_file_lock_.WaitOne();
+                        lockTaken = true;
                         stream = System.IO.File.Open(fileName, System.IO.FileMode.Create);
                         memoryStream.WriteTo(stream);
                         stream.Close();
                         project_details_file_lock_.ReleaseMutex();
+                        lockTaken = false;
                         return_code = ErrorCode.MP_TASK_SUCCESS;
 
                         FileInfo fileInfo = new FileInfo(fileName);
@@ -313,9 +315,16 @@ namespace MeasurePro.Models
                         // raises a new exception, which the outer catch then logs.
                         stream.Close();
                     }
+                    finally
+                    {
+                        if (lockTaken)
+                        {
+                            project_details_file_lock_.ReleaseMutex();
+                        }
+                    }
                 }
 
-                if (System.IO.File.Exists(backUpFileName))
+                if (return_code == ErrorCode.MP_TASK_SUCCESS && System.IO.File.Exists(backUpFileName))
                 {
                     FileInfo fileInfo = new FileInfo(backUpFileName);
                     LogError.logger.Info("Tree Details Backup Deleted " + backUpFileName +
