@@ -84,6 +84,10 @@ namespace MeasurePro.Models
                         pointCloud.PointCloudDetails.DirectionVector = new API.Globals.Vector3D(0, 0, 0);
 
                     }
+                    else
+                    {
+                        pointCloud.PointCloudDetails.DirectionVector = directionVector;
+                    }
 
                     // The record must be in the container before the device position and the
                     // listeners are told about it, because they look it up by this key.
@@ -145,14 +149,26 @@ namespace MeasurePro.Models
                     // Waits at most one second for the shared append lock, so a scan feed cannot
                     // block indefinitely behind another append.
                     append_pointcloud_lock_.WaitOne(1000);
-                    CalculateNormalsWhileScan(internal_name, out mypoint, points);
-                    append_pointcloud_lock_.ReleaseMutex();
+                    try
+                    {
+                        CalculateNormalsWhileScan(internal_name, out mypoint, points);
+                    }
+                    finally
+                    {
+                        append_pointcloud_lock_.ReleaseMutex();
+                    }
                 }
                 else
                 {
                     append_pointcloud_lock_.WaitOne(1000);
-                    PointCloudContainer.GetData(internal_name).Append(points, false, lineCounts);
-                    append_pointcloud_lock_.ReleaseMutex();
+                    try
+                    {
+                        PointCloudContainer.GetData(internal_name).Append(points, false, lineCounts);
+                    }
+                    finally
+                    {
+                        append_pointcloud_lock_.ReleaseMutex();
+                    }
                 }
 
 
