@@ -28,7 +28,7 @@ namespace MeasurePro.Models
 			try
 			{
 
-				if (PointCloudContainer == null && !PointCloudContainer.IsDataPresent(internalName))
+				if (PointCloudContainer == null || !PointCloudContainer.IsDataPresent(internalName))
 				{
 					LogError.logger.Warn("No Point Clouds available");
 					CommandManager.MeasureProCommandManager.CommandFinished("Select All Points in Pointcloud", false); 
@@ -69,11 +69,12 @@ namespace MeasurePro.Models
 
 			
 				// The filter values are cached per filter type. They are fetched again only when
-				// the type changes, so repeated calls with the same type reuse the existing array.
-				if (this.current_filter_type_ != filtertype)
+				// the type or the cloud changes, so repeated calls with the same type and cloud reuse the existing array.
+				if (this.current_filter_type_ != filtertype || this.current_segment_for_filter_ != display_name)
 				{
 					this.current_values_for_filtering = temp_pc.GetDataByFilter(filtertype);
 					this.current_filter_type_ = filtertype;
+					this.current_segment_for_filter_ = display_name;
 				}
 
 				//set in the pointcloud container
@@ -152,10 +153,11 @@ namespace MeasurePro.Models
 
 					// The same per-type cache as in DisplayHeatMap. Switching the filter type
 					// reloads the values from the named cloud.
-					if (this.current_filter_type_ != filterType)
+					if (this.current_filter_type_ != filterType || this.current_segment_for_filter_ != display_name)
 					{
 						this.current_values_for_filtering = PointCloudContainer.GetData(display_name).GetDataByFilter(filterType);
 						this.current_filter_type_ = filterType;
+						this.current_segment_for_filter_ = display_name;
 					}
 
 					if (this.current_values_for_filtering != null)
