@@ -150,6 +150,7 @@ namespace MeasurePro.Models
                 {
                     foreach (KeyValuePair<string, SelectedPointCloudDetails> kvp in VisualizeSelection.selectedPC)
                     {
+                        pointArray = new List<API.Globals.PointInPointCloud>();
                         // The inverse of the cloud's alignment frame maps the selected points back
                         // to their stored coordinates before the copy is built.
                         var devicePosition = DevicePositionsContainer.GetData(PointCloudContainer.GetData(kvp.Key).DevicePositionName);
@@ -158,8 +159,8 @@ namespace MeasurePro.Models
                         {
                             pointArray.AddRange(PointCloudContainer.GetData(kvp.Key).GetAllPointDetailsByIndex(kvp.Value.PointsIndices.ToArray(), pcCurrentFrameInverse));
                         });
-                        // pointArray is never cleared, so each later copy also contains the points
-                        // of earlier clouds in the loop. The copy is named after the source with
+                        // pointArray is renewed for each cloud, so each copy holds only the points
+                        // of its own source cloud. The copy is named after the source with
                         // "_copy" and keeps its normal flag and device position.
                         AddPointClouds(pointArray, kvp.Key + "_copy",
                         PointCloudContainer.GetData(kvp.Key).IsNormalCalculated,
