@@ -244,6 +244,7 @@ namespace MeasurePro.Models
                             else
                             {
                                 normalsCount = countNormals;
+                                countNormals = 0;
                             }
                             System.Console.WriteLine("countNormals: " + countNormals + ", normalsCount: " + normalsCount + ", API.Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP: " + API.Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP);
                             Point3[] PointsWithNormals = new Point3[normalsCount];
@@ -570,7 +571,7 @@ namespace MeasurePro.Models
                         while (gridPointsSize > 0)
                         {
                             int normalsCount = MaxArraySizeToMoveBetweenCSharpCPP;
-                            if (gridPointsSize > MaxArraySizeToMoveBetweenCSharpCPP)
+                            if (gridPointsSize >= MaxArraySizeToMoveBetweenCSharpCPP)
                             {
                                 gridPointsSize -= MaxArraySizeToMoveBetweenCSharpCPP;
                             }
@@ -579,7 +580,7 @@ namespace MeasurePro.Models
                                 normalsCount = gridPointsSize;
                             }
                             System.Console.WriteLine("gridPointsSize: " + gridPointsSize + ", gridPCCount: " + normalsCount + ", API.Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP: " + API.Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP);
-                            Point3[] gridPointCloudsArray = new Point3[gridPointsSize];
+                            Point3[] gridPointCloudsArray = new Point3[normalsCount];
                             pointcloud_processing_.GetGridPoints(gridPointCloudsArray, out normalsCount);
                             System.Console.WriteLine("gridPointCloudsArray.length: " + gridPointCloudsArray.Length + ", gridPCCount: " + normalsCount);
                             listToAssign.AddRange(gridPointCloudsArray.ToList());
@@ -622,6 +623,7 @@ namespace MeasurePro.Models
                                 else
                                 {
                                     normalsCount = countNormals;
+                                    countNormals = 0;
                                 }
                                 System.Console.WriteLine("countNormals: " + countNormals + ", normalsCount: " + normalsCount + ", API.Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP: " + API.Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP);
                                 Point3[] PointsWithNormals = new Point3[normalsCount];
