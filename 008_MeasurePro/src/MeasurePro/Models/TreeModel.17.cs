@@ -131,6 +131,7 @@ namespace MeasurePro.Models
 				if (error != MPError.ErrorCode.MP_TASK_SUCCESS)
 				{
 					LogError.logger.Error("Rename unsuccessful. old_name: " + old_name + ", new_name: " + new_name);
+					return error;
 				}
 
 				// The device position name is read under new_name because the container entry has
@@ -232,8 +233,8 @@ namespace MeasurePro.Models
 		}
 
 		/// <summary>
-		/// Stops at the first cloud whose selection does not return MP_TASK_SUCCESS and returns
-		/// that code. On a null container, the command is finished here with false.
+		/// Stops at the first cloud whose selection returns neither MP_TASK_SUCCESS nor
+		/// MP_TASK_STARTED and returns that code. On a null container, the command is finished here with false.
 		/// </summary>
 		public MPError.ErrorCode SelectAllPointclouds(List<string> names)
 		{
@@ -250,7 +251,7 @@ namespace MeasurePro.Models
 				foreach (string name in names)
 				{
 					error = SelecAllPointsInPointClouds(name);
-					if (error != MPError.ErrorCode.MP_TASK_SUCCESS)
+					if (error != MPError.ErrorCode.MP_TASK_SUCCESS && error != MPError.ErrorCode.MP_TASK_STARTED)
 					{
 						break;
 					}
