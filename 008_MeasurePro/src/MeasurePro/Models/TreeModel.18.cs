@@ -222,7 +222,7 @@ namespace MeasurePro.Models
                         while (countNormals > 0)
                         {
                             int normalsCount = Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP;
-                            if (countNormals > Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP)
+                            if (countNormals >= Globals.Constants.MaxArraySizeToMoveBetweenCSharpCPP)
                             {
                                 // countNormals only goes down for full chunks. The final partial
                                 // chunk is caught by the break below, not by this counter reaching
@@ -777,8 +777,11 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
-            LoadingAnimationModel.Instance.HideAnimation();
-            MeasureProCommandManager.CommandFinished("Move Pointclouds", ret);
+            finally
+            {
+                LoadingAnimationModel.Instance.HideAnimation();
+                MeasureProCommandManager.CommandFinished("Move Pointclouds", ret);
+            }
         }
     }
 }
