@@ -415,7 +415,7 @@ namespace MeasurePro.Models
                                 LogError.logger.Warn("Could not delete Mesh Data: " + mesh);
                             }
                             //Delete From Project Folder
-                            else DeleteMeshDataProjectFile(mesh, "", false);
+                            else if (UpdateProjectDirectory) DeleteMeshDataProjectFile(mesh, "", false);
 
                             //Delete From DevicePosition
                             UpdateMeasuredDataInDevicePositions(DataEditOperations.Delete, MPDataType.MeshData, devicePositionName, mesh, "");
@@ -455,8 +455,8 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Same as DeleteMeshData, but the tree nodes are also removed on the calling thread while
-        /// the worker thread is still running.
+        /// Same as DeleteMeshData, but the tree nodes are also removed on the calling thread before
+        /// the worker thread starts.
         /// </summary>
         public MPError.ErrorCode DeleteAllMeshDataAndNodes(List<string> segment_names, bool UpdateProjectDirectory = true)
         {
@@ -478,18 +478,20 @@ namespace MeasurePro.Models
                 LogError.logger.Info("Input Details: Names: " + segment_names.ToString2(","));
                 LoadingAnimationModel.Instance.ShowAnimation(false, false);
                 LogError.logger.Info("Input Details: Names: " + segment_names.ToString2(","));
-                Thread thread = new Thread(() => DeleteMeshDataTh(segment_names, UpdateProjectDirectory));
-                thread.Start();
                 // Returns MP_TASK_FAILED at the first node that cannot be deleted. The remaining
                 // nodes are left, and the worker thread still runs for every name.
+                bool nodesDeleted = true;
                 foreach (var name in segment_names)
                 {
                     if (DeleteTreeviewNode(name) == false)
                     {
-                        return MPError.ErrorCode.MP_TASK_FAILED;
+                        nodesDeleted = false;
+                        break;
                     }
                 }
-                return MPError.ErrorCode.MP_TASK_STARTED;
+                Thread thread = new Thread(() => DeleteMeshDataTh(segment_names, UpdateProjectDirectory));
+                thread.Start();
+                return nodesDeleted ? MPError.ErrorCode.MP_TASK_STARTED : MPError.ErrorCode.MP_TASK_FAILED;
             }
             catch (Exception ex)
             {
@@ -646,11 +648,11 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_PROJECT_NOT_ENOUGH_DATA;
                 }
 
-                // A failed rename is only logged. The next GetData on new_name then fails, so the
-                // method falls to the catch and returns MP_TASK_FAILED.
+                // A failed rename is logged and the method returns MP_TASK_FAILED.
                 if (MeshDataContainer.Rename(old_name, new_name) != 0)
                 {
                     LogError.logger.Error("Rename unsuccessful. old_name: " + old_name + ", new_name: " + new_name);
+                    return MPError.ErrorCode.MP_TASK_FAILED;
                 }
 
                 string devicePositionName = MeshDataContainer.GetData(new_name).DevicePositionName;
