@@ -227,13 +227,12 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_PROJECT_NOT_ENOUGH_DATA;
                 }
 
-                // Presence is checked with internalName, but the data is fetched with displayName.
-                // If those differ, the window can receive data under a different key.
+                // Presence is checked and the data is fetched with internalName.
                 if (MeshDataContainer.IsDataPresent(internalName))
                 {
                     MeasureProUtilities.InvokeUIAction(delegate
                     {
-                        MainWindowModel.MeshDetailsWindowOpenFunc(MeshDataContainer.GetData(displayName));
+                        MainWindowModel.MeshDetailsWindowOpenFunc(MeshDataContainer.GetData(internalName));
                     }, true);
                     returnval = MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
@@ -312,9 +311,8 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_NOT_ENOUGH_DATA_TO_PERFORM_OPERATION;
                 }
 
-                // A path that does not exist yet is not used directly. The user is asked for a
-                // save location instead, so only existing files are overwritten silently.
-                if (string.IsNullOrEmpty(filePath) || !System.IO.File.Exists(filePath))
+                // When no path is given, the user is asked for a save location.
+                if (string.IsNullOrEmpty(filePath))
                 {
                     filePath = CFileHandle.GetFileSaveLocation(segment_name, "stl files (*.stl)|*.stl", false);
                 }
