@@ -764,12 +764,13 @@ namespace MeasurePro.Models
                     return ErrorCode.MP_PROJECT_NOT_ENOUGH_DATA;
                 }
 
-                // A failed rename is only logged. GetData(new_name) below then runs on a name that
-                // may not exist, and any throw is caught.
+                // A failed rename is logged and the method returns MP_TASK_FAILED without touching
+                // any other data.
                 if (PointFeatureContainer.Rename(old_name, new_name) == -1)
                 {
                     LogError.logger.Warn("Rename unsuccessful. old_name: " + old_name + ", new_name: " +
                                          new_name);
+                    return errorcode;
                 }
 
                 var pointToRename = PointFeatureContainer.GetData(new_name);
