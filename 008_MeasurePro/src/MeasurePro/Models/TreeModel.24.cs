@@ -110,10 +110,10 @@ namespace MeasurePro.Models
                         }
 
                         Point3D inv_pt;
-                        // The second transformation is keyed by the point's stored InstrumentName,
-                        // not by the tracker actually used. After the active-tracker fallback the
-                        // two can differ.
-                        MeasureProUtilities.InversePoint(pt, out inv_pt, featurePoint.InstrumentName);
+                        // The second transformation is keyed by the tracker actually used, which
+                        // after the active-tracker fallback can differ from the point's stored
+                        // InstrumentName.
+                        MeasureProUtilities.InversePoint(pt, out inv_pt, tracker.DisplayName);
                         // The first point for a tracker creates its list; later points append to
                         // that list. Point order within a batch follows the order of the input
                         // names.
