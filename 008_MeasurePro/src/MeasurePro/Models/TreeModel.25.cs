@@ -110,6 +110,7 @@ namespace MeasurePro.Models
                         PointFeatureContainer.GetData(feat.CorrespondingNominalOrMeasuredFeatures.First().Key).AddOrUpdateMeasuredFeature(feat);
                     }
                 }
+                retval = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception ex)
             {
@@ -433,11 +434,13 @@ namespace MeasurePro.Models
                         // used. A disconnected instrument is only logged, and measurement is still
                         // attempted.
                         LaserTrackerHandle instrumentHandle = this.GetInstrument(point.InstrumentName) as LaserTrackerHandle;
+                        string trackerName = point.InstrumentName;
 
                         if (instrumentHandle == null)
                         {
                             LogError.logger.Warn("No Instrument Found By this name. " + point.InstrumentName + " using active laser tracker");
                             instrumentHandle = this.GetActiveInstrument(API.Globals.InstrumentType.LaserTracker) as LaserTrackerHandle;
+                            trackerName = this.GetActiveInstrumentName(API.Globals.InstrumentType.LaserTracker);
                         }
 
                         if (!instrumentHandle.IsDeviceConnected)
@@ -491,13 +494,13 @@ namespace MeasurePro.Models
                         // Targets are grouped per instrument name, so each tracker gets one batch
                         // in the order the names were given. Duplicate names produce duplicate
                         // targets.
-                        if (!result.ContainsKey(point.InstrumentName))
+                        if (!result.ContainsKey(trackerName))
                         {
-                            result.Add(point.InstrumentName, new List<Point3D>() { pointWithoutCorrections });
+                            result.Add(trackerName, new List<Point3D>() { pointWithoutCorrections });
                         }
                         else
                         {
-                            result[point.InstrumentName].Add(pointWithoutCorrections);
+                            result[trackerName].Add(pointWithoutCorrections);
                         }
                     }
                 }
