@@ -535,7 +535,7 @@ namespace MeasurePro.Models
                     {
                         // Names found in neither container are skipped silently. A failure on one
                         // name is logged, and the rest are still processed.
-                        if (FeatureContainer.IsDataPresent(name))
+                        if (FeatureContainer != null && FeatureContainer.IsDataPresent(name))
                         {
                             feature = FeatureContainer.GetData(name);
                         }
@@ -629,7 +629,7 @@ namespace MeasurePro.Models
                     {
                         // Only names known to either container reach the tree call, which updates
                         // the tree nodes and the backend visibility together.
-                        if (FeatureContainer.IsDataPresent(name))
+                        if (FeatureContainer != null && FeatureContainer.IsDataPresent(name))
                         {
                             featuresNamesToUpdate.Add(name);
                         }
