@@ -423,8 +423,7 @@ namespace MeasurePro.Models
 
                         Point3D instr_center;
                         // A circle's center is also passed through InversePoint for the feature's
-                        // own instrument, and the path uses that result. The sphere branch passes
-                        // the frame-converted center straight through without this step.
+                        // own instrument, and the path uses that result.
                         MeasureProUtilities.InversePoint(cur_center, out instr_center, planeFeature.InstrumentName, null);
 
                         //Call LADAR Generate Path
@@ -467,10 +466,13 @@ namespace MeasurePro.Models
                                 + " . New Center: " + cur_center.ToString() + ". Normals: " + cur_normal.ToString());
                         }
 
-                        // For a sphere, the y component of the normal is passed as a constant 1
-                        // while x and z come from the converted normal. The ring is built with the
-                        // sphere's radius at its center.
-                        retVal = ladarHandle.GenerateCirclePath((float)cur_center.X, (float)cur_center.Y, (float)cur_center.Z, (float)planeFeature.GetRadius(), (float)cur_normal.x, 1, (float)cur_normal.z, true);
+                        // For a sphere, the center is passed through InversePoint as for a circle.
+                        // The y component of the normal is passed as a constant 1 while x and z
+                        // come from the converted normal. The ring is built with the sphere's
+                        // radius at its center.
+                        Point3D instr_center;
+                        MeasureProUtilities.InversePoint(cur_center, out instr_center, planeFeature.InstrumentName, null);
+                        retVal = ladarHandle.GenerateCirclePath((float)instr_center.X, (float)instr_center.Y, (float)instr_center.Z, (float)planeFeature.GetRadius(), (float)cur_normal.x, 1, (float)cur_normal.z, true);
                     }
                     else if (planeFeature.FeatureDetails.Featuretype == FeatureType.Cylinder)
                     {
