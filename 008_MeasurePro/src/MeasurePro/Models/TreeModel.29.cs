@@ -126,6 +126,11 @@ namespace MeasurePro.Models
                                     }
                                     ladarPathGenerationSettings = Instrument.LADARViewModel.LADARSettings.LADARPathGenerationSettings;
                                 });
+                                if (ladarPathGenerationSettings == null)
+                                {
+                                    LADARHandle.LadarTaskUpdateEvent -= OnLDTaskUpdate;
+                                    return;
+                                }
                             }
 
                             LogError.logger.Info($"Generating Path for Feature Name: {Feature.DisplayName} That is FeatureType: {Feature.FeatureDetails.Featuretype.ToString()}");
@@ -208,7 +213,7 @@ namespace MeasurePro.Models
                                     (float)normals.x, (float)normals.y, (float)normals.z,
                                     savePath);
                             }
-                            else if (Feature.FeatureDetails.Featuretype == API.Globals.FeatureType.Sphere)
+                            else if (Feature.FeatureDetails.Featuretype == API.Globals.FeatureType.Circle)
                             {
                                 var point = new API.Globals.Point3D(Feature.GetCenter());
                                 API.Globals.Vector3D normals = Feature.GetNormal().ToMathVector();
@@ -261,7 +266,7 @@ namespace MeasurePro.Models
                                 taskUpdateResetEvent.Reset();
                                 ret = Instrument.GenerateCirclePath((float)point.X, (float)point.Y, (float)point.Z,
                                     (float)Feature.GetRadius(),
-                                    (float)normals.x, (float)1, (float)normals.z,
+                                    (float)normals.x, (float)normals.y, (float)normals.z,
                                     savePath);
                             }
                             else if (Feature.FeatureDetails.Featuretype == API.Globals.FeatureType.Sphere)
@@ -432,6 +437,11 @@ namespace MeasurePro.Models
                                     }
                                     ladarPathGenerationSettings = Instrument.LADARViewModel.LADARSettings.LADARPathGenerationSettings;
                                 });
+                                if (ladarPathGenerationSettings == null)
+                                {
+                                    LADARHandle.LadarTaskUpdateEvent -= OnLDTaskUpdate;
+                                    return;
+                                }
                             }
 
                             var ret = -1;
