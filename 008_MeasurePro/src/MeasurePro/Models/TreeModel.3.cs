@@ -236,6 +236,7 @@ namespace MeasurePro.Models
                     }
                 }
 
+                returnValue = 0;
                 ThreadPoolForPointsSave.Remove(System.Threading.Tasks.Task.CurrentId.Value);
             }
             catch (System.Security.SecurityException sex)
@@ -415,6 +416,7 @@ namespace MeasurePro.Models
 
                         sw1.Stop();
                         fs.Close();
+                        returnValue = 0;
                     }
                     catch (Exception ex)
                     {
@@ -603,6 +605,7 @@ namespace MeasurePro.Models
 
                         sw1.Stop();
                         fs.Close();
+                        returnValue = 0;
                     }
                     catch (Exception ex)
                     {
