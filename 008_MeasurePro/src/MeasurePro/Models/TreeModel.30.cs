@@ -27,6 +27,7 @@ namespace MeasurePro.Models
                 LogError.logger.Info("Input Details: Names: " + featureNames.ToString2<string>(","));
 
                 List<string> GeneratedPaths = new List<string>();
+                bool pathSettingsCancelled = false;
 
                 // One event serves both the path-generation wait and the scan wait. The handler
                 // sets it on PathGenerated and on PathScanCompleted, so it must be reset before
@@ -120,6 +121,7 @@ namespace MeasurePro.Models
                                      {
                                          LogError.logger.Info("LaserRadarPathGenerationSettings was cancelled. taking the default values");
                                          MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", false);
+                                         pathSettingsCancelled = true;
                                          return;
                                      }
                                      // This assignment makes the parameter non-null. Every later
@@ -127,6 +129,10 @@ namespace MeasurePro.Models
                                      // is not shown the dialog.
                                      ladarPathGenerationSettings = ladarHandle.LADARViewModel.LADARSettings.LADARPathGenerationSettings;
                                  });
+                            }
+                            if (pathSettingsCancelled)
+                            {
+                                break;
                             }
 
                             LogError.logger.Info($"Generating Path for Feature Name: {curfeature.DisplayName} That is FeatureType: {curfeature.FeatureDetails.Featuretype.ToString()}");
@@ -187,41 +193,6 @@ namespace MeasurePro.Models
                                 errorCodePathGen = ladarHandle.GenerateCirclePath((float)convertedNominal.X, (float)convertedNominal.Y,
                                                     (float)convertedNominal.Z, (float)curfeature.GetRadius(),
                                                     (float)lNormal.x, (float)lNormal.y, (float)lNormal.z, savePath);
-                            }
-                            else if (curfeature.FeatureDetails.Featuretype == FeatureType.Sphere)
-                            {
-                                Point3D lCenter = new Point3D(curfeature.GetCenter());
-                                Vector3D lNormal = curfeature.GetNormal().ToMathVector();
-
-                                LogError.logger.Info($"Current Point {curfeature.DisplayName} center: {lCenter.ToString()}. Normals: {lNormal.ToString()}");
-
-                                if (curfeature.FeatureDetails.FeatureNominalType == FeatureNominalType.Nominal && curfeature.FeatureDetails.WasUpdatedFromMeasuredToNominal)
-                                {
-                                    AlignmentFrame matchedFrame = GetDevicePositionAlignmentFrame(curfeature.FeatureDetails.AlignmentNameWhenUpdatedFromMeasuredToNominal);
-                                    if (matchedFrame != null)
-                                    {
-                                        LogError.logger.Info($"Converted Nominal Point {curfeature.DisplayName} to this Frame: {matchedFrame.DisplayName}. New Center: {lCenter.ToString()}");
-                                    }
-                                    else
-                                    {
-                                        matchedFrame = GetActiveFrameInActiveDevicePosition(tempFeatureAssociatedInstrumentName);
-                                        LogError.logger.Info($"Converted Nominal Point {curfeature.DisplayName} to this Frame: {matchedFrame.DisplayName}. Since {curfeature.FeatureDetails.AlignmentNameWhenUpdatedFromMeasuredToNominal} was null. New Center: {lCenter.ToString()}");
-                                    }
-                                    lCenter.ConvertToFrameInverse(matchedFrame);
-                                    lNormal = lNormal.ConvertToNormalToFrame(matchedFrame);
-                                }
-                                else
-                                {
-                                    AlignmentFrame matchedFrame = GetActiveFrameInActiveDevicePosition(tempFeatureAssociatedInstrumentName);
-                                    lCenter.ConvertToFrameInverse(matchedFrame);
-                                    lNormal = lNormal.ConvertToNormalToFrame(matchedFrame);
-                                    LogError.logger.Info($"Converted Measured Point {curfeature.DisplayName} to this Frame: {matchedFrame.DisplayName} . New Center: {lCenter.ToString()}. Normals: {lNormal.ToString()}");
-                                }
-
-                                taskUpdateResetEvent.Reset();
-                                errorCodePathGen = ladarHandle.GenerateCirclePath((float)lCenter.X, (float)lCenter.Y,
-                                                    (float)lCenter.Z, (float)curfeature.GetRadius(),
-                                                    (float)lNormal.x, 1, (float)lNormal.z, savePath);
                             }
                             else if (curfeature.FeatureDetails.Featuretype == FeatureType.Sphere)
                             {
@@ -356,10 +327,15 @@ namespace MeasurePro.Models
                                     {
                                         LogError.logger.Info("LaserRadarPathGenerationSettings was cancelled. taking the default values");
                                         MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", false);
+                                        pathSettingsCancelled = true;
                                         return;
                                     }
                                     ladarPathGenerationSettings = ladarHandle.LADARViewModel.LADARSettings.LADARPathGenerationSettings;
                                 });
+                            }
+                            if (pathSettingsCancelled)
+                            {
+                                break;
                             }
 
                             int errorCodePathGen = -1;
@@ -462,8 +438,11 @@ namespace MeasurePro.Models
 
                 // Both the command and its menu variant are finished, so whichever one started
                 // this run is released.
-                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", true);
-                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan Menu", true);
+                if (!pathSettingsCancelled)
+                {
+                    MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", true);
+                }
+                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan Menu", !pathSettingsCancelled);
             }
             catch (Exception ex)
             {
