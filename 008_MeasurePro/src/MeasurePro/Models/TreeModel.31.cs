@@ -183,15 +183,12 @@ namespace MeasurePro.Models
                         MeasureProCommandManager.CommandFinished("LD Scale Bar Test", new object[] { point_names, instrumentType }, returnValue);
                         return returnValue;
                     }
-                    // The center is copied, converted to the active frame, and then written back
-                    // into the stored point, so the point's saved coordinates change in place.
+                    // The center is copied and converted to the active frame; the stored point
+                    // keeps its saved coordinates.
                     Point3D temppoint = pointFeature.Center;
                     Point3D tempnew_center = new Point3D(temppoint.X, temppoint.Y, temppoint.Z);
                     Point3D new_center = tempnew_center.ConvertToCoordNew(GetActiveFrame());
-                    pointFeature.Center.X = new_center.X;
-                    pointFeature.Center.Y = new_center.Y;
-                    pointFeature.Center.Z = new_center.Z;
-                    points.Add(pointFeature.Center);
+                    points.Add(new_center);
                 }
 
                 List<APIFeatureBase> points_distance = new List<APIFeatureBase>();
@@ -436,8 +433,8 @@ namespace MeasurePro.Models
                 LogError.logger.Info("Input Details: NominalFeatureName: " + nominalFeatureName + ". Names: " + measuredFeatureNames.ToString2(","));
 
                 // Names that are missing, or that sit in the other container, are skipped without
-                // any message. The method never sets success, so it always returns MP_TASK_FAILED
-                // unless changes elsewhere alter this.
+                // any message. Success is returned once the nominal feature is found and the listed
+                // pairs are processed.
                 if (FeatureContainer.IsDataPresent(nominalFeatureName))
                 {
                     foreach (string measuredFeatureName in measuredFeatureNames)
@@ -457,6 +454,7 @@ namespace MeasurePro.Models
                             VisualizeUtilities.UpdateNewAnnotation(FeatureContainer.GetData(measuredFeatureName).DeepClone(), true);
                         }
                     }
+                    returnValue = ErrorCode.MP_TASK_SUCCESS;
                 }
                 else if (PointFeatureContainer.IsDataPresent(nominalFeatureName))
                 {
@@ -475,6 +473,7 @@ namespace MeasurePro.Models
                             VisualizeUtilities.UpdateNewAnnotation(PointFeatureContainer.GetData(measuredFeatureName).DeepClone(), true);
                         }
                     }
+                    returnValue = ErrorCode.MP_TASK_SUCCESS;
                 }
             }
             catch (Exception ex)
