@@ -881,10 +881,11 @@ namespace MeasurePro.Models
                 APIFeatureBase apiFeature = FeatureContainer.GetData(name);
                 // The feature gets a FeatureProperties constructed from the passed-in object
                 // rather than the passed object itself.
+                var previousGDTToleranceLength = apiFeature.FeatureProperties?.GDTToleranceLength;
                 apiFeature.FeatureProperties = new FeatureProperties(featureProperties);
-                if (apiFeature.FeatureProperties.GDTToleranceLength != featureProperties.GDTToleranceLength)
+                if (previousGDTToleranceLength != featureProperties.GDTToleranceLength)
                 {
-                    VisualizeUtilities.UpdateNewAnnotation(PointFeatureContainer.GetData(name).DeepClone());
+                    VisualizeUtilities.UpdateNewAnnotation(apiFeature.DeepClone());
                 }
 
                 SaveFeaturesDetails(name);
