@@ -40,13 +40,15 @@ namespace MeasurePro.Models
                     return ret;
                 }
 
+                bool toleranceLengthChanged = FeatureContainer.GetData(name).FeatureProperties.GDTToleranceLength != val.FeatureProperties.GDTToleranceLength;
+
                 // The stored feature gets a new FeatureProperties object built from the input, not
                 // the input instance itself.
                 FeatureContainer.GetData(name).FeatureProperties = new FeatureProperties(val.FeatureProperties);
 
-                if(FeatureContainer.GetData(name).FeatureProperties.GDTToleranceLength != val.FeatureProperties.GDTToleranceLength)
+                if(toleranceLengthChanged)
                 {
-                    VisualizeUtilities.UpdateNewAnnotation(DeepCopyAClass.DeepClone(PointFeatureContainer.GetData(name)), true);
+                    VisualizeUtilities.UpdateNewAnnotation(DeepCopyAClass.DeepClone(FeatureContainer.GetData(name)), true);
                 }
 
                 // The radial and planar offsets are applied through their update methods after the
@@ -57,6 +59,7 @@ namespace MeasurePro.Models
                 // The named feature's details are saved after its properties and offsets are
                 // updated.
                 SaveFeaturesDetails(name);
+                ret = ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
@@ -460,9 +463,10 @@ namespace MeasurePro.Models
                                 }
 
                                 MeasureProUtilities.InversePoint(center, out Point3D center_cpp, feature.InstrumentName);
+                                MeasureProUtilities.InverseRotateNormals(normal, out Vector3D normal_cpp, feature.InstrumentName);
                                 Circle3d convertedCircle = DeepCopyAClass.DeepClone(circle);
                                 convertedCircle.SetCenter(center_cpp);
-                                convertedCircle.SetNormal(normal.ToSpatialVector);
+                                convertedCircle.SetNormal(normal_cpp.ToSpatialVector);
                                 // Each feature overwrites ret, so the value returned and reported
                                 // belongs to the last circle, rectangle or slot handled. Features
                                 // of other types leave it unchanged.
