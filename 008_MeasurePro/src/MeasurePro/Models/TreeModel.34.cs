@@ -598,6 +598,8 @@ namespace MeasurePro.Models
                 {
                     ReCalculateRelationShip(relationship.DisplayName);
                 }
+
+                error_code = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
@@ -657,6 +659,7 @@ namespace MeasurePro.Models
                 AddRelationshipToVisualizer(relationShipName, relationship);
 
                 UpdateRelationshipsProjectFile(relationShipName);
+                error_code = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
