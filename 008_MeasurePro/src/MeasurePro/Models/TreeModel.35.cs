@@ -18,8 +18,8 @@ namespace MeasurePro.Models
         #region Public
 
         /// <summary>
-        /// Always returns MP_TASK_FAILED unless the container is missing, even when every rename
-        /// succeeds, so callers cannot read success from the result.
+        /// Returns MP_TASK_SUCCESS once every relationship has been processed, and MP_TASK_FAILED
+        /// if an exception occurs.
         /// </summary>
         public MPError.ErrorCode UpdateRelationshipAfterFeatureRename(string oldName, API.Globals.APIFeatureBase feature)
         {
@@ -42,6 +42,7 @@ namespace MeasurePro.Models
                         UpdateRelationshipsProjectFile(relationship.DisplayName);
                     }
                 }
+                ret = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
@@ -649,8 +650,8 @@ namespace MeasurePro.Models
         #region Calculate GDT
 
         /// <summary>
-        /// Shows the loading animation for the whole calculation and hides it on every path except
-        /// the early return for unsupported types.
+        /// Shows the loading animation for the whole calculation and hides it on every path,
+        /// including the early return for unsupported types.
         /// </summary>
         public MPError.ErrorCode CalculateGDTAndAdd(API.Globals.APIFeatureBase feature, API.Globals.GDTType gdtType, double tolerance,
             List<API.Globals.Datum> datums = null, double angle = 0, API.Globals.MaterialConditionModifier featureModifier = API.Globals.MaterialConditionModifier.RFS)
@@ -683,7 +684,8 @@ namespace MeasurePro.Models
                 }
                 else
                 {
-                    // This early return skips HideAnimation, so the animation stays shown.
+                    // The animation is hidden before this early return.
+                    LoadingAnimationModel.Instance.HideAnimation();
                     return MPError.ErrorCode.MP_GDT_NOT_IMPLEMENTED;
                 }
 
