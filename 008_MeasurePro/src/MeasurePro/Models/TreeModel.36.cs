@@ -140,14 +140,14 @@ namespace MeasurePro.Models
         /// <summary>
         /// Adds every pre-extracted feature of the requested type, or all types when the value is
         /// All, from the named CAD to the tree. The Add*FromCADNew helpers are called with false
-        /// and count as a success only when they return 0. The return value starts at -1 and goes
-        /// up by one per success, so it is one less than the number of features added. For example,
-        /// 3 successes give 2 and no success gives -1. Hoops view updates and the loading animation
+        /// and count as a success only when they return 0. The return value starts at 0 and goes
+        /// up by one per success, so it is the number of features added. For example,
+        /// 3 successes give 3 and no success gives 0. Hoops view updates and the loading animation
         /// are always restored after the try block, even when an exception is thrown.
         /// </summary>
         public int ExtractFeaturesFromCADThread(string internal_name, ExtractFeaturesEnum extract_feature_type)
         {
-            int extracted_feature_count = -1;
+            int extracted_feature_count = 0;
             try
             {
                 // This early return happens before the view is disabled and the animation is
@@ -251,26 +251,23 @@ namespace MeasurePro.Models
                     }
                 }
 
-                // Because the count is off by one, the value -1 means nothing was added, while 0
-                // means exactly one feature was added and is still reported as "no features". When
-                // PickFeaturesFromCADViewModel is null, control falls to the else branch and
-                // UpdateText is called on null. The catch block then reports the command as
-                // failed.
-                if (extracted_feature_count < 0 && PickFeaturesFromCADViewModel != null)
+                // The value 0 means nothing was added. When PickFeaturesFromCADViewModel is null,
+                // the text is not updated but the command result is still reported.
+                if (extracted_feature_count < 0)
                 {
-                    PickFeaturesFromCADViewModel.UpdateText(Properties.Resources.VizErrorExtractingAllAvailableFeatures);
+                    PickFeaturesFromCADViewModel?.UpdateText(Properties.Resources.VizErrorExtractingAllAvailableFeatures);
                     CommandManager.MeasureProCommandManager.CommandFinished("Extract Features From CAD", false);
                 }
-                else if (extracted_feature_count == 0 && PickFeaturesFromCADViewModel != null)
+                else if (extracted_feature_count == 0)
                 {
-                    PickFeaturesFromCADViewModel.UpdateText(Properties.Resources.VizNoFeaturesWereExtracted);
+                    PickFeaturesFromCADViewModel?.UpdateText(Properties.Resources.VizNoFeaturesWereExtracted);
                     CommandManager.MeasureProCommandManager.CommandFinished("Extract Features From CAD", false);
                 }
                 else
                 {
-                    // The text shows extracted_feature_count, which is one less than the number of
+                    // The text shows extracted_feature_count, which is the number of
                     // features actually added.
-                    PickFeaturesFromCADViewModel.UpdateText(extracted_feature_count.ToString() + Properties.Resources.VizFeaturesWereExtracted);
+                    PickFeaturesFromCADViewModel?.UpdateText(extracted_feature_count.ToString() + Properties.Resources.VizFeaturesWereExtracted);
                     CommandManager.MeasureProCommandManager.CommandFinished("Extract Features From CAD",
                             new object[] {internal_name, extract_feature_type},
                             true);
