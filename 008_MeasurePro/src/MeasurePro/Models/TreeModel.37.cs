@@ -822,7 +822,10 @@ namespace MeasurePro.Models
                 var pCad = CadContainer.GetData(cadName);
                 // quit because cad isn't visible/hidden. 
                 if (!pCad.IsVisible && showOrHide)
+                {
+                    LoadingAnimationModel.Instance.HideAnimation();
                     return;
+                }
                 // The model flag is updated before the Hoops view, in the same order as the
                 // multi-CAD paths.
                 pCad.ToggleExtractedFeaturesVisibility(!showOrHide, extractFeaturesEnum);
