@@ -566,6 +566,7 @@ namespace MeasurePro.Models
           }
         }
 
+        rtnValue = 0;
         ThreadPoolForPointsSave.Remove(Task.CurrentId.Value);
       }
       catch (System.Security.SecurityException sex)
