@@ -357,9 +357,8 @@ namespace MeasurePro.Models
                 BestFitTransformPoints2Points b = new BestFitTransformPoints2Points(globalP, referenceP);
                 ResidualStatistics tmp_stats;
                 
-                // When the fit fails, the method still returns 0 and new_frame stays the default
-                // Frame3d. Callers cannot tell a failed fit from a success by the return value
-                // alone.
+                // When the fit fails, the method returns -1 and new_frame stays the default
+                // Frame3d.
                 if (b.Fit(out tmp_stats, false))
                 {
                     Frame3d fitted_frame = new Frame3d(b.GetTranslation(), b.GetRotation());
@@ -390,6 +389,8 @@ namespace MeasurePro.Models
                     // Residual statistics are added to the report only when the fit succeeds.
                     AddItemsToReport(new List<IReportable>() { tmp_stats });
                 }
+                else
+                    return -1;
                 return 0;
             }
             catch (Exception ex) { LogError.logger.Error("Exception Message: " + ex.Message); LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace); return -1; }
