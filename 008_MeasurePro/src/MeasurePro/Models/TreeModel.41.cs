@@ -459,6 +459,7 @@ double[] transformation_matrix, List<API.Globals.Point3D> weights, bool autoCalc
 
         public Utilities.ErrorHandle.MPError.ErrorCode AlignWithMatrix(string fileName, AlignmentInfo alignmentInfo)
         {
+            Utilities.ErrorHandle.MPError.ErrorCode returnVal = Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
                 // Row-major 4x4 identity. Only the first twelve entries are read from the file, so
@@ -508,10 +509,10 @@ double[] transformation_matrix, List<API.Globals.Point3D> weights, bool autoCalc
                         Views.LoadingAnimationModel.Instance.HideAnimation();
                         return Utilities.ErrorHandle.MPError.ErrorCode.MP_FILE_FORMAT_WRONG;
                     }
-                    transformation_matrix[0] = Convert.ToDouble(words[0]);
-                    transformation_matrix[1] = Convert.ToDouble(words[1]);
-                    transformation_matrix[2] = Convert.ToDouble(words[2]);
-                    transformation_matrix[3] = Convert.ToDouble(words[3]);
+                    transformation_matrix[0] = Convert.ToDouble(words[0], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[1] = Convert.ToDouble(words[1], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[2] = Convert.ToDouble(words[2], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[3] = Convert.ToDouble(words[3], System.Globalization.CultureInfo.InvariantCulture);
 
 
                     line = reader.ReadLine();
@@ -528,10 +529,10 @@ double[] transformation_matrix, List<API.Globals.Point3D> weights, bool autoCalc
                         Views.LoadingAnimationModel.Instance.HideAnimation();
                         return Utilities.ErrorHandle.MPError.ErrorCode.MP_FILE_FORMAT_WRONG;
                     }
-                    transformation_matrix[4] = Convert.ToDouble(words[0]);
-                    transformation_matrix[5] = Convert.ToDouble(words[1]);
-                    transformation_matrix[6] = Convert.ToDouble(words[2]);
-                    transformation_matrix[7] = Convert.ToDouble(words[3]);
+                    transformation_matrix[4] = Convert.ToDouble(words[0], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[5] = Convert.ToDouble(words[1], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[6] = Convert.ToDouble(words[2], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[7] = Convert.ToDouble(words[3], System.Globalization.CultureInfo.InvariantCulture);
 
                     line = reader.ReadLine();
                     if (line == null)
@@ -547,10 +548,10 @@ double[] transformation_matrix, List<API.Globals.Point3D> weights, bool autoCalc
                         Views.LoadingAnimationModel.Instance.HideAnimation();
                         return Utilities.ErrorHandle.MPError.ErrorCode.MP_FILE_FORMAT_WRONG;
                     }
-                    transformation_matrix[8] = Convert.ToDouble(words[0]);
-                    transformation_matrix[9] = Convert.ToDouble(words[1]);
-                    transformation_matrix[10] = Convert.ToDouble(words[2]);
-                    transformation_matrix[11] = Convert.ToDouble(words[3]);
+                    transformation_matrix[8] = Convert.ToDouble(words[0], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[9] = Convert.ToDouble(words[1], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[10] = Convert.ToDouble(words[2], System.Globalization.CultureInfo.InvariantCulture);
+                    transformation_matrix[11] = Convert.ToDouble(words[3], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch (Exception ex)
                 {
@@ -570,10 +571,10 @@ double[] transformation_matrix, List<API.Globals.Point3D> weights, bool autoCalc
                     alignmentInfo = new AlignmentInfo("Alignment", false, true, true, true);
                 }
                 // The frame is added using the parsed twelve values plus the fixed bottom row.
-                AddFrameToDevicePosition(transformation_matrix, alignmentInfo);
+                returnVal = AddFrameToDevicePosition(transformation_matrix, alignmentInfo);
                 // The command is reported with the file name and the alignment settings actually
                 // used, including the defaults set above.
-                MeasureProCommandManager.CommandFinished("Matrix File Alignment", new object[] { fileName, alignmentInfo }, true);
+                MeasureProCommandManager.CommandFinished("Matrix File Alignment", new object[] { fileName, alignmentInfo }, returnVal == Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS);
             }
             catch (Exception ex)
             {
@@ -586,7 +587,7 @@ double[] transformation_matrix, List<API.Globals.Point3D> weights, bool autoCalc
                 MeasureProCommandManager.CommandFinished("Matrix File Alignment", false);
             }
             Views.LoadingAnimationModel.Instance.HideAnimation();
-            return Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS;
+            return returnVal;
         }
     }
 }
