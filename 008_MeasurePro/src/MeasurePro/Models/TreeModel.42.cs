@@ -73,7 +73,7 @@ namespace MeasurePro.Models
                 }
 
                 //Validating the reference and nominal features... Needs atleast 3 points
-                if (nominalFeatureNames.Count < 3 || measureFeatureNames.Count < 3)
+                if (nominalFeaturesToProceed.Count < 3 || measureFeaturesToProceed.Count < 3)
                 {
                     LogError.logger.Info("Size of Nominal and Reference features should be greater than 3. Size of Nominals: " + nominalFeaturesToProceed.Count + ", Size of Measured: " + measureFeatureNames.Count);
                     MeasureProCommandManager.CommandFinished("Align via Features", false);
@@ -150,7 +150,7 @@ namespace MeasurePro.Models
                         MeasureProCommandManager.CommandFinished("Align via Features", new object[] { nominalFeatureNames, measureFeatureNames, alignmentInfo }, true);
                         return MP_RESULT;
                     }
-
+                    MP_RESULT = MPError.ErrorCode.MP_TASK_FAILED;
                 }
                 else
                 {
@@ -202,6 +202,8 @@ namespace MeasurePro.Models
                         {
                             MainWindowModel.ScriptHandle.StoreVariable("Matrix", element);
                         }
+                        MeasureProCommandManager.CommandFinished("3-2-1 Alignment", new object[] { measured_points, reference_points, alignmentInfo }, true);
+                        MainWindowModel.ExitCurrentModeFunc();
                         // This path returns here, so it hides the loading animation itself before
                         // leaving.
                         LoadingAnimationModel.Instance.HideAnimation();
