@@ -246,8 +246,8 @@ namespace MeasurePro.Models
                             }
                         }
                         break;
-                    // These types leave instrument null, so the code after the switch throws and
-                    // the exception is only logged.
+                    // These types leave instrument null, so the check after the switch logs a
+                    // warning and nothing is added.
                     case InstrumentType.None:
                         break;
                     case InstrumentType.Robot:
@@ -258,6 +258,11 @@ namespace MeasurePro.Models
                         break;
                     default:
                         break;
+                }
+                if (instrument == null)
+                {
+                    LogError.logger.Warn("No instrument was created for type " + value.InstrumentType.ToString() + ": " + value.DisplayName);
+                    return;
                 }
                 // Reused single-instance devices are already in the container; adding them again
                 // under the new name would create a second entry for the same object.
@@ -378,9 +383,8 @@ namespace MeasurePro.Models
                     case SupportingInstrumentType.I360Head:
                         foreach (var _instrument in InstrumentsContainer.GetAllData())
                         {
-                            // This compares InstrumentType, not SupportingInstrumentType, against
-                            // the saved value.
-                            if (_instrument.InstrumentType == value.InstrumentType)
+                            // This compares SupportingInstrumentType against the saved value.
+                            if (_instrument.SupportingInstrumentType == value.SupportingInstrumentType)
                             {
                                 is_added_earlier = true;
                                 instrument = _instrument;
@@ -414,9 +418,11 @@ namespace MeasurePro.Models
                     default:
                         break;
                 }
-                // Unlike AddInstrumentFromProject, this adds even when a 360 head was reused, so
-                // the same object can sit under two names.
-                InstrumentsContainer.Add(value.DisplayName, instrument);
+                // As in AddInstrumentFromProject, a reused 360 head is already in the container.
+                if (!is_added_earlier)
+                {
+                    InstrumentsContainer.Add(value.DisplayName, instrument);
+                }
                 MeasureProUtilities.InvokeUIAction(() => DataModifiedTaskUpdateEvent?.Invoke(this, new DataModifiedTaskUpdateArgs(DataEditOperations.Add, NodeType.InstrumentParentNode, value.DisplayName, instrument.SupportingInstrumentType)), true,
                     System.Windows.Threading.DispatcherPriority.Normal);
             }
