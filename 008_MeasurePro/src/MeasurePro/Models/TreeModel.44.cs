@@ -627,9 +627,9 @@ namespace MeasurePro.Models
 				if (InstrumentsContainer.Rename(old_name, new_name) != 0)
 				{
 					LogError.logger.Warn("Rename unsuccessful. old_name: " + old_name + ", new_name: " + new_name);
+					return retVal;
 				}
-				// Runs even when Rename reported a nonzero result; GetData then fails if new_name
-				// was not registered, and the exception path returns MP_TASK_FAILED.
+				// Only reached when Rename succeeded, so new_name is registered in the container.
 				InstrumentsContainer.GetData(new_name).DisplayName = new_name;
 				SaveTreeDetails();
 				RenameInstrumentSavedFile(old_name, new_name);
