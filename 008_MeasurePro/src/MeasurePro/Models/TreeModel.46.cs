@@ -423,6 +423,7 @@ namespace MeasurePro.Models
                 }
 
                 List<string> connectedIPs = new List<string>();
+                List<string> disconnectedIPs = new List<string>();
 
                 // Standalone instruments of the requested type and the matching inner instruments
                 // of ComboLTLD wrappers share one list of connected IPs, so a clash is found
@@ -435,12 +436,16 @@ namespace MeasurePro.Models
                         {
                             connectedIPs.Add(instrument.ConnectionIPAddress);
                         }
-                        else if (connectedIPs.Any(instrument.ConnectionIPAddress.Contains))
+                        else if (connectedIPs.Contains(instrument.ConnectionIPAddress))
                         {
                             MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpPleaseChangeIPAddressThisIPIsAlreadyConnected,
                                                                   Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK, MessageBoxImage.Asterisk, false, "CheckForIPConflict");
                             errorCode = ErrorCode.MP_INSTRUMENT_IP_ALREADY_CONNECTED;
                             return errorCode;
+                        }
+                        else
+                        {
+                            disconnectedIPs.Add(instrument.ConnectionIPAddress);
                         }
                     }
                     else if (instrument.InstrumentType == InstrumentType.ComboLTLD)
@@ -453,16 +458,28 @@ namespace MeasurePro.Models
                                 {
                                     connectedIPs.Add(loaction.ConnectionIPAddress);
                                 }
-                                else if (connectedIPs.Any(loaction.ConnectionIPAddress.Contains))
+                                else if (connectedIPs.Contains(loaction.ConnectionIPAddress))
                                 {
                                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpPleaseChangeIPAddressThisIPIsAlreadyConnected, 
                                                                           Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK, MessageBoxImage.Asterisk, false, "CheckForIPConflict");
                                     errorCode = ErrorCode.MP_INSTRUMENT_IP_ALREADY_CONNECTED;
                                     return errorCode;
                                 }
+                                else
+                                {
+                                    disconnectedIPs.Add(loaction.ConnectionIPAddress);
+                                }
                             }
                         }
                     }
+                }
+
+                if (disconnectedIPs.Any(connectedIPs.Contains))
+                {
+                    MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpPleaseChangeIPAddressThisIPIsAlreadyConnected,
+                                                          Resources.PopUpMeasureProLADARHandle, MessageBoxButton.OK, MessageBoxImage.Asterisk, false, "CheckForIPConflict");
+                    errorCode = ErrorCode.MP_INSTRUMENT_IP_ALREADY_CONNECTED;
+                    return errorCode;
                 }
             }
             catch (Exception ex)
