@@ -76,6 +76,7 @@ namespace MeasurePro.Models
                 // than appending to them.
                 ReportsContainer.GetData(newReportName).ReportHtmlList = ReportHtmlList;
                 ReportsContainer.GetData(newReportName).ReportTableList = ReportTableList;
+                ReportsContainer.GetData(newReportName).ReportObjectsList = ReportObjectsList;
                 retCode = ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
@@ -553,6 +554,7 @@ namespace MeasurePro.Models
 
                 SaveDevicePositionDetails(deviceInternalName, filePath);
                 SaveTreeDetails("");
+                retCode = ErrorCode.MP_TASK_SUCCESS;
                 // Walks the stack one frame up to log the name of the calling method.
                 LogError.logger.Debug($"Calling Function Name: {new System.Diagnostics.StackTrace().GetFrame(1).GetMethod().Name}");
             }
@@ -634,6 +636,7 @@ namespace MeasurePro.Models
                 // to AutoSaveDirectory.
                 SaveDevicePositionDetails(deviceInternalName, "");
                 SaveTreeDetails("");
+                retCode = ErrorCode.MP_TASK_SUCCESS;
                 LogError.logger.Debug($"Calling Function Name: {new System.Diagnostics.StackTrace().GetFrame(1).GetMethod().Name}");
             }
             catch (Exception e)
@@ -705,6 +708,7 @@ namespace MeasurePro.Models
                 UpdateDevicePositionContainerDataBasedOnPointCloud(deviceInternalName);
 
                 SaveTreeDetails("");
+                retCode = ErrorCode.MP_TASK_SUCCESS;
                 LogError.logger.Debug($"Calling Function Name: {new System.Diagnostics.StackTrace().GetFrame(1).GetMethod().Name}");
             }
             catch (Exception e)
@@ -760,6 +764,7 @@ namespace MeasurePro.Models
                     Hoops.VisualizeUtilities.AddFrame(frame, frame.DisplayName);
                 }
                 LogError.logger.Info($"Device Position Added: {devicePosition.AllToString(",")}");
+                retCode = ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
@@ -804,6 +809,7 @@ namespace MeasurePro.Models
                 // The caller's frame object is what gets visualized, not the stored copy. Unlike
                 // the other overloads, this one does not save details or the tree.
                 Hoops.VisualizeUtilities.AddFrame(coord3D, frameInternalName);
+                retCode = ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
