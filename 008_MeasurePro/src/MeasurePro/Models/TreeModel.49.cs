@@ -87,6 +87,7 @@ namespace MeasurePro.Models
                 UpdateDevicePositionsProjectFile(deviceDisplayName);
                 SaveTreeDetails();
                 LogError.logger.Info("Added new frame frameDisplayName. Details: " + DevicePositionsContainer.GetData(deviceDisplayName).GetFrame(frameDisplayName)?.ToString() + ". Device Position Details:  " + DevicePositionsContainer.GetData(deviceDisplayName).AllToString(","));
+                returnValue = MPError.ErrorCode.MP_TASK_SUCCESS;
 
 
 
@@ -295,6 +296,7 @@ namespace MeasurePro.Models
                     //NOTE: The frame should already be added to the device position at this point. So just add it to the report.
                     AddItemsToReport(new List<IReportable> { DevicePositionsContainer.GetData(deviceDisplayName).GetFrame(frameDisplayName) }, true);
                 }
+                returnValue = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
@@ -371,27 +373,26 @@ namespace MeasurePro.Models
                 }
 
                 string deviceDisplayName = string.Empty;
-                // Duplicate names are removed so a device position receives the frame only once.
-                selectedDevicePositionNames = selectedDevicePositionNames.Distinct().ToList();
-
-                LogError.logger.Info("Input SelectedDevicePositionNames " + selectedDevicePositionNames.ToString2<string>(","));
                 // With no names given, the frame goes to the active device position alone.
                 if (selectedDevicePositionNames == null || selectedDevicePositionNames.Count < 1)
                 {
                     selectedDevicePositionNames = new List<string>(1) { GetActiveDevicePositionName() };
                 }
+                // Duplicate names are removed so a device position receives the frame only once.
+                selectedDevicePositionNames = selectedDevicePositionNames.Distinct().ToList();
+
+                LogError.logger.Info("Input SelectedDevicePositionNames " + selectedDevicePositionNames.ToString2<string>(","));
 
                 foreach (var devicePositionName in selectedDevicePositionNames)
                 {
-                    // Empty names are skipped; a name the container does not hold leaves
-                    // deviceDisplayName as it was before this iteration.
+                    // Empty names and names the container does not hold are skipped.
                     if (!string.IsNullOrEmpty(devicePositionName) && DevicePositionsContainer.IsDataPresent(devicePositionName))
                     {
                         deviceDisplayName = devicePositionName;
                     }
-                    else if (string.IsNullOrEmpty(devicePositionName))
+                    else
                     {
-                        LogError.logger.Warn("devicePositionName is empty or null. Skipping.");
+                        LogError.logger.Warn("devicePositionName is empty, null or not found. Skipping.");
                         continue;
                     }
                     // The default name is reset each iteration because the tree view may have
@@ -481,11 +482,15 @@ namespace MeasurePro.Models
 
                 foreach (var devicePositionName in devicePositionNames)
                 {
-                    // A name the container does not hold leaves deviceDisplayName as it was before
-                    // this iteration, which at the first iteration is an empty string.
+                    // Empty names and names the container does not hold are skipped.
                     if (!string.IsNullOrEmpty(devicePositionName) && DevicePositionsContainer.IsDataPresent(devicePositionName))
                     {
                         deviceDisplayName = devicePositionName;
+                    }
+                    else
+                    {
+                        LogError.logger.Warn("devicePositionName is empty, null or not found. Skipping.");
+                        continue;
                     }
                     // The default is reset each iteration because the previous tree view call may
                     // have changed frameDisplayName through ref.
@@ -531,6 +536,7 @@ namespace MeasurePro.Models
                         AddItemsToReport(new List<IReportable> { DevicePositionsContainer.GetData(deviceDisplayName).GetFrame(frameDisplayName) }, true);
                     }
                 }
+                returnValue = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
@@ -579,6 +585,7 @@ namespace MeasurePro.Models
                 // This save goes to the auto-save directory, not the project directory.
                 UpdateDevicePositionsProjectFile(devicePositionName, AutoSaveDirectory);
                 SaveTreeDetails();
+                returnValue = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
@@ -626,6 +633,7 @@ namespace MeasurePro.Models
                 UpdateDevicePositionsProjectFile(newDevicePositionName, AutoSaveDirectory);
                 UpdateDevicePositionsProjectFile(oldDevicePositionName, AutoSaveDirectory);
                 SaveTreeDetails();
+                returnValue = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception e)
             {
