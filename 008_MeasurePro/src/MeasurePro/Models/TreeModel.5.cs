@@ -198,6 +198,7 @@ namespace MeasurePro.Models
                 if (AnyInstrumentConnected())
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpProjectInstrumentIsConnectedPleaseDisconnectAndTryAgain, Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Information);
+                    ProjectLoadWaitEvent.Set();
                     ProjectLoadingInProgress = false;
                     return -1;
                 }
@@ -217,6 +218,7 @@ namespace MeasurePro.Models
                     if (files_info.Length == 0)
                     {
                         MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpThisDirectoryDoesntHaveAn_apimpFilePleaseCheckAndLoadAgain, Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Error);
+                        ProjectLoadWaitEvent.Set();
                         ProjectLoadingInProgress = false;
                         return -1;
                     }
@@ -227,6 +229,7 @@ namespace MeasurePro.Models
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpThisProjectIsAlreadyLoaded, Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Error);
                     LogError.logger.Error("Project Already Loaded: " + directory_path);
+                    ProjectLoadWaitEvent.Set();
                     ProjectLoadingInProgress = false;
                     return -1;
                 }
@@ -256,6 +259,7 @@ namespace MeasurePro.Models
                             {
                                 if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopupMakeABackupOfOldProjectFailed + "\n\n" + Properties.Resources.GenericMessDoYouWishToContinue, Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.YesNo, MessageBoxImage.Error) == MessageBoxResult.No)
                                 {
+                                    ProjectLoadWaitEvent.Set();
                                     ProjectLoadingInProgress = false;
                                     return -1;
                                 }
@@ -286,6 +290,7 @@ namespace MeasurePro.Models
                 else
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Properties.Resources.PopUpThisDirectoryDoesntHaveAn_apimpFilePleaseCheckAndLoadAgain, Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Information);
+                    ProjectLoadWaitEvent.Set();
                     ProjectLoadingInProgress = false;
                     return -1;
                 }
