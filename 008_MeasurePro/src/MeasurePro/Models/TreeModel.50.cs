@@ -259,7 +259,7 @@ namespace MeasurePro.Models
             try
             {
                 LogError.logger.Info("devicePositionName: " + devicePositionName + " new active frame name : " + alignmentFrameName);
-                UpdateMeasuredDataToActiveFrame(devicePositionName, alignmentFrameName, runWithoutThread);
+                returnValue = UpdateMeasuredDataToActiveFrame(devicePositionName, alignmentFrameName, runWithoutThread);
             }
             catch (Exception ex)
             {
