@@ -280,14 +280,12 @@ namespace MeasurePro.Models
                 // frame segments can still be deleted from the 3D view afterwards.
                 var names = new List<string>(dvPosition.FramesInThisPosition.Keys);
                 DevicePositionsContainer.Remove(devicePositionName);
-                // The removed name is not taken out of the instrument's DevicePositionNames here,
-                // so First() can return the position being deleted when it was the first in the
-                // list.
+                // The removed name is taken out of the instrument's DevicePositionNames first, so
+                // First() returns one of the remaining positions.
+                GetInstrument(dvPosition.InstrumentName).DevicePositionNames.Remove(devicePositionName);
                 var newDPName = GetInstrument(dvPosition.InstrumentName).DevicePositionNames.First();
-                // This activates the position that was just removed from the container, so
-                // SetDevicePositionActive finds no data for it and returns without changing any
-                // position.
-                SetDevicePositionActive(devicePositionName);
+                // The replacement position is made active in the model and in the tree view.
+                SetDevicePositionActive(newDPName);
                 TreeViewModel.SetDevicePositionActive(newDPName);
                 Hoops.VisualizeUtilities.DeleteSegments(names, Globals.HoopsSegmentKeyIdentifier.ALIGNMENT_FRAME);
 
@@ -366,7 +364,7 @@ namespace MeasurePro.Models
                 var names = new List<string>(dvPosition.FramesInThisPosition.Keys);
                 DevicePositionsContainer.Remove(devicePositionName);
 
-                // Unlike DeleteDevicePosition, the name is dropped from the instrument's list
+                // As in DeleteDevicePosition, the name is dropped from the instrument's list
                 // first, so the next active position is chosen only from the positions that
                 // remain.
                 GetInstrument(dvPosition.InstrumentName).DevicePositionNames.Remove(devicePositionName);
@@ -541,8 +539,8 @@ namespace MeasurePro.Models
                             if (item != devicePositionName)
                             {
                                 // Names in the instrument's list can be out of step with the
-                                // container, for example after DeleteDevicePosition. A missing
-                                // entry is logged and skipped instead of throwing.
+                                // container. A missing entry is logged and skipped instead of
+                                // throwing.
                                 if (DevicePositionsContainer.GetData(item) != null)
                                 {
                                     DevicePositionsContainer.GetData(item).IsThisDeviceActive = false;
