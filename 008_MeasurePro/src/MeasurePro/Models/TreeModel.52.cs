@@ -123,11 +123,16 @@ namespace MeasurePro.Models
                 SetDevicePositionCalledFromScript = true;
                 // The result of SetDevicePositionActive is kept only when the tree update
                 // succeeds; a tree failure overwrites it with MP_TREE_RENAME_UNSUCCESSFUL, and
-                // CommandFinished reports success from the tree result alone.
+                // CommandFinished reports success only when both calls succeed.
                 error = SetDevicePositionActive(devicePosition);
                 if (!TreeViewModel.SetDevicePositionActive(devicePosition, fromScript))
                 {
                     error = ErrorCode.MP_TREE_RENAME_UNSUCCESSFUL;
+                    MeasureProCommandManager.CommandFinished("Set Active Device Position", false);
+                    LogError.logger.Error(error.ToEnumString());
+                }
+                else if (error != ErrorCode.MP_TASK_SUCCESS)
+                {
                     MeasureProCommandManager.CommandFinished("Set Active Device Position", false);
                     LogError.logger.Error(error.ToEnumString());
                 }
@@ -341,7 +346,7 @@ namespace MeasurePro.Models
                 /*
                  * Aggregate Data Retention
                  */
-                foreach (var dpName in GetAllDevicePositionFrameNamesFromTreeview())
+                foreach (var dpName in GetAllDevicePositionNamesFromTreeview())
                 {
                     if (DevicePositionsContainer != null && DevicePositionsContainer.IsDataPresent(dpName))
                     {
@@ -530,14 +535,14 @@ namespace MeasurePro.Models
                         UpdateMeasuredDataInDevicePositions(DataEditOperations.Add, MPDataType.GENERATED_PATH, newDevicePosition, ldPath);
                     }
                 }
+                error = ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception ex)
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
-            // Nothing sets the result to success, so callers always receive MP_TASK_FAILED from
-            // this method.
+            // Callers receive MP_TASK_FAILED from this method only when an exception escapes.
             return error;
         }
 
@@ -565,10 +570,9 @@ namespace MeasurePro.Models
                         dropDownDialog.ShowDialog();
                     });
 
-                    // Index 0 is never taken as a choice, so picking the first listed position
-                    // leaves the selection empty and the method returns
+                    // A negative index leaves the selection empty and the method returns
                     // MP_NOT_ENOUGH_DATA_TO_PERFORM_OPERATION below.
-                    if (dropDownDialog.FinalSelectedIndex > 0)
+                    if (dropDownDialog.FinalSelectedIndex >= 0)
                         selectedDevicePosition = DPNames[dropDownDialog.FinalSelectedIndex];
                 }
 
