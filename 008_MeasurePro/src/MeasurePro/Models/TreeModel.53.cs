@@ -243,18 +243,19 @@ namespace MeasurePro.Models
                         projectedPoints = VisualizeUtilities.GetProjectedPointCloud(cadName, points);
                     }
 
-                    // The range update only fires when a distance beats the current bound, and the
-                    // value stored is that distance minus the cloud's offset. With maximum at 0
+                    // The range update only fires when the distance minus the cloud's offset beats
+                    // the current bound, and that value is stored. With maximum at 0
                     // and minimum at 1000, a cloud of distances 2.0 and 1.5 with offset 0.5 ends
                     // with maximum 1.5 and minimum 1.0. A zero distance never lowers the minimum,
-                    // and a point that raises the maximum is not checked against the minimum.
+                    // and each point is checked against both bounds.
                     foreach (ProjectedPoint projectedPoint in projectedPoints)
                     {
                         /*Range Calculation*/
-                        if (projectedPoint.Distance > maximum)
-                            maximum = projectedPoint.Distance - pointCloudInfo.PointCloudDetails.Offset;
-                        else if (projectedPoint.Distance < minimum && projectedPoint.Distance != 0)
-                            minimum = projectedPoint.Distance - pointCloudInfo.PointCloudDetails.Offset;
+                        double offsetDistance = projectedPoint.Distance - pointCloudInfo.PointCloudDetails.Offset;
+                        if (offsetDistance > maximum)
+                            maximum = offsetDistance;
+                        if (offsetDistance < minimum && projectedPoint.Distance != 0)
+                            minimum = offsetDistance;
 
                         /*Colormap Point info Creation*/
                         if (pointIn[index].PointFilterDetails == null)
