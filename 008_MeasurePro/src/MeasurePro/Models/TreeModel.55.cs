@@ -290,8 +290,10 @@ namespace MeasurePro.Models
                 API.Globals.Circle3d circle = new API.Globals.Circle3d(featureDetails, cylinderFeature.CircleCenter1, spatialVector3D, cylinderFeature.Radius);
                 InsertFeature(circle, name);
                 // Second end circle, placed at CircleCenter2. Both circles are inserted under the
-                // same name and share the same details object.
-                circle = new API.Globals.Circle3d(featureDetails, cylinderFeature.CircleCenter2, spatialVector3D, cylinderFeature.Radius);
+                // same name, each with its own details object.
+                API.Globals.FeatureDetails featureDetails2 = new API.Globals.FeatureDetails(name, API.Globals.FeatureType.Circle);
+                featureDetails2.UpdateFeatureNominalType(cylinderFeature.FeatureDetails.FeatureNominalType, false);
+                circle = new API.Globals.Circle3d(featureDetails2, cylinderFeature.CircleCenter2, spatialVector3D, cylinderFeature.Radius);
                 InsertFeature(circle, name);
                 returncode = MPError.ErrorCode.MP_TASK_SUCCESS;
                 MeasureProCommandManager.CommandFinished("Create Cylinder Endpoint Circles", new object[] { name, featureName });
