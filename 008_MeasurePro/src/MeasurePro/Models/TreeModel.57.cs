@@ -287,17 +287,22 @@ namespace MeasurePro.Models
 				CancellationToken token = SPCCancellationTokenSource.Token;
 				Task subTask = Task.Run(() =>
 				{
-					// The token is checked only once, before the loop starts. Passing it to
-					// Task.Run also stops the subtask from starting if a cancel has already been
+					// The token is checked before the loop starts and after every wake. Passing it
+					// to Task.Run also stops the subtask from starting if a cancel has already been
 					// requested.
 					token.ThrowIfCancellationRequested();
 					AutoResetEvent SPCAutoResetEvent = InstrumentsAutoResetEventDict["SPC"];
-					// The loop keeps waiting as long as the SPC reports that it is connected. Each
-					// WaitOne returns either on a Set of the shared "SPC" event or when the
-					// timeout runs out.
+					// The loop keeps waiting as long as the SPC reports that it is connected and no
+					// signal has arrived. Each WaitOne returns either on a Set of the shared "SPC"
+					// event or when the timeout runs out.
 					while (spcInstrument.IsDeviceConnected)
 					{
-						SPCAutoResetEvent.WaitOne(timeout);
+						bool signalled = SPCAutoResetEvent.WaitOne(timeout);
+						token.ThrowIfCancellationRequested();
+						if (signalled)
+						{
+							break;
+						}
 					}
 				}, SPCCancellationTokenSource.Token);
 
@@ -621,8 +626,8 @@ namespace MeasurePro.Models
 		{
 			MPError.ErrorCode error = MPError.ErrorCode.MP_TASK_FAILED;
 
-			// This starts as true, so the "already running" case and an exception before launch
-			// both report success to the command manager.
+			// This starts as true, so the "already running" case reports success to the command
+			// manager.
 			bool PolyWorksStarted = true;
 			try
 			{
@@ -679,6 +684,7 @@ namespace MeasurePro.Models
 			{
 				LogError.logger.Error("Exception Message: " + ex.Message);
 				LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+				PolyWorksStarted = false;
 			}
 
 			MeasureProCommandManager.CommandFinished("Start PolyWorks", PolyWorksStarted);
@@ -731,7 +737,7 @@ namespace MeasurePro.Models
 				float[] transpose = new float[16];
 				foreach (var item in aframe.GetTransformationMatrixTranspose())
 				{
-					transpose[i] = (float)inputMarix[i];
+					transpose[i] = (float)item;
 					i++;
 				}
 
