@@ -413,7 +413,7 @@ namespace MeasurePro.Models
             {
                 if (TreeViewModel != null)
                 {
-                    colorMapNames = TreeViewModel.GetAllRelationshipNames();
+                    colorMapNames = TreeViewModel.GetAllColorMapNames();
                 }
                 else
                 {
