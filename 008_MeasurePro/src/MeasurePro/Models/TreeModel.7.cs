@@ -199,12 +199,14 @@ namespace MeasurePro.Models
                                         {
                                             if (CloseWithOutSaving)
                                             {
+                                                point_blocking_collection.CompleteAdding();
                                                 return;
                                             }
                                             point_blocking_collection.Add(File.ReadAllBytes(file));
                                         }
                                         if (CloseWithOutSaving)
                                         {
+                                            point_blocking_collection.CompleteAdding();
                                             return;
                                         }
                                         point_blocking_collection.CompleteAdding();
@@ -395,12 +397,14 @@ namespace MeasurePro.Models
                                     {
                                         if (CloseWithOutSaving)
                                         {
+                                            point_blocking_collection.CompleteAdding();
                                             return;
                                         }
                                         point_blocking_collection.Add(File.ReadAllBytes(file));
                                     }
                                     if (CloseWithOutSaving)
                                     {
+                                        point_blocking_collection.CompleteAdding();
                                         return;
                                     }
                                     point_blocking_collection.CompleteAdding();
@@ -524,12 +528,14 @@ namespace MeasurePro.Models
                     {
                         if (CloseWithOutSaving)
                         {
+                            point_blocking_collection.CompleteAdding();
                             return;
                         }
                         point_blocking_collection.Add(File.ReadAllBytes(file));
                     }
                     if (CloseWithOutSaving)
                     {
+                        point_blocking_collection.CompleteAdding();
                         return;
                     }
                     point_blocking_collection.CompleteAdding();
