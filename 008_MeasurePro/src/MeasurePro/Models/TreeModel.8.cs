@@ -565,15 +565,14 @@ namespace MeasurePro.Models
 
                                         if (ret == ErrorCode.MP_TASK_SUCCESS)
                                         {
-                                            // The duplicate check looks at instr but the add goes
-                                            // to instrItem, so the two can refer to different
-                                            // instruments.
-                                            if (!instr.DevicePositionNames.Contains(dp.DisplayName))
+                                            // The duplicate check and the add both use instrItem,
+                                            // the instrument listed by the position.
+                                            if (!instrItem.DevicePositionNames.Contains(dp.DisplayName))
                                             {
                                                 instrItem.DevicePositionNames.Add(dp.DisplayName);
                                             }
-                                            instr.ActiveDevicePositionName = dp.DisplayName;
-                                            dp.InstrumentName = instr.DisplayName;
+                                            instrItem.ActiveDevicePositionName = dp.DisplayName;
+                                            dp.InstrumentName = instrItem.DisplayName;
 
                                         }
                                     }
@@ -629,9 +628,13 @@ namespace MeasurePro.Models
                             {
                                 if (InstrumentsContainer.IsDataPresent(item))
                                 {
-                                    InstrumentsContainer.GetData(item).DevicePositionNames.Add(dp.DisplayName);
-                                    instrument.ActiveDevicePositionName =dp.DisplayName;
-                                    dp.InstrumentName = instrument.DisplayName;
+                                    var instrItem = InstrumentsContainer.GetData(item);
+                                    if (!instrItem.DevicePositionNames.Contains(dp.DisplayName))
+                                    {
+                                        instrItem.DevicePositionNames.Add(dp.DisplayName);
+                                    }
+                                    instrItem.ActiveDevicePositionName = dp.DisplayName;
+                                    dp.InstrumentName = instrItem.DisplayName;
                                 }
 
                             }
