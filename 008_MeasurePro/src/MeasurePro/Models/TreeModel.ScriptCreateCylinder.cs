@@ -333,9 +333,9 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
-                // On an exception this reports the command as finished with true, while the method
-                // still returns failure.
-                MeasureProCommandManager.CommandFinished("Create Average Cylinder", true);
+                // On an exception this reports the command as finished with false, matching the
+                // failure the method returns.
+                MeasureProCommandManager.CommandFinished("Create Average Cylinder", false);
             }
             return error;
         }
