@@ -705,10 +705,11 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
+                return MPError.ErrorCode.MP_PROJECT_SAVE;
             }
 
 
-            // Every other case, including a caught exception, reports success.
+            // Every other case reports success.
             return MPError.ErrorCode.MP_TASK_SUCCESS;
         }
 
