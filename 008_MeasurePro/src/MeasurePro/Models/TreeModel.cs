@@ -491,10 +491,11 @@ namespace MeasurePro.Models
                         }
                         if (msgbox_result == MessageBoxResult.Yes)
                         {
-                            // This load does not reset ProjectLoadWaitEvent or set
-                            // is_project_load_called. Individual files queued in the same drop may
-                            // therefore start importing before this project finishes loading.
+                            // Individual files queued in the same drop wait until this project
+                            // finishes loading.
+                            ProjectLoadWaitEvent.Reset();
                             new Thread(() => Load(file_name)).Start();
+                            is_project_load_called = true;
                         }
                     }
                     else if (!extension.Contains(".apimp")) // just in case the file is .apimp1 etc
@@ -519,7 +520,7 @@ namespace MeasurePro.Models
                                 string unzip_folder_path = Path.Combine(project_dir_path, Path.GetFileNameWithoutExtension(file_name));
                                 LoadingAnimationModel.Instance.HideAnimation();
                                 // The extraction target is always a folder. If it holds no project
-                                // file, nothing from it is queued and the else branch below is not
+                                // file, its files are queued, and the else branch below is not
                                 // reached.
                                 if (MeasureProUtilities.CheckIfPathIsDirectoryOrNot(unzip_folder_path)) // if it is a directory
                                 {
@@ -537,6 +538,10 @@ namespace MeasurePro.Models
                                         {
                                             return;
                                         }
+                                    }
+                                    else
+                                    {
+                                        import_indiviual_filenames.AddRange(Directory.EnumerateFiles(unzip_folder_path, "*", SearchOption.AllDirectories).ToList());
                                     }
 
                                 }
