@@ -118,6 +118,7 @@ namespace MeasurePro.Models
                 }
                 else
                 {
+                    bool settingsCancelled = false;
                     //Show path generation settings box at the start of generate path!!!
                     MeasurePro.Utilities.MeasureProUtilities.InvokeUIAction(() =>
                     {
@@ -130,6 +131,7 @@ namespace MeasurePro.Models
                         else
                         {
                             LogError.logger.Info("LaserRadarPathGenerationSettings was cancelled. taking the default values");
+                            settingsCancelled = true;
                             CommandManager.MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", false);
                             return;
                         }
@@ -137,6 +139,11 @@ namespace MeasurePro.Models
                         // so the point branch reads what the user just entered.
                         ladarPathGenerationSettings = inst.LADARViewModel.LADARSettings.LADARPathGenerationSettings;
                     });
+                    if (settingsCancelled)
+                    {
+                        LADARHandle.LadarTaskUpdateEvent -= pathGeneratedOrScanCompleteAction;
+                        return;
+                    }
                     
                 }
 
@@ -415,9 +422,11 @@ namespace MeasurePro.Models
                 {
                     LogError.logger.Error($"Exception Message: {e.Message}");
                     LogError.logger.Error($"Exception Stack Trace: {e.StackTrace}");
-                    // An inner failure reports the command as failed, and then execution falls
-                    // through to the success report below, so two completions are sent.
+                    // An inner failure reports the command as failed, detaches the handler and
+                    // leaves without reaching the success report below.
                     CommandManager.MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", new object[] { featureName, ladarPathGenerationSettings }, false);
+                    LADARHandle.LadarTaskUpdateEvent -= pathGeneratedOrScanCompleteAction;
+                    return;
                 }
                 LADARHandle.LadarTaskUpdateEvent -= pathGeneratedOrScanCompleteAction;
                 CommandManager.MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", true);
