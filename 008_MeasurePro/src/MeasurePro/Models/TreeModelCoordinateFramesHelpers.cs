@@ -361,7 +361,7 @@ namespace MeasurePro.Models
 						DeleteCoordinateProjectFile(framename, "", update_last: false);
 					}
 				}
-				VisualizeUtilities.DeleteSegments(names, HoopsSegmentKeyIdentifier.FRAME, false);
+				VisualizeUtilities.DeleteSegments(names.Where(n => n != "World Frame").ToList(), HoopsSegmentKeyIdentifier.FRAME, false);
 				// Only cleared after the loop. No other frame becomes active here, so callers must
 				// pick a new active frame if they need one.
 				if (IsActiveFrameDeleted)
@@ -426,13 +426,17 @@ namespace MeasurePro.Models
 						DeleteCoordinateProjectFile(framename, "", update_last: false);
 					}
 				}
-				VisualizeUtilities.DeleteSegments(names, HoopsSegmentKeyIdentifier.FRAME, false);
+				VisualizeUtilities.DeleteSegments(names.Where(n => n != "World Frame").ToList(), HoopsSegmentKeyIdentifier.FRAME, false);
 				if (IsActiveFrameDeleted)
 				{
 					ActiveCoordinateFrame = null;
 				}
 				foreach (var item in names)
 				{
+					if (item == "World Frame")
+					{
+						continue;
+					}
 					// Stops at the first node that fails to delete. The frames are already removed
 					// by then and the tree is not saved.
 					if (!DeleteTreeviewNode(item))
