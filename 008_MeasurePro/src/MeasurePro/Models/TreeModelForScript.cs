@@ -353,11 +353,11 @@ namespace MeasurePro.Models {
 				API.Globals.Circle3d circle2 = (API.Globals.Circle3d)GetFeature(featureName2);
 				feaDetails.UpdateFeatureNominalType(circle1.FeatureDetails.FeatureNominalType, false, "");
 
-				// The centre-to-centre vector is not normalised, so this 0.8 limit depends on the
-				// distance between the circles as well as on their alignment. Circles 0.5 apart
-				// along their shared normal give 0.5 and are rejected.
-				double dot1 = Math.Abs(circle1.Normal.Dot(circle2.Center.ToVector - circle1.Center.ToVector));
-				double dot2 = Math.Abs(circle2.Normal.Dot(circle2.Center.ToVector - circle1.Center.ToVector));
+				// The centre-to-centre vector is normalised, so this 0.8 limit depends only on how
+				// well each normal lines up with the line joining the centres.
+				var centreDir = (circle2.Center.ToVector - circle1.Center.ToVector).Normalized;
+				double dot1 = Math.Abs(circle1.Normal.Dot(centreDir));
+				double dot2 = Math.Abs(circle2.Normal.Dot(centreDir));
 				if(dot1 < 0.8 || dot2 < 0.8) {
 					errorCode = MPError.ErrorCode.MP_FEATURE_CREATION_FEATURE_OUT_OF_LINE;
 					return errorCode;
