@@ -1033,14 +1033,18 @@ namespace MeasurePro.Models
             TreeNode result = null;
             try
             {
-                foreach (var item in treeNode.Items)
+                foreach (var item in this.Items)
                 {
                     TreeNode nodeItem = item as TreeNode;
                     if (nodeItem != null)
                     {
                         if (nodeItem != treeNode)
                         {
-                            return GetNode(nodeItem);
+                            var found = nodeItem.GetNode(treeNode);
+                            if (found != null)
+                            {
+                                return found;
+                            }
                         }
                         else if (nodeItem == treeNode)
                         {
