@@ -44,8 +44,8 @@ namespace MeasurePro.MpRobotSimulation
 
             this.ReadJsonRobotModel(jsonFile);
 
-            // If reading the JSON failed, robotDhModel can be null and this line throws, because
-            // ReadJsonRobotModel reports its errors but does not rethrow them.
+            // If reading the JSON failed, ReadJsonRobotModel has already reported the error and
+            // rethrown it, so construction stops before this line.
             this.robotFrames = new MpRobotSimFrame[this.robotDhModel.rDhAxisNum + 1];
             this.InitializeAlignment();
 
@@ -105,7 +105,7 @@ namespace MeasurePro.MpRobotSimulation
         #region ======== Read Robot DH Model from json file ========
         /// <summary>
         /// Fills every model field from the JSON file. On any failure it shows a message box and
-        /// logs the error, then returns with fields partly filled, some possibly still null.
+        /// logs the error, then rethrows the exception.
         /// </summary>
         private void ReadJsonRobotModel(string jsonFile)
         {
@@ -335,6 +335,7 @@ namespace MeasurePro.MpRobotSimulation
                         MessageBoxButton.OK, MessageBoxImage.Error, false, "ReadJsonRobotModel", true);
                 LogError.logger.Error("Exception Message: " + e.Message);
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
+                throw;
             }
         }
         #endregion
