@@ -27,13 +27,13 @@ namespace MeasurePro.ProjectManagement
 
         public static void Associate(string extension, string progID, string description, string icon, string application)
         {
-            Registry.CurrentUser.CreateSubKey("SOFTWARE\\Software\\Classes\\" + extension).SetValue("", progID);
+            Registry.CurrentUser.CreateSubKey("Software\\Classes\\" + extension).SetValue("", progID ?? string.Empty);
 
             // The progID key is written only for a non-empty progID. The extension key above is
             // written in every case.
             if (progID != null && progID.Length > 0)
             {
-                using (RegistryKey key = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Software\\Classes\\" + progID))
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\Classes\\" + progID))
                 {
                     if (description != null)
                     {
@@ -54,7 +54,7 @@ namespace MeasurePro.ProjectManagement
         }
         public static bool IsAssociated(string extension)
         {
-            return (Registry.CurrentUser.OpenSubKey("SOFTWARE\\Software\\Classes", false) != null);
+            return (Registry.CurrentUser.OpenSubKey("Software\\Classes\\" + extension, false) != null);
         }
     }
 }
