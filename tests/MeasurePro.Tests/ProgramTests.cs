@@ -32,8 +32,8 @@ namespace MeasurePro.Tests
             FileAssociations.EnsureAssociationsSet();
 
             string exe = Process.GetCurrentProcess().MainModule.FileName;
-            Assert.Equal("MeasurePro Project File", Default(".apimp"));
-            Assert.Equal("MeasurePro Script File", Default(".apispt"));
+            Assert.Equal("MeasurePro Project File", Default(Default(".apimp")));
+            Assert.Equal("MeasurePro Script File", Default(Default(".apispt")));
             Assert.Equal("MeasurePro Supported HSF File", Default("MeasurePro.hsf"));
             foreach (string ext in ProgramFiles)
             {

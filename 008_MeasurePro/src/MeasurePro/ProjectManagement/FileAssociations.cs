@@ -87,15 +87,16 @@ namespace MeasurePro.ProjectManagement
 
         /// <summary>
         /// Writes both the bare extension key and a progId+extension key such as
-        /// "MeasurePro.apimp". Each gets a description, an icon (index 0 of the executable) and an
-        /// open command. Returns true if any of the six writes succeeded.
+        /// "MeasurePro.apimp". The bare key names the progId key, which gets a description; each gets
+        /// an icon (index 0 of the executable) and an open command. Returns true if any of the six
+        /// writes succeeded.
         /// </summary>
         public static bool SetAssociation(string extension, string progId, string fileTypeDescription, string applicationFilePath)
         {
             bool madeChanges = false;
             try
             {
-                madeChanges |= SetKeyDefaultValue("Software\\Classes\\" + extension, fileTypeDescription);
+                madeChanges |= SetKeyDefaultValue("Software\\Classes\\" + extension, progId + extension);
                 madeChanges |= SetKeyDefaultValue("Software\\Classes\\" + extension + "\\DefaultIcon", applicationFilePath + ",0");
                 // The executable path and %1 are quoted so that paths containing spaces each
                 // arrive as one argument.
