@@ -337,8 +337,9 @@ namespace MeasurePro.Simulation
 
                         if (TTFullsegmentKey != null && TTFullsegmentKey.Type() != HPS.Type.None)
                         {
-                            // The rotation accumulates in the same kit across iterations, and the
+                            // The kit is rebuilt each iteration with the absolute angle, and the
                             // result is written over the cylinder's matrix.
+                            matrixKit = new MatrixKit();
                             matrixKit.RotateOffAxis(new Vector(0, 0, 1), Convert.ToSingle(currentPosition));
                             matrixKit.ShowElements(out float[] rotationElements);
                             if (TTFullsegmentKey.ShowModellingMatrix(out MatrixKit mkti))
