@@ -469,8 +469,9 @@ namespace MeasurePro.Simulation
             // than numPoints may be returned.
             List<Point3D> points = new List<Point3D>();
 
+            bool isCenterAvail = true;
             if (sphereCenter.X == 0 && sphereCenter.Y == 0 && sphereCenter.Z == 0)
-                sphereCenter = new Point3D();
+                isCenterAvail = false;
             try
             {
 
@@ -486,6 +487,9 @@ namespace MeasurePro.Simulation
                 directionY /= magnitude;
                 directionZ /= magnitude;
 
+                if (!isCenterAvail)
+                    sphereCenter = CalculateCenter(pointOnSphere, new Vector3D(directionX, directionY, directionZ), radius);
+
                 Random rand = new Random();
 
                 for (int i = 0; i < numPoints; i++)
@@ -497,9 +501,9 @@ namespace MeasurePro.Simulation
                     double phi = Math.Acos(2 * rand.NextDouble() - 1);
 
                     // Calculate the Cartesian coordinates
-                    double x = sphereCenter.X * Math.Sin(phi) * Math.Cos(theta);
-                    double y = sphereCenter.Y * Math.Sin(phi) * Math.Sin(theta);
-                    double z = sphereCenter.Z * Math.Cos(phi);
+                    double x = sphereCenter.X + radius * Math.Sin(phi) * Math.Cos(theta);
+                    double y = sphereCenter.Y + radius * Math.Sin(phi) * Math.Sin(theta);
+                    double z = sphereCenter.Z + radius * Math.Cos(phi);
 
                     //adding only front half
                     if ((x - pointOnSphere.X) * directionX + (y - pointOnSphere.Y) * directionY + (z - pointOnSphere.Z) * directionZ >= 0)
@@ -552,7 +556,6 @@ namespace MeasurePro.Simulation
                     sphereCenter = CalculateCenter(pointOnSphere, normal, radius);
                 }
 
-                sphereCenter = pointOnSphere;
                 Random rand = new Random();
 
                 for (int i = 0; i < numPoints; i++)
