@@ -113,6 +113,10 @@ namespace MeasurePro.Utilities
                 }
 
                 fileName = OpenFileDialogCSVGetFullFileLocation(text_on_popup);
+                if (string.IsNullOrEmpty(fileName))
+                {
+                    return string.Empty;
+                }
             }
 
             if (GetNumberOfLinesInAFile(fileName) == 0)
@@ -135,7 +139,10 @@ namespace MeasurePro.Utilities
                 {
                     if (!lineReadFromFile.Equals(string.Empty))
                     {
-                        lineReadFromFile = lineReadFromFile.Replace(',', '.');
+                        if (!delimiters.Contains(',') || lineReadFromFile.IndexOf('\t') >= 0)
+                        {
+                            lineReadFromFile = lineReadFromFile.Replace(',', '.');
+                        }
                         string[] tokens = lineReadFromFile.Split(delimiters);
                         double[] lineData = new double[tokens.Count()];
                         for (int tokenId = 0; tokenId < tokens.Count(); tokenId++)
@@ -211,7 +218,7 @@ namespace MeasurePro.Utilities
                         return;
                     }
 
-                    using (var sw = new StreamWriter(fileName, true))
+                    using (var sw = new StreamWriter(fileName, false))
                     {
                         for (int row = 0; row < count; row++)
                         {
@@ -228,6 +235,8 @@ namespace MeasurePro.Utilities
             catch (Exception e)
             {
                 string outMessage = "Exited with Exception:- " + e.Message;
+                LogError.logger.Error(outMessage);
+                MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, outMessage, MeasurePro.Properties.Resources.PopUpMeasureProFileHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, nameof(WriteToFile), true);
             }
         }
 
@@ -256,7 +265,7 @@ namespace MeasurePro.Utilities
                         return;
                     }
 
-                    using (var sw = new StreamWriter(fileName, true))
+                    using (var sw = new StreamWriter(fileName, false))
                     {
                         foreach (var dt in data)
                         {
@@ -288,6 +297,8 @@ namespace MeasurePro.Utilities
             catch (Exception e)
             {
                 string outMessage = "Exited with Exception:- " + e.Message;
+                LogError.logger.Error(outMessage);
+                MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, outMessage, MeasurePro.Properties.Resources.PopUpMeasureProFileHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, nameof(WriteToFile), true);
             }
         }
 
@@ -330,11 +341,6 @@ namespace MeasurePro.Utilities
                     fsInput.Close();
                 }
 
-                if (File.Exists(inputFile))
-                {
-                    File.Delete(inputFile);
-                }
-
                 if (cryptostream != null)
                 {
                     cryptostream.Close();
@@ -343,6 +349,11 @@ namespace MeasurePro.Utilities
                 if (fsEncrypted != null)
                 {
                     fsEncrypted.Close();
+                }
+
+                if (File.Exists(inputFile))
+                {
+                    File.Delete(inputFile);
                 }
             }
             catch (Exception)
@@ -362,12 +373,7 @@ namespace MeasurePro.Utilities
                     fsEncrypted.Close();
                 }
 
-                // If error occurred during encryption, delete both the input and the output file.
-                if (File.Exists(inputFile))
-                {
-                    File.Delete(inputFile);
-                }
-
+                // If error occurred during encryption, delete the output file and keep the input file.
                 if (File.Exists(outputFile))
                 {
                     File.Delete(outputFile);
@@ -435,6 +441,13 @@ namespace MeasurePro.Utilities
                 {
                     fsInput.Close();
                 }
+
+                if (fsDecrypted != null && File.Exists(outputFile))
+                {
+                    File.Delete(outputFile);
+                }
+
+                throw;
             }
         }
 
@@ -1058,8 +1071,14 @@ namespace MeasurePro.Utilities
                     return false;
                 }
 
+                WindowsIdentity currentUser = WindowsIdentity.GetCurrent();
                 foreach (FileSystemAccessRule rule in rules)
                 {
+                    if (!rule.IdentityReference.Equals(currentUser.User) && (currentUser.Groups == null || !currentUser.Groups.Contains(rule.IdentityReference)))
+                    {
+                        continue;
+                    }
+
                     if ((FileSystemRights.Write & rule.FileSystemRights) == FileSystemRights.Write)
                     {
                         if (rule.AccessControlType == AccessControlType.Allow)
