@@ -35,7 +35,7 @@ namespace MeasurePro.Utilities.ErrorHandle
 
             LogException = delegate(ILog log, string string_to_log)
                            {
-                               if (log.IsErrorEnabled) log.Debug(string_to_log);
+                               if (log.IsErrorEnabled) log.Error(string_to_log);
                            };
             try
             {
