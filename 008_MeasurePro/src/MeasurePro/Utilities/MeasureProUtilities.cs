@@ -583,6 +583,14 @@ namespace MeasurePro.Utilities
                 {
                     return API.Globals.ReportItemProperty.CoordinateFrame;
                 }
+                else if (str == MeasurePro.Properties.Resources.DialogueDistanceA)
+                {
+                    return API.Globals.ReportItemProperty.DistanceA;
+                }
+                else if (str == MeasurePro.Properties.Resources.DialogueDistanceB)
+                {
+                    return API.Globals.ReportItemProperty.DistanceB;
+                }
             }
             catch (Exception ex)
             {
@@ -1020,12 +1028,14 @@ namespace MeasurePro.Utilities
                 {
                     foreach (DirectoryInfo subdir in dirs)
                     {
-                        // A failed subfolder copy triggers a popup and a log entry. The loop then
-                        // moves on, so the overall result can still be 0.
+                        // A failed subfolder copy makes the whole copy return -1.
                         try
                         {
                             string temppath = System.IO.Path.Combine(destDirName, subdir.Name);
-                            DirectoryCopy(subdir.FullName, temppath, copySubDirs);
+                            if (DirectoryCopy(subdir.FullName, temppath, copySubDirs) != 0)
+                            {
+                                return -1;
+                            }
                         }
                         catch (IOException ex)
                         {
@@ -1103,7 +1113,11 @@ namespace MeasurePro.Utilities
                             {
                                 // An IOException in a subfolder stops this copy. The return value
                                 // is 2 if the user chose Yes (retry) and -2 if the user chose No.
-                                DirectoryCopy(subdir.Value.FullName, destDirsDictionary[subdir.Key].FullName, true, lastSave);
+                                int subResult = DirectoryCopy(subdir.Value.FullName, destDirsDictionary[subdir.Key].FullName, true, lastSave);
+                                if (subResult != 0)
+                                {
+                                    return subResult;
+                                }
                             }
                             catch (IOException ex)
                             {
@@ -1128,7 +1142,11 @@ namespace MeasurePro.Utilities
                             try
                             {
                                 string temppath = System.IO.Path.Combine(destDirName, subdir.Key);
-                                DirectoryCopy(subdir.Value.FullName, temppath, true, lastSave);
+                                int subResult = DirectoryCopy(subdir.Value.FullName, temppath, true, lastSave);
+                                if (subResult != 0)
+                                {
+                                    return subResult;
+                                }
                             }
                             catch (IOException ex)
                             {
@@ -3239,7 +3257,7 @@ namespace MeasurePro.Utilities
                         break;
                     }
                 }
-                if (!string.IsNullOrEmpty(pythonPath))
+                if (File.Exists(pythonPath))
                 {
                     error = MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
@@ -3615,6 +3633,7 @@ namespace MeasurePro.Utilities
                     }
                    file.WriteLine("endsolid " + meshData.DisplayName);
                    file.Close();
+                   error = MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
                 else if(sTLExportForamt == API.Globals.STLExportFormat.Binary)
                 {
@@ -3672,6 +3691,7 @@ namespace MeasurePro.Utilities
                         file.BaseStream.Write(uint16, 0, uint16.Length);
                     }
                     file.Close();
+                    error = MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
                 
             }
