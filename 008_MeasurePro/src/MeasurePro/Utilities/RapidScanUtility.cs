@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -279,10 +280,10 @@ namespace MeasurePro.Utilities
                     {
                         return;
                     }
-                    p0 = Convert.ToDouble(parts[0]);
-                    p1 = Convert.ToDouble(parts[1]);
-                    p2 = Convert.ToDouble(parts[2]);
-                    p3 = Convert.ToDouble(parts[3]);
+                    p0 = Convert.ToDouble(parts[0], CultureInfo.InvariantCulture);
+                    p1 = Convert.ToDouble(parts[1], CultureInfo.InvariantCulture);
+                    p2 = Convert.ToDouble(parts[2], CultureInfo.InvariantCulture);
+                    p3 = Convert.ToDouble(parts[3], CultureInfo.InvariantCulture);
 
                     A = p0;
                     B = p1;
@@ -300,10 +301,10 @@ namespace MeasurePro.Utilities
                         return;
                     }
 
-                    p0 = Convert.ToDouble(parts[0]);
-                    p1 = Convert.ToDouble(parts[1]);
-                    p2 = Convert.ToDouble(parts[2]);
-                    p3 = Convert.ToDouble(parts[3]);
+                    p0 = Convert.ToDouble(parts[0], CultureInfo.InvariantCulture);
+                    p1 = Convert.ToDouble(parts[1], CultureInfo.InvariantCulture);
+                    p2 = Convert.ToDouble(parts[2], CultureInfo.InvariantCulture);
+                    p3 = Convert.ToDouble(parts[3], CultureInfo.InvariantCulture);
 
                     E = p0;
                     F = p1;
@@ -320,10 +321,10 @@ namespace MeasurePro.Utilities
                     {
                         return;
                     }
-                    p0 = Convert.ToDouble(parts[0]);
-                    p1 = Convert.ToDouble(parts[1]);
-                    p2 = Convert.ToDouble(parts[2]);
-                    p3 = Convert.ToDouble(parts[3]);
+                    p0 = Convert.ToDouble(parts[0], CultureInfo.InvariantCulture);
+                    p1 = Convert.ToDouble(parts[1], CultureInfo.InvariantCulture);
+                    p2 = Convert.ToDouble(parts[2], CultureInfo.InvariantCulture);
+                    p3 = Convert.ToDouble(parts[3], CultureInfo.InvariantCulture);
 
                     I = p0;
                     J = p1;
