@@ -1492,11 +1492,11 @@ namespace MeasurePro.ViewModels
                 {
                     selectedNode.ShowNode();
                     DeteilesToShow.Add(selectedNode.TreeNodeDetails.InternalName);
-                    // GetParentNodes is called on the selected node with this node as argument,
+                    // GetParentNodes is called with the selected node as argument,
                     // and every ancestor it returns is both shown and added to the list. An
                     // ancestor shared by several selected nodes can appear in the list more than
                     // once.
-                    foreach (var parentNodes in selectedNode.GetParentNodes(this))
+                    foreach (var parentNodes in selectedNode.GetParentNodes(selectedNode))
                     {
                         parentNodes.ShowNode();
                         DeteilesToShow.Add(parentNodes.TreeNodeDetails.InternalName);
