@@ -278,7 +278,7 @@ namespace MeasurePro.ViewModels
                 }
 
                 // This cast throws when the top-level JSON value is not an object; the outer catch
-                // logs it and leaves AnnotationTemplate as it was. The file is then not closed.
+                // logs it and, if no template is active yet, applies a copy of the defaults. The file is then not closed.
                 Newtonsoft.Json.Linq.JObject json = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.Linq.JToken.ReadFrom(reader);
                 file.Close();
                 if (json == null)
@@ -337,6 +337,8 @@ namespace MeasurePro.ViewModels
             }
             catch (Exception except)
             {
+                if (AnnotationTemplate == null)
+                    AnnotationTemplate = DeepCopyAClass.DeepClone(DefaultAnnotationTemplate);
                 LogError.logger.Error("Exception Message: " + except.Message);
                 LogError.logger.Error("Exception Stack Trace: " + except.StackTrace);
             }
