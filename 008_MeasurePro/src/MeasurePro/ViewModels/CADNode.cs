@@ -722,9 +722,9 @@ namespace MeasurePro.ViewModels
         {
             try
             {
-                // This handler passes ClickEventIdentifier.ExtractFeature, while the other
-                // auto-extract handlers pass AutoExtractMeasuredFeatureFromNominal.
-                TreeViewModel.TreeNodeRightClickHandle(new TreeNodeToTreemodelOperationHandle(this.TreeNodeDetails.NodeType, API.Globals.ClickEventIdentifier.ExtractFeature,
+                // This handler passes AutoExtractMeasuredFeatureFromNominal, as the other
+                // auto-extract handlers do.
+                TreeViewModel.TreeNodeRightClickHandle(new TreeNodeToTreemodelOperationHandle(this.TreeNodeDetails.NodeType, API.Globals.ClickEventIdentifier.AutoExtractMeasuredFeatureFromNominal,
                                                             this.TreeNodeDetails.InternalName, this.TreeNodeDetails.DisplayName, (object)API.Globals.ExtractFeaturesEnum.Plane));
             }
             catch (Exception ex)
