@@ -2558,6 +2558,10 @@ namespace MeasurePro.ViewModels
                                 CreateParam4Value,
                                 CreateParam5Value);
 
+                            //constructed features are always in global fram, therefore needs to be converted to local active frame
+                            //ending up with always correct data
+                            newRectangle.ConvertToCoord(
+                                MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreateRectangle(newRectangle);
                         }
                         else if (ConstructMethod == 3)
