@@ -22,8 +22,8 @@ namespace MeasurePro.Models
         private Action<string> _actionWithArg;
 
         /// <summary>
-        /// Never assigned by any constructor shown, so a bool parameter reaching Execute calls a
-        /// null delegate.
+        /// Never assigned by any constructor shown; while it is null, a bool parameter is handled
+        /// like any other non-string parameter.
         /// </summary>
         private Action<bool> _actionWithBool;
 
@@ -142,7 +142,7 @@ namespace MeasurePro.Models
         {
             if (bUseArg)
             {
-                if(parameter is bool)
+                if(parameter is bool && _actionWithBool != null)
                 {
                     _actionWithBool((bool)parameter);
                 }
@@ -172,13 +172,13 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Handlers are discarded, so WPF only re-queries CanExecute on its own schedule, never on
-        /// demand.
+        /// Handlers are attached to the WPF RequerySuggested event, so bound controls re-query
+        /// CanExecute whenever WPF suggests a requery.
         /// </summary>
         public event EventHandler CanExecuteChanged
         {
-            add { }
-            remove { }
+            add { System.Windows.Input.CommandManager.RequerySuggested += value; }
+            remove { System.Windows.Input.CommandManager.RequerySuggested -= value; }
         }       
     }
 }
