@@ -312,6 +312,7 @@ namespace MeasurePro.ViewModels
                 {
                     DevicePositionNode device = new DevicePositionNode(deviceDisplayName, "", this, Globals.NodeType.DevicePositionLeafNode);
                     Items.Add(device);
+                    internalName = device.TreeNodeDetails.InternalName;
 
                     foreach (var child in Items)
                     {
@@ -1023,7 +1024,7 @@ namespace MeasurePro.ViewModels
                 }
                 else if(this.TreeNodeDetails.NodeType == Globals.NodeType.DevicePositionEndNode)
                 {
-                    foreach (DevicePositionNode node in this.Items)
+                    foreach (DevicePositionNode node in ParentNode.Items)
                     {
                         if (node.TreeNodeDetails.InternalName == internalName)
                         {
