@@ -347,6 +347,7 @@ namespace MeasurePro.ViewModels
                 // Export Features
                 FeatureType lastFeatureType = FeatureType.None;
                 bool feature_header = true;
+                IGESFeaturesExporter mergedIgesExporter = null;
                 foreach (var name in NamesToExport)
                 {
                     // If Exporting File
@@ -382,9 +383,8 @@ namespace MeasurePro.ViewModels
                     else
                     {
                         fileName = ExportFileDetails.DirectoryPath;
-                        // Strips the extension from the stored path, so later zip code can add
-                        // ".zip" or the extension to it. A second export call on the same instance
-                        // sees a path with no extension.
+                        // Strips the extension from the stored path. A second export call on the
+                        // same instance sees a path with no extension.
                         ExportFileDetails.DirectoryPath = Path.GetDirectoryName(ExportFileDetails.DirectoryPath) + "\\" + Path.GetFileNameWithoutExtension(ExportFileDetails.DirectoryPath);
                     }
 
@@ -441,7 +441,7 @@ namespace MeasurePro.ViewModels
                                     line = point.CoordinatePoint.X.ConvertToSelectedLengthUnitAndToString() + delimiter + point.CoordinatePoint.Y.ConvertToSelectedLengthUnitAndToString() + delimiter + point.CoordinatePoint.Z.ConvertToSelectedLengthUnitAndToString() + delimiter;
                                     if (point.NormalVector != null)
                                     {
-                                        line += point.NormalVector.I.ToString(decimalFormat) + delimiter + point.NormalVector.J.ToString(decimalFormat) + delimiter + point.NormalVector.K.ToString(decimalFormat);
+                                        line += point.NormalVector.I.ToString(decimalFormat) + delimiter + point.NormalVector.J.ToString(decimalFormat) + delimiter + point.NormalVector.K.ToString(decimalFormat) + delimiter;
                                     }
                                     else
                                     {
@@ -549,9 +549,8 @@ namespace MeasurePro.ViewModels
                             }
                             else if (ExportFileDetails.ExportDataFormat == ExportDataFormat.Dist_Az_El)
                             {
-                                // The header lists Distance, El, Az, but the row below writes
-                                // Distance, Az, El.
-                                pointCloudFileWriter.WriteLine("Distance" + delimiter + "El" + delimiter + "Az");
+                                // The header and each row list Distance, Az, El.
+                                pointCloudFileWriter.WriteLine("Distance" + delimiter + "Az" + delimiter + "El");
                                 foreach (var point in points)
                                 {
                                     SphericalPoint s = point.CoordinatePoint.ToSpherical();
@@ -640,7 +639,7 @@ namespace MeasurePro.ViewModels
                                         if (ExportEachPointInDifferentFileChecked || !addHeader)
                                         {
                                             addHeader = true;
-                                            fileWriter.WriteLine("Distance" + delimiter + "El" + delimiter + "Az");
+                                            fileWriter.WriteLine("Distance" + delimiter + "Az" + delimiter + "El");
                                         }
                                         fileWriter.WriteLine(s.Distance.ConvertToSelectedLengthUnitAndToString() + delimiter + s.Az.ConvertToSelectedAngleUnitAndToString() + delimiter + s.El.ConvertToSelectedAngleUnitAndToString());
                                     }
@@ -736,12 +735,20 @@ namespace MeasurePro.ViewModels
                                 // IGS Extension
                                 if (ExportFileDetails.ExportFileExtension == ExportFileExtension.IGS)
                                 {
-                                    // IGES output builds a new exporter for each feature and
-                                    // writes it to fileName, in the current length unit.
-                                    IGESFeaturesExporter igs = new IGESFeaturesExporter();
+                                    // IGES output uses one exporter per file, in the current
+                                    // length unit. Merged features share one exporter that is
+                                    // written after the loop.
+                                    IGESFeaturesExporter igs = ExportEachPointInDifferentFileChecked || mergedIgesExporter == null ? new IGESFeaturesExporter() : mergedIgesExporter;
                                     igs.SetUnit(MeasureProSetting.MPSettings.LengthUnit);
                                     igs.AddFeature(feature);
-                                    igs.WriteExportedData(fileName);
+                                    if (ExportEachPointInDifferentFileChecked)
+                                    {
+                                        igs.WriteExportedData(fileName);
+                                    }
+                                    else
+                                    {
+                                        mergedIgesExporter = igs;
+                                    }
                                 }
                                 // TXT, CSV, XYZ Extensions
                                 else
@@ -752,13 +759,9 @@ namespace MeasurePro.ViewModels
                                     // type is exported.
                                     if (ExportFileDetails.FeatureTypesToBeExported.Count < 1 || ExportFileDetails.FeatureTypesToBeExported.Contains(feature.FeatureDetails.Featuretype))
                                     {
-                                        // After the first time a feature type repeats back to
-                                        // back, headers stay switched off for the rest of the
-                                        // loop, even when a later feature has a different type.
-                                        if (lastFeatureType == feature.FeatureDetails.Featuretype)
-                                        {
-                                            feature_header = false;
-                                        }
+                                        // A header is written whenever the feature type differs
+                                        // from the previous feature's type.
+                                        feature_header = lastFeatureType != feature.FeatureDetails.Featuretype;
                                         lastFeatureType = feature.FeatureDetails.Featuretype;
                                         switch (feature.FeatureDetails.Featuretype)
                                         {
@@ -875,8 +878,8 @@ namespace MeasurePro.ViewModels
                                     featureFileWriter = null;
                                 }
                                 // An IO failure on a feature stops the whole export. Other
-                                // exceptions only discard the current file, and the loop carries
-                                // on.
+                                // exceptions discard the current file, and the loop carries on
+                                // only when each item has its own file.
                                 return -1;
                             }
                             catch (Exception ex)
@@ -891,6 +894,10 @@ namespace MeasurePro.ViewModels
                                         File.Delete(fileName);
                                     }
                                     featureFileWriter = null;
+                                    if (!ExportEachPointInDifferentFileChecked)
+                                    {
+                                        return -1;
+                                    }
                                 }
                             }
                             finally
@@ -918,28 +925,30 @@ namespace MeasurePro.ViewModels
                             break;
                     }
                 }
+                if (mergedIgesExporter != null)
+                {
+                    mergedIgesExporter.WriteExportedData(fileName);
+                }
                 // Log To Debug That Export Is Complete
                 MeasurePro.Utilities.ErrorHandle.LogError.logger.Warn("Export " + ExportFileDetails.DirectoryPath + " Complete");
 
                 // Compress to Zip Folder if checkbox is checked
                 if (ExportFileDetails.CompressToZipFolder)
                 {
-                    if (NamesToExport.Count() > 1)
+                    if (NamesToExport.Count() > 1 && !((NodeTypeToExport == NodeType.PointsParentNode || NodeTypeToExport == NodeType.FeaturesParentNode) && !ExportEachPointInDifferentFileChecked))
                     {
-                        // With several items DirectoryPath is the folder that received the
-                        // per-item files, and that folder is zipped and then removed.
+                        // With several items in separate files DirectoryPath is the folder that
+                        // received the per-item files, and that folder is zipped and then removed.
                         MeasureProUtilities.CompressAndDeleteDirectory(ExportFileDetails.DirectoryPath);
                     }
                     else
                     {
-                        // In single-item mode DirectoryPath has already lost its extension, so for
+                        // The archive takes the exported file's name with a .zip extension, so for
                         // "C:\out\a.csv" the archive is "C:\out\a.zip".
-                        using (var archive = System.IO.Compression.ZipFile.Open(ExportFileDetails.DirectoryPath + ".zip", System.IO.Compression.ZipArchiveMode.Create))
+                        using (var archive = System.IO.Compression.ZipFile.Open(Path.ChangeExtension(fileName, ".zip"), System.IO.Compression.ZipArchiveMode.Create))
                         {
-                            // Rebuilds the exported file path from the stripped DirectoryPath plus
-                            // the extension. It only matches fileName when the extension the user
-                            // typed equals FullNameWithExtension().
-                            archive.CreateEntryFromFile(ExportFileDetails.DirectoryPath + fileExtension, Path.GetFileName(fileName));
+                            // Adds the exported file itself to the archive.
+                            archive.CreateEntryFromFile(fileName, Path.GetFileName(fileName));
                         }
                         if (File.Exists(fileName))
                         {
