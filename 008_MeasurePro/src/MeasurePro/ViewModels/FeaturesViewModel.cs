@@ -2819,6 +2819,8 @@ namespace MeasurePro.ViewModels
             // and highlights the points found. Other types do nothing.
             LogError.logger.Warn($"Fit Entered: FeatureType: {FeatureTypeSelected} FeatureName: {FeatureName}");
 
+            MPError.ErrorCode ret = MPError.ErrorCode.MP_TASK_FAILED;
+
             try
             {
                 switch (featureBase.FeatureDetails.Featuretype)
@@ -2849,7 +2851,7 @@ namespace MeasurePro.ViewModels
 
                             try
                             {
-                                MainWindowM.FeaturesModel.FitConstrainedPlane(Plane, circle);
+                                ret = MainWindowM.FeaturesModel.FitConstrainedPlane(Plane, circle);
                                 // This list is not used; highlighting goes through
                                 // HighlightFittingPoints directly.
                                 List<FeatureFittingPointCloud> fittingPointCloudNames = new List<FeatureFittingPointCloud>();
@@ -2896,7 +2898,7 @@ namespace MeasurePro.ViewModels
 
                             try
                             {
-                                MainWindowM.FeaturesModel.FitConstrainedPlane(Plane, SlotFeature);
+                                ret = MainWindowM.FeaturesModel.FitConstrainedPlane(Plane, SlotFeature);
                                 List<FeatureFittingPointCloud> fittingPointCloudNames = new List<FeatureFittingPointCloud>();
                                 if (MainWindowM.TreeModel.GetPointCloud(Plane.PointsUsedForFittingFiltered.Keys.First()) != null)
                                 {
@@ -2938,7 +2940,7 @@ namespace MeasurePro.ViewModels
 
                             try
                             {
-                                MainWindowM.FeaturesModel.FitConstrainedPlane(Plane, Rectangle);
+                                ret = MainWindowM.FeaturesModel.FitConstrainedPlane(Plane, Rectangle);
                                 List<FeatureFittingPointCloud> fittingPointCloudNames = new List<FeatureFittingPointCloud>();
                                 if (MainWindowM.TreeModel.GetPointCloud(Plane.PointsUsedForFittingFiltered.Keys.First()) != null)
                                 {
@@ -2969,7 +2971,7 @@ namespace MeasurePro.ViewModels
                 LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
             }
 
-            return MPError.ErrorCode.MP_TASK_FAILED;
+            return ret;
         }
 
         /// <summary>
@@ -4955,7 +4957,7 @@ namespace MeasurePro.ViewModels
                 _LocalPlanePointCloudSelectionTypeIndex = value;
                 // Switching the selection type clears the chosen names. Since the list can be the
                 // instance stored on the feature, this also empties the feature's list.
-                if (LocalPlanePointCloudNamesSelectedValue != null)
+                if (LocalPlanePointCloudNamesSelectedValue != null && !UiInitializationInprogress)
                 {
                     LocalPlanePointCloudNamesSelectedValue.Clear();
                 }
