@@ -388,9 +388,9 @@ namespace MeasurePro.ViewModels
                         foreach (var name in excludeFeatures)
                             datumList.Add(name);
                         Datum2List = datumList;
-                        if (string.IsNullOrEmpty(Datum2Selected) && Datum2List.Count > 1)
+                        if ((string.IsNullOrEmpty(Datum2Selected) || !Datum2List.Contains(Datum2Selected)) && Datum2List.Count > 1)
                             Datum2Selected = Datum2List[1];
-                        else if (string.IsNullOrEmpty(Datum2Selected))
+                        else if (string.IsNullOrEmpty(Datum2Selected) || !Datum2List.Contains(Datum2Selected))
                             Datum2Selected = "";
                         Datum2MCSelectedIndex = 0;
                         break;
@@ -404,9 +404,9 @@ namespace MeasurePro.ViewModels
                         foreach (var name in input)
                             datumList.Add(name);
                         Datum3List = datumList;
-                        if (string.IsNullOrEmpty(Datum3Selected) && Datum3List.Count > 1)
+                        if ((string.IsNullOrEmpty(Datum3Selected) || !Datum3List.Contains(Datum3Selected)) && Datum3List.Count > 1)
                             Datum3Selected = Datum3List[1];
-                        else if (string.IsNullOrEmpty(Datum3Selected))
+                        else if (string.IsNullOrEmpty(Datum3Selected) || !Datum3List.Contains(Datum3Selected))
                             Datum3Selected = "";
                         Datum3MCSelectedIndex = 0;
                         break;
