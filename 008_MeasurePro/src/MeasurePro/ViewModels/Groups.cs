@@ -760,12 +760,12 @@ namespace MeasurePro.ViewModels
                             }
                         }
                     }
-                    // Unlike the other adders, the new points sub-list is not added to Items. The
-                    // created point hangs under a parent that is absent from the tree, and each
-                    // call makes a fresh one.
+                    // As in the other adders, a new points sub-list is added to Items, so later
+                    // calls reuse it.
                     if (!foundParentNode)
                     {
                         pointsParent = new PointFeatureNode(Properties.Resources.TreePoints, this, API.Globals.NodeType.PointsParentNode);
+                        this.Items.Add(pointsParent);
                     }
                     outString = pointsParent.CreateNew(displayName, featureNominalType, instrumentType);
                 }
@@ -2065,10 +2065,21 @@ namespace MeasurePro.ViewModels
                         }
                     }
                     API.Globals.ClickEventIdentifier operationIdentifier = API.Globals.ClickEventIdentifier.Hide;
-                    // PointCloudsLeafNode is the fallback. Any typed group not listed below, such
-                    // as a path or relationship group, is reported to the model as a point-cloud
-                    // hide.
+                    // PointCloudsLeafNode is the fallback. Any typed group not listed below is
+                    // reported to the model as a point-cloud hide.
                     API.Globals.NodeType nodeType = API.Globals.NodeType.PointCloudsLeafNode;
+                    if (this.TreeNodeDetails.TreeGroupType == API.Globals.TreeGroupType.GeneratedPathGroup)
+                    {
+                        nodeType = API.Globals.NodeType.GeneratedPathsLeafNode;
+                    }
+                    if (this.TreeNodeDetails.TreeGroupType == API.Globals.TreeGroupType.RelationshipGroup)
+                    {
+                        nodeType = API.Globals.NodeType.RelationshipsLeafNode;
+                    }
+                    if (this.TreeNodeDetails.TreeGroupType == API.Globals.TreeGroupType.InstrumentGroup)
+                    {
+                        nodeType = API.Globals.NodeType.InstrumentLeafNode;
+                    }
                     if (this.TreeNodeDetails.TreeGroupType == API.Globals.TreeGroupType.PointGroup)
                     {
                         nodeType = API.Globals.NodeType.PointsLeafNode;
@@ -2140,6 +2151,18 @@ namespace MeasurePro.ViewModels
                     // This uses the same fallback as Hide. Unlisted typed groups are reported as
                     // point-cloud leaves.
                     API.Globals.NodeType nodeType = API.Globals.NodeType.PointCloudsLeafNode;
+                    if (this.TreeNodeDetails.TreeGroupType == API.Globals.TreeGroupType.GeneratedPathGroup)
+                    {
+                        nodeType = API.Globals.NodeType.GeneratedPathsLeafNode;
+                    }
+                    if (this.TreeNodeDetails.TreeGroupType == API.Globals.TreeGroupType.RelationshipGroup)
+                    {
+                        nodeType = API.Globals.NodeType.RelationshipsLeafNode;
+                    }
+                    if (this.TreeNodeDetails.TreeGroupType == API.Globals.TreeGroupType.InstrumentGroup)
+                    {
+                        nodeType = API.Globals.NodeType.InstrumentLeafNode;
+                    }
                     if (this.TreeNodeDetails.TreeGroupType == API.Globals.TreeGroupType.PointGroup)
                     {
                         nodeType = API.Globals.NodeType.PointsLeafNode;
@@ -2293,8 +2316,12 @@ namespace MeasurePro.ViewModels
                     // "MyGroup1".
                     inputText = API.Globals.Constants.Whitespace.Replace(renamePopUpDialog.ResponseText, "");
                 }
-                // If the dialog is cancelled, inputText stays empty and the rename still runs with
-                // an empty name, both here and for every child.
+                else
+                {
+                    e.Handled = true;
+                    return;
+                }
+                // If the dialog is cancelled, nothing is renamed here or for any child.
                 UpdateDisplayName(inputText);
                 TreeViewModel.RenameGroupScriptVariable(prevName, inputText);
                 // The old name is sent so the model can map script variables and data from
