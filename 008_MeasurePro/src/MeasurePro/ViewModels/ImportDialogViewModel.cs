@@ -682,6 +682,7 @@ namespace MeasurePro.ViewModels
                                     {
                                         LogError.logger.Error("IOException Message: " + exp.Message);
                                         LogError.logger.Error("IOException Stack Trace: " + exp.StackTrace);
+                                        lines.CompleteAdding();
                                     }
                                 };
                                 Action processTask = () =>
@@ -709,6 +710,7 @@ namespace MeasurePro.ViewModels
 
                                                     case ImportExportFileKind.Points:
                                                         {
+                                                            if (point_in_point_cloud == null) break;
                                                             // A Points line with more than 3 fields is treated
                                                             // as Name X Y Z, so its first field is the name.
                                                             // Shorter lines are named after the file.
@@ -719,9 +721,8 @@ namespace MeasurePro.ViewModels
                                                             else
                                                                 PointNames_.Add(this.ImportingFileDetails.FileName);
 
-                                                            // Points lines always count as a success, so for the
-                                                            // Points kind the consecutive-failure counter is
-                                                            // always reset.
+                                                            // Points lines that parsed count as a success and
+                                                            // reset the consecutive-failure counter.
                                                             parse_success = true;
                                                         }
                                                         break;
@@ -892,6 +893,7 @@ namespace MeasurePro.ViewModels
                         {
                             LogError.logger.Error("IOException Message: " + exp.Message);
                             LogError.logger.Error("IOException Stack Trace: " + exp.StackTrace);
+                            lines.CompleteAdding();
                         }
                     };
                     Action processTask = () =>
@@ -1042,6 +1044,7 @@ namespace MeasurePro.ViewModels
                         {
                             LogError.logger.Error("IOException Message: " + exp.Message);
                             LogError.logger.Error("IOException Stack Trace: " + exp.StackTrace);
+                            lines.CompleteAdding();
                         }
                     };
                     Action processTask = () =>
@@ -2135,8 +2138,8 @@ namespace MeasurePro.ViewModels
         public bool FeatureParseNameXYZ(string[] line_data, ref API.Globals.APIFeatureBase featureBase)
         {
             // Layout: name, X Y Z, type, vx vy vz, then the same type-specific fields as
-            // FeatureParse from index 8. No Rectangle case exists here, so that type returns true
-            // without setting featureBase.
+            // FeatureParse from index 8. No Rectangle case exists here, so that type returns
+            // false.
             try
             {
                 string nxtFeatureName = line_data[0];
