@@ -406,12 +406,12 @@ namespace MeasurePro.ViewModels
                 List<string> deleteItems = new List<string>();
 
                 // This empties the selection from the front. Only leaf nodes are collected, by
-                // display name; other selected types are dropped without a scan.
+                // internal name; other selected types are dropped without a scan.
                 while (TreeViewModel.SelectedNodes.Count > 0)
                 {
                     Models.TreeNode selectedNode = TreeViewModel.SelectedNodes.First();
                     if (selectedNode.TreeNodeDetails.NodeType == API.Globals.NodeType.GeneratedPathsLeafNode)
-                        deleteItems.Add(((AbstractTreeNodeNew)selectedNode).TreeNodeDetails.DisplayName);
+                        deleteItems.Add(((AbstractTreeNodeNew)selectedNode).TreeNodeDetails.InternalName);
 
                     TreeViewModel.SelectedNodes.Remove(selectedNode);
                 }
