@@ -1272,6 +1272,7 @@ namespace MeasurePro.ViewModels
                     LADARSettings.LDPCRetainPercentageSettings = LRPCRetainPercentage;
                 ladarHandle.scanSettings.area_filter_settings.simplification_and_regularization_iteration_count =
                     LADARSettings.LDIterationCountSettings = LRIterationCount;
+                LADARSettings.LDParkSettings = LDParkAfterScan;
                 // Parking is sent to the device as the GUI setting enum, not as a bool.
                 if (LDParkAfterScan)
                 {
