@@ -571,9 +571,9 @@ namespace MeasurePro.Models
                     {
                         // The error text shows the enum name of the code returned by the device.
                         MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name,
-                        "I360 Head " + Properties.Resources.ConnectionFailedWithError + " " + MeasureProUtilities.ToEnumString(program.Result), Properties.Resources.PopUpMeasureProI360HeadHandle,
+                        "I360 Head " + Properties.Resources.ConnectionFailedWithError + " " + MeasureProUtilities.ToEnumString(ret), Properties.Resources.PopUpMeasureProI360HeadHandle,
                           System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand, false, "ConnectI360Head", true);
-                        MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("I360 Head " + Properties.Resources.ConnectionFailedWithError + " " + MeasureProUtilities.ToEnumString(program.Result), API.Globals.StatusBarMessage.Failed, 10 * 1000, "ConnectI360Head");
+                        MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("I360 Head " + Properties.Resources.ConnectionFailedWithError + " " + MeasureProUtilities.ToEnumString(ret), API.Globals.StatusBarMessage.Failed, 10 * 1000, "ConnectI360Head");
                     }
                 }
             }
