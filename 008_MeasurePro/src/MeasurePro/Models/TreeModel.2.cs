@@ -104,6 +104,7 @@ namespace MeasurePro.Models
                         LogError.logger.Error("Exception Writing File Stack Trace: " + ex.StackTrace);
                         writer?.Close();
                         project_details_file_lock_.ReleaseMutex();
+                        return errorCode;
                     }
 
                     errorCode = MPError.ErrorCode.MP_TASK_SUCCESS;
