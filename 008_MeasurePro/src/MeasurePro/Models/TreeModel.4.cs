@@ -189,8 +189,7 @@ namespace MeasurePro.Models
 
     /// <summary>
     /// Writes one colour map as MessagePack chunk files plus a details file in a folder named by
-    /// its key. Returns -1 on failure or when there is nothing to save, and 0 only from the catch
-    /// for SecurityException, since the success path never sets rtnValue.
+    /// its key. Returns 0 on success, and -1 on failure or when there is nothing to save.
     /// </summary>
     private int SaveColorMapDetails(string displayName)
     {
@@ -348,6 +347,7 @@ namespace MeasurePro.Models
           }
         }
 
+        rtnValue = 0;
         ThreadPoolForPointsSave.Remove(Task.CurrentId.Value);
       }
       catch (System.Security.SecurityException sex)
@@ -738,6 +738,7 @@ namespace MeasurePro.Models
           }
         }
 
+        rtnValue = 0;
         ThreadPoolForPointsSave.Remove(Task.CurrentId.Value);
       }
       catch (System.Security.SecurityException sex)
