@@ -181,6 +181,7 @@ namespace MeasurePro.Models
                                 // instrument coordinates for that named device before it is passed
                                 // to GenerateCirclePath.
                                 MeasureProUtilities.InversePoint(lCenter, out convertedNominal, tempFeatureAssociatedInstrumentName);
+                                MeasureProUtilities.InverseRotateNormals(lNormal, out Vector3D convertedNormal, tempFeatureAssociatedInstrumentName);
 
                                 // The reset comes just before the generate call. The completion
                                 // signal from this call is the only one the following wait should
@@ -192,7 +193,7 @@ namespace MeasurePro.Models
                                 // signal.
                                 errorCodePathGen = ladarHandle.GenerateCirclePath((float)convertedNominal.X, (float)convertedNominal.Y,
                                                     (float)convertedNominal.Z, (float)curfeature.GetRadius(),
-                                                    (float)lNormal.x, (float)lNormal.y, (float)lNormal.z, savePath);
+                                                    (float)convertedNormal.x, (float)convertedNormal.y, (float)convertedNormal.z, savePath);
                             }
                             else if (curfeature.FeatureDetails.Featuretype == FeatureType.Sphere)
                             {
