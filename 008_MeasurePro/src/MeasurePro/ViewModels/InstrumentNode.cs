@@ -376,8 +376,6 @@ namespace MeasurePro.ViewModels
 
         public string CreateNewDevicePositionLeafNode(string deviceDisplayName)
         {
-            // Stays empty on every path, so callers always get an empty string back; the new
-            // position is reachable only through the tree.
             string frameIntenalName = string.Empty;
 
             try
@@ -386,6 +384,7 @@ namespace MeasurePro.ViewModels
                 {
                     DevicePositionNode parentDevicePositionNode = new DevicePositionNode(deviceDisplayName, string.Empty, this, NodeType.DevicePositionLeafNode);
                     this.Items.Add(parentDevicePositionNode);
+                    frameIntenalName = parentDevicePositionNode.TreeNodeDetails.InternalName;
 
                     // Makes the new device position the only active child: every other child is
                     // reset to inactive, so exactly one position stays active after the call.
