@@ -91,13 +91,12 @@ namespace MeasurePro.Models
                 featureDetails.UpdateFeatureNominalType(feature1.FeatureDetails.FeatureNominalType, false);
                 
 
-                // Projects the center-to-center vector onto each circle's normal. Both projections
-                // must reach 0.8, in model units, or the circles count as not lined up. For
-                // example, centers 10 apart along a shared normal give 10 for both and pass.
-                double ab = Math.Abs(feature1.Normal.Dot(feature2.Center.ToVector - feature1.Center.ToVector));
-                double bc = Math.Abs(feature2.Normal.Dot(feature2.Center.ToVector - feature1.Center.ToVector));
-                // The check uses an absolute distance, not an angle, so two circles closer than
-                // 0.8 along their normals are rejected even if coaxial.
+                // Projects the normalised center-to-center direction onto each circle's normal.
+                // Both projections must reach 0.8 or the circles count as not lined up, however
+                // far apart they are.
+                var centreDir = (feature2.Center.ToVector - feature1.Center.ToVector).Normalized;
+                double ab = Math.Abs(feature1.Normal.Dot(centreDir));
+                double bc = Math.Abs(feature2.Normal.Dot(centreDir));
                 if (ab < 0.8 || bc < 0.8)
                 {
                     error = MPError.ErrorCode.MP_FEATURE_CREATION_FEATURE_OUT_OF_LINE;
