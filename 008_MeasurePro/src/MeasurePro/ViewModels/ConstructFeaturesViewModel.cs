@@ -1763,13 +1763,13 @@ namespace MeasurePro.ViewModels
                                         {
                                             newConeFeatureDetails.UpdateFeatureNominalType(circle1.FeatureDetails.FeatureNominalType);
                                         }
-                                        // Both circles' normals are dotted with the raw,
-                                        // unnormalised centre offset. Each absolute product must
-                                        // be at least 0.8 or the cone is rejected. For example,
-                                        // with unit normals along the axis and centres 5 apart,
-                                        // both products are 5.
-                                        double dot1 = Math.Abs(circle1.Normal.Dot(circle2.Center.ToVector - circle1.Center.ToVector));
-                                        double dot2 = Math.Abs(circle2.Normal.Dot(circle2.Center.ToVector - circle1.Center.ToVector));
+                                        // Both circles' normals are dotted with the normalised
+                                        // centre offset. Each absolute product must be at least
+                                        // 0.8 or the cone is rejected, however far apart the
+                                        // centres are.
+                                        var centreDir = (circle2.Center.ToVector - circle1.Center.ToVector).Normalized;
+                                        double dot1 = Math.Abs(circle1.Normal.Dot(centreDir));
+                                        double dot2 = Math.Abs(circle2.Normal.Dot(centreDir));
                                         if (dot1 < 0.8 || dot2 < 0.8)
                                         {
                                             MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name,
@@ -1979,8 +1979,9 @@ namespace MeasurePro.ViewModels
                                         {
                                             newCylinderFeatureDetails.UpdateFeatureNominalType(circle1.FeatureDetails.FeatureNominalType);
                                         }
-                                        double dot1 = Math.Abs(circle1.Normal.Dot(circle2.Center.ToVector - circle1.Center.ToVector));
-                                        double dot2 = Math.Abs(circle2.Normal.Dot(circle2.Center.ToVector - circle1.Center.ToVector));
+                                        var centreDir = (circle2.Center.ToVector - circle1.Center.ToVector).Normalized;
+                                        double dot1 = Math.Abs(circle1.Normal.Dot(centreDir));
+                                        double dot2 = Math.Abs(circle2.Normal.Dot(centreDir));
                                         if (dot1 < 0.8 || dot2 < 0.8)
                                         {
                                             MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name,
