@@ -740,6 +740,19 @@ namespace MeasurePro.Models
 
 				LogError.logger.Info("Input Details: Names: " + segment_names.ToString2(","));
 
+				// Tree nodes are removed on the calling thread before the deletion thread starts.
+				// The first node that fails to delete stops the loop and MP_TASK_FAILED is returned,
+				// but the data deletion still runs for every name.
+				bool nodesDeleted = true;
+				foreach (string segment_name in segment_names)
+				{
+					if (!DeleteTreeviewNode(segment_name))
+					{
+						nodesDeleted = false;
+						break;
+					}
+				}
+
 				// The caller gets MP_TASK_STARTED before the deletion thread finishes. Completion
 				// is reported through CommandFinished in DeleteAllPointCloudsTh.
 				Thread thread_del = new Thread(() => {
@@ -747,19 +760,8 @@ namespace MeasurePro.Models
 				});
 
 				thread_del.Start();
-
-				// Tree nodes are removed on the calling thread while the deletion thread runs. The
-				// first node that fails to delete stops the loop and returns MP_TASK_FAILED, but
-				// the data deletion already started keeps going.
-				foreach (string segment_name in segment_names)
-				{
-					if (!DeleteTreeviewNode(segment_name))
-					{
-						return ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
-					}
-				}
 				
-				return ErrorHandle.MPError.ErrorCode.MP_TASK_STARTED;
+				return nodesDeleted ? ErrorHandle.MPError.ErrorCode.MP_TASK_STARTED : ErrorHandle.MPError.ErrorCode.MP_TASK_FAILED;
 			}
 			catch (Exception ex)
 			{
@@ -805,7 +807,7 @@ namespace MeasurePro.Models
 							{
 								LogError.logger.Warn("Could not delete Point Cloud: " + segment_name);
 							}
-							else
+							else if (UpdateProjectDirectory)
 							{
 								DeletePCProjectFile(segment_name);
 							}
