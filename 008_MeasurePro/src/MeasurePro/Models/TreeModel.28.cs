@@ -423,11 +423,13 @@ namespace MeasurePro.Models
 
                         Point3D instr_center;
                         // A circle's center is also passed through InversePoint for the feature's
-                        // own instrument, and the path uses that result.
+                        // own instrument, and its normal through InverseRotateNormals; the path uses
+                        // those results.
                         MeasureProUtilities.InversePoint(cur_center, out instr_center, planeFeature.InstrumentName, null);
+                        MeasureProUtilities.InverseRotateNormals(cur_normal, out Vector3D instr_normal, planeFeature.InstrumentName, null);
 
                         //Call LADAR Generate Path
-                        retVal = ladarHandle.GenerateCirclePath((float)instr_center.X, (float)instr_center.Y, (float)instr_center.Z, (float)planeFeature.GetRadius(), (float)cur_normal.x, (float)cur_normal.y, (float)cur_normal.z, true);
+                        retVal = ladarHandle.GenerateCirclePath((float)instr_center.X, (float)instr_center.Y, (float)instr_center.Z, (float)planeFeature.GetRadius(), (float)instr_normal.x, (float)instr_normal.y, (float)instr_normal.z, true);
 
                     }
                     else if (planeFeature.FeatureDetails.Featuretype == FeatureType.Sphere)
