@@ -81,6 +81,7 @@ namespace MeasurePro.Tests
             List<Point3D> points = LDOfflineSimulationHandle.GeneratePointsOnHalfSphere(focus, radar, ref center, 12.7, 500);
 
             Assert.Equal(500, points.Count);
+            Assert.Equal(12.7, Math.Sqrt(Math.Pow(focus.X - center.X, 2) + Math.Pow(focus.Y - center.Y, 2) + Math.Pow(focus.Z - center.Z, 2)), 3);   // the ball's centre, not the aimed point
             foreach (Point3D p in points)
             {
                 double dx = p.X - center.X, dy = p.Y - center.Y, dz = p.Z - center.Z;
@@ -144,6 +145,38 @@ namespace MeasurePro.Tests
                 Directory.Delete(dir, true);
                 if (folder != null && Directory.Exists(folder)) Directory.Delete(folder, true);
             }
+        }
+    }
+
+    /// <summary>
+    /// Report statistics (ReportStatisticsViewModel.SelectedStatProp): the property chosen by its shown name is the one
+    /// that name stands for.
+    /// </summary>
+    public class ReportPropertyTests
+    {
+        [Fact]
+        public void EachPropertyIsFoundAgainByItsShownName()
+        {
+            foreach (ReportItemProperty prop in Enum.GetValues(typeof(ReportItemProperty)))
+                if (prop.ReportItemPropertyToString() is string shown)   // a property the statistics offer
+                    Assert.Equal(prop, shown.ToReportItemPropertyFromString());
+        }
+    }
+
+    /// <summary>
+    /// Error logging (LogError.LogException, as MethodDictionary.GetData calls it): with the usual Error threshold the
+    /// message reaches the log.
+    /// </summary>
+    public class LogErrorTests
+    {
+        [Fact]
+        public void AnExceptionIsLoggedAtTheErrorThreshold()
+        {
+            var repository = log4net.LogManager.CreateRepository("errors-" + Guid.NewGuid().ToString("N"));
+            var memory = new log4net.Appender.MemoryAppender { Threshold = log4net.Core.Level.Error };
+            log4net.Config.BasicConfigurator.Configure(repository, memory);
+            MeasurePro.Utilities.ErrorHandle.LogError.LogException(log4net.LogManager.GetLogger(repository.Name, "test"), "threw");
+            Assert.Equal("threw", Assert.Single(memory.GetEvents()).RenderedMessage);
         }
     }
 }
