@@ -346,8 +346,8 @@ namespace MeasurePro.ViewModels
                     // Axes, Values and PrevValues are parallel lists. Entries at the same index
                     // belong to the same axis, so all three must keep the X-then-Z order.
                     rotaryPositionInformation.Axes = new List<LinearRailAxes> { LinearRailAxes.X, LinearRailAxes.Z };
-                    rotaryPositionInformation.Values = new List<double> { (RTDataX + StepValueText), RTDataZ };
-                    rotaryPositionInformation.PrevValues = new List<double> { RTDataX, RTDataZ };
+                    rotaryPositionInformation.Values = new List<double> { (CurrentVLData[LinearRailAxes.X] + StepValueText), RTDataZ };
+                    rotaryPositionInformation.PrevValues = new List<double> { CurrentVLData[LinearRailAxes.X], RTDataZ };
 
                     // In simulation mode the move runs on a thread-pool task so the caller does
                     // not wait for it. Exceptions thrown inside that task are not caught by the
@@ -388,8 +388,8 @@ namespace MeasurePro.ViewModels
                     // Mirrors XPositiveClickFunc with the step subtracted. For example, with X at
                     // 100 and a step of 5, the target is {95, Z}. No limit is applied in either
                     // mode.
-                    rotaryPositionInformation.Values = new List<double> { (RTDataX - StepValueText), RTDataZ };
-                    rotaryPositionInformation.PrevValues = new List<double> { RTDataX, RTDataZ };
+                    rotaryPositionInformation.Values = new List<double> { (CurrentVLData[LinearRailAxes.X] - StepValueText), RTDataZ };
+                    rotaryPositionInformation.PrevValues = new List<double> { CurrentVLData[LinearRailAxes.X], RTDataZ };
 
                     if (MeasurePro.Models.MainWindowM.SimulationModeON == true)
                     {
@@ -478,8 +478,8 @@ namespace MeasurePro.ViewModels
                     // {100, 45}.
                     LinearPositionInformation rotaryPositionInformation = new LinearPositionInformation();
                     rotaryPositionInformation.Axes = new List<LinearRailAxes> { LinearRailAxes.X, LinearRailAxes.Z };
-                    rotaryPositionInformation.Values = new List<double> { RTDataX, (RTDataZ + StepValueText) };
-                    rotaryPositionInformation.PrevValues = new List<double> { RTDataX, RTDataZ };
+                    rotaryPositionInformation.Values = new List<double> { CurrentVLData[LinearRailAxes.X], (RTDataZ + StepValueText) };
+                    rotaryPositionInformation.PrevValues = new List<double> { CurrentVLData[LinearRailAxes.X], RTDataZ };
 
                     if (MeasurePro.Models.MainWindowM.SimulationModeON == true)
                     {
@@ -524,8 +524,8 @@ namespace MeasurePro.ViewModels
                     LinearPositionInformation rotaryPositionInformation = new LinearPositionInformation();
                     rotaryPositionInformation.Axes = new List<LinearRailAxes> { LinearRailAxes.X, LinearRailAxes.Z };
                     // X keeps its current value. Only Z drops by the step.
-                    rotaryPositionInformation.Values = new List<double> { RTDataX, (RTDataZ - StepValueText) };
-                    rotaryPositionInformation.PrevValues = new List<double> { RTDataX, RTDataZ };
+                    rotaryPositionInformation.Values = new List<double> { CurrentVLData[LinearRailAxes.X], (RTDataZ - StepValueText) };
+                    rotaryPositionInformation.PrevValues = new List<double> { CurrentVLData[LinearRailAxes.X], RTDataZ };
 
                     if (MeasurePro.Models.MainWindowM.SimulationModeON == true)
                     {
@@ -869,8 +869,8 @@ namespace MeasurePro.ViewModels
                             break;
                         case LinearRailAxes.X:
                             // The RTDataX setter converts this raw value for display, and the
-                            // getter returns the converted number. Step jogs on X therefore start
-                            // from the display value, not from the raw reading.
+                            // getter returns the converted number. Step jogs on X therefore read
+                            // the raw reading from CurrentVLData instead.
                             RTDataX = keyValuePair.Value;
                             break;
                         case LinearRailAxes.Y:
@@ -946,6 +946,7 @@ namespace MeasurePro.ViewModels
             try
             {
                 // Linear Rail Settings
+                LinearRailSettings = new LinearRailSettings(LinearRailSettings);
                 LinearRailSettings.GotoStepValue = StepValueText;
                 // The selection indexes are cast straight to enum values, which relies on the
                 // index-equals-value rule used when filling the lists.
@@ -965,8 +966,8 @@ namespace MeasurePro.ViewModels
 
                 if (MeasureProSetting.LinearRailSettingsDict.ContainsKey(LinearRailSettings.LinearRailType) == true)
                 {
-                    // Replaces the stored reference with this view model's instance. Later edits
-                    // to LinearRailSettings on this panel also change the stored entry.
+                    // Replaces the stored reference with this view model's instance. A later OK
+                    // works on a fresh copy, so this stored entry is not changed in place.
                     MeasureProSetting.LinearRailSettingsDict[LinearRailSettings.LinearRailType] = LinearRailSettings;
                 }
                 else
