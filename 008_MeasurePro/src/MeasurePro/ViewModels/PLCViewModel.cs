@@ -55,15 +55,15 @@ namespace MeasurePro.ViewModels
 				// settings.
 				PLCSettings.PLCType = MeasureProSetting.MPSettings.LastPLCTypeUsed;
 				// When an entry exists, the dialog edits a new instance built from it, so it works
-				// on its own object until OkClick writes it back. With no entry, this new instance
-				// itself is added, so the dictionary and the dialog share one object from then on.
+				// on its own object until OkClick writes it back. With no entry, a copy of this new
+				// instance is added, so the dialog still works on its own object.
 				if (MeasureProSetting.PLCSettingsDict.ContainsKey(PLCSettings.PLCType))
 				{
 					PLCSettings = new API.Globals.PLCSettings(MeasureProSetting.PLCSettingsDict[PLCSettings.PLCType]);
 				}
 				else
 				{
-					MeasureProSetting.PLCSettingsDict.Add(PLCSettings.PLCType, PLCSettings);
+					MeasureProSetting.PLCSettingsDict.Add(PLCSettings.PLCType, new API.Globals.PLCSettings(PLCSettings));
 				}
 				// Fill the PLC Type List
 				string[] PLCTypeNames = Enum.GetNames(typeof(API.Globals.PLCType));
@@ -126,11 +126,11 @@ namespace MeasurePro.ViewModels
 			{
 				if (MeasureProSetting.PLCSettingsDict.ContainsKey(PLCSettings.PLCType))
 				{
-					MeasureProSetting.PLCSettingsDict[PLCSettings.PLCType] = PLCSettings;
+					MeasureProSetting.PLCSettingsDict[PLCSettings.PLCType] = new API.Globals.PLCSettings(PLCSettings);
 				}
 				else
 				{
-					MeasureProSetting.PLCSettingsDict.Add(PLCSettings.PLCType, PLCSettings);
+					MeasureProSetting.PLCSettingsDict.Add(PLCSettings.PLCType, new API.Globals.PLCSettings(PLCSettings));
 				}
                 LogError.logger.Info("Settings: " + PLCSettings.ToString());
             }
@@ -152,7 +152,7 @@ namespace MeasurePro.ViewModels
 			{
 				if (MeasureProSetting.PLCSettingsDict.ContainsKey(PLCSettings.PLCType))
 				{
-					PLCSettings = MeasureProSetting.PLCSettingsDict[PLCSettings.PLCType];
+					PLCSettings = new API.Globals.PLCSettings(MeasureProSetting.PLCSettingsDict[PLCSettings.PLCType]);
 				}			
 			}
 			catch (Exception e)
@@ -199,6 +199,15 @@ namespace MeasurePro.ViewModels
 			set
 			{
 				_PLCTypeSelected = value;
+				if ((int)PLCSettings.PLCType != value && MeasureProSetting.PLCSettingsDict.ContainsKey((API.Globals.PLCType)value))
+				{
+					PLCSettings = new API.Globals.PLCSettings(MeasureProSetting.PLCSettingsDict[(API.Globals.PLCType)value]);
+					PLCIPText = PLCSettings.IPAddress;
+					PLCPortText = PLCSettings.Port;
+					PLCTimeoutText = PLCSettings.WaitTimeout;
+					UsePythonApplicationChecked = PLCSettings.UsePythonApplication;
+					PythonApplicationWelleraPathText = PLCSettings.PythonApplicationPLCPath;
+				}
 				PLCSettings.PLCType = (API.Globals.PLCType)value;
 				MeasureProSetting.MPSettings.LastPLCTypeUsed = PLCSettings.PLCType;
 				if (PLCSettings.PLCType == API.Globals.PLCType.IxdaVia)
