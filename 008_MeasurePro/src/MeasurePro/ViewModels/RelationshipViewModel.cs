@@ -308,10 +308,10 @@ namespace MeasurePro.ViewModels
                             Feature2ToMeasureSelectedValue =  TreeViewModel.SelectedNodes[1].TreeNodeDetails.DisplayName;
                     }
                 }
-                // This runs after the tree selection step and replaces its Feature1 choice with
-                // the first listed feature whenever the list is non-empty. Through the setter
+                // This runs after the tree selection step and picks the first listed feature only
+                // when no Feature1 was chosen and the list is non-empty. Through the setter
                 // cascade it also resets Feature2.
-                if (Feature1ToMeasureItemSource.Count > 0)
+                if (Feature1ToMeasureSelectedValue == string.Empty && Feature1ToMeasureItemSource.Count > 0)
                 {
                     Feature1ToMeasureSelectedValue = Feature1ToMeasureItemSource[0];
                 }
