@@ -242,6 +242,10 @@ namespace MeasurePro.ViewModels
                 {
                     if (ParentNode != null && ParentNode.Items.Count > 0)
                     {
+                        foreach (object node in ParentNode.Items)
+                        {
+                            (node as MeasurePro.Models.TreeNode)?.SetResetActiveForAlignment(false);
+                        }
                         (ParentNode.Items[ParentNode.Items.Count - 1] as MeasurePro.Models.TreeNode).SetResetActiveForAlignment(true);
                         internalName = (ParentNode.Items[ParentNode.Items.Count - 1] as MeasurePro.Models.TreeNode).TreeNodeDetails.InternalName;
                     }
