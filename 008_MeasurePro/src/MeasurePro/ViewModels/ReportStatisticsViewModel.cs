@@ -727,6 +727,10 @@ namespace MeasurePro.ViewModels
                 int applicableItemsIndex = 0;
                 foreach (List<IReportable> itemGroup in applicableItems)
                 {
+                    // A group that yielded no data was left out of the data list, so it is skipped
+                    // without advancing the index.
+                    if (applicableItemsIndex >= dataFromApplicableItems.Count || (itemGroup[0] is APIFeatureBase groupFeature && dataFromApplicableItems[applicableItemsIndex].nominalName != groupFeature.FeatureDetails.FeatureName))
+                        continue;
                     // A group with neither values nor deviations is skipped.
                     if (dataFromApplicableItems[applicableItemsIndex].data.Length != 0 || dataFromApplicableItems[applicableItemsIndex].devData.Length != 0)//No name or property checked
                     {
@@ -858,6 +862,7 @@ namespace MeasurePro.ViewModels
                         continue;
                     double[] seriesData = j == 0 ? plotData : plotDevData;
                     string[] seriesNameArray = j == 0 ? seriesNames : seriesDevNames;
+                    double[] seriesXAxisNumbers = xAxisNumbers.Take(seriesData.Length).ToArray();
                     Plot CurrentPlt;
                     // With combining on, feature deviation series are drawn into the shared plot
                     // that MakeGraph finishes afterwards. Only features are combined.
@@ -882,7 +887,7 @@ namespace MeasurePro.ViewModels
                         CurrentPlt.Legend.FontName = "Malgun Gothic";
                     }
 
-                    Scatter scatter = CurrentPlt.Add.Scatter(xAxisNumbers, seriesData);
+                    Scatter scatter = CurrentPlt.Add.Scatter(seriesXAxisNumbers, seriesData);
                     if (!ReportSettingsViewModel.ReportGraphSettings.ScatterSettings.IncludeDots)
                         scatter.MarkerSize = 0;
                     else if (!ReportSettingsViewModel.ReportGraphSettings.ScatterSettings.IncludeLines)
@@ -902,7 +907,7 @@ namespace MeasurePro.ViewModels
                     if (CurrentPlt != devPlot && (isFeature && ReportSettingsViewModel.ReportGraphSettings.ScatterSettings.FeatureXAxisType == ScatterXAxisType.ItemName
                         || !isFeature && ReportSettingsViewModel.ReportGraphSettings.ScatterSettings.OtherXAxisType == ScatterXAxisType.ItemName))
                     {
-                        CurrentPlt.Axes.Bottom.SetTicks(xAxisNumbers, seriesNameArray);
+                        CurrentPlt.Axes.Bottom.SetTicks(seriesXAxisNumbers, seriesNameArray);
                         CurrentPlt.Axes.Bottom.TickLabelStyle.Rotation = -45;
                         CurrentPlt.Axes.Bottom.TickLabelStyle.Alignment = Alignment.MiddleRight;
                     }
@@ -911,7 +916,7 @@ namespace MeasurePro.ViewModels
                     {
                         for (int i = 0; i < seriesNameArray.Length; i++)
                         {
-                            var text = CurrentPlt.Add.Text(seriesNameArray[i], xAxisNumbers[i], seriesData[i]);
+                            var text = CurrentPlt.Add.Text(seriesNameArray[i], seriesXAxisNumbers[i], seriesData[i]);
                             text.LabelAlignment = Alignment.UpperCenter;
                         }
                     }
@@ -1309,20 +1314,24 @@ namespace MeasurePro.ViewModels
                             {
                                 foreach (APIFeatureBase item in convertedItems[0].CorrespondingNominalOrMeasuredFeatures.Values)
                                 {
-                                    names.Add(item.FeatureDetails.FeatureName);
                                     var prop = GetPropertyFromFeature(item, _SelectedReportItemType, statProp, convertedItems[0]);
                                     if (prop != null)
+                                    {
+                                        names.Add(item.FeatureDetails.FeatureName);
                                         devData[0].Add(prop[0]);
+                                    }
                                 }
                             }
                             else if (statProp == ReportItemProperty.RMS)
                             {
                                 foreach (APIFeatureBase item in convertedItems[0].CorrespondingNominalOrMeasuredFeatures.Values)
                                 {
-                                    names.Add(item.FeatureDetails.FeatureName);
                                     var prop = GetPropertyFromFeature(item, _SelectedReportItemType, statProp);
                                     if (prop != null)
+                                    {
+                                        names.Add(item.FeatureDetails.FeatureName);
                                         data[0].Add(prop[0]);
+                                    }
                                 }
                             }
                             else
@@ -1336,10 +1345,10 @@ namespace MeasurePro.ViewModels
                                 foreach (APIFeatureBase measuredFeature in convertedItems[0].CorrespondingNominalOrMeasuredFeatures.Values)
                                 {
                                     APIFeatureBase convertedToFeature = measuredFeature.ConvertToCoordNew(TreeModel.ActiveCoordinateFrame);
-                                    names.Add(convertedToFeature.FeatureDetails.FeatureName);
                                     var prop = GetPropertyFromFeature(convertedToFeature, _SelectedReportItemType, statProp);
                                     if (prop != null)
                                     {
+                                        names.Add(convertedToFeature.FeatureDetails.FeatureName);
                                         for (int i = 0; i < prop.Count; i++)
                                         {
                                             data[i].Add(prop[i]);
@@ -1357,10 +1366,10 @@ namespace MeasurePro.ViewModels
                             foreach (APIFeatureBase item in convertedItems)
                             {
                                 APIFeatureBase convertedFeature = item.ConvertToCoordNew(TreeModel.ActiveCoordinateFrame);
-                                names.Add(convertedFeature.FeatureDetails.FeatureName);
                                 var prop = GetPropertyFromFeature(convertedFeature, _SelectedReportItemType, statProp);
                                 if (prop != null)
                                 {
+                                    names.Add(convertedFeature.FeatureDetails.FeatureName);
                                     for (int i = 0; i < prop.Count; i++)
                                         data[i].Add(prop[i]);
                                 }
@@ -1424,7 +1433,7 @@ namespace MeasurePro.ViewModels
                         return [(UnitsConverter.ConvertLengthToDisplay(((ConeFeature)feature).DistanceToApex))];
                     case ReportItemProperty.Distance:
                         // A failed distance calculation falls through to return null, so that item
-                        // adds a name but no value.
+                        // adds neither a name nor a value.
                         if (feature.DistanceTo(secondFeat, out double distance) == MPError.ErrorCode.MP_TASK_SUCCESS)
                             return [(UnitsConverter.ConvertLengthToDisplay(distance))];
                         break;
@@ -1506,12 +1515,17 @@ namespace MeasurePro.ViewModels
                 double lsl = LSL;
                 double usl = USL;
                 // A nominal name marks deviation data, which is judged against plus and minus the
-                // GDT length tolerance rather than the user limits.
+                // GDT tolerance (angle for angle properties, length otherwise) rather than the user limits.
                 if (nominalName != null)
                 {
                     //Use these units for GDTTolerance
                     lsl = -UnitsConverter.ConvertLengthToDisplay(MeasureProSetting.MPSettings.FeatureProperties.GDTToleranceLength);
                     usl = UnitsConverter.ConvertLengthToDisplay(MeasureProSetting.MPSettings.FeatureProperties.GDTToleranceLength);
+                    if (property == ReportItemProperty.Angle || property == ReportItemProperty.ApexAngle)
+                    {
+                        lsl = -UnitsConverter.ConvertAngleToDisplay(MeasureProSetting.MPSettings.FeatureProperties.GDTToleranceAngle);
+                        usl = UnitsConverter.ConvertAngleToDisplay(MeasureProSetting.MPSettings.FeatureProperties.GDTToleranceAngle);
+                    }
                 }
                 else if (specificPropertyIndex != -1)
                 {
