@@ -514,6 +514,7 @@ namespace MeasurePro.ViewModels
         {
             try
             {
+                InitialGUIUpdates();
                 RobotModel.ChangeRobot(RobotSettings);
             }
             catch (Exception Ex)
