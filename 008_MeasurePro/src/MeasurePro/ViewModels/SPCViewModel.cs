@@ -166,7 +166,18 @@ namespace MeasurePro.ViewModels
 			set
 			{
 				_SPCTypeSelected = value;
-				SPCSettings.SPCType = (API.Globals.SPCType)value;
+				API.Globals.SPCType newType = (API.Globals.SPCType)value;
+				if (SPCSettings.SPCType != newType)
+				{
+					SPCSettings = MeasureProSetting.SPCSettingsDict.ContainsKey(newType)
+						? new API.Globals.SPCSettings(MeasureProSetting.SPCSettingsDict[newType])
+						: new API.Globals.SPCSettings();
+					SPCSettings.SPCType = newType;
+					SPCIPText = SPCSettings.IPAddress;
+					SPCPortText = SPCSettings.Port;
+					SPCTimeoutText = SPCSettings.WaitTimeout;
+				}
+				SPCSettings.SPCType = newType;
 				MeasureProSetting.MPSettings.LastSPCTypeUsed = SPCSettings.SPCType;
 				RaisedPropertyChanged(MethodBase.GetCurrentMethod().Name.Substring(4));
 			}
