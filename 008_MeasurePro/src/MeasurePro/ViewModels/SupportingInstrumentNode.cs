@@ -288,12 +288,12 @@ namespace MeasurePro.ViewModels
                 {
                     parentNodeName = this.ParentNode.TreeNodeDetails.DisplayName;
 
-                    // Only runs when this node sits under an InstrumentParentNode and has children
-                    // of its own. The foreach casts each sibling to InstrumentNode, so every item
-                    // there must be one, or the loop throws and the catch below logs it.
-                    if (this.ParentNode.TreeNodeDetails.NodeType == NodeType.InstrumentParentNode && this.Items.Count > 0)
+                    // Only runs when this node sits under a SupportingInstrumentParentNode that has
+                    // children. The foreach casts each sibling to TreeNode, so every item there
+                    // must be one, or the loop throws and the catch below logs it.
+                    if (this.ParentNode.TreeNodeDetails.NodeType == NodeType.SupportingInstrumentParentNode && this.ParentNode.Items.Count > 0)
                     {
-                        foreach (InstrumentNode item in this.ParentNode.Items)
+                        foreach (MeasurePro.Models.TreeNode item in this.ParentNode.Items)
                         {
                             // Exactly the sibling whose InternalName matches is set active, and
                             // all others are reset. If no sibling matches, every one of them ends
