@@ -172,7 +172,7 @@ namespace MeasurePro.ViewModels
                                     {
                                         if ((source as PointFeatureNode).ParentNode.TreeNodeDetails.NodeType.ToString().Contains("Leaf")) // so basically is sibling
                                         {
-                                            TreeNodeRightClickHandle(new TreeNodeToTreemodelOperationHandle(NodeType.FeaturesParentNode, ClickEventIdentifier.UnGroupNominalAndMeasured
+                                            TreeNodeRightClickHandle(new TreeNodeToTreemodelOperationHandle(NodeType.PointsParentNode, ClickEventIdentifier.UnGroupNominalAndMeasured
                                                                                                             , (source as PointFeatureNode).ParentNode.TreeNodeDetails.DisplayName, (source as PointFeatureNode).ParentNode.TreeNodeDetails.DisplayName
                                                                                                             , new List<string> { (source as PointFeatureNode).TreeNodeDetails.DisplayName }));
                                         }
@@ -222,7 +222,7 @@ namespace MeasurePro.ViewModels
                                 {
                                     if (!API.Globals.Constants.SupportMultipleMeasuredForOneNominalFeature)
                                     {
-                                        if(source.Items.Count >1)
+                                        if(destination.Items.Count >1)
                                             return -1;
                                     }
                                     var fromOriginalParentNode = (source.ParentNode as AbstractTreeNodeNew).GetChildByDetach(source.TreeNodeDetails.InternalName);
@@ -267,7 +267,7 @@ namespace MeasurePro.ViewModels
                             {
                                 if (!API.Globals.Constants.SupportMultipleMeasuredForOneNominalFeature)
                                 {
-                                    if (source.Items.Count > 1)
+                                    if (destination.Items.Count > 1)
                                         return -1;
                                 }
                                 var fromOriginalParentNode = (source.ParentNode as AbstractTreeNodeNew).GetChildByDetach(source.TreeNodeDetails.InternalName);
@@ -355,7 +355,8 @@ namespace MeasurePro.ViewModels
                     // Each top-level child and all of its descendants are forced into this node's
                     // new state instead of being toggled one by one, so mixed states below end up
                     // uniform.
-                    var children = node.GetAllChildren(this);
+                    var children = node.GetAllChildren(node);
+                    children.Add(node);
                     List<string> arrayOfInternalNameOfChildren = new List<string>();
                     // The list starts with the child's own internal name followed by every
                     // descendant, and the whole list is sent in a single Show or Hide request per
