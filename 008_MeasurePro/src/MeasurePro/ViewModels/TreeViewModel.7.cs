@@ -169,12 +169,10 @@ namespace MeasurePro.ViewModels
                                    nominalFeatureNode.TreeNodeDetails.FeatureNominalType == Globals.FeatureNominalType.Nominal && 
                                    measuredFeatureNode.TreeNodeDetails.FeatureNominalType == Globals.FeatureNominalType.Measured)
                         {
-                            // A nominal that is already full sets returnValue to false here, but
-                            // the merge below still runs and returnValue is set to true again
-                            // afterwards.
+                            // A nominal that is already full is refused, and nothing more is moved.
                             if (!Constants.SupportMultipleMeasuredForOneNominalFeature && nominalNode.Items.Count > 1)
                             {
-                                returnValue = false;
+                                return false;
                             }
 
                             //Let UI Do It
@@ -196,7 +194,7 @@ namespace MeasurePro.ViewModels
                         {
                             if (!Constants.SupportMultipleMeasuredForOneNominalFeature && nominalNode.Items.Count > 1)
                             {
-                                returnValue = false;
+                                return false;
                             }
 
                             //Let UI Do It
@@ -316,7 +314,7 @@ namespace MeasurePro.ViewModels
                 {
                     // The source is looked up by the name it has inside the device position
                     // parent, while the destination is looked up by display name.
-                    var node = devicePositionNode.GetChildByDetach(sourceName);
+                    var node = destination != null ? devicePositionNode.GetChildByDetach(sourceName) : null;
                     if (destination != null && node != null)
                     {
                         destination.AddChild(node);
@@ -714,7 +712,7 @@ namespace MeasurePro.ViewModels
                     }
 
                     //Show All the parents
-                    var allparents = GetParentNodes(this);
+                    var allparents = GetParentNodes(node);
                     foreach (var allparent in allparents)
                     {
                         // Ancestors with the same node type as this tree are left unchanged. All
@@ -780,7 +778,7 @@ namespace MeasurePro.ViewModels
                     }
 
                     //Show All the parents
-                    var allparents = GetParentNodes(this);
+                    var allparents = GetParentNodes(node);
                     foreach (var allparent in allparents)
                     {
                         if (allparent.TreeNodeDetails.NodeType != TreeNodeDetails.NodeType)
@@ -1088,6 +1086,7 @@ namespace MeasurePro.ViewModels
                     if (node is FeatureNode || node is PointFeatureNode || node is RelationshipNode)
                     {
                         node.TreeNodeDetails.IsAnnotationVisible = showOrHide;
+                        result = true;
                     }
                 }
             }
@@ -1097,8 +1096,7 @@ namespace MeasurePro.ViewModels
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
 
-            // result is never set to true, so the method returns false on every path, including a
-            // successful change.
+            // result is true only when the annotation flag of a supported node was set.
             return result;
         }
 
