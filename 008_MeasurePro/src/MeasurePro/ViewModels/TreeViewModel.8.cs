@@ -895,7 +895,7 @@ namespace MeasurePro.ViewModels
                 List<TreeNode> list = GetAllChildren(this);
                 foreach (TreeNode leaf in list)
                 {
-                    if (leaf.TreeNodeDetails.NodeType == NodeType.InstrumentLeafNode && leaf.TreeNodeDetails.SupportingInstrumentType == type)
+                    if (leaf.TreeNodeDetails.NodeType == NodeType.SupportingInstrumentLeafNode && leaf.TreeNodeDetails.SupportingInstrumentType == type)
                     {
                         instrumentNames.Add(leaf.TreeNodeDetails.InternalName);
                     }
