@@ -170,7 +170,10 @@ namespace MeasurePro.Views
                 // No move when the drop lands on the dragged node itself, outside any tree item,
                 // or before DragEnter has recorded a dragged node.
                 if (DraggedNode == DroppedNode || DroppedNode == null || DraggedNode == null)
+                {
+                    EnteredDragging = false;
                     return;
+                }
                 // With zero or one selected node, only DraggedNode (recorded at DragEnter) is
                 // moved. With two or more, each selected node is checked and moved on its own, so
                 // a mixed selection moves only the nodes the rules allow, and DraggedNode is not
@@ -188,9 +191,9 @@ namespace MeasurePro.Views
                             MeasureProUtilities.InvokeUIAction(() => this.TreeViewModel.MoveItems(nodes, this.DroppedNode));
                     }
                 }
-                // This is cleared only when the drop runs to the end. The early returns above
-                // leave the flag and the old DraggedNode in place, so the next DragEnter does not
-                // record a new node.
+                // This is cleared when the drop runs to the end or has no valid target. The other
+                // early returns above leave the flag and the old DraggedNode in place, so the next
+                // DragEnter does not record a new node.
                 EnteredDragging = false;
             }
             catch (Exception exc)
@@ -271,8 +274,8 @@ namespace MeasurePro.Views
             //Movement into the own parent or child node should not be allowed.
             if (destination_node.ParentNode == selected_node || destination_node == selected_node.ParentNode)
             {
-                LogError.logger.Warn("Cannot move since both belong to same parent node: Parent Node Type: " + destination_node.ParentNode.TreeNodeDetails.NodeType.ToString()
-                    + ", Name: " + destination_node.ParentNode.TreeNodeDetails.DisplayName);
+                LogError.logger.Warn("Cannot move since both belong to same parent node: Parent Node Type: " + destination_node.ParentNode?.TreeNodeDetails.NodeType.ToString()
+                    + ", Name: " + destination_node.ParentNode?.TreeNodeDetails.DisplayName);
                 return false;
             }
 
