@@ -148,7 +148,7 @@ namespace MeasurePro.Views
                         Interlocked.Exchange(ref disable_datatree, 0);
                     }
                 }
-                else if (visibility_count > 0 && LoadingStackPanel.Visibility == Visibility.Hidden)
+                else if (visibility_count > 0 && LoadingStackPanel.Dispatcher.Invoke(() => LoadingStackPanel.Visibility) == Visibility.Hidden)
                 {
                     // Requests are pending and the panel is still hidden. Show it, and keep
                     // ticking so a later tick can hide it once the count reaches zero.
