@@ -278,7 +278,12 @@ namespace MeasurePro.Views
             selectedItems.Add(_foo);
           }
         }
-        MeasurePro.ViewModels.ScriptItemNew target = (VisualTreeHelper.GetParent(e.OriginalSource as DependencyObject) as StackPanel).DataContext as MeasurePro.ViewModels.ScriptItemNew;
+        StackPanel targetPanel = VisualTreeHelper.GetParent(e.OriginalSource as DependencyObject) as StackPanel;
+        if (targetPanel == null)
+        {
+          return;
+        }
+        MeasurePro.ViewModels.ScriptItemNew target = targetPanel.DataContext as MeasurePro.ViewModels.ScriptItemNew;
         int targetIdx = MainWinM.ScriptHandle.ScriptLines.IndexOf(target);
         MeasurePro.ViewModels.ScriptItemNew targetPar = null;
         foreach (MeasurePro.ViewModels.ScriptItemNew _Item in selectedItems)
