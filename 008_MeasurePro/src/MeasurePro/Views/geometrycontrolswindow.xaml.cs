@@ -339,8 +339,8 @@ public partial class GeometryControlsWindow : UserControl
                     MeasureProUtilities.AddLabelToGrid(grid, nominalName, rowCount, 0);
                     MeasureProUtilities.AddLabelToGrid(grid, "", rowCount, 1);
                     MeasureProUtilities.AddAndConvertLabelToGrid(grid, measuredValues[0], rowCount, 2);
-                    MeasureProUtilities.AddLabelToGrid(grid, nominalValues.Count > 0 && measuredValues.Count > 0 ? UnitsConverter.ConvertToSelectedAngleUnitAndToString(feature.FeatureProperties.GDTToleranceLength) : "NA", rowCount, 3);
-                    MeasureProUtilities.AddLabelToGrid(grid, nominalValues.Count > 0 && measuredValues.Count > 0 ? UnitsConverter.ConvertToSelectedAngleUnitAndToString(measuredValues[0]) : "NA", rowCount, 4);
+                    MeasureProUtilities.AddLabelToGrid(grid, nominalValues.Count > 0 && measuredValues.Count > 0 ? UnitsConverter.ConvertToSelectedLengthUnitAndToString(feature.FeatureProperties.GDTToleranceLength) : "NA", rowCount, 3);
+                    MeasureProUtilities.AddLabelToGrid(grid, nominalValues.Count > 0 && measuredValues.Count > 0 ? UnitsConverter.ConvertToSelectedLengthUnitAndToString(measuredValues[0]) : "NA", rowCount, 4);
                     rowCount++;
                 }
                 else
