@@ -306,10 +306,12 @@ namespace MeasurePro.Wrappers.FeatureFitting
             {
                 // Each axis is built so that its dot product with the normal is zero; for example
                 // a normal of (0,0,1) gives axes (1,0,0) and (0,1,0).
-                yaxis = new HPS.Vector(0, 1, -planeNormal.y / planeNormal.z);
                 xaxis = new HPS.Vector(1, 0, -planeNormal.x / planeNormal.z);
-                yaxis = VisualizeGeometry.UnitVector(yaxis);
                 xaxis = VisualizeGeometry.UnitVector(xaxis);
+                yaxis = new HPS.Vector(planeNormal.y * xaxis.z - planeNormal.z * xaxis.y,
+                                       planeNormal.z * xaxis.x - planeNormal.x * xaxis.z,
+                                       planeNormal.x * xaxis.y - planeNormal.y * xaxis.x);
+                yaxis = VisualizeGeometry.UnitVector(yaxis);
             }
 
             List<HPS.Point> ptOn3DPlane = new List<HPS.Point>();
