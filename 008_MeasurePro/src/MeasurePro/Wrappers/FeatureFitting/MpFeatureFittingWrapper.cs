@@ -439,7 +439,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
 
             try
             {
-                // Updated by the library, but the filtered map below does not read it back.
+                // Updated by the library to the number of points it kept; the filtered map below reads it back.
                 Int32 size = points.Length;
 
                 Line line = new Line();
@@ -475,20 +475,19 @@ namespace MeasurePro.Wrappers.FeatureFitting
                     lineFeature.PointsUsedForFittingFiltered = new Dictionary<string, List<ulong>>();
 
                     
-                    // Unlike the other fits, this loop walks every input point rather than the
-                    // first size entries, so the filtered map ends up identical to
-                    // PointsUsedForFitting.
-                    foreach (Point3 point in points)
+                    // Like the other fits, this loop walks only the first size entries, which
+                    // are the points the library kept after outlier rejection.
+                    for (int itr = 0; itr < size; itr++)
                     {
-                        if (lineFeature.PointsUsedForFittingFiltered.ContainsKey(point.Name))
+                        if (lineFeature.PointsUsedForFittingFiltered.ContainsKey(points[itr].Name))
                         {
-                            lineFeature.PointsUsedForFittingFiltered[point.Name].Add(point.Index);
+                            lineFeature.PointsUsedForFittingFiltered[points[itr].Name].Add(points[itr].Index);
                         }
                         else
                         {
                             List<ulong> indices = new List<ulong>();
-                            indices.Add(point.Index);
-                            lineFeature.PointsUsedForFittingFiltered.Add(point.Name, indices);
+                            indices.Add(points[itr].Index);
+                            lineFeature.PointsUsedForFittingFiltered.Add(points[itr].Name, indices);
                         }
                     }
 
