@@ -123,6 +123,7 @@ namespace RapidScanInterfaceCSharpWrapper
             b.Append($"{boundary_margin},");
             b.Append($"{line_pixel_diff_threshold},");
             b.Append($"{line_smooth_window_size},");
+            b.Append($"{boundary_detection_threshold},");
             b.Append($"{boundary_speckle_noise_size},");
             b.Append($"{resample},");
             b.Append($"{manual_aoi},");
@@ -130,10 +131,8 @@ namespace RapidScanInterfaceCSharpWrapper
             b.Append($"{aoi_end_row},");
             b.Append($"{edge_ratio},");
             b.Append($"{ratio_threshold},");
-            b.Append($"{line_smooth_window_size},");
             b.Append($"{speckle_difference},");
             b.Append($"{high_exposure},");
-            b.Append($"{aoi_end_row},");
             b.Append($"{low_exposure},");
             b.Append($"{save_images},");
             b.Append($"{led_exposure},");
