@@ -216,6 +216,13 @@ namespace RobotInterface
             int iRe = RobotSdkWrapper.Send_Start(iRobotId);
             if (iRe == 0)
             {
+                iRe = RobotSdkWrapper.WriteUO(30, 1, iRobotId);
+                if (iRe != 0)
+                {
+                    MessageBox.Show("Write UO 30 failure! " + iRe.ToString() + "Siasun Robot Control");
+                    return false;
+                }
+
                 byte UO = 1;
                 int i = 0;
                 while (i < 60000)
