@@ -54,14 +54,14 @@ namespace MeasurePro.ViewModels
 				// The dialog opens on the statistics-server type last chosen.
 				SPCSettings.SPCType = MeasureProSetting.MPSettings.LastSPCTypeUsed;
 				// With an entry, the dialog edits a new instance built from it until OkClick.
-				// Without one, this instance is added and shared with the dictionary.
+				// Without one, a copy of this instance is added, so the dialog keeps its own object.
 				if (MeasureProSetting.SPCSettingsDict.ContainsKey(SPCSettings.SPCType))
 				{
 					SPCSettings = new API.Globals.SPCSettings(MeasureProSetting.SPCSettingsDict[SPCSettings.SPCType]);
 				}
 				else
 				{
-					MeasureProSetting.SPCSettingsDict.Add(SPCSettings.SPCType, SPCSettings);
+					MeasureProSetting.SPCSettingsDict.Add(SPCSettings.SPCType, new API.Globals.SPCSettings(SPCSettings));
 				}
 				// Fill the SPC Type List
 				string[] SPCTypeNames = Enum.GetNames(typeof(API.Globals.SPCType));
@@ -94,11 +94,11 @@ namespace MeasurePro.ViewModels
 			{
 				if (MeasureProSetting.SPCSettingsDict.ContainsKey(SPCSettings.SPCType))
 				{
-					MeasureProSetting.SPCSettingsDict[SPCSettings.SPCType] = SPCSettings;
+					MeasureProSetting.SPCSettingsDict[SPCSettings.SPCType] = new API.Globals.SPCSettings(SPCSettings);
 				}
 				else
 				{
-					MeasureProSetting.SPCSettingsDict.Add(SPCSettings.SPCType, SPCSettings);
+					MeasureProSetting.SPCSettingsDict.Add(SPCSettings.SPCType, new API.Globals.SPCSettings(SPCSettings));
 				}
                 LogError.logger.Info("Settings: " + SPCSettings.ToString());
             }
@@ -120,7 +120,7 @@ namespace MeasurePro.ViewModels
 			{
 				if (MeasureProSetting.SPCSettingsDict.ContainsKey(SPCSettings.SPCType))
 				{
-					SPCSettings = MeasureProSetting.SPCSettingsDict[SPCSettings.SPCType];
+					SPCSettings = new API.Globals.SPCSettings(MeasureProSetting.SPCSettingsDict[SPCSettings.SPCType]);
 				}			
 			}
 			catch (Exception e)
