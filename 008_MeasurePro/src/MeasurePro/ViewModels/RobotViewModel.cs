@@ -647,6 +647,18 @@ namespace MeasurePro.ViewModels
             set
             {
                 _RobotTypeSelected = value;
+                // A different type works on its own copy: its stored settings if any, else the
+                // current values. So no stored entry is relabelled or saved over with another
+                // type's address.
+                if ((int)RobotSettings.RobotType != value)
+                {
+                    RobotType newType = (RobotType)(value);
+                    RobotSettings = new API.Globals.RobotSettings(MeasurePro.DialoguesModels.MeasureProSetting.RobotSettingsDict.ContainsKey(newType) ? MeasurePro.DialoguesModels.MeasureProSetting.RobotSettingsDict[newType] : RobotSettings);
+                    RobotIPText = RobotSettings.RobotIP;
+                    RobotPortText = RobotSettings.RobotPort;
+                    RobotCartStepValue = RobotSettings.RobotCartesianMoveStepValue;
+                    RobotJointStepValue = RobotSettings.RobotJointMoveStepValue;
+                }
                 // The value is cast without a range check, so it must be a valid RobotType index.
                 RobotSettings.RobotType = (RobotType)(value);
                 MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.LastRobotUsed = RobotSettings.RobotType;
