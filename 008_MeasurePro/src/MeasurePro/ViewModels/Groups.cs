@@ -1730,7 +1730,8 @@ namespace MeasurePro.ViewModels
                         ToggleHideShow();
                         foreach (TreeNode item in this.Items)
                         {
-                            List<TreeNode> all_children = item.GetAllChildren(this);
+                            List<TreeNode> all_children = item.GetAllChildren(item);
+                            all_children.Add(item);
                             List<string> internalNames = new List<string>() { item.TreeNodeDetails.InternalName };
 
                             foreach (TreeNode child in all_children)
@@ -2030,7 +2031,8 @@ namespace MeasurePro.ViewModels
                     this.HideNode();
                     foreach (TreeNode item in this.Items)
                     {
-                        List<TreeNode> all_children = item.GetAllChildren(this);
+                        List<TreeNode> all_children = item.GetAllChildren(item);
+                        all_children.Add(item);
                         List<string> internalNames = new List<string>() { item.TreeNodeDetails.InternalName };
 
                         foreach (TreeNode child in all_children)
@@ -2116,7 +2118,8 @@ namespace MeasurePro.ViewModels
                     this.ShowNode();
                     foreach (TreeNode item in this.Items)
                     {
-                        List<TreeNode> all_children = item.GetAllChildren(this);
+                        List<TreeNode> all_children = item.GetAllChildren(item);
+                        all_children.Add(item);
                         List<string> internalNames = new List<string>() { item.TreeNodeDetails.InternalName };
 
                         foreach (TreeNode child in all_children)

@@ -150,10 +150,10 @@ namespace MeasurePro.ViewModels
                         ToggleHideShow();
                         foreach (TreeNode child in Items)
                         {
-                            // The subtree is gathered here with the root passed in, and the child
-                            // itself is not added. The top-level child's name still goes into the
-                            // notification list through its seed value.
-                            List<TreeNode> list = child.GetAllChildren(this);
+                            // The child's own subtree plus the child itself, as in the mouse
+                            // handler.
+                            List<TreeNode> list = child.GetAllChildren(child);
+                            list.Add(child);
                             List<string> list2 = new List<string>
                         {
                             child.TreeNodeDetails.InternalName
