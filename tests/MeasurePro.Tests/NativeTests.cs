@@ -276,6 +276,20 @@ namespace MeasurePro.Tests
         }
 
         [Fact]
+        public void ArcOnATiltedPlaneKeepsItsSizeAndCentre()   // managed plane-then-circle path: a half circle r 12.5 about (3,4,5), normal (1,2,2)/3
+        {
+            double s5 = Math.Sqrt(5);
+            double[] u = { 2 / s5, -1 / s5, 0 }, v = { 2 / (3 * s5), 4 / (3 * s5), -5 / (3 * s5) };
+            var p = Enumerable.Range(0, 60).SelectMany(i => { double a = i * Math.PI / 59, c = 12.5 * Math.Cos(a), s = 12.5 * Math.Sin(a);
+                return new[] { 3 + c * u[0] + s * v[0], 4 + c * u[1] + s * v[1], 5 + c * u[2] + s * v[2] }; }).ToArray();
+            var d = Fitting.MpFeatureFittingInterface(p, 60, 0, 1, 1, 3);
+            Assert.Equal(25, d.diameter, 1);
+            Assert.Equal(3, d.centerX, 1);
+            Assert.Equal(4, d.centerY, 1);
+            Assert.Equal(5, d.centerZ, 1);
+        }
+
+        [Fact]
         public void ConeDetailsPointTowardsTheApex()
         {
             var p = Shapes.Cone(400);

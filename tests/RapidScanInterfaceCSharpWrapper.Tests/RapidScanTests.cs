@@ -102,4 +102,21 @@ namespace RapidScanInterfaceCSharpWrapper.Tests
             Assert.NotEqual(0, Scanner.StartScan(null, -1));
         }
     }
+
+    public class ConfigurationParametersTests
+    {
+        [Fact]
+        public void ToString_WritesEachFieldInItsColumn()
+        {
+            var p = new ConfigurationParameters { line_smooth_window_size = 13, boundary_detection_threshold = 14, boundary_speckle_noise_size = 15, resample = 16, aoi_end_row = 19, speckle_difference = 22, low_exposure = 24 };
+            string[] columns = p.ToString().Split(',');
+            Assert.Equal("13", columns[12]);
+            Assert.Equal("14", columns[13]);
+            Assert.Equal("15", columns[14]);
+            Assert.Equal("16", columns[15]);
+            Assert.Equal("19", columns[18]);
+            Assert.Equal("22", columns[21]);
+            Assert.Equal("24", columns[23]);
+        }
+    }
 }
