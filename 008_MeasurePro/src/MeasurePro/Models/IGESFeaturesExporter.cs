@@ -20,7 +20,6 @@ namespace MeasurePro.Models
         {
             Reset();
         }
-        private static double ToDouble<T>(T x) { return System.Convert.ToDouble(x); }
 
         // All angles are expressed in radians.
 
@@ -91,26 +90,26 @@ namespace MeasurePro.Models
             {
                 case API.Globals.FeatureType.Point:
                     igesFeature = new IgesLocation(
-                        ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().X)),
-                                        ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().Y)),
-                                        ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().Z)));
+                        ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().X),
+                                        ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().Y),
+                                        ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().Z));
                     break;
 
                 case API.Globals.FeatureType.Plane:
                     var igesPlane = new IgesPlane();
                     // p=aX+bY+cZ, with reference coord, pt, 
                     // p=aX+bY+cZ-(aX0 +bY0 +cZ0)=0
-                    igesPlane.PlaneCoefficientA = ToDouble(featureToAdd.GetNormal().X);
-                    igesPlane.PlaneCoefficientB = ToDouble(featureToAdd.GetNormal().Y);
-                    igesPlane.PlaneCoefficientC = ToDouble(featureToAdd.GetNormal().Z);
+                    igesPlane.PlaneCoefficientA = featureToAdd.GetNormal().X;
+                    igesPlane.PlaneCoefficientB = featureToAdd.GetNormal().Y;
+                    igesPlane.PlaneCoefficientC = featureToAdd.GetNormal().Z;
                     // D = A*X0 + B*Y0 + C*Z0 for the converted center. With normal (0, 0, 1) and a
                     // center at Z = 5, the plane is Z = 5.
                     igesPlane.PlaneCoefficientD = ((igesPlane.PlaneCoefficientA) *
-                                                   ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().X))
+                                                   ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().X)
                                                     + (igesPlane.PlaneCoefficientB) *
-                                                    ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().Y))
+                                                    ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().Y)
                                                     + (igesPlane.PlaneCoefficientC) *
-                                                    ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().Z)));
+                                                    ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().Z));
                     igesFeature = igesPlane;
                     break;
                 case API.Globals.FeatureType.Circle:
@@ -131,14 +130,14 @@ namespace MeasurePro.Models
                     };
 
                     // move and rotate the circle to proper orientation
-                    var normal = new IgesVector(ToDouble(featureToAdd.GetNormal().X), ToDouble(featureToAdd.GetNormal().Y), ToDouble(featureToAdd.GetNormal().Z));
+                    var normal = new IgesVector(featureToAdd.GetNormal().X, featureToAdd.GetNormal().Y, featureToAdd.GetNormal().Z);
                     normal = normal.Normalize();
                     // The circle is built in the XY plane around the origin with normal (0, 0, 1),
                     // then carried to the feature's normal by this single rotation.
                     var primaryRotationAboutAxis = GetRotationAxisAndAmount(new IgesVector(0, 0, 1), normal);
-                    var center = new IgesPoint(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().X)),
-                                                ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().Y)),
-                                                ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().Z)));
+                    var center = new IgesPoint(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().X),
+                                                ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().Y),
+                                                ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().Z));
 
                     // rotate the control points from the axis (0, 0, 1) to the circle's normal, then move them to the circle's center
                     igesCirc.ControlPoints.Add(RotatePointAboutAxis(new IgesPoint(1, 0, 0)
@@ -172,9 +171,9 @@ namespace MeasurePro.Models
                     break;
                 case API.Globals.FeatureType.Sphere:
                     igesFeature = new IgesSphere(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetRadius()),
-                                                 new IgesPoint(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().X)),
-                                                ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().Y)),
-                                                ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(featureToAdd.GetCenter().Z))));
+                                                 new IgesPoint(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().X),
+                                                ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().Y),
+                                                ResourceConverters.UnitsConverter.ConvertLengthToDisplay(featureToAdd.GetCenter().Z)));
                     break;
                 case API.Globals.FeatureType.Cylinder:
                     var igesCylinder = new IgesRightCircularCylinder();
@@ -186,11 +185,11 @@ namespace MeasurePro.Models
                     igesCylinder.AxisDirection = new IgesVector(newCylinder.Axis.x, newCylinder.Axis.y, newCylinder.Axis.z);
                     igesCylinder.FirstFaceCenter = new IgesPoint(
                                         ResourceConverters.UnitsConverter.ConvertLengthToDisplay(
-                                        ToDouble(newCylinder.CircleCenter1.X)),
+                                        newCylinder.CircleCenter1.X),
                                         ResourceConverters.UnitsConverter.ConvertLengthToDisplay(
-                                        ToDouble(newCylinder.CircleCenter1.Y)),
+                                        newCylinder.CircleCenter1.Y),
                                         ResourceConverters.UnitsConverter.ConvertLengthToDisplay(
-                                        ToDouble(newCylinder.CircleCenter1.Z)));
+                                        newCylinder.CircleCenter1.Z));
                     igesFeature = igesCylinder;
                     break;
                 case API.Globals.FeatureType.Cone:
@@ -205,9 +204,9 @@ namespace MeasurePro.Models
                     igesCone.AxisDirection = new IgesVector(coneFeature.Axis.x, coneFeature.Axis.y, coneFeature.Axis.z);
                     // The large face center is taken from CircleCenter1, so Radius1 must be the
                     // radius at that face.
-                    igesCone.LargeFaceCenter = new IgesPoint(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(coneFeature.CircleCenter1.X)),
-                                                             ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(coneFeature.CircleCenter1.Y)),
-                                                             ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(coneFeature.CircleCenter1.Z)));
+                    igesCone.LargeFaceCenter = new IgesPoint(ResourceConverters.UnitsConverter.ConvertLengthToDisplay(coneFeature.CircleCenter1.X),
+                                                             ResourceConverters.UnitsConverter.ConvertLengthToDisplay(coneFeature.CircleCenter1.Y),
+                                                             ResourceConverters.UnitsConverter.ConvertLengthToDisplay(coneFeature.CircleCenter1.Z));
                     igesFeature = igesCone;
                     break;
                 case API.Globals.FeatureType.Line:
@@ -283,7 +282,7 @@ namespace MeasurePro.Models
                         // The second endpoint is the center moved along the axis by the height.
                         // The length only matches the height when the axis has unit length, since
                         // the axis is not normalized here.
-                        var p4 = p3 + axis2 * ResourceConverters.UnitsConverter.ConvertLengthToDisplay(ToDouble(edgeFeature.Height));
+                        var p4 = p3 + axis2 * ResourceConverters.UnitsConverter.ConvertLengthToDisplay(edgeFeature.Height);
                         igesFeature = new IgesLine(p3, p4);
                     }
 
