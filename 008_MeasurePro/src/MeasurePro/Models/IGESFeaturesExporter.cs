@@ -242,7 +242,7 @@ namespace MeasurePro.Models
                         const int conDeg = 2;
                         // Each knot vector has control points + degree + 1 entries. With degree 2
                         // and five fitting points that is 8 knots: 0,0,0,1,2,3,3,3.
-                        var numKnots = nurbsFeature.PointsUsedForFitting.Count + 2 + 1;
+                        var numKnots = nurbsFeature.PointsUsedForFitting.Count + conDeg + 1;
                         var Ks = new double[numKnots];
                         // The first degree+1 knots are 0 so the curve starts exactly at the first
                         // control point.
@@ -250,11 +250,11 @@ namespace MeasurePro.Models
                             Ks[i] = 0;
                         // The last three knots all equal numKnots - 2 * degree - 1 (3 in the 8-knot
                         // example), which clamps the curve to end at the last control point.
-                        for (int i = numKnots - 2 - 1; i < numKnots; i++)
+                        for (int i = numKnots - conDeg - 1; i < numKnots; i++)
                             Ks[i] = (numKnots - 2 * conDeg - 1);
                         // Interior knots are evenly spaced by 1, starting at 1 right after the
                         // clamped start.
-                        for (int i = conDeg + 1; i < numKnots - 2 - 1; i++)
+                        for (int i = conDeg + 1; i < numKnots - conDeg - 1; i++)
                             Ks[i] = i - conDeg;
                         foreach (var knot in Ks)
                             igesCirc2.KnotValues.Add(knot);
