@@ -75,10 +75,9 @@ namespace MeasurePro.Models
             if (theta == 0)
                 return p;
             var axis = axis_and_amount.Normalize();
-            var rotpt = p * Math.Cos(theta) +
+            return p * Math.Cos(theta) +
                       axis.Cross(p) * Math.Sin(theta) +
                       axis * axis.Dot(p) * (1 - Math.Cos(theta));
-            return rotpt;
         }
         #region Add Features
         // Converts the API Class features (Globals.Features) to IGES Features (IxMilia.Iges.Entity)
