@@ -118,7 +118,7 @@ namespace MeasurePro.Models
                             // frame. Entries with other actions keep their device coordinates.
                             for (int i = 0; i < path.Length; i++)
                             {                                
-                                if((int)path[i].action == 0) // if its a ScanLine Point path
+                                if(path[i].action == ScanPathAction.Jog) // if its a ScanLine Point path
                                 {
                                     API.Globals.Point3D point3DMasterLTFrame = new API.Globals.Point3D((double)path[i].position.point.x, (double)path[i].position.point.y, (double)path[i].position.point.z);                                    
                                     MeasurePro.Utilities.MeasureProUtilities.StitchPoint(point3DMasterLTFrame, DisplayName);
@@ -243,7 +243,7 @@ namespace MeasurePro.Models
                         {
                             for (int i = 0; i < path.Length; i++)
                             {
-                                if ((int)path[i].action == 0) // if its a ScanLine Point path
+                                if (path[i].action == ScanPathAction.Jog) // if its a ScanLine Point path
                                 {
                                     API.Globals.Point3D point3DMasterLTFrame = new API.Globals.Point3D((double)path[i].position.point.x, (double)path[i].position.point.y, (double)path[i].position.point.z);
                                     MeasurePro.Utilities.MeasureProUtilities.StitchPoint(point3DMasterLTFrame, DisplayName);
@@ -356,7 +356,7 @@ namespace MeasurePro.Models
                         {
                             for (int i = 0; i < path.Length; i++)
                             {
-                                if ((int)path[i].action == 0) // if its a ScanLine Point path
+                                if (path[i].action == ScanPathAction.Jog) // if its a ScanLine Point path
                                 {
                                     API.Globals.Point3D point3DMasterLTFrame = new API.Globals.Point3D((double)path[i].position.point.x, (double)path[i].position.point.y, (double)path[i].position.point.z);
                                     MeasurePro.Utilities.MeasureProUtilities.StitchPoint(point3DMasterLTFrame, DisplayName);
@@ -481,7 +481,7 @@ namespace MeasurePro.Models
                         {
                             for (int i = 0; i < path.Length; i++)
                             {
-                                if ((int)path[i].action == 0) // if its a ScanLine Point path
+                                if (path[i].action == ScanPathAction.Jog) // if its a ScanLine Point path
                                 {
                                     API.Globals.Point3D point3DMasterLTFrame = new API.Globals.Point3D((double)path[i].position.point.x, (double)path[i].position.point.y, (double)path[i].position.point.z);
                                     MeasurePro.Utilities.MeasureProUtilities.StitchPoint(point3DMasterLTFrame, DisplayName);
