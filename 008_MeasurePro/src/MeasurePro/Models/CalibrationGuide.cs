@@ -465,7 +465,7 @@ namespace MeasurePro.Models
                         MessageBox.Show("Only 20 sets of data are allowed in calculation. Please delete unnecessary data.");
                         return;
                     }
-                    calInfield.LoadSpherePts(sphePointsList.ToArray(), Convert.ToInt32(sphePointsList.Count / 3), spheSizeList.ToArray(), Convert.ToInt32(spheSizeList.Count));
+                    calInfield.LoadSpherePts(sphePointsList.ToArray(), sphePointsList.Count / 3, spheSizeList.ToArray(), spheSizeList.Count);
 
                     // Layout sent to LoadMeasuredSmrs: the first three sphere-centre values, then
                     // 12 floats per kept sphere, then the last three centre values.
@@ -715,7 +715,7 @@ namespace MeasurePro.Models
                     }
                 }
 
-                calInfield.LoadSpherePts(sphePointsList.ToArray(), (int)(sphePointsList.Count() / 3), spheSizeList.ToArray(), spheSizeList.Count());
+                calInfield.LoadSpherePts(sphePointsList.ToArray(), sphePointsList.Count() / 3, spheSizeList.ToArray(), spheSizeList.Count());
 
                 // 8 must match the number of Feature files loaded above.
                 calInfield.LoadMeasuredSmrs(A, 4, 8);
