@@ -105,7 +105,7 @@ namespace MeasurePro.Models
         /// </summary>
         public void NextStep()
         {
-            if (CurrentStep == 3)
+            if (CurrentStep == iLastStep)
             {
                 return;
             }
