@@ -36,15 +36,13 @@ namespace MeasurePro.Models
                     var node_right = (int)xe.Element("cameraR").Element("Expouse");
                     // The two cameras are averaged first, so left 150 and right 210 read as
                     // log3(180/60) = 1.
-                    float fValue = (float)Math.Log((node_left + node_right) / 2.0 / 60, 3);
-                    return fValue;
+                    return (float)Math.Log((node_left + node_right) / 2.0 / 60, 3);
                 }
                 else if (sExposure == "Pattern")
                 {
                     var node_left = (int)xe.Element("cameraL").Element("High");
                     var node_right = (int)xe.Element("cameraR").Element("High");
-                    float fValue = (float)Math.Log((node_left + node_right) / 2.0 / 6, 3);
-                    return fValue;
+                    return (float)Math.Log((node_left + node_right) / 2.0 / 6, 3);
                 }
                 else return 10;
             }
