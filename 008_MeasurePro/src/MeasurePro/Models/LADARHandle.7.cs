@@ -58,7 +58,7 @@ namespace MeasurePro.Models
                     LoadingAnimationModel.Instance.ShowAnimation(true, false);
                     // Run QVC Calibration
                     rtnCode = laserRadarDevice.PerformFullQvcCalibration(ignore_warmup, positions.ToArray(),
-                                                                         (uint)(positions.Count), LADARViewModel.LRToolBallRadiusValue, true, reportPath.ToString());
+                                                                         (uint)(positions.Count), LADARViewModel.LRToolBallRadiusValue, true, reportPath);
                     // SDK code 55 means the instrument is not warmed up. If the user agrees to
                     // continue, the same call is repeated with the warm-up check ignored.
                     // Declining returns MP_TASK_FAILED after the animation is hidden.
@@ -66,7 +66,7 @@ namespace MeasurePro.Models
                     {
                         SetInstrumentErrorMessageForScript(rtnCode);
                         if (MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpLadarIsNotWarmedUpYet + " " + MeasurePro.Properties.Resources.GenericMessDoYouWishToContinue, MeasurePro.Properties.Resources.PopUpMeasureProLADARHandle, MessageBoxButton.YesNo, MessageBoxImage.Information, false, "AutoQVC") == MessageBoxResult.Yes)
-                            rtnCode = laserRadarDevice.PerformFullQvcCalibration(true, positions.ToArray(), (uint)(positions.Count), LADARViewModel.LRToolBallRadiusValue, true, reportPath.ToString());
+                            rtnCode = laserRadarDevice.PerformFullQvcCalibration(true, positions.ToArray(), (uint)(positions.Count), LADARViewModel.LRToolBallRadiusValue, true, reportPath);
                         else
                         {
                             LoadingAnimationModel.Instance.HideAnimation();
