@@ -218,8 +218,8 @@ namespace MeasurePro.Models
                             // This distance has no sign, unlike the live DRO deviation, so every
                             // stored colour-map value is zero or more.
                             double distance = point_added.DistanceTo(CADPointAdded);
-                            ColorMapPoint dummy = new ColorMapPoint(point_added.FeatureDetails.FeatureName, 0, distance);
-                            colormapInspectPoints.Add(dummy);
+                            ColorMapPoint colorMapPoint = new ColorMapPoint(point_added.FeatureDetails.FeatureName, 0, distance);
+                            colormapInspectPoints.Add(colorMapPoint);
                             colormapMin = distance < colormapMin ? distance : colormapMin;
                             colormapMax = distance > colormapMax ? distance : colormapMax;
                             // Clearing the pending point makes each nominal pair with only one
