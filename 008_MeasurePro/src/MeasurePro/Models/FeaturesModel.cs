@@ -376,9 +376,9 @@ namespace MeasurePro.Models
                 if (lastDatumName.Length > 0)
                 {
                     sb = sb.Append(lastDatumName, 0, lastDatumName.Length - 1);
-                    bool is_cascade = false;
+                    bool carryStopped = false;
                     int lastPos = sb.Length - 1;
-                    while (lastPos >= 0 && !is_cascade)
+                    while (lastPos >= 0 && !carryStopped)
                     {
                         if (sb[lastPos] == 'Z')
                         {
@@ -387,7 +387,7 @@ namespace MeasurePro.Models
                         }
                         else
                         {
-                            is_cascade = true;
+                            carryStopped = true;
                         }
                     }
                     if (lastPos < 0)
