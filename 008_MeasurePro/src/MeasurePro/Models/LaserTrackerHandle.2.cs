@@ -341,7 +341,7 @@ namespace MeasurePro.Models
                 // When the LADAR instrument is already connected, it reloads its accessory
                 // transformation and marks the tracker as present, so connection order does not
                 // matter.
-                if (MainWinM.TreeModel.GetInstrument(ComboLADARInstrumentName) is LADARHandle instrument && instrument is LADARHandle instObj && instObj != null && instObj.IsDeviceConnected)
+                if (MainWinM.TreeModel.GetInstrument(ComboLADARInstrumentName) is LADARHandle instObj && instObj.IsDeviceConnected)
                 {
                     instObj.ReadLD2LTaccessoryTransformationMatrixFile();
                     instObj.LTandi360Detected = true;
