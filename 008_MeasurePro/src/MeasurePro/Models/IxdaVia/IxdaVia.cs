@@ -92,7 +92,7 @@ namespace MeasurePro.Models.IxdaVia
         {
             try
             {
-                JObject productInfoObject = new JObject()
+                return new JObject()
                 {
                     [PLCProtocolIdentifiers.ProductInfo.ToString()] =
                     new JObject()
@@ -100,8 +100,6 @@ namespace MeasurePro.Models.IxdaVia
                         [PLCProtocolIdentifiers.ProductID.ToString()] = ProductID
                     }
                 };
-
-                return productInfoObject;
             }
             catch (Exception ex)
             {
