@@ -440,19 +440,19 @@ namespace MeasurePro.Models
                             {
                                 // These bytes are reassembled big-endian into a signed int, so a
                                 // leading 0xFF byte gives a negative position in tenths.
-                                int y = ((recv[3] << 24) | (recv[4] << 16) | (recv[5] << 8) | (recv[6]));
+                                int positionInTenths = ((recv[3] << 24) | (recv[4] << 16) | (recv[5] << 8) | (recv[6]));
                                 // An int.MaxValue reading is only logged and yields an empty
                                 // string, so the caller leaves the last known position unchanged.
-                                if (y == int.MaxValue)
+                                if (positionInTenths == int.MaxValue)
                                 {
-                                    LogError.logger.Warn($"Error location: {y.ToString()}");
+                                    LogError.logger.Warn($"Error location: {positionInTenths.ToString()}");
                                 }
                                 else
                                 {
                                     // The text is later read back with Double.Parse, and both
                                     // calls use the current culture, so formatting and parsing
                                     // agree on the decimal separator.
-                                    data = (y / 10.0d).ToString();
+                                    data = (positionInTenths / 10.0d).ToString();
                                 }
                             }
                         }
