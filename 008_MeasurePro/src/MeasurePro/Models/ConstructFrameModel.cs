@@ -990,7 +990,6 @@ namespace MeasurePro.Models
                     }
                     // Feature 1 gives the primary direction and feature 2 the secondary, as passed
                     // to ConstructFrame3FeatsTh.
-                    Vector3D Axis3 = P1Vec;
 
                     Vector3D P2Vec; // P2 Plane Normal or Slot Axis
                     APIFeatureBase P2 = mainWindow.TreeModel.GetFeature(PLPFeature2List[PLPFeature2Index]);
@@ -1010,11 +1009,10 @@ namespace MeasurePro.Models
                     {
                         P2Vec = P2.Axis;
                     }
-                    Vector3D Axis2 = P2Vec;
 
                     // Feature 3 is used only for its centre, which becomes the origin.
                     Point3D Origin = mainWindow.TreeModel.GetFeature(PLPFeature3List[PLPFeature3Index]).GetCenter();
-                    constructFrameResult = mainWindow.TreeModel.ConstructFrame3FeatsTh(Axis3, Axis2, Origin, axisForConstruction, TransformationMatrix, GetAxisInverses());
+                    constructFrameResult = mainWindow.TreeModel.ConstructFrame3FeatsTh(P1Vec, P2Vec, Origin, axisForConstruction, TransformationMatrix, GetAxisInverses());
 
                 }
                 else if (frameConstructionTypeSelected == FrameConstructionType.ThreePoints)
