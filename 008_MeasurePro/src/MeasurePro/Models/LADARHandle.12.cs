@@ -45,7 +45,7 @@ namespace MeasurePro.Models
             MainWinM.PointCloudCount = "";
         }
 
-        private void FinishScanPlaySoundAndUpdateLabel()
+        private void FinishScanStopSound()
         {
             // Unlike StopScanningSound this has no null check, so it throws if no sound was opened
             // for the scan.
