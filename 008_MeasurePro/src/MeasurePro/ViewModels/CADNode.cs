@@ -301,7 +301,7 @@ namespace MeasurePro.ViewModels
         {
             // An empty string is returned when creating the child fails, so callers can tell a
             // failure from a real internal name.
-            string returnString = (string)string.Empty;
+            string returnString = string.Empty;
             try
             {
                 // New children are always created as CADLeafNode, with this node as their parent,
@@ -329,7 +329,7 @@ namespace MeasurePro.ViewModels
         public string AddContourPathDetails(CADContourPathDetailsNode node)
         {
             // An empty string is returned when adding the node fails.
-            string returnString = (string)string.Empty;
+            string returnString = string.Empty;
             try
             {
                 // The node is added as built by the caller; its parent is not set here, so it has
