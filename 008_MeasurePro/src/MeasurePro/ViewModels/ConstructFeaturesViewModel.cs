@@ -1258,7 +1258,7 @@ namespace MeasurePro.ViewModels
                         {
                             // Read as a plain int because there is only one intersection submethod
                             // here, index 0. Any other index does nothing and shows no message.
-                            int selectedProjectionType = (int)ConstructSubmethod;
+                            int selectedProjectionType = ConstructSubmethod;
                             FeatureDetails newCircleFeatureDetails = new FeatureDetails(
                                   FeatureName,
                                   FeatureType.Circle,
@@ -2444,7 +2444,7 @@ namespace MeasurePro.ViewModels
                         }
                         else if (ConstructMethod == 1)
                         {
-                            int selectedProjectionType = (int)ConstructSubmethod;
+                            int selectedProjectionType = ConstructSubmethod;
                             FeatureDetails newLineFeatureDetails = new FeatureDetails(
                                   FeatureName,
                                   FeatureType.Line,
