@@ -140,7 +140,7 @@ namespace MeasurePro.ViewModels
                 // If a type was already chosen, the add and edit handlers for it are attached
                 // again, since closing the window detached them.
                 if (SelectedReportItemTypeIndex > 0)
-                    AdjustTreeEventHandlers("", (string)ReportItemTypesItemSource[SelectedReportItemTypeIndex]);
+                    AdjustTreeEventHandlers("", ReportItemTypesItemSource[SelectedReportItemTypeIndex]);
                 TreeModel.TreeItemRenamedEvent += TreeModel_TreeItemRenamedEvent;
                 TreeModel.TreeItemDeletedEvent += TreeModel_TreeItemDeletedEvent;
                 TreeModel.ActiveFrameChangedEvent += TreeModel_ActiveCoordFrameChangedEvent;
@@ -180,7 +180,7 @@ namespace MeasurePro.ViewModels
             {
                 ReportStatisticsWindow = null;
                 // Tree handlers are detached so that tree changes no longer touch a closed window.
-                AdjustTreeEventHandlers((string)ReportItemTypesItemSource[SelectedReportItemTypeIndex], "");
+                AdjustTreeEventHandlers(ReportItemTypesItemSource[SelectedReportItemTypeIndex], "");
                 TreeModel.TreeItemRenamedEvent -= TreeModel_TreeItemRenamedEvent;
                 TreeModel.TreeItemDeletedEvent -= TreeModel_TreeItemDeletedEvent;
                 TreeModel.ActiveFrameChangedEvent -= TreeModel_ActiveCoordFrameChangedEvent;
@@ -1790,7 +1790,7 @@ namespace MeasurePro.ViewModels
                 // This runs before _SelectedReportItemTypeIndex changes, because the old type name
                 // is read through the current index. Swapping the two lines would detach the new
                 // type's handlers instead of the old ones.
-                AdjustTreeEventHandlers((string)ReportItemTypesItemSource[_SelectedReportItemTypeIndex], (string)ReportItemTypesItemSource[value]);
+                AdjustTreeEventHandlers(ReportItemTypesItemSource[_SelectedReportItemTypeIndex], ReportItemTypesItemSource[value]);
                 _SelectedReportItemTypeIndex = value;
                 // Position 0 of ReportItemTypesItemSource is the blank entry, so list position 1
                 // maps to enum value 0. This cast holds only while the list after the blank keeps
