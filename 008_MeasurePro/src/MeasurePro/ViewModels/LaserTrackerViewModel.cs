@@ -242,7 +242,7 @@ namespace MeasurePro.ViewModels
                     TreeModel.CoordinateFrameAddedDeletedDelegate -= TreeModel_CoordinateFrameAddedDeletedEvent;
                 }
 
-                return (ErrorCode)(ErrorCode.MP_TASK_SUCCESS);
+                return ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception ex)
             {
@@ -250,7 +250,7 @@ namespace MeasurePro.ViewModels
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
 
-            return (ErrorCode)(ErrorCode.MP_THREW_EXCEPTION);
+            return ErrorCode.MP_THREW_EXCEPTION;
         }
 
         //1.
