@@ -115,7 +115,7 @@ namespace MeasurePro.Views
                 if (e.LeftButton == MouseButtonState.Pressed)
                 {
                     Point currentPosition = e.GetPosition(null);
-                    Vector diff = (Vector)(this.StartPoint - currentPosition);
+                    Vector diff = this.StartPoint - currentPosition;
                     // A drag starts only after the pointer moves the system minimum drag distance
                     // on either axis, so a plain click or a small jitter still selects normally.
                     if (Math.Abs(diff.X) >= SystemParameters.MinimumHorizontalDragDistance || Math.Abs(diff.Y) >= SystemParameters.MinimumVerticalDragDistance)
