@@ -581,7 +581,7 @@ namespace MeasurePro.ViewModels
             if (parentNode == null)
                 retValue = new API.Globals.TreeDS<API.Globals.TreeNodeDetails>(treeNode.TreeNodeDetails, null);
             else if (retainedDataNames.Contains(treeNode.TreeNodeDetails.DisplayName) || treeNode.TreeNodeDetails.NodeType.ToString().Contains("ParentNode") || treeNode.TreeNodeDetails.NodeType == API.Globals.NodeType.Group || 
-                (treeNode.TreeNodeDetails.NodeType == API.Globals.NodeType.DevicePositionLeafNode && (NewProjectDataRetentionEnum)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None))
+                (treeNode.TreeNodeDetails.NodeType == API.Globals.NodeType.DevicePositionLeafNode && newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None))
                 retValue = new API.Globals.TreeDS<API.Globals.TreeNodeDetails>(treeNode.TreeNodeDetails, parentNode.TreeNodeDetails);
 
             try
@@ -591,11 +591,11 @@ namespace MeasurePro.ViewModels
                     // Sections, groups and device position leaves are walked recursively, so
                     // retained items nested inside them are still found.
                     if (item.TreeNodeDetails.NodeType.ToString().Contains("ParentNode") || item.TreeNodeDetails.NodeType == API.Globals.NodeType.Group ||
-                        (item.TreeNodeDetails.NodeType == API.Globals.NodeType.DevicePositionLeafNode && (NewProjectDataRetentionEnum)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None))
+                        (item.TreeNodeDetails.NodeType == API.Globals.NodeType.DevicePositionLeafNode && newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None))
                     {
                         retValue.AddChild(PopulateTreeDataStructFornewprojectRetention(item, treeNode, retainedDataNames, newProjectRetentionPolicy));
                     }
-                    else if (item.TreeNodeDetails.NodeType == API.Globals.NodeType.InstrumentLeafNode && (NewProjectDataRetentionEnum)newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] != NewProjectDataRetentionEnum.None && (NewProjectDataRetentionEnum)newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None)
+                    else if (item.TreeNodeDetails.NodeType == API.Globals.NodeType.InstrumentLeafNode && newProjectRetentionPolicy.NewProjectRetentionData["Instrument"] != NewProjectDataRetentionEnum.None && newProjectRetentionPolicy.NewProjectRetentionData["DevicePosition"] != NewProjectDataRetentionEnum.None)
                     {
                         retValue.AddChild(PopulateTreeDataStructFornewprojectRetention(item, treeNode, retainedDataNames, newProjectRetentionPolicy));
                     }
