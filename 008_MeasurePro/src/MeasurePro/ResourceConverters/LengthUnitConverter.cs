@@ -288,7 +288,7 @@ namespace MeasurePro.ResourceConverters
         {
             if (value == null || value == DependencyProperty.UnsetValue) return null;
 
-            if ((TemperatureUnitType)MPSettings.TempUnit == TemperatureUnitType.TempUnit_C)
+            if (MPSettings.TempUnit == TemperatureUnitType.TempUnit_C)
             {
 
                 if (value.GetType() == typeof(string))
@@ -309,7 +309,7 @@ namespace MeasurePro.ResourceConverters
         {
             if (value == null || value == DependencyProperty.UnsetValue) return null;
 
-            if ((TemperatureUnitType)MPSettings.TempUnit == TemperatureUnitType.TempUnit_C)
+            if (MPSettings.TempUnit == TemperatureUnitType.TempUnit_C)
             {
 
                 if (value.GetType() == typeof(string))
@@ -401,7 +401,7 @@ namespace MeasurePro.ResourceConverters
         {
             if (value == null || value == DependencyProperty.UnsetValue) return null;
 
-            if ((AngleUnitType)MPSettings.AngleUnit == AngleUnitType.AngleUnit_Deg)
+            if (MPSettings.AngleUnit == AngleUnitType.AngleUnit_Deg)
             {
 
                 if (value.GetType() == typeof(string))
@@ -429,7 +429,7 @@ namespace MeasurePro.ResourceConverters
         {
             if (value == null || value == DependencyProperty.UnsetValue) return null;
 
-            if ((AngleUnitType)MPSettings.AngleUnit == AngleUnitType.AngleUnit_Deg)
+            if (MPSettings.AngleUnit == AngleUnitType.AngleUnit_Deg)
             {
 
                 if (value.GetType() == typeof(string))
