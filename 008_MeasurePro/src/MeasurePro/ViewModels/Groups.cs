@@ -415,8 +415,7 @@ namespace MeasurePro.ViewModels
         /// </summary>
         protected override ContextMenu PopulateContextMenuForSection()
         {
-            ContextMenu contextMenu = new ContextMenu();
-            return contextMenu;
+            return new ContextMenu();
            
         }
         /// <summary>
@@ -424,8 +423,7 @@ namespace MeasurePro.ViewModels
         /// </summary>
         public override string CreateNew(string display_name, string internalName = "")
         {
-            string outString = "";
-            return outString;
+            return "";
         }
         protected override void SetDisplayNamePrefix(string prefix)
         {

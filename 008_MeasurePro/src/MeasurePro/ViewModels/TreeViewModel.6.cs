@@ -738,8 +738,7 @@ namespace MeasurePro.ViewModels
         /// <returns></returns>
         public int AddNodeToGroup(string name)
         {
-            int ret = 0;
-            return ret;
+            return 0;
         }
 
         /// <summary>
