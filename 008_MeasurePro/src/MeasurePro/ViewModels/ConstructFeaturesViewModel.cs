@@ -490,7 +490,7 @@ namespace MeasurePro.ViewModels
                 ConstructOkText = Resources.OK;
                 // Starts on numerical entry with the first feature type, so the first Construct
                 // call takes the typed-coordinate path.
-                ConstructMethod = 0;
+                ConstructMethod = (int)API.Globals.ConstructMethod.Numerical;
                 FeatureTypeSelected = 0;
                 ActiveConstructMethod = API.Globals.ConstructMethod.Numerical;
             }
@@ -620,8 +620,8 @@ namespace MeasurePro.ViewModels
                 switch (FeatureTypeSelected)
                 {
 
-                    case 5://point construction
-                        if (ConstructMethod == 0)//construct via numerical
+                    case (int)FeatureType.Point://point construction
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)//construct via numerical
                         {
                             PointFeature newPoint = new PointFeature(
                                 new FeatureDetails(
@@ -637,7 +637,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreatePoint(newPoint);
                         }
-                        else if (ConstructMethod == 3)//construct from features
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)//construct from features
                         {
                             // Each "from features" branch starts from Nominal details. It switches
                             // to Measured only when the first input feature is Measured, so a
@@ -778,7 +778,7 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 1)// construct point via intersection
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Intersection)// construct point via intersection
                         {
                             // The same submethod index is read through a different enum here than
                             // in the "from features" branch. The submethod combo is expected to be
@@ -866,7 +866,7 @@ namespace MeasurePro.ViewModels
                             }
 
                         }
-                        else if (ConstructMethod == 2)//projection
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Projection)//projection
                         {
                             FeatureDetails newPointFeatureDetails = new FeatureDetails(
                                   FeatureName,
@@ -892,8 +892,8 @@ namespace MeasurePro.ViewModels
                         }
                         break;
 
-                    case 6://plane construction
-                        if (ConstructMethod == 0)
+                    case (int)FeatureType.Plane://plane construction
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)
                         {
                             FeatureDetails newPlaneFeatureDetails = new FeatureDetails(
                                   FeatureName,
@@ -916,7 +916,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreatePlane(newPlane);
                         }
-                        else if (ConstructMethod == 3)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)
                         {
                             SubmethodPlaneFeature selectedProjectionType = (SubmethodPlaneFeature)ConstructSubmethod;
                             FeatureDetails newPlaneFeatureDetails = new FeatureDetails(
@@ -1072,10 +1072,10 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 1)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Intersection)
                         {
                         }
-                        else if (ConstructMethod == 2)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Projection)
                         {
                             FeatureDetails newPlaneFeatureDetails = new FeatureDetails(
                                   FeatureName,
@@ -1099,8 +1099,8 @@ namespace MeasurePro.ViewModels
                         }
                         break;
 
-                    case 0://circle construction
-                        if (ConstructMethod == 0)
+                    case (int)FeatureType.Circle://circle construction
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)
                         {
                             Circle3d newCircle = new Circle3d(
                                 new FeatureDetails(
@@ -1116,7 +1116,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreateCircle(newCircle);
                         }
-                        else if (ConstructMethod == 3)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)
                         {
                             SubmethodCircleFeature selectedProjectionType = (SubmethodCircleFeature)ConstructSubmethod;
                             FeatureDetails newCircleFeatureDetails = new FeatureDetails(
@@ -1254,7 +1254,7 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 1)//intersection
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Intersection)//intersection
                         {
                             // Read as a plain int because there is only one intersection submethod
                             // here, index 0. Any other index does nothing and shows no message.
@@ -1334,7 +1334,7 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 2)//projection
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Projection)//projection
                         {
                             FeatureDetails newCircleFeatureDetails = new FeatureDetails(
                                   FeatureName,
@@ -1356,8 +1356,8 @@ namespace MeasurePro.ViewModels
                         }
                         break;
 
-                    case 7://sphere construction
-                        if (ConstructMethod == 0)
+                    case (int)FeatureType.Sphere://sphere construction
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)
                         {
                             FeatureDetails newSphereFeatureDetails = new FeatureDetails(
                                   FeatureName,
@@ -1377,7 +1377,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreateSphere(newSphere);
                         }
-                        else if (ConstructMethod == 3)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)
                         {
                             SubmethodSphereFeature selectedProjectionType = (SubmethodSphereFeature)ConstructSubmethod;
                             FeatureDetails newSphereFeatureDetails = new FeatureDetails(
@@ -1490,10 +1490,10 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 1)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Intersection)
                         {
                         }
-                        else if (ConstructMethod == 2)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Projection)
                         {
                             FeatureDetails newCircleFeatureDetails = new FeatureDetails(
                                   FeatureName,
@@ -1520,8 +1520,8 @@ namespace MeasurePro.ViewModels
                         }
                         break;
 
-                    case 8://slot construction
-                        if (ConstructMethod == 0)
+                    case (int)FeatureType.Slot://slot construction
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)
                         {
                             // Param1 to Param3 give the slot axis, IJK give the normal, and Param4
                             // is the width. The length passed is Param5 - Param4, for example with
@@ -1542,7 +1542,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreateSlot(newSlot);
                         }
-                        else if (ConstructMethod == 3)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)
                         {
                             SubmethodSlotFeature selectedProjectionType = (SubmethodSlotFeature)ConstructSubmethod;
                             FeatureDetails newSlotFeatureDetails = new FeatureDetails(
@@ -1699,10 +1699,10 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 1)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Intersection)
                         {
                         }
-                        else if (ConstructMethod == 2)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Projection)
                         {
                             FeatureDetails newSlotFeatureDetails = new FeatureDetails(
                                   FeatureName,
@@ -1723,8 +1723,8 @@ namespace MeasurePro.ViewModels
                         }
                         break;
 
-                    case 1://cone construction
-                        if (ConstructMethod == 0)
+                    case (int)FeatureType.Cone://cone construction
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)
                         {
                             ConeFeature newCone = new ConeFeature(new FeatureDetails(
                                 FeatureName,
@@ -1746,7 +1746,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreateCone(newCone);
                         }
-                        else if (ConstructMethod == 3)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)
                         {
                             SubmethodConeFeature selectedProjectionType = (SubmethodConeFeature)ConstructSubmethod;
                             FeatureDetails newConeFeatureDetails = new FeatureDetails(
@@ -1904,10 +1904,10 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 1)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Intersection)
                         {
                         }
-                        else if (ConstructMethod == 2)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Projection)
                         {
                             // Projecting a cone yields a circle, not a cone. The circle lies where
                             // the plane cuts the cone after the cone's centre has been moved onto
@@ -1944,8 +1944,8 @@ namespace MeasurePro.ViewModels
                         }
                         break;
 
-                    case 2://cylinder construction
-                        if (ConstructMethod == 0)
+                    case (int)FeatureType.Cylinder://cylinder construction
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)
                         {
                             CylinderFeature newCylinder = new CylinderFeature(
                                 new FeatureDetails(
@@ -1962,7 +1962,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreateCylinder(newCylinder);
                         }
-                        else if (ConstructMethod == 3)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)
                         {
                             SubmethodCylinderFeature selectedProjectionType = (SubmethodCylinderFeature)ConstructSubmethod;
                             FeatureDetails newCylinderFeatureDetails = new FeatureDetails(
@@ -2208,10 +2208,10 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 1)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Intersection)
                         {
                         }
-                        else if (ConstructMethod == 2)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Projection)
                         {
                             // Projecting a cylinder yields a circle where the plane cuts the moved
                             // cylinder. It uses the same steps as the cone projection but keeps a
@@ -2242,8 +2242,8 @@ namespace MeasurePro.ViewModels
                         }
                         break;
 
-                    case 4://line construction
-                        if (ConstructMethod == 0)
+                    case (int)FeatureType.Line://line construction
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)
                         {
                             // Param1 to Param3 give the second end point. With the defaults both
                             // ends are (0,0,0), which gives a zero-length line.
@@ -2260,7 +2260,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreateLine(newLine);
                         }
-                        else if (ConstructMethod == 3)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)
                         {
                             SubmethodLineFeature selectedProjectionType = (SubmethodLineFeature)ConstructSubmethod;
                             FeatureDetails newLineFeatureDetails = new FeatureDetails(
@@ -2442,7 +2442,7 @@ namespace MeasurePro.ViewModels
                                     break;
                             }
                         }
-                        else if (ConstructMethod == 1)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Intersection)
                         {
                             int selectedProjectionType = ConstructSubmethod;
                             FeatureDetails newLineFeatureDetails = new FeatureDetails(
@@ -2496,7 +2496,7 @@ namespace MeasurePro.ViewModels
                             }
 
                         }
-                        else if (ConstructMethod == 2)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Projection)
                         {
                             FeatureDetails newLineFeatureDetails = new FeatureDetails(
                                   FeatureName,
@@ -2541,8 +2541,8 @@ namespace MeasurePro.ViewModels
                         }
                         break;
 
-                    case 9://construct rectangle
-                        if (ConstructMethod == 0)
+                    case (int)FeatureType.Rectangle://construct rectangle
+                        if (ConstructMethod == (int)API.Globals.ConstructMethod.Numerical)
                         {
                             // The rectangle is built with UpdateFeature after construction, not
                             // through the constructor. Param1 to Param3 give the axis, and Param4
@@ -2565,7 +2565,7 @@ namespace MeasurePro.ViewModels
                                 MeasurePro.Models.TreeModel.ActiveCoordinateFrame.GetInverse4d());
                             ConstructFeaturesModel.CreateRectangle(newRectangle);
                         }
-                        else if (ConstructMethod == 3)
+                        else if (ConstructMethod == (int)API.Globals.ConstructMethod.Features)
                         {
                             SubmethodRectangleFeature selectedProjectionType = (SubmethodRectangleFeature)ConstructSubmethod;
                             FeatureDetails newRectFeatureDetails = new FeatureDetails(
@@ -3119,32 +3119,32 @@ namespace MeasurePro.ViewModels
                 switch (value)
                 {
                     case FeatureType.Point:
-                        FeatureTypeSelected = 5;
+                        FeatureTypeSelected = (int)FeatureType.Point;
                         break;
 
                     case FeatureType.Plane:
-                        FeatureTypeSelected = 6;
+                        FeatureTypeSelected = (int)FeatureType.Plane;
                         break;
                     case FeatureType.Circle:
-                        FeatureTypeSelected = 0;
+                        FeatureTypeSelected = (int)FeatureType.Circle;
                         break;
 
                     case FeatureType.Sphere:
-                        FeatureTypeSelected = 7;
+                        FeatureTypeSelected = (int)FeatureType.Sphere;
                         break;
                     case FeatureType.Line:
-                        FeatureTypeSelected = 4;
+                        FeatureTypeSelected = (int)FeatureType.Line;
                         break;
 
                     case FeatureType.Cone:
-                        FeatureTypeSelected = 1;
+                        FeatureTypeSelected = (int)FeatureType.Cone;
                         break;
                     case FeatureType.Cylinder:
-                        FeatureTypeSelected = 2;
+                        FeatureTypeSelected = (int)FeatureType.Cylinder;
                         break;
 
                     case FeatureType.Slot:
-                        FeatureTypeSelected = 8;
+                        FeatureTypeSelected = (int)FeatureType.Slot;
                         break;
                 }
             }
