@@ -3113,8 +3113,8 @@ namespace MeasurePro.ViewModels
                 ConstructFuncEnabled = true;
                 // A local copy is needed because the ConstructMethod property cannot be passed by
                 // ref. Whatever Initialize writes back to it is not kept.
-                ConstructMethod X = (ConstructMethod)ConstructMethod;
-                FeatureWindow.GetCreateUserControl().Initialize(ref value, ref X);
+                ConstructMethod constructMethod = (ConstructMethod)ConstructMethod;
+                FeatureWindow.GetCreateUserControl().Initialize(ref value, ref constructMethod);
 
                 switch (value)
                 {
