@@ -240,7 +240,7 @@ namespace MeasurePro.ViewModels
                         _DatumType = new List<FeatureType>(1) { FeatureType.Plane };
                     }
                 }
-                else if (GDTTypeSelectedIndex == 7)
+                else if (GDTTypeSelectedIndex == (int)GDTType.Position)
                 {
                     _FeatureType = new List<FeatureType>(4) { FeatureType.Circle, FeatureType.Cylinder, FeatureType.Sphere, FeatureType.Line };
                     _DatumType = new List<FeatureType>();
