@@ -4578,7 +4578,7 @@ namespace MeasurePro.ViewModels
             {
                 _AutoExtractPointCloudSelectionTypeIndex = value;
                 // Index 3 is the only choice that shows the list of point cloud names.
-                if (_AutoExtractPointCloudSelectionTypeIndex == 3)
+                if (_AutoExtractPointCloudSelectionTypeIndex == (int)AutoFeatureExtractPCSelectionType.SpecificPC)
                 {
                     AvailablePointCloudNamesSourceVisibilty = Visibility.Visible;
                 }
@@ -4961,7 +4961,7 @@ namespace MeasurePro.ViewModels
                 {
                     LocalPlanePointCloudNamesSelectedValue.Clear();
                 }
-                if (_LocalPlanePointCloudSelectionTypeIndex == 3)
+                if (_LocalPlanePointCloudSelectionTypeIndex == (int)AutoFeatureExtractPCSelectionType.SpecificPC)
                 {
                     LocalPlanePointCloudNamesSourceVisibilty = Visibility.Visible;
                 }
