@@ -843,7 +843,7 @@ namespace MeasurePro.ViewModels
 
                 // Any operation mode other than 0 blocks activation. The user must exit the
                 // current mode first.
-                if (TreeModel.MPCurrentOperationMode != 0)
+                if (TreeModel.MPCurrentOperationMode != MPOperationMode.None)
                 {
                     MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpPleaseExitFromCurrentModeBeforeSettingActive,
                         MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Information);

@@ -660,7 +660,7 @@ namespace MeasurePro.ViewModels
 
                 // Any operation mode other than 0 blocks activation; the user must leave that mode
                 // first.
-                if ((ushort)TreeModel.MPCurrentOperationMode != 0)
+                if (TreeModel.MPCurrentOperationMode != MPOperationMode.None)
                 {
                     MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodBase.GetCurrentMethod().Name, MeasurePro.Properties.Resources.PopUpPleaseExitFromCurrentModeBeforeSettingActive, MeasurePro.Properties.Resources.PopUpMeasureProProjectHandle, MessageBoxButton.OK, MessageBoxImage.Asterisk, false, "SetActive_Click", true);
                     return;
