@@ -153,7 +153,7 @@ public partial class InstrumentDetails {
     public int GetEnteredInstrumentDetails(ref string name, ref InstrumentType type) {
         var result = -1;
         try {
-            if (string.IsNullOrEmpty(InstrumentNameTextBox.Text) || (int)InstrumentTypeComboBox.SelectedIndex <= 0)
+            if (string.IsNullOrEmpty(InstrumentNameTextBox.Text) || InstrumentTypeComboBox.SelectedIndex <= 0)
                 return -1;
             name = InstrumentNameTextBox.Text;
             // The combo index maps directly to the enum value because the items come from

@@ -390,7 +390,7 @@ namespace MeasurePro.Dialogues
 
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set { SetValue(DataProperty, value); }
         }
 

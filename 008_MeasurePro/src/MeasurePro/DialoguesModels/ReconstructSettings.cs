@@ -267,7 +267,7 @@ namespace MeasurePro.DialoguesModels
                 PointCloudsMode = (String)node.Element("PointCloudsMode");
                 // Uses .Value and float.Parse, so a missing element or a non-numeric value throws
                 // and fails the whole load. Parsing uses the invariant culture.
-                PointCloudResolution = float.Parse((String)node.Element("PointCloudResolution").Value, CultureInfo.InvariantCulture);
+                PointCloudResolution = float.Parse(node.Element("PointCloudResolution").Value, CultureInfo.InvariantCulture);
                 SparseCensusStep = (String)node.Element("SparseCensusStep");
                 BilateralEdge = (String)node.Element("BilateralEdge");
                 BFWindowSize = (String)node.Element("BFWindowSize");

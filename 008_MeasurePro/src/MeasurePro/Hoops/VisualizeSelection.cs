@@ -1393,14 +1393,14 @@ namespace MeasurePro.Hoops
 				HPS.SelectionResults results = new HPS.SelectionResults();
 				HPS.SimpleCuboid simpleCuboid = new HPS.SimpleCuboid(
 					new HPS.Point(
-						-1 * searchRadius + (float)(input_point.ToHPSPoints).x,
-						-1 * searchRadius + (float)(input_point.ToHPSPoints).y,
-						-1 * searchRadius + (float)(input_point.ToHPSPoints).z
+						-1 * searchRadius + input_point.ToHPSPoints.x,
+						-1 * searchRadius + input_point.ToHPSPoints.y,
+						-1 * searchRadius + input_point.ToHPSPoints.z
 					),
 					 new HPS.Point(
-						searchRadius + (float)(input_point.ToHPSPoints).x,
-						searchRadius + (float)(input_point.ToHPSPoints).y,
-						searchRadius + (float)(input_point.ToHPSPoints).z
+						searchRadius + input_point.ToHPSPoints.x,
+						searchRadius + input_point.ToHPSPoints.y,
+						searchRadius + input_point.ToHPSPoints.z
 					)
 				);
 
@@ -3384,7 +3384,7 @@ namespace MeasurePro.Hoops
 						HashSet<ulong> cachePointsToBeDeleted = new HashSet<ulong>(arrayofIndicesToBedeleted);
 
 						// delete points in 3d graph
-						pointsShellKey.EditPointsByDeletion(0, (ulong)count);
+						pointsShellKey.EditPointsByDeletion(0, count);
 
 
                         tree.DeleteSelectedPoints(name, cachePointsToBeDeleted);

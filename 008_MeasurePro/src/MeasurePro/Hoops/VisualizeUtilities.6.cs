@@ -634,7 +634,7 @@ namespace MeasurePro.Hoops
 
                     if (P.Count > 0)
                     {
-                        pcShell.EditPointsByInsertion((ulong)pcShell.GetPointCount(), P.ToArray());
+                        pcShell.EditPointsByInsertion(pcShell.GetPointCount(), P.ToArray());
                     }
                 }
                 else

@@ -718,7 +718,7 @@ namespace MeasurePro.Hoops.Operators
                         string cadNameFound = String.Empty;
                         item.ShowSelectedItem(out selected);
                         HPS.SegmentKey temp_seg = selected.Up();
-                        string segment_key_name = ((HPS.SegmentKey)((HPS.Key)selected.Owner()).Owner()).Name();
+                        string segment_key_name = ((HPS.Key)selected.Owner()).Owner().Name();
 
                         var cadList1 = MainWinM.TreeModel.GetAllCADName();
                         var cadList = MainWinM.TreeModel.GetAllCAD();

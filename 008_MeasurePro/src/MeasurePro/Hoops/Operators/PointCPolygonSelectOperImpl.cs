@@ -83,7 +83,7 @@ namespace MeasurePro.Hoops.Operators
                         PolyEndPoint = in_state.GetLocation();
                         var endPt = PolyEndPoint;
                         var point1 = PolyEndPoint;
-                        pointsArray = new List<Point>(pointsArray) { new Point((float)PolyEndPoint.x, (float)PolyEndPoint.y, 0) };
+                        pointsArray = new List<Point>(pointsArray) { new Point(PolyEndPoint.x, PolyEndPoint.y, 0) };
                         mouseDownCounts += 1;
                         // Selection starts from the third vertex onward and runs again on every
                         // later click, each time with the whole growing list. The list is never

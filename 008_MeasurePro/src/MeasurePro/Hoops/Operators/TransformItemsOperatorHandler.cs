@@ -27,7 +27,7 @@ namespace MeasurePro.Hoops.Operators
         {
             // Only GeometryTransformedEvent is claimed; every other event type is returned as
             // NotHandled so other handlers still see it.
-            if((System.IntPtr)in_event.GetClassID() == HPS.Object.ClassID<GeometryTransformedEvent>())
+            if(in_event.GetClassID() == HPS.Object.ClassID<GeometryTransformedEvent>())
             {
                 GeometryTransformedEvent geoEvent = new GeometryTransformedEvent(in_event);
                 geoEvent.segment_key.Name();
