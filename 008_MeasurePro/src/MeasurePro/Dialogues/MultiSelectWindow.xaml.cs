@@ -78,7 +78,7 @@ namespace MeasurePro.Dialogues
                     // Name must be a valid WPF element name, so an item containing spaces or
                     // starting with a digit throws, and the rest of the list is skipped after
                     // logging.
-                    CheckBox temp = new CheckBox() { Name = item.ToString(), Content = item.ToString() };
+                    CheckBox temp = new CheckBox() { Name = item, Content = item };
                     Grid.SetRow(temp, row++);
                     grid.Children.Add(temp);
 

@@ -180,7 +180,7 @@ namespace MeasurePro.Dialogues
                 File.Copy(sStereoParam, sStereoParamBackup + "_Backup_" + $"{DateTime.Now:MM_dd_yyyy_HH_mm_ss}" + ".xml");
                 
                 //copy file
-                File.Copy(openFileDialog.FileName.ToString(), sStereoParam, true);
+                File.Copy(openFileDialog.FileName, sStereoParam, true);
 
                 //hint
                 MessageShow.Text = Properties.Resources.PopupTheOldParameterIsBackedUpInRSParameters + "\n";
@@ -211,7 +211,7 @@ namespace MeasurePro.Dialogues
                 File.Copy(sTop3Param, sTop3ParamBackup + "_Backup_" + $"{DateTime.Now:MM_dd_yyyy_HH_mm_ss}" + ".txt");
 
                 //copy file
-                File.Copy(openFileDialog.FileName.ToString(), sTop3Param, true);
+                File.Copy(openFileDialog.FileName, sTop3Param, true);
 
                 //hint
                 MessageShow.Text = Properties.Resources.PopupTheOldParameterIsBackedUpInRSParameters + "\n";
@@ -240,9 +240,9 @@ namespace MeasurePro.Dialogues
                 File.Copy(sAllSmrParam2, sAllSmrParamBackup + "_Backup_" + $"{DateTime.Now:MM_dd_yyyy_HH_mm_ss}" + ".txt");
 
                 //copy file
-                File.Copy(openFileDialog.FileName.ToString(), sAllSmrParam1, true);
+                File.Copy(openFileDialog.FileName, sAllSmrParam1, true);
                 // Both locations receive the same file so the two copies stay identical.
-                File.Copy(openFileDialog.FileName.ToString(), sAllSmrParam2, true);
+                File.Copy(openFileDialog.FileName, sAllSmrParam2, true);
 
                 //hint
                 MessageShow.Text = Properties.Resources.PopupTheOldParameterIsBackedUpInRSParameters + "\n";

@@ -823,7 +823,7 @@ namespace MeasurePro.Hoops
                 points1_key.InsertLine(cylinderPoints);
                 part_key.GetLineAttributeControl().SetWeight(2);
                 part_key.GetVisibilityControl().SetFaces(true).SetVertices(true).SetEdges(true).SetText(true).SetLines(true);
-                InsertText(points1_key, points1, sName.ToString());
+                InsertText(points1_key, points1, sName);
                 RefreshHoopsView();
             }
             catch (Exception ex)
