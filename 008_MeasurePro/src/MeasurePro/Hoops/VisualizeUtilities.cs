@@ -392,8 +392,7 @@ namespace MeasurePro.Hoops
                         HPS.Key k1 = sit.GetItem();
                         if (k1.Type() == HPS.Type.ShellKey)
                         {
-                            HPS.ShellKey pcKey = new HPS.ShellKey(k1);
-                            return pcKey;
+                            return new HPS.ShellKey(k1);
                         }
                         sit.Next();
                     }
