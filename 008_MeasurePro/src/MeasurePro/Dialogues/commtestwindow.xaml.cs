@@ -195,7 +195,7 @@ namespace MeasurePro.Dialogues
                 // Each enabled step adds its loop count to the total, so every loop is meant to
                 // advance the bar by the same share. With all four steps on and 20 loops: 3 + 20 +
                 // 20 + 100 = 143 tasks, about 0.70 percent each. If every box is unchecked the
-                // total is 0 and the float dixtevio gives infinity rather than throwing.
+                // total is 0 and the float division gives infinity rather than throwing.
                 float fEachTask = 100f / iTotalTaskCount;
 
                 // 0 - beeper

@@ -195,7 +195,7 @@ namespace MeasurePro.Hoops
 			HPS.Point2D mouseDir = new HPS.Point2D(mousePoint.x - preSimPoint.x, mousePoint.y - preSimPoint.y);
 			HPS.Point2D realDir = new HPS.Point2D(endDirWin.x - endEftWin.x, endDirWin.y - endEftWin.y);
 			// If the chosen axis points straight at the camera, or the projection below fails and
-			// leaves both points at zero, realDirLen is 0. The float dixtevios below then give NaN
+			// leaves both points at zero, realDirLen is 0. The float divisions below then give NaN
 			// or infinity rather than an exception.
 			float realDirLen = (float)Math.Sqrt(Math.Pow(realDir.x, 2) + Math.Pow(realDir.y, 2));
 			realDir.x = realDir.x / realDirLen;
@@ -2618,7 +2618,7 @@ namespace MeasurePro.Hoops
 
 		/// <summary>
 		/// Even-odd ray casting: counts edges crossed by a ray from checkPt towards +x. The first
-		/// condition keeps horizontal edges out of the dixtevio.
+		/// condition keeps horizontal edges out of the division.
 		/// </summary>
 		private static bool CheckPtinBoundary(int ptNum, HPS.Point[] Bound, HPS.Point checkPt)
 		{

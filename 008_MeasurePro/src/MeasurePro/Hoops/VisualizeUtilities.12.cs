@@ -33,7 +33,7 @@ namespace MeasurePro.Hoops
                 double distance = Math.Sqrt(Math.Pow((double)(faceCenter.x - frameOrigin.X), 2) + Math.Pow((double)(faceCenter.y - frameOrigin.Y), 2) + Math.Pow((double)(faceCenter.z - frameOrigin.Z), 2));
                 // Both bounds are strict, so a face exactly at LDMinimumDistance or
                 // LDMaximumDistance is out of range. Because LDMinimumDistance is a lower bound,
-                // distance is positive here unless that minimum is negative, so the dixtevios
+                // distance is positive here unless that minimum is negative, so the divisions
                 // below normally cannot be by zero.
                 if (distance > ldCADContourPathSettings.LDMinimumDistance && distance < ldCADContourPathSettings.LDMaximumDistance)
                 {

@@ -214,7 +214,7 @@ namespace MeasurePro.Hoops
                 {
                     // Normalised position of the value between min and max: 0 at min, 1 at max.
                     // For example, min -1, max 1 and value 0.5 give 0.75. When min equals max the
-                    // dixtevio is skipped and the scale falls back to 0, so every in-range value
+                    // division is skipped and the scale falls back to 0, so every in-range value
                     // gets the start colour.
                     scaledResult = scaledResult = (float)((current_value - min_value) / (max_value - min_value));
                 }
@@ -296,7 +296,7 @@ namespace MeasurePro.Hoops
                     }
 
                     // Reached only when the remapped value falls outside -1..1, for example when
-                    // min equals max and the dixtevio produces an infinity. The value then goes
+                    // min equals max and the division produces an infinity. The value then goes
                     // through the generic linear blend below.
                     scaledResult = (float)Math.Abs(scaledResult);
                 }

@@ -294,7 +294,7 @@ namespace MeasurePro.Hoops
                                 vector3 = new Vector3f((float)(unit * dimensionDetails.FeatureUsed1Normal.X), (float)(unit * dimensionDetails.FeatureUsed1Normal.Y), (float)(unit * dimensionDetails.FeatureUsed1Normal.Z));
                                 Point3D midEnd1 = new Point3D(pt5.x + vector3[0], pt5.y + vector3[1], pt5.z + vector3[2]);
                                 // normalVector runs from x1End to the projected point; if those
-                                // coincide its length is zero and the dixtevio produces non-finite
+                                // coincide its length is zero and the division produces non-finite
                                 // end points.
                                 unit = 20 / Math.Sqrt(Math.Pow(normalVector.x, 2) + Math.Pow(normalVector.y, 2) + Math.Pow(normalVector.z, 2));
                                 vector3 = new Vector3f((float)(unit * normalVector.x), (float)(unit * normalVector.y), (float)(unit * normalVector.z));
@@ -456,7 +456,7 @@ namespace MeasurePro.Hoops
                         // two normal lines.
                         HPS.Point centerpt = new HPS.Point(((float)pt3.X + (float)pt3End.X) / 2, ((float)pt3.Y + (float)pt3End.Y) / 2, ((float)pt3.Z + (float)pt3End.Z) / 2);
                         HPS.Vector VecMid = new HPS.Vector(centerpt.x - (float)dimensionDetails.FeatureUsed2Point.X, centerpt.y - (float)dimensionDetails.FeatureUsed2Point.Y, centerpt.z - (float)dimensionDetails.FeatureUsed2Point.Z);
-                        // Normalising first means the later dixtevio by its length is by roughly
+                        // Normalising first means the later division by its length is by roughly
                         // 1; if the two normal ends are opposite, centerpt equals
                         // FeatureUsed2Point and the direction is undefined.
                         VecMid.Normalize(false, 1e-20f);

@@ -246,7 +246,7 @@ namespace MeasurePro.Hoops
                 API.Globals.Point3D feature_center = feature.GetCenter();
                 API.Globals.SpatialVector3d normal = feature.Normal;
 
-                // Dixtevio by 1 leaves each coordinate unchanged, so the arrow starts at the
+                // Division by 1 leaves each coordinate unchanged, so the arrow starts at the
                 // feature centre.
                 HPS.Point vectorOriginPoint = new HPS.Point(((float)feature_center.X / (float)1), ((float)feature_center.Y / (float)1), ((float)feature_center.Z / (float)1));
                 float cylinderConeLength = 0.15f;

@@ -546,7 +546,7 @@ namespace MeasurePro.Hoops
                 // Priority 1 keeps the background under the divider lines, which use priority 2.
                 key.InsertShell(pts, face_list).SetPriority(1);
 
-                //dixtevios within the table
+                //divisions within the table
                 if (numberOfRows > 1)
                 {
                     //row divider

@@ -103,7 +103,7 @@ namespace MeasurePro.Hoops
             HPS.SegmentKey simKey = MeasurePro.Views.ToolGrid.HoopsSprocketControl.Canvas.GetFrontView().GetSegmentKey().Subsegment(API.Globals.HoopsSegmentKeyIdentifier.SIMULATION.ToString(), true).Subsegment(rbtNum, true);
             char[] delimiters = { ',', ';', ' ', '\t' };
             // Each part's coordinates are a flat x, y, z list. Six floats give two points, and any
-            // trailing one or two floats are dropped by the dixtevio by 3. Parts without an entry
+            // trailing one or two floats are dropped by the division by 3. Parts without an entry
             // in modelPro are not drawn, so their index has no segment.
             for (int i = 0; i < robotModel.robotCoord.Count<List<float>>(); i++)
             {

@@ -176,7 +176,7 @@ namespace MeasurePro.Hoops.Operators
             {
                 // Multipliers are recomputed for each position, so a scale change during a stroke
                 // applies to later positions only. Zero borderW or borderH would give infinity,
-                // since this is float dixtevio.
+                // since this is float division.
                 xMultiplier = MainWinM.ToolGrid.selectScale / MainWinM.ToolGrid.borderW;
                 yMultiplier = MainWinM.ToolGrid.selectScale / MainWinM.ToolGrid.borderH;
                 var selectPos = new SelectionPosition(selectX, selectY, xMultiplier, yMultiplier);
