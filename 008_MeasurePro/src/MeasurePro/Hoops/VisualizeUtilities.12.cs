@@ -562,10 +562,10 @@ namespace MeasurePro.Hoops
                 // Auto-extracted features are placed under their CAD model's segment and drawn
                 // hidden. User features are placed under FEATURES and get colours, annotation and
                 // a normal arrow.
-                SegmentKey planeFeatureMeiMeiSegment = null;
+                SegmentKey planeFeatureSegment = null;
                 if (isAutoExtractedFeatureBeingAdded)
                 {
-                    planeFeatureMeiMeiSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.CAD_MODEL.ToString())
+                    planeFeatureSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.CAD_MODEL.ToString())
                                                 .Subsegment(planeFeature.FeatureDetails.NominalFeatureCADName, true)
                                                 .Subsegment(HoopsSegmentKeyIdentifier.CAD_AUTO_FEATURE.ToString(), true)
                                                 .Subsegment(ExtractFeaturesEnum.Plane.ToString(), true)
@@ -573,10 +573,10 @@ namespace MeasurePro.Hoops
                 }
                 else
                 {
-                    planeFeatureMeiMeiSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString(), true).Subsegment(HoopsSegmentKeyIdentifier.FEATURE_PLANE.ToString(), true).Subsegment(sName, true);
+                    planeFeatureSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString(), true).Subsegment(HoopsSegmentKeyIdentifier.FEATURE_PLANE.ToString(), true).Subsegment(sName, true);
                 }
 
-                SegmentKey planeModel = planeFeatureMeiMeiSegment.Subsegment(HoopsSegmentKeyIdentifier.MODEL.ToString(), true);
+                SegmentKey planeModel = planeFeatureSegment.Subsegment(HoopsSegmentKeyIdentifier.MODEL.ToString(), true);
 
                 // The vertices are inserted as a single polygon in list order, so they must trace
                 // the plane's outline.
@@ -601,28 +601,28 @@ namespace MeasurePro.Hoops
                 {
                     if (planeFeature.FeatureDetails.FeatureNominalType == FeatureNominalType.Measured)
                     {
-                        planeFeatureMeiMeiSegment.GetMaterialMappingControl().SetEdgeColor(Constants.ColorMeasured.GetColorAsHoopsColorRGBAStruct());
-                        planeFeatureMeiMeiSegment.GetMaterialMappingControl().SetFaceColor(Constants.ColorMeasured.GetColorAsHoopsColorRGBAStruct());
+                        planeFeatureSegment.GetMaterialMappingControl().SetEdgeColor(Constants.ColorMeasured.GetColorAsHoopsColorRGBAStruct());
+                        planeFeatureSegment.GetMaterialMappingControl().SetFaceColor(Constants.ColorMeasured.GetColorAsHoopsColorRGBAStruct());
                     }
                     else
                     {
-                        planeFeatureMeiMeiSegment.GetMaterialMappingControl().SetEdgeColor(Constants.ColorNominal.GetColorAsHoopsColorRGBAStruct());
-                        planeFeatureMeiMeiSegment.GetMaterialMappingControl().SetFaceColor(Constants.ColorNominal.GetColorAsHoopsColorRGBAStruct());
+                        planeFeatureSegment.GetMaterialMappingControl().SetEdgeColor(Constants.ColorNominal.GetColorAsHoopsColorRGBAStruct());
+                        planeFeatureSegment.GetMaterialMappingControl().SetFaceColor(Constants.ColorNominal.GetColorAsHoopsColorRGBAStruct());
                     }
-                    planeFeatureMeiMeiSegment.GetEdgeAttributeControl().SetWeight(Constants.FeatureVizEdgeWeight, Edge.SizeUnits.Pixels);
-                    var temp = planeFeatureMeiMeiSegment.GetVisibilityControl().SetFaces(true).SetEdges(true).SetLights(false);
+                    planeFeatureSegment.GetEdgeAttributeControl().SetWeight(Constants.FeatureVizEdgeWeight, Edge.SizeUnits.Pixels);
+                    var temp = planeFeatureSegment.GetVisibilityControl().SetFaces(true).SetEdges(true).SetLights(false);
 
                     // Deep clones are passed so that the annotation and normal-vector code cannot
                     // change the caller's feature.
-                    InsertAnnotation(planeFeatureMeiMeiSegment, DeepCopyAClass.DeepClone<Plane3d>(planeFeature));
-                    AddNormalVectorViz(DeepCopyAClass.DeepClone<Plane3d>(planeFeature), planeFeatureMeiMeiSegment, invert: false);
+                    InsertAnnotation(planeFeatureSegment, DeepCopyAClass.DeepClone<Plane3d>(planeFeature));
+                    AddNormalVectorViz(DeepCopyAClass.DeepClone<Plane3d>(planeFeature), planeFeatureSegment, invert: false);
                 }
                 else
                 {
-                    var temp = planeFeatureMeiMeiSegment.GetVisibilityControl().SetFaces(false).SetEdges(false).SetLights(false);
-                    planeFeatureMeiMeiSegment.GetMaterialMappingControl().SetFaceColor(Constants.CADFeatureEdgeColor.GetColorAsHoopsColorRGBAStruct());
-                    planeFeatureMeiMeiSegment.GetMaterialMappingControl().SetEdgeColor(new RGBAColor(0, 0, 0));
-                    planeFeatureMeiMeiSegment.GetEdgeAttributeControl().SetWeight(Constants.AutoCADFeatureVizEdgeWeight);
+                    var temp = planeFeatureSegment.GetVisibilityControl().SetFaces(false).SetEdges(false).SetLights(false);
+                    planeFeatureSegment.GetMaterialMappingControl().SetFaceColor(Constants.CADFeatureEdgeColor.GetColorAsHoopsColorRGBAStruct());
+                    planeFeatureSegment.GetMaterialMappingControl().SetEdgeColor(new RGBAColor(0, 0, 0));
+                    planeFeatureSegment.GetEdgeAttributeControl().SetWeight(Constants.AutoCADFeatureVizEdgeWeight);
 
                 }
                 if (!string.IsNullOrEmpty(displayName))
@@ -665,7 +665,7 @@ namespace MeasurePro.Hoops
                     return;
                 }
                 var view = ToolGrid.HoopsSprocketControl.Canvas.GetFrontView();
-                SegmentKey PlaneMeiMeiSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString()).Subsegment(HoopsSegmentKeyIdentifier.FEATURE_PLANE.ToString());
+                SegmentKey planeSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString()).Subsegment(HoopsSegmentKeyIdentifier.FEATURE_PLANE.ToString());
                 // Builds a 10 by 10 quadrilateral grid centred on centerP. Width, Height and
                 // Length are added to and subtracted from X, Y and Z, so the grid spans twice each
                 // value along the world axes.
@@ -678,11 +678,11 @@ namespace MeasurePro.Hoops
                 gridKit.SetOrigin(new Point((float)centerP.X, (float)centerP.Y, (float)centerP.Z));
                 gridKit.SetType(Grid.Type.Quadrilateral);
 
-                PlaneMeiMeiSegment.GetVisibilityControl().SetFaces(false).SetEdges(true);
-                PlaneMeiMeiSegment.GetMaterialMappingControl().SetEdgeColor(new RGBAColor(0.8f, 0.8f, 0.8f));
-                PlaneMeiMeiSegment.GetMaterialMappingControl().SetLineColor(new RGBAColor(0, 0, 0));
-                PlaneMeiMeiSegment.GetMaterialMappingControl().SetFaceColor(new RGBAColor(0.4f, 0.7f, 0.2f));
-                PlaneMeiMeiSegment.InsertGrid(gridKit);
+                planeSegment.GetVisibilityControl().SetFaces(false).SetEdges(true);
+                planeSegment.GetMaterialMappingControl().SetEdgeColor(new RGBAColor(0.8f, 0.8f, 0.8f));
+                planeSegment.GetMaterialMappingControl().SetLineColor(new RGBAColor(0, 0, 0));
+                planeSegment.GetMaterialMappingControl().SetFaceColor(new RGBAColor(0.4f, 0.7f, 0.2f));
+                planeSegment.InsertGrid(gridKit);
                 if (inDeviceFrame)
                 {
                     RefreshHoopsView(Window.UpdateType.Default);
@@ -710,10 +710,10 @@ namespace MeasurePro.Hoops
                     return;
                 }
                 var view = ToolGrid.HoopsSprocketControl.Canvas.GetFrontView();
-                SegmentKey circleFeatureMeiMeiSegment = null;
+                SegmentKey circleFeatureSegment = null;
                 if (isAutoExtractedFeatureBeingAdded)
                 {
-                    circleFeatureMeiMeiSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.CAD_MODEL.ToString())
+                    circleFeatureSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.CAD_MODEL.ToString())
                                                     .Subsegment(circleFeature.FeatureDetails.NominalFeatureCADName, true)
                                                     .Subsegment(HoopsSegmentKeyIdentifier.CAD_AUTO_FEATURE.ToString(), true)
                                                     .Subsegment(ExtractFeaturesEnum.Circle.ToString(), true)
@@ -721,7 +721,7 @@ namespace MeasurePro.Hoops
                 }
                 else
                 {
-                    circleFeatureMeiMeiSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString(), true).Subsegment(HoopsSegmentKeyIdentifier.FEATURE_CIRCLE.ToString(), true).Subsegment(sName, true);
+                    circleFeatureSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString(), true).Subsegment(HoopsSegmentKeyIdentifier.FEATURE_CIRCLE.ToString(), true).Subsegment(sName, true);
                 }
                 // With no normal, the circle lies in the XY plane, because its normal is taken as
                 // +Z.
@@ -741,28 +741,28 @@ namespace MeasurePro.Hoops
                     up = new Vector(0f, 1f, 0f);
                 }
 
-                circleFeatureMeiMeiSegment.Subsegment(HoopsSegmentKeyIdentifier.MODEL.ToString(), true).InsertCircle(circle);
+                circleFeatureSegment.Subsegment(HoopsSegmentKeyIdentifier.MODEL.ToString(), true).InsertCircle(circle);
                 if (!isAutoExtractedFeatureBeingAdded)
                 {
                     if (circleFeature.FeatureDetails.FeatureNominalType == FeatureNominalType.Measured)
                     {
-                        circleFeatureMeiMeiSegment.GetMaterialMappingControl().SetEdgeColor(Constants.ColorMeasured.GetColorAsHoopsColorRGBAStruct());
+                        circleFeatureSegment.GetMaterialMappingControl().SetEdgeColor(Constants.ColorMeasured.GetColorAsHoopsColorRGBAStruct());
                     }
                     else
                     {
-                        circleFeatureMeiMeiSegment.GetMaterialMappingControl().SetEdgeColor(Constants.ColorNominal.GetColorAsHoopsColorRGBAStruct());
+                        circleFeatureSegment.GetMaterialMappingControl().SetEdgeColor(Constants.ColorNominal.GetColorAsHoopsColorRGBAStruct());
                     }
-                    circleFeatureMeiMeiSegment.GetEdgeAttributeControl().SetWeight(Constants.FeatureVizEdgeWeight, Edge.SizeUnits.Pixels);
-                    var temp = circleFeatureMeiMeiSegment.GetVisibilityControl().SetFaces(false).SetEdges(true).SetLights(false);
+                    circleFeatureSegment.GetEdgeAttributeControl().SetWeight(Constants.FeatureVizEdgeWeight, Edge.SizeUnits.Pixels);
+                    var temp = circleFeatureSegment.GetVisibilityControl().SetFaces(false).SetEdges(true).SetLights(false);
 
-                    InsertAnnotation(circleFeatureMeiMeiSegment, DeepCopyAClass.DeepClone<Circle3d>(circleFeature));
-                    AddNormalVectorViz(DeepCopyAClass.DeepClone<Circle3d>(circleFeature), circleFeatureMeiMeiSegment, invert: false);
+                    InsertAnnotation(circleFeatureSegment, DeepCopyAClass.DeepClone<Circle3d>(circleFeature));
+                    AddNormalVectorViz(DeepCopyAClass.DeepClone<Circle3d>(circleFeature), circleFeatureSegment, invert: false);
                 }
                 else
                 {
-                    var temp = circleFeatureMeiMeiSegment.GetVisibilityControl().SetFaces(false).SetLights(false);
-                    circleFeatureMeiMeiSegment.GetMaterialMappingControl().SetEdgeColor(Constants.CADFeatureEdgeColor.GetColorAsHoopsColorRGBAStruct());
-                    circleFeatureMeiMeiSegment.GetEdgeAttributeControl().SetWeight(Constants.AutoCADFeatureVizEdgeWeight);
+                    var temp = circleFeatureSegment.GetVisibilityControl().SetFaces(false).SetLights(false);
+                    circleFeatureSegment.GetMaterialMappingControl().SetEdgeColor(Constants.CADFeatureEdgeColor.GetColorAsHoopsColorRGBAStruct());
+                    circleFeatureSegment.GetEdgeAttributeControl().SetWeight(Constants.AutoCADFeatureVizEdgeWeight);
 
                 }
                 if (inDeviceFrame)
