@@ -638,11 +638,11 @@ namespace MeasurePro.Hoops
                 // Reusing the same sName adds new geometry to the existing segments, because every
                 // subsegment call creates or reuses without clearing.
                 HPS.SegmentKey sketchsphere = part_key.Subsegment(sName + "sphere1", true);
-                HPS.SphereKit sphereVizkitDelsol = new HPS.SphereKit();
-                sphereVizkitDelsol.SetCenter(new HPS.Point((float)point.X, (float)point.Y, (float)point.Z));
-                sphereVizkitDelsol.SetRadius(sphereRadius / 2);
-                sphereVizkitDelsol.SetBasis(new HPS.Vector(0.0f, 0f, 1f), new HPS.Vector(1.0f, 0f, 0f));
-                sketchsphere.InsertSphere(sphereVizkitDelsol);
+                HPS.SphereKit sphereKit = new HPS.SphereKit();
+                sphereKit.SetCenter(new HPS.Point((float)point.X, (float)point.Y, (float)point.Z));
+                sphereKit.SetRadius(sphereRadius / 2);
+                sphereKit.SetBasis(new HPS.Vector(0.0f, 0f, 1f), new HPS.Vector(1.0f, 0f, 0f));
+                sketchsphere.InsertSphere(sphereKit);
                 sketchsphere.GetSphereAttributeControl().SetTessellation(100);
                 sketchsphere.GetVisibilityControl().SetVertices(false).SetEdges(true).SetFaces(false).SetLines(true);
                 sketchsphere.GetMaterialMappingControl().SetVertexColor(new HPS.RGBAColor(0f, 1, 0, 0.6f));

@@ -350,10 +350,10 @@ namespace MeasurePro.Hoops
                         {
                             // set the RGB color for each vertex.
                             ShellKey shell = new ShellKey(key);
-                            RGBColor carcass_color = new RGBColor(ref_point_color.R / 255f, ref_point_color.G / 255f, ref_point_color.B / 255f);
+                            RGBColor vertex_color = new RGBColor(ref_point_color.R / 255f, ref_point_color.G / 255f, ref_point_color.B / 255f);
                             // Covers vertices 0 through points.Count()-1, so it assumes that the
                             // shell has at least as many vertices as the point list.
-                            shell.SetVertexRGBColorsByRange(0, (ulong)points.Count(), carcass_color, HPS.Shell.Component.Vertices);
+                            shell.SetVertexRGBColorsByRange(0, (ulong)points.Count(), vertex_color, HPS.Shell.Component.Vertices);
                         }
                         it.Next();
                     }
@@ -671,7 +671,7 @@ namespace MeasurePro.Hoops
                 {
                     RefreshHoopsView();
                     ToolGrid.HoopsSprocketControl.Canvas.GetAttachedLayout();
-                    var ctatt = ToolGrid.HoopsSprocketControl.Canvas.GetAttachedLayout().GetLayerCount();
+                    var layerCount = ToolGrid.HoopsSprocketControl.Canvas.GetAttachedLayout().GetLayerCount();
                     ToolGrid.HoopsSprocketControl.Canvas.GetAttachedLayout().GetAttachedView(1).Update();
                     ToolGrid.HoopsSprocketControl.Canvas.GetAttachedLayout().GetAttachedView(2).Update();
 

@@ -469,7 +469,7 @@ namespace MeasurePro.Hoops
                                             while (iter.IsValid())
                                             {
                                                 HPS.Key key = iter.GetItem();
-                                                HPS.Type ashy = key.Type();
+                                                HPS.Type keyType = key.Type();
                                                 if (key != null && key.Type() == HPS.Type.ShellKey)
                                                 {
                                                     HPS.ShellKey shellK = new HPS.ShellKey(key);
@@ -664,8 +664,8 @@ namespace MeasurePro.Hoops
                             HPS.SegmentKey subSeg = new HPS.SegmentKey(cadModel.GetSubcomponents()[0].GetKeys()[0]);
                             HPS.MatrixKit scaleMatrix = new HPS.MatrixKit();
                             scaleMatrix.Scale((float)scale, (float)scale, (float)scale);
-                            HPS.MatrixKit temppi;
-                            subSeg.GetModellingMatrixControl().Show(out temppi);
+                            HPS.MatrixKit modellingMatrix;
+                            subSeg.GetModellingMatrixControl().Show(out modellingMatrix);
                             subSeg.GetModellingMatrixControl().Scale((float)scale, (float)scale, (float)scale);
                             
 
