@@ -196,9 +196,7 @@ namespace MeasurePro.Dialogues
                 MainWinM.TreeModel.GetFeature(Source321ItemList.SelectedItems.Cast<string>().ToList());
                 MainWinM.TreeModel.GetFeature(DestItem321List.SelectedItems.Cast<string>().ToList());
 
-                // This holds the count of selected CAD points, even though its name suggests
-                // something else.
-                int selectedCount3to2TrackerSequence = Source321ItemList.SelectedItems.Count;
+                int selectedNominalCount = Source321ItemList.SelectedItems.Count;
                 int selectedMeasureCount = DestItem321List.SelectedItems.Count;
                 string addSequenceStr = "";
                 // Pairs already placed in all three groups. The 3-2-1 layout allows at most 6 in
@@ -207,17 +205,17 @@ namespace MeasurePro.Dialogues
 
                 // Count checks come before any group is changed, so a rejected selection leaves
                 // the groups as they were.
-                if (selectedCount3to2TrackerSequence != selectedMeasureCount)
+                if (selectedNominalCount != selectedMeasureCount)
                 {
                     MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodInfo.GetCurrentMethod().Name, Properties.Resources.PopupPleaseSelectSameAmountOfCADPointsAndDeviceMeasuredPoints, Properties.Resources.PopUpMeasureProAlignmentHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, "Button_AddClick", true);
                 }
-                else if (selectedCount3to2TrackerSequence > 6 || selectedMeasureCount > 6)
+                else if (selectedNominalCount > 6 || selectedMeasureCount > 6)
                 {
                     MeasureProUtilities.DisplayMessageBox(System.Reflection.MethodInfo.GetCurrentMethod().Name, Properties.Resources.PopupSelectedCADPointsAndDeviceMeasuredPointsShouldNotBeMoreThan6, Properties.Resources.PopUpMeasureProAlignmentHandle, MessageBoxButton.OK, MessageBoxImage.Hand, false, "Button_AddClick", true);
                 }
-                else if (selectedCount3to2TrackerSequence == 6 && selectedMeasureCount == 6 && FilledItems == 0)
+                else if (selectedNominalCount == 6 && selectedMeasureCount == 6 && FilledItems == 0)
                 {
-                    for (int i = 0; i < selectedCount3to2TrackerSequence; i++)
+                    for (int i = 0; i < selectedNominalCount; i++)
                     {
                         // Each pair is stored as "nominal;measured". Fit splits on ';' and takes
                         // parts 0 and 1, so this format must match the parsing there.
@@ -239,12 +237,12 @@ namespace MeasurePro.Dialogues
                         }
                     }
                 }
-                else if (selectedCount3to2TrackerSequence <= 6 && selectedMeasureCount <= 6 && (((group1.Items.Count + group2.Items.Count + group3.Items.Count + selectedCount3to2TrackerSequence) <= 6)))
+                else if (selectedNominalCount <= 6 && selectedMeasureCount <= 6 && (((group1.Items.Count + group2.Items.Count + group3.Items.Count + selectedNominalCount) <= 6)))
                 {
                     // Selected items are paired by their index in each list's SelectedItems, so
                     // the nth CAD point pairs with the nth measured point in that collection's
                     // order.
-                    for (int i = 0; i < selectedCount3to2TrackerSequence; i++)
+                    for (int i = 0; i < selectedNominalCount; i++)
                     {
                         addSequenceStr = Source321ItemList.SelectedItems[i]?.ToString() + ";" + DestItem321List.SelectedItems[i]?.ToString();
                         // Slots are filled in fixed order: group3 takes pairs until it holds 3,
