@@ -28,7 +28,7 @@ namespace MeasurePro.Hoops.Operators
         public bool annotationMoveMode = false;
         private float prevX, prevY, currX, currY;
         private HPS.SegmentKey annotationKey;
-        private Point annotationCenter;
+        private Point annotationBottomLeft;
         private int moveCounter;
         private List<ShellKey> rectangleKeys;
         private List<Point[]> rectanglePoints;
@@ -127,9 +127,9 @@ namespace MeasurePro.Hoops.Operators
                         currY = in_state.GetLocation().y;
                         // Scales window-space movement into model units. For example, a window
                         // delta of 0.01 in x moves every point by 2 units.
-                        float pen = 200;
-                        float xDiff = ((currX - prevX) * pen);
-                        float yDiff = ((currY - prevY) * pen);
+                        float windowToModelScale = 200;
+                        float xDiff = ((currX - prevX) * windowToModelScale);
+                        float yDiff = ((currY - prevY) * windowToModelScale);
                         for (int i = 0; i < rectanglePoints.Count(); i++)
                         {
                             Point[] points = rectanglePoints.ElementAt(i);
@@ -146,7 +146,7 @@ namespace MeasurePro.Hoops.Operators
                         // The first corner of the first rectangle is taken as the annotation's
                         // reference point and saved on mouse up. This needs at least one rectangle
                         // with one point.
-                        annotationCenter = rectanglePoints[0][0];
+                        annotationBottomLeft = rectanglePoints[0][0];
                         for (int i = 0; i < linePoints.Count(); i++)
                         {
                             Point[] points = linePoints.ElementAt(i);
@@ -205,7 +205,7 @@ namespace MeasurePro.Hoops.Operators
                     feature.AnnotationMovement = new AnnotationMovement()
                     {
                         Translation = annotationMovement.Translation,
-                        AnnotationBottomLeft = new Point3D(annotationCenter)
+                        AnnotationBottomLeft = new Point3D(annotationBottomLeft)
                     };
 
                     // Leaving move mode ends dragging until something sets it again.
