@@ -1242,7 +1242,7 @@ namespace MeasurePro.DialoguesModels
 
                 // Display setting 1 is the only one that shows the length input. The value is kept
                 // locally and is stored in the settings only through NormaVizsUpdateFunc.
-                if (_PointCloudNormalsDisplaySettings == 1)
+                if (_PointCloudNormalsDisplaySettings == (int)NormalLinesDisplaySettings.NormalLines)
                 {
                     NormalLinesLengthVisibility = Visibility.Visible;
                 }
@@ -1321,7 +1321,7 @@ namespace MeasurePro.DialoguesModels
                 if(MeasureProSetting.MPSettings.VisualizeSettings.NormalLinesVizLength != _NormalLinesLength)
                 {
                     displayMessage = Properties.Resources.PopUpChnagingNormalTypeLongOperation + "\n\n" + Properties.Resources.PopUpChnagingNormalLineLenghtLongOperation + "\n\n" +Properties.Resources.GenericMessDoYouWishToContinue;
-                    if (PointCloudNormalsDisplaySettings == 1)
+                    if (PointCloudNormalsDisplaySettings == (int)NormalLinesDisplaySettings.NormalLines)
                     {
                         normaLineFlag = true;
                     }

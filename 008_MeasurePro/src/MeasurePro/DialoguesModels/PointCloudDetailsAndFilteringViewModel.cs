@@ -868,7 +868,7 @@ namespace MeasurePro.DialoguesModels
                             task.Start();
                             // A display setting of 0 skips the refresh. Any other value redraws
                             // the normals in their inverted direction.
-                            if (PointCloudNormalsDisplaySettings != 0)
+                            if (PointCloudNormalsDisplaySettings != (int)NormalLinesDisplaySettings.None)
                                 NormaVizsUpdateFunc();
                         }
                     }
