@@ -68,23 +68,23 @@ namespace API.Globals
                 {
                     if (val["ScanResolution"] != null)
                     {
-                        ScanResolution = (float)val["ScanResolution"].Value<float>();
+                        ScanResolution = val["ScanResolution"].Value<float>();
                     }
                     if (val["AreaAoundTheFeature"] != null)
                     {
-                        AreaAoundTheFeature = (float)val["AreaAoundTheFeature"].Value<float>();
+                        AreaAoundTheFeature = val["AreaAoundTheFeature"].Value<float>();
                     }
                     if (val["IsVerticalScanning"] != null)
                     {
-                        IsVerticalScanning = (bool)val["IsVerticalScanning"].Value<bool>();
+                        IsVerticalScanning = val["IsVerticalScanning"].Value<bool>();
                     }
                     if (val["DepthOfFieldRatio"] != null)
                     {
-                        DepthOfFieldRatio = (float)val["DepthOfFieldRatio"].Value<float>();
+                        DepthOfFieldRatio = val["DepthOfFieldRatio"].Value<float>();
                     }
                     if (val["DepthOfFieldOverlap"] != null)
                     {
-                        DepthOfFieldOverlap = (float)val["DepthOfFieldOverlap"].Value<float>();
+                        DepthOfFieldOverlap = val["DepthOfFieldOverlap"].Value<float>();
                     }
                 }
             }

@@ -63,15 +63,15 @@ namespace API.Globals
                 {
                     if (val["LDMinimumDistance"] != null)
                     {
-                        LDMinimumDistance = (float)val["LDMinimumDistance"].Value<float>();
+                        LDMinimumDistance = val["LDMinimumDistance"].Value<float>();
                     }
                     if (val["LDMaximumDistance"] != null)
                     {
-                        LDMaximumDistance = (float)val["LDMaximumDistance"].Value<float>();
+                        LDMaximumDistance = val["LDMaximumDistance"].Value<float>();
                     }
                     if (val["LDIncidenceAngle"] != null)
                     {
-                        LDIncidenceAngle = (double)val["LDIncidenceAngle"].Value<double>();
+                        LDIncidenceAngle = val["LDIncidenceAngle"].Value<double>();
                     }
                 }
             }
@@ -141,7 +141,7 @@ namespace API.Globals
             {
                 this.LDMinimumDistance = 1000;
                 this.LDMaximumDistance = 15000;
-                this.LDIncidenceAngle = (double)80;
+                this.LDIncidenceAngle = 80;
             }
             catch (Exception e)
             {

@@ -71,11 +71,11 @@ namespace API.Globals
                 {
                     if (val["CommPortName"] != null)
                     {
-                        CommPortName = (string)val["CommPortName"].Value<string>();
+                        CommPortName = val["CommPortName"].Value<string>();
                     }
                     if (val["BaudRate"] != null)
                     {
-                        BaudRate = (int)val["BaudRate"].Value<int>();
+                        BaudRate = val["BaudRate"].Value<int>();
                     }
                     if (val["Parity"] != null)
                     {
