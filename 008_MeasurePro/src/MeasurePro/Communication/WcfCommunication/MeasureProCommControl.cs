@@ -133,7 +133,7 @@ namespace MeasurePro.Communication.WcfCommunication
         /// </summary>
         public int CheckExecStatus()
         {
-            int ret = (int)0;
+            int ret = 0;
 
             if(bHasScript)
             {
@@ -203,17 +203,17 @@ namespace MeasurePro.Communication.WcfCommunication
         { return true; }
 
         public int Calibration()
-        { return (int)0;
+        { return 0;
         }
 
         public int getDeviceError(int index)
-        { return (int)0; }
+        { return 0; }
 
         public int AutoLeftRight()
-        { return (int)0; }
+        { return 0; }
 
         public int GetExecLineNumber()
-        { return (int)10; }
+        { return 10; }
 
         public string ReservedInterce1(string param, int option)
         {
@@ -226,7 +226,7 @@ namespace MeasurePro.Communication.WcfCommunication
 
         public double ReservedInterce2(string param, int option)
         {
-            return (double)0;
+            return 0;
         }
     }
 }
