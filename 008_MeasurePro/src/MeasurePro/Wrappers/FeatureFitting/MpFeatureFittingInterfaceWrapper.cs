@@ -113,8 +113,8 @@ namespace MeasurePro.Wrappers.FeatureFitting
                 // whatever fitType and fOutlier the caller gave; those only reach the circle step.
                 FeatureDetails planeDetails = FitFeature(points, pSize, (int)MeasurePro.Hoops.FittingFeatureType.Plane, (int)FittingType.BestFit, 0, 0.0, -1.0);
 
-                HPS.Point orig = new HPS.Point((float)planeDetails.centerX, (float)planeDetails.centerY, (float)planeDetails.centerZ);
-                HPS.Vector normal = new HPS.Vector((float)planeDetails.directX, (float)planeDetails.directY, (float)planeDetails.directZ);
+                HPS.Point orig = new HPS.Point(planeDetails.centerX, planeDetails.centerY, planeDetails.centerZ);
+                HPS.Vector normal = new HPS.Vector(planeDetails.directX, planeDetails.directY, planeDetails.directZ);
 
                 // The normal is normalized here because projection and the plane axes below assume
                 // a unit length.
@@ -544,8 +544,8 @@ namespace MeasurePro.Wrappers.FeatureFitting
 
             // Here the native center and direct fields are read as the two axis end points, not as
             // a point and a direction.
-            HPS.Point Ci = new HPS.Point((float)cylinderInfo.centerX, (float)cylinderInfo.centerY, (float)cylinderInfo.centerZ);
-            HPS.Point Di = new HPS.Point((float)cylinderInfo.directX, (float)cylinderInfo.directY, (float)cylinderInfo.directZ);
+            HPS.Point Ci = new HPS.Point(cylinderInfo.centerX, cylinderInfo.centerY, cylinderInfo.centerZ);
+            HPS.Point Di = new HPS.Point(cylinderInfo.directX, cylinderInfo.directY, cylinderInfo.directZ);
 
             // height of cylcinder = between two points X(s_i, s_j) and D(s_i, s_j)
             cylinderInfo.height = VisualizeGeometry.CalPointDistance(Ci, Di);
@@ -601,16 +601,16 @@ namespace MeasurePro.Wrappers.FeatureFitting
                 originalPoints.Add(new HPS.Point((float)points[i * 3], (float)points[i * 3 + 1], (float)points[i * 3 + 2]));
             }
 
-            HPS.Point Ci = new HPS.Point((float)coneInfo.centerX, (float)coneInfo.centerY, (float)coneInfo.centerZ);
+            HPS.Point Ci = new HPS.Point(coneInfo.centerX, coneInfo.centerY, coneInfo.centerZ);
             // Unlike the cylinder, the cone's direct fields are read as an offset from the center,
             // so the second point is center + direct.
-            HPS.Point Di = new HPS.Point((float)coneInfo.directX + (float)coneInfo.centerX, (float)coneInfo.directY + (float)coneInfo.centerY, (float)coneInfo.directZ + (float)coneInfo.centerZ);
+            HPS.Point Di = new HPS.Point(coneInfo.directX + coneInfo.centerX, coneInfo.directY + coneInfo.centerY, coneInfo.directZ + coneInfo.centerZ);
 
             // height of cone = between two points X(s_i, s_j) and D(s_i, s_j)
             coneInfo.height = VisualizeGeometry.CalPointDistance(Ci, Di);
 
             // cone axis
-            HPS.Vector va = VisualizeGeometry.UnitVector((new HPS.Vector((float)coneInfo.directX, (float)coneInfo.directY, (float)coneInfo.directZ)));
+            HPS.Vector va = VisualizeGeometry.UnitVector((new HPS.Vector(coneInfo.directX, coneInfo.directY, coneInfo.directZ)));
             coneInfo.directX = va.x;
             coneInfo.directY = va.y;
             coneInfo.directZ = va.z;
