@@ -705,9 +705,9 @@ namespace API.Globals
                             {
                                 stringDataList.AddRange(new List<(string, ReportItemProperty, string, string, string)>
                             {
-                                (featureName, ReportItemProperty.Normal, Resources.Normal + " I", Normal.X.ToString(format), (featureBase as SlotFeature).Normal.X.ToString(format)),
-                                (featureName, ReportItemProperty.Normal, Resources.Normal + " J", Normal.Y.ToString(format), (featureBase as SlotFeature).Normal.Y.ToString(format)),
-                                (featureName, ReportItemProperty.Normal, Resources.Normal + " K", Normal.Z.ToString(format), (featureBase as SlotFeature).Normal.Z.ToString(format)),
+                                (featureName, ReportItemProperty.Normal, Resources.Normal + " I", Normal.X.ToString(format), featureBase.Normal.X.ToString(format)),
+                                (featureName, ReportItemProperty.Normal, Resources.Normal + " J", Normal.Y.ToString(format), featureBase.Normal.Y.ToString(format)),
+                                (featureName, ReportItemProperty.Normal, Resources.Normal + " K", Normal.Z.ToString(format), featureBase.Normal.Z.ToString(format)),
                             });
                             }
 
@@ -715,20 +715,20 @@ namespace API.Globals
                             {
                                 stringDataList.AddRange(new List<(string, ReportItemProperty, string, string, string)>
                             {
-                                (featureName, ReportItemProperty.Axis, Resources.Axis + " I", Axis.x.ToString(format), (featureBase as SlotFeature).Axis.x.ToString(format)),
-                                (featureName, ReportItemProperty.Axis, Resources.Axis + " J", Axis.y.ToString(format), (featureBase as SlotFeature).Axis.y.ToString(format)),
-                                (featureName, ReportItemProperty.Axis, Resources.Axis + " K", Axis.z.ToString(format), (featureBase as SlotFeature).Axis.z.ToString(format)),
+                                (featureName, ReportItemProperty.Axis, Resources.Axis + " I", Axis.x.ToString(format), featureBase.Axis.x.ToString(format)),
+                                (featureName, ReportItemProperty.Axis, Resources.Axis + " J", Axis.y.ToString(format), featureBase.Axis.y.ToString(format)),
+                                (featureName, ReportItemProperty.Axis, Resources.Axis + " K", Axis.z.ToString(format), featureBase.Axis.z.ToString(format)),
                             });
                             }
 
                             if (reportFields.ContainsKey(ReportItemProperty.Length) && reportFields[ReportItemProperty.Length])
                             {
-                                stringDataList.Add((featureName, ReportItemProperty.Length, Resources.Length, UnitsConverter.ConvertToSelectedLengthUnitAndToString(ApexLength), UnitsConverter.ConvertToSelectedLengthUnitAndToString((featureBase as SlotFeature).ApexLength)));
+                                stringDataList.Add((featureName, ReportItemProperty.Length, Resources.Length, UnitsConverter.ConvertToSelectedLengthUnitAndToString(ApexLength), UnitsConverter.ConvertToSelectedLengthUnitAndToString(featureBase.ApexLength)));
                             }
 
                             if (reportFields.ContainsKey(ReportItemProperty.Width) && reportFields[ReportItemProperty.Width])
                             {
-                                stringDataList.Add((featureName, ReportItemProperty.Width, Resources.Width, UnitsConverter.ConvertToSelectedLengthUnitAndToString(Width), UnitsConverter.ConvertToSelectedLengthUnitAndToString((featureBase as SlotFeature).Width)));
+                                stringDataList.Add((featureName, ReportItemProperty.Width, Resources.Width, UnitsConverter.ConvertToSelectedLengthUnitAndToString(Width), UnitsConverter.ConvertToSelectedLengthUnitAndToString(featureBase.Width)));
                             }
 
                             // Generate frontal items
