@@ -133,7 +133,7 @@ namespace MeasurePro.Communication.APICommunication
                             else if (parameter.ParameterType.Name == "List`1")
                             {
                                 var ls1 = ((IEnumerable)message.Parameters[i].ParameterValue).Cast<object>().ToList();
-                                List<object> ls = ((IEnumerable<object>)ls1).ToList().Select(item => System.Convert.ChangeType(item, typeof(string))).ToList();
+                                List<object> ls = ls1.ToList().Select(item => System.Convert.ChangeType(item, typeof(string))).ToList();
                                 inputs[foundIndex] = ls.Select(item => (string)item).ToList<string>();
                                 types[foundIndex] = parameter.ParameterType;
                             }
@@ -180,7 +180,7 @@ namespace MeasurePro.Communication.APICommunication
                             else if (parameter.ParameterType.Name == "List`1")
                             {
                                 var ls1 = ((IEnumerable)parameter.DefaultValue).Cast<object>().ToList();
-                                List<object> ls = ((IEnumerable<object>)ls1).ToList().Select(item => System.Convert.ChangeType(item, typeof(string))).ToList();
+                                List<object> ls = ls1.ToList().Select(item => System.Convert.ChangeType(item, typeof(string))).ToList();
                                 inputs[i] = ls.Select(item => (string)item).ToList<string>();
                                 types[i] = parameter.ParameterType;
                             }
