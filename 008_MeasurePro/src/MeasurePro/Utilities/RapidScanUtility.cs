@@ -238,7 +238,7 @@ namespace MeasurePro.Utilities
                     {
                         stepnumber = nStepIndex;
                     }
-                    writer.WriteLine(matrixFolder[i] + ", " + ((int)(i % stepnumber)).ToString()
+                    writer.WriteLine(matrixFolder[i] + ", " + (i % stepnumber).ToString()
                         + ", " + devX[i].ToString("F6") + ", " + devY[i].ToString("F6") + ", " + devZ[i].ToString("F6")
                         + ", " + angXAll[i].ToString("F6") + ", " + angYAll[i].ToString("F6") + ", " + angZAll[i].ToString("F6"));
                 }
