@@ -50,13 +50,11 @@ namespace ZalreLin
             // Scales by 10^precision and truncates toward zero. X = 12.3456 with precision 3 gives
             // 12345, and 0.29 with precision 2 gives 28 because 0.29 * 100 is just under 29. The
             // order is X, Y, Z, Rx, Ry, Rz.
-            int[] temp = { (int)(X * Math.Pow(10, precision)), (int)(Y * Math.Pow(10, precision)), (int)(Z * Math.Pow(10, precision)), (int)(Rx * Math.Pow(10, precision)), (int)(Ry * Math.Pow(10, precision)), (int)(Rz * Math.Pow(10, precision)) };
-            return temp;
+            return new int[] { (int)(X * Math.Pow(10, precision)), (int)(Y * Math.Pow(10, precision)), (int)(Z * Math.Pow(10, precision)), (int)(Rx * Math.Pow(10, precision)), (int)(Ry * Math.Pow(10, precision)), (int)(Rz * Math.Pow(10, precision)) };
         }
         public double[] TranArray()
         {
-            double[] temp = { X, Y, Z, Rx, Ry, Rz };
-            return temp;
+            return new double[] { X, Y, Z, Rx, Ry, Rz };
         }
     }
 }

@@ -278,15 +278,13 @@ namespace API.Globals
         public string AddExtractedSphere(string name, MeasurePro.Wrappers.Sphere sphereDetails)
         {
             int numberOfExtractedSphere = this.ExtractedSpheresFeature.Count;
-            string sphereName = name + ++numberOfExtractedSphere;
-            return sphereName;
+            return name + ++numberOfExtractedSphere;
         }
 
         public string AddExtractedCylinder(string name, MeasurePro.Wrappers.Cylinder2Centers cylinderDetails)
         {
             int numberOfExtractedCylinder = this.ExtractedCylindersFeature.Count;
-            string cylinderName = name + ++numberOfExtractedCylinder;
-            return cylinderName;
+            return name + ++numberOfExtractedCylinder;
         }
 
         public string AddExtractedCone(string name, MeasurePro.Wrappers.Cone2Centers coneDetails)
@@ -297,8 +295,7 @@ namespace API.Globals
         public string AddExtractedSlot(string name, MeasurePro.Wrappers.Slot slot)
         {
             int numberOfExtractedSlot = this.ExtractedSlotsFeature.Count;
-            string slotName = name + ++numberOfExtractedSlot;
-            return slotName;
+            return name + ++numberOfExtractedSlot;
         }
 
         /// <summary>

@@ -537,8 +537,7 @@ namespace API.Globals
         /// </summary>
         public override ObservableCollection<string> PlanarOffsetInfoToString()
         {
-            ObservableCollection<string> offsetInfoCollection = new ObservableCollection<string>();
-            return offsetInfoCollection;
+            return new ObservableCollection<string>();
         }
         /// <summary>
         /// Builds report rows as: name, property, label, this value, compared value. Without

@@ -629,8 +629,7 @@ namespace API.Globals {
 		/// <param name="frame"></param>
 		/// <returns></returns>
 		public static Frame3d Inverse(Frame3d frame) {
-			Frame3d i = frame.Inverse();
-			return i;
+			return frame.Inverse();
 		}
 
 		/// <summary>

@@ -659,9 +659,7 @@ namespace API.Globals
             // This constructor copies Normal, so a point with a null Normal produces a copy with
             // Normal null and, after the swallowed exception, a null Center; the arithmetic below
             // then throws.
-            PointFeature p = new PointFeature(this.FeatureDetails, X, Y, Z, Normal, this.PointCloudColors);
-
-            return p;
+            return new PointFeature(this.FeatureDetails, X, Y, Z, Normal, this.PointCloudColors);
         }
 
         /// <summary>
@@ -821,9 +819,7 @@ namespace API.Globals
         /// </summary>
         public override ObservableCollection<string> PlanarOffsetInfoToString()
         {
-            ObservableCollection<string> result = new ObservableCollection<string>();
-
-            return result;
+            return new ObservableCollection<string>();
         }
 
         /// <summary>

@@ -3027,8 +3027,7 @@ namespace MeasurePro.Utilities
             try
             {
                 // Get a process by its id.
-                Process temp = System.Diagnostics.Process.GetProcessById(process.Id);
-                return temp;
+                return System.Diagnostics.Process.GetProcessById(process.Id);
             }
             catch (Exception ex)
             {

@@ -31,9 +31,8 @@ namespace MeasurePro.Utilities
             try
             {
                 StringBuilder shortPath = new StringBuilder(MAX_PATH);
-                var y = GetShortPathName(@"\\?\" + path, shortPath, MAX_PATH);
-                var z = shortPath.ToString().Replace(@"\\?\", string.Empty);
-                return z;
+                GetShortPathName(@"\\?\" + path, shortPath, MAX_PATH);
+                return shortPath.ToString().Replace(@"\\?\", string.Empty);
             }
             catch (Exception ex)
             {
