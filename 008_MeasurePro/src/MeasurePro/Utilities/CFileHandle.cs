@@ -473,23 +473,19 @@ namespace MeasurePro.Utilities
                     {
                         if (temp.Contains("Average error:"))
                         {
-                            string a = temp + reader.ReadLine().Trim(delimiters) + "\n";
-                            reportData += a;
+                            reportData += temp + reader.ReadLine().Trim(delimiters) + "\n";
                         }
                         else if (temp.Contains("Std error:"))
                         {
-                            string b = temp + reader.ReadLine().Trim(delimiters) + "\n";
-                            reportData += b;
+                            reportData += temp + reader.ReadLine().Trim(delimiters) + "\n";
                         }
                         else if (temp.Contains("Maximum error:"))
                         {
-                            string c = temp + reader.ReadLine().Trim(delimiters) + "\n";
-                            reportData += c;
+                            reportData += temp + reader.ReadLine().Trim(delimiters) + "\n";
                         }
                         else if (temp.Contains("Number of point-pairs used:"))
                         {
-                            string d = temp + reader.ReadLine().Trim(delimiters) + "\n";
-                            reportData += d;
+                            reportData += temp + reader.ReadLine().Trim(delimiters) + "\n";
                         }
                     }
                 }
