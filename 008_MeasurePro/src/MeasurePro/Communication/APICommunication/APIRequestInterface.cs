@@ -428,10 +428,10 @@ namespace MeasurePro.Communication.APICommunication
                 {
                     name = TreeViewModel.LastAddedNode[NodeType.FeaturesLeafNode];
                 }
-                APIFeatureBase tempTnew = mainWindowM.TreeModel.GetFeature(name);
-                if (tempTnew != null)
+                APIFeatureBase tempFeature = mainWindowM.TreeModel.GetFeature(name);
+                if (tempFeature != null)
                 {
-                    aPIResponse = PackageFeature(tempTnew);
+                    aPIResponse = PackageFeature(tempFeature);
                 }
             }
             catch (Exception e)
@@ -452,10 +452,10 @@ namespace MeasurePro.Communication.APICommunication
             AllNames aPIResponse = null;
             try
             {
-                APIFeatureBase tempTnew = mainWindowM.TreeModel.GetFeature(name);
-                if (tempTnew != null)
+                APIFeatureBase tempFeature = mainWindowM.TreeModel.GetFeature(name);
+                if (tempFeature != null)
                 {
-                    FeatureInfo featureInfo = PackageFeature(tempTnew);
+                    FeatureInfo featureInfo = PackageFeature(tempFeature);
 
                     AllNames returnValue = new AllNames();
                     string[] featureInfos = info.Split(',');
@@ -555,11 +555,11 @@ namespace MeasurePro.Communication.APICommunication
             AllNames aPIResponse = null;
             try
             {
-                List<APIFeatureBase> tempTnew = mainWindowM.TreeModel.GetFeature(type);
-                if (tempTnew != null)
+                List<APIFeatureBase> tempFeatures = mainWindowM.TreeModel.GetFeature(type);
+                if (tempFeatures != null)
                 {
                     List<string> featureNames = new List<string>();
-                    foreach (APIFeatureBase feature in tempTnew)
+                    foreach (APIFeatureBase feature in tempFeatures)
                     {
                         featureNames.Add(feature.FeatureDetails.FeatureName);
                     }
@@ -843,57 +843,57 @@ namespace MeasurePro.Communication.APICommunication
 
                 if (feature.FeatureDetails.Featuretype == FeatureType.Circle)
                 {
-                    Circle3d tempTnewCircle = (Circle3d)feature;
-                    aPIResponse = new FeatureInfo(tempTnewCircle.FeatureDetails.FeatureName, tempTnewCircle.Center.X, tempTnewCircle.Center.Y, tempTnewCircle.Center.Z, tempTnewCircle.Normal.X, tempTnewCircle.Normal.Y, tempTnewCircle.Normal.Z,
-                                  0, 0, 0, 0, 0, 0, tempTnewCircle.Radius, tempTnewCircle.DevicePositionName, tempTnewCircle.AlignmentFrameName, tempTnewCircle.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Circle.ToString(), tempTnewCircle.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
+                    Circle3d tempCircle = (Circle3d)feature;
+                    aPIResponse = new FeatureInfo(tempCircle.FeatureDetails.FeatureName, tempCircle.Center.X, tempCircle.Center.Y, tempCircle.Center.Z, tempCircle.Normal.X, tempCircle.Normal.Y, tempCircle.Normal.Z,
+                                  0, 0, 0, 0, 0, 0, tempCircle.Radius, tempCircle.DevicePositionName, tempCircle.AlignmentFrameName, tempCircle.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Circle.ToString(), tempCircle.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
                 }
                 else if (feature.FeatureDetails.Featuretype == FeatureType.Cone)
                 {
-                    ConeFeature tempTnewConeFeature = (ConeFeature)feature;
+                    ConeFeature tempConeFeature = (ConeFeature)feature;
                     // For a cone, the width slot carries Radius1 and the radius slot carries
                     // Radius2.
-                    aPIResponse = new FeatureInfo(tempTnewConeFeature.FeatureDetails.FeatureName, tempTnewConeFeature.Center.X, tempTnewConeFeature.Center.Y, tempTnewConeFeature.Center.Z, 0, 0, 0, tempTnewConeFeature.Axis.x, tempTnewConeFeature.Axis.y, tempTnewConeFeature.Axis.z,
-                                 0, tempTnewConeFeature.Radius1, tempTnewConeFeature.Height, tempTnewConeFeature.Radius2, tempTnewConeFeature.DevicePositionName, tempTnewConeFeature.AlignmentFrameName, tempTnewConeFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Cone.ToString(), tempTnewConeFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
+                    aPIResponse = new FeatureInfo(tempConeFeature.FeatureDetails.FeatureName, tempConeFeature.Center.X, tempConeFeature.Center.Y, tempConeFeature.Center.Z, 0, 0, 0, tempConeFeature.Axis.x, tempConeFeature.Axis.y, tempConeFeature.Axis.z,
+                                 0, tempConeFeature.Radius1, tempConeFeature.Height, tempConeFeature.Radius2, tempConeFeature.DevicePositionName, tempConeFeature.AlignmentFrameName, tempConeFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Cone.ToString(), tempConeFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
                 }
                 else if (feature.FeatureDetails.Featuretype == FeatureType.Cylinder)
                 {
-                    CylinderFeature tempTnewCylinderFeature = (CylinderFeature)feature;
-                    aPIResponse = new FeatureInfo(tempTnewCylinderFeature.FeatureDetails.FeatureName, tempTnewCylinderFeature.Center.X, tempTnewCylinderFeature.Center.Y, tempTnewCylinderFeature.Center.Z, 0, 0, 0, tempTnewCylinderFeature.Axis.x, tempTnewCylinderFeature.Axis.y, tempTnewCylinderFeature.Axis.z,
-                                 0, 0, tempTnewCylinderFeature.Height, tempTnewCylinderFeature.Radius, tempTnewCylinderFeature.DevicePositionName, tempTnewCylinderFeature.AlignmentFrameName, tempTnewCylinderFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Cylinder.ToString(), tempTnewCylinderFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
+                    CylinderFeature tempCylinderFeature = (CylinderFeature)feature;
+                    aPIResponse = new FeatureInfo(tempCylinderFeature.FeatureDetails.FeatureName, tempCylinderFeature.Center.X, tempCylinderFeature.Center.Y, tempCylinderFeature.Center.Z, 0, 0, 0, tempCylinderFeature.Axis.x, tempCylinderFeature.Axis.y, tempCylinderFeature.Axis.z,
+                                 0, 0, tempCylinderFeature.Height, tempCylinderFeature.Radius, tempCylinderFeature.DevicePositionName, tempCylinderFeature.AlignmentFrameName, tempCylinderFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Cylinder.ToString(), tempCylinderFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
                 }
                 else if (feature.FeatureDetails.Featuretype == FeatureType.Line)
                 {
-                    Segment3d tempTnewLineFeature = (Segment3d)feature;
+                    Segment3d tempLineFeature = (Segment3d)feature;
                     // For a line, only the axis and length are filled; the normal and radii are 0.
-                    aPIResponse = new FeatureInfo(tempTnewLineFeature.FeatureDetails.FeatureName, tempTnewLineFeature.Center.X, tempTnewLineFeature.Center.Y, tempTnewLineFeature.Center.Z, 0, 0, 0, tempTnewLineFeature.Axis.x, tempTnewLineFeature.Axis.y, tempTnewLineFeature.Axis.z,
-                                 tempTnewLineFeature.Length, 0, 0, 0, tempTnewLineFeature.DevicePositionName, tempTnewLineFeature.AlignmentFrameName, tempTnewLineFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Line.ToString(), tempTnewLineFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
+                    aPIResponse = new FeatureInfo(tempLineFeature.FeatureDetails.FeatureName, tempLineFeature.Center.X, tempLineFeature.Center.Y, tempLineFeature.Center.Z, 0, 0, 0, tempLineFeature.Axis.x, tempLineFeature.Axis.y, tempLineFeature.Axis.z,
+                                 tempLineFeature.Length, 0, 0, 0, tempLineFeature.DevicePositionName, tempLineFeature.AlignmentFrameName, tempLineFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Line.ToString(), tempLineFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
                 }
                 else if (feature.FeatureDetails.Featuretype == FeatureType.Plane)
                 {
-                    Plane3d tempTnewPlaneFeature = (Plane3d)feature;
-                    aPIResponse = new FeatureInfo(tempTnewPlaneFeature.FeatureDetails.FeatureName, tempTnewPlaneFeature.Center.X, tempTnewPlaneFeature.Center.Y, tempTnewPlaneFeature.Center.Z, tempTnewPlaneFeature.Normal.X, tempTnewPlaneFeature.Normal.Y, tempTnewPlaneFeature.Normal.Z,
-                                 0, 0, 0, tempTnewPlaneFeature.Length, tempTnewPlaneFeature.Width, tempTnewPlaneFeature.Height, 0, tempTnewPlaneFeature.DevicePositionName, tempTnewPlaneFeature.AlignmentFrameName, tempTnewPlaneFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Plane.ToString(), tempTnewPlaneFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
+                    Plane3d tempPlaneFeature = (Plane3d)feature;
+                    aPIResponse = new FeatureInfo(tempPlaneFeature.FeatureDetails.FeatureName, tempPlaneFeature.Center.X, tempPlaneFeature.Center.Y, tempPlaneFeature.Center.Z, tempPlaneFeature.Normal.X, tempPlaneFeature.Normal.Y, tempPlaneFeature.Normal.Z,
+                                 0, 0, 0, tempPlaneFeature.Length, tempPlaneFeature.Width, tempPlaneFeature.Height, 0, tempPlaneFeature.DevicePositionName, tempPlaneFeature.AlignmentFrameName, tempPlaneFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Plane.ToString(), tempPlaneFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
                 }
                 else if (feature.FeatureDetails.Featuretype == FeatureType.Rectangle)
                 {
-                    PolygonFeature tempTnewPolygonFeature = (PolygonFeature)feature;
+                    PolygonFeature tempPolygonFeature = (PolygonFeature)feature;
                     // The Rectangle type is backed by PolygonFeature and reports length and width
                     // only.
-                    aPIResponse = new FeatureInfo(tempTnewPolygonFeature.FeatureDetails.FeatureName, tempTnewPolygonFeature.Center.X, tempTnewPolygonFeature.Center.Y, tempTnewPolygonFeature.Center.Z, tempTnewPolygonFeature.Normal.X, tempTnewPolygonFeature.Normal.Y, tempTnewPolygonFeature.Normal.Z,
-                                 0, 0, 0, tempTnewPolygonFeature.Length, tempTnewPolygonFeature.Width, 0, 0, tempTnewPolygonFeature.DevicePositionName, tempTnewPolygonFeature.AlignmentFrameName, tempTnewPolygonFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Rectangle.ToString(), tempTnewPolygonFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
+                    aPIResponse = new FeatureInfo(tempPolygonFeature.FeatureDetails.FeatureName, tempPolygonFeature.Center.X, tempPolygonFeature.Center.Y, tempPolygonFeature.Center.Z, tempPolygonFeature.Normal.X, tempPolygonFeature.Normal.Y, tempPolygonFeature.Normal.Z,
+                                 0, 0, 0, tempPolygonFeature.Length, tempPolygonFeature.Width, 0, 0, tempPolygonFeature.DevicePositionName, tempPolygonFeature.AlignmentFrameName, tempPolygonFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Rectangle.ToString(), tempPolygonFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
                 }
                 else if (feature.FeatureDetails.Featuretype == FeatureType.Slot)
                 {
-                    SlotFeature tempTnewSlotFeature = (SlotFeature)feature;
+                    SlotFeature tempSlotFeature = (SlotFeature)feature;
                     // A slot is the only type that fills both the normal and the axis.
-                    aPIResponse = new FeatureInfo(tempTnewSlotFeature.FeatureDetails.FeatureName, tempTnewSlotFeature.Center.X, tempTnewSlotFeature.Center.Y, tempTnewSlotFeature.Center.Z, tempTnewSlotFeature.Normal.X, tempTnewSlotFeature.Normal.Y, tempTnewSlotFeature.Normal.Z,
-                                 tempTnewSlotFeature.Axis.x, tempTnewSlotFeature.Axis.y, tempTnewSlotFeature.Axis.z, tempTnewSlotFeature.Length, tempTnewSlotFeature.Width, 0, 0, tempTnewSlotFeature.DevicePositionName, tempTnewSlotFeature.AlignmentFrameName, tempTnewSlotFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Slot.ToString(), tempTnewSlotFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
+                    aPIResponse = new FeatureInfo(tempSlotFeature.FeatureDetails.FeatureName, tempSlotFeature.Center.X, tempSlotFeature.Center.Y, tempSlotFeature.Center.Z, tempSlotFeature.Normal.X, tempSlotFeature.Normal.Y, tempSlotFeature.Normal.Z,
+                                 tempSlotFeature.Axis.x, tempSlotFeature.Axis.y, tempSlotFeature.Axis.z, tempSlotFeature.Length, tempSlotFeature.Width, 0, 0, tempSlotFeature.DevicePositionName, tempSlotFeature.AlignmentFrameName, tempSlotFeature.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Slot.ToString(), tempSlotFeature.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
                 }
                 else if (feature.FeatureDetails.Featuretype == FeatureType.Sphere)
                 {
-                    Sphere tempTnewSphere = (Sphere)feature;
-                    aPIResponse = new FeatureInfo(tempTnewSphere.FeatureDetails.FeatureName, tempTnewSphere.Center.X, tempTnewSphere.Center.Y, tempTnewSphere.Center.Z, 0, 0, 0,
-                                 0, 0, 0, 0, 0, 0, tempTnewSphere.Radius, tempTnewSphere.DevicePositionName, tempTnewSphere.AlignmentFrameName, tempTnewSphere.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Sphere.ToString(), tempTnewSphere.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
+                    Sphere tempSphere = (Sphere)feature;
+                    aPIResponse = new FeatureInfo(tempSphere.FeatureDetails.FeatureName, tempSphere.Center.X, tempSphere.Center.Y, tempSphere.Center.Z, 0, 0, 0,
+                                 0, 0, 0, 0, 0, 0, tempSphere.Radius, tempSphere.DevicePositionName, tempSphere.AlignmentFrameName, tempSphere.FeatureDetails.FeatureNominalType.ToEnumString<FeatureNominalType>(), FeatureType.Sphere.ToString(), tempSphere.CorrespondingNominalOrMeasuredFeatures.Keys.ToList());
                 }
             }
             catch (Exception e)
