@@ -137,9 +137,9 @@ namespace MeasurePro.CommandManager
                     }
                     if (ret is Task<ErrorCode>)
                     {
-                        Task<ErrorCode> rett = (Task<ErrorCode>)ret;
-                        await rett;
-                        if (ErrorCode.MP_TASK_STARTED == rett.Result)
+                        Task<ErrorCode> commandTask = (Task<ErrorCode>)ret;
+                        await commandTask;
+                        if (ErrorCode.MP_TASK_STARTED == commandTask.Result)
                         {
                             await (Task.Run(() => { return CommandFinishedResetEvet[sName].Peek().WaitOne(); }));
                             CommandFinishedResetEvet[sName].Pop();
@@ -148,9 +148,9 @@ namespace MeasurePro.CommandManager
                         else
                         {
                             CommandFinishedResetEvet[sName].Pop();
-                            MainWinM.ScriptHandle.SetPreviousCommandState(sName, rett.Result);
-                            CommandFinished(sName, strArg, rett.Result);
-                            retcode = rett.Result;
+                            MainWinM.ScriptHandle.SetPreviousCommandState(sName, commandTask.Result);
+                            CommandFinished(sName, strArg, commandTask.Result);
+                            retcode = commandTask.Result;
                         }
                     }
                     // Set on every path that got a recognised return type, whether the command
@@ -236,9 +236,9 @@ namespace MeasurePro.CommandManager
                     //Task is deducted when a call is an asynchronous call
                     if (retObj is Task<ErrorCode>)
                     {
-                        Task<ErrorCode> rett = (Task<ErrorCode>)retObj;
-                        rett.Wait();
-                        if (ErrorCode.MP_TASK_STARTED == rett.Result)
+                        Task<ErrorCode> commandTask = (Task<ErrorCode>)retObj;
+                        commandTask.Wait();
+                        if (ErrorCode.MP_TASK_STARTED == commandTask.Result)
                         {
                             CommandFinishedResetEvet[sName].Peek().WaitOne();
                             CommandFinishedResetEvet[sName].Pop();
@@ -247,9 +247,9 @@ namespace MeasurePro.CommandManager
                         else
                         {
                             CommandFinishedResetEvet[sName].Pop();
-                            MainWinM.ScriptHandle.SetPreviousCommandState(sName, rett.Result);
-                            CommandFinished(sName, strArg, rett.Result);
-                            ret= rett.Result;
+                            MainWinM.ScriptHandle.SetPreviousCommandState(sName, commandTask.Result);
+                            CommandFinished(sName, strArg, commandTask.Result);
+                            ret= commandTask.Result;
                         }
                     }
                     MainWinM.AllowScriptUIUpdate = true;
