@@ -1381,7 +1381,7 @@ namespace API.Globals
                 APIFeatureBase refittedFeat = DeepCopyAClass.DeepClone(measuredFeat);
                 refittedFeat.FeatureDetails.UpdateFeatureFittingDetails(measuredFeat.FeatureDetails.FeatureName, measuredFeat.FeatureDetails.Featuretype, fit);
 
-                MpFeatureFittingWrapper wrapper2 = new MpFeatureFittingWrapper();
+                MpFeatureFittingWrapper featureFitting = new MpFeatureFittingWrapper();
 
                 var stMeaPts = GetFeaturePointsAsPoint3(refittedFeat);
 
@@ -1403,28 +1403,28 @@ namespace API.Globals
                 }
                 
                 //refitted feat should be the same feature type as measured feat
-                int res2 = -1;
+                int fitResult = -1;
 
                 switch (measuredFeat.FeatureDetails.Featuretype)
                 {
                     case FeatureType.Circle:
-                        res2 = (int)wrapper2.FitCircleFeatureFunc(stMeaPts.ToArray(), (Circle3d)refittedFeat, null, false);
+                        fitResult = (int)featureFitting.FitCircleFeatureFunc(stMeaPts.ToArray(), (Circle3d)refittedFeat, null, false);
                         break;
                     case FeatureType.Cylinder:
-                        res2 = (int)wrapper2.FitCylinderFeatureFunc(stMeaPts.ToArray(), (CylinderFeature)refittedFeat);
+                        fitResult = (int)featureFitting.FitCylinderFeatureFunc(stMeaPts.ToArray(), (CylinderFeature)refittedFeat);
                         break;
                     case FeatureType.Line:
-                        res2 = (int)wrapper2.FitLineFeatureFunc(stMeaPts.ToArray(), (Segment3d)refittedFeat);
+                        fitResult = (int)featureFitting.FitLineFeatureFunc(stMeaPts.ToArray(), (Segment3d)refittedFeat);
                         break;
                     case FeatureType.Sphere:
-                        res2 = (int)wrapper2.FitSphereFeatureFunc(stMeaPts.ToArray(), (Sphere)refittedFeat);
+                        fitResult = (int)featureFitting.FitSphereFeatureFunc(stMeaPts.ToArray(), (Sphere)refittedFeat);
                         break;
                     case FeatureType.Cone:
                     case FeatureType.Edge:
                         break;
                 }
 
-                if (res2 == (int)MPError.ErrorCode.MP_TASK_SUCCESS)
+                if (fitResult == (int)MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     return refittedFeat;
                 }
@@ -1475,7 +1475,7 @@ namespace API.Globals
                 APIFeatureBase mcFeat = DeepCopyAClass.DeepClone(measuredFeat);
                 mcFeat.FeatureDetails.UpdateFeatureFittingDetails(measuredFeat.FeatureDetails.FeatureName, measuredFeat.FeatureDetails.Featuretype, fit);
 
-                MpFeatureFittingWrapper wrapper2 = new MpFeatureFittingWrapper();
+                MpFeatureFittingWrapper featureFitting = new MpFeatureFittingWrapper();
 
                 var stMeaPts = GetFeaturePointsAsPoint3(mcFeat);
 
@@ -1497,28 +1497,28 @@ namespace API.Globals
                 }
 
                 //refitted feat should be the same feature type as measured feat
-                int res2 = -1;
+                int fitResult = -1;
 
                 switch (measuredFeat.FeatureDetails.Featuretype)
                 {
                     case FeatureType.Circle:
-                        res2 = (int)wrapper2.FitCircleFeatureFunc(stMeaPts.ToArray(), (Circle3d)mcFeat, null, false);
+                        fitResult = (int)featureFitting.FitCircleFeatureFunc(stMeaPts.ToArray(), (Circle3d)mcFeat, null, false);
                         break;
                     case FeatureType.Cylinder:
-                        res2 = (int)wrapper2.FitCylinderFeatureFunc(stMeaPts.ToArray(), (CylinderFeature)mcFeat);
+                        fitResult = (int)featureFitting.FitCylinderFeatureFunc(stMeaPts.ToArray(), (CylinderFeature)mcFeat);
                         break;
                     case FeatureType.Line:
-                        res2 = (int)wrapper2.FitLineFeatureFunc(stMeaPts.ToArray(), (Segment3d)mcFeat);
+                        fitResult = (int)featureFitting.FitLineFeatureFunc(stMeaPts.ToArray(), (Segment3d)mcFeat);
                         break;
                     case FeatureType.Sphere:
-                        res2 = (int)wrapper2.FitSphereFeatureFunc(stMeaPts.ToArray(), (Sphere)mcFeat);
+                        fitResult = (int)featureFitting.FitSphereFeatureFunc(stMeaPts.ToArray(), (Sphere)mcFeat);
                         break;
                     case FeatureType.Cone:
                     case FeatureType.Edge:
                         break;
                 }
 
-                if (res2 == (int)MPError.ErrorCode.MP_TASK_SUCCESS)
+                if (fitResult == (int)MPError.ErrorCode.MP_TASK_SUCCESS)
                 {
                     return mcFeat;
                 }
