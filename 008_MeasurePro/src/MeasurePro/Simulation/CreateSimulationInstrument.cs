@@ -250,16 +250,16 @@ namespace MeasurePro.Simulation
                             matrixKit.ShowElements(out float[] _);
                             float[] elements = { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
                             elements[14] = Convert.ToSingle(currentPosition);
-                            if (segmentKey.ShowModellingMatrix(out MatrixKit mkti))
+                            if (segmentKey.ShowModellingMatrix(out MatrixKit modellingMatrix))
                             {
-                                if (mkti.ShowElements(out float[] cuteElements))
+                                if (modellingMatrix.ShowElements(out float[] modellingElements))
                                 {
                                     // Only the Z translation is replaced, with the absolute
                                     // position. Rotation and the X/Y offset of the existing matrix
                                     // are kept.
-                                    cuteElements[14] = Convert.ToSingle(currentPosition);
-                                    mkti.SetElements(cuteElements);
-                                    segmentKey.SetModellingMatrix(mkti);
+                                    modellingElements[14] = Convert.ToSingle(currentPosition);
+                                    modellingMatrix.SetElements(modellingElements);
+                                    segmentKey.SetModellingMatrix(modellingMatrix);
                                     returnCode = MPError.ErrorCode.MP_TASK_SUCCESS;
                                 }
                             }
@@ -322,17 +322,17 @@ namespace MeasurePro.Simulation
                         Console.WriteLine("Current RotationValue: " + currentPosition + ", stepForFluidMovement: " + stepForFluidMovement);
                         if (TTsegmentKey != null && TTsegmentKey.Type() != HPS.Type.None)
                         {
-                            MatrixKit mkti = new MatrixKit();
-                            if (!TTsegmentKey.ShowModellingMatrix(out mkti))
+                            MatrixKit modellingMatrix = new MatrixKit();
+                            if (!TTsegmentKey.ShowModellingMatrix(out modellingMatrix))
                             {
 
-                                TTsegmentKey.GetModellingMatrixControl().Show(out mkti);
+                                TTsegmentKey.GetModellingMatrixControl().Show(out modellingMatrix);
                             }
-                            mkti.ShowElements(out float[] mktiElements);
+                            modellingMatrix.ShowElements(out float[] modellingElements);
                             // Elements 12–14 of the row-major 4×4 matrix hold the turntable
                             // translation. This point is used as the rotation centre for linked
                             // objects.
-                            point = new Point(mktiElements[12], mktiElements[13], mktiElements[14]);
+                            point = new Point(modellingElements[12], modellingElements[13], modellingElements[14]);
                         }
 
                         if (TTFullsegmentKey != null && TTFullsegmentKey.Type() != HPS.Type.None)
@@ -342,12 +342,12 @@ namespace MeasurePro.Simulation
                             matrixKit = new MatrixKit();
                             matrixKit.RotateOffAxis(new Vector(0, 0, 1), Convert.ToSingle(currentPosition));
                             matrixKit.ShowElements(out float[] rotationElements);
-                            if (TTFullsegmentKey.ShowModellingMatrix(out MatrixKit mkti))
+                            if (TTFullsegmentKey.ShowModellingMatrix(out MatrixKit modellingMatrix))
                             {
-                                mkti.ShowElements(out float[] cuteElements);
+                                modellingMatrix.ShowElements(out float[] modellingElements);
                                 MatrixKit finalMatrix = matrixKit.Multiply(prevMatrixKit);
                                 TTFullsegmentKey.SetModellingMatrix(finalMatrix);
-                                finalMatrix.ShowElements(out cuteElements);
+                                finalMatrix.ShowElements(out modellingElements);
                                 returnCode = MPError.ErrorCode.MP_TASK_SUCCESS;
                             }
                             else
