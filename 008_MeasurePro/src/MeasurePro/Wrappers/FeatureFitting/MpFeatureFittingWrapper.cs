@@ -1254,7 +1254,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
             {
                 // Goes in as the number of input points and comes back as the number of hull
                 // vertices the library placed at the front of points.
-                int caullength = points.Length;
+                int pointCount = points.Length;
 
                 Plane outputPlane = new Plane();
                 if (planeFeature != null)
@@ -1273,7 +1273,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
                     outputPlane.zMin = planeFeature.ZMin;
                 }
 
-                if (CalculateConvexHull(points, ref caullength, outputPlane))
+                if (CalculateConvexHull(points, ref pointCount, outputPlane))
                 {
                     List<Point3D> convexhullpoints = new List<Point3D>();
                     int itr = 0;
@@ -1282,7 +1282,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
                         // Stops after the hull count; entries beyond it are input points that are
                         // not part of the outline. Example: 200 points in with a hull of 12 copies
                         // only points[0..11].
-                        if (itr >= caullength) break;
+                        if (itr >= pointCount) break;
 
                         convexhullpoints.Add(new Point3D(point.x, point.y, point.z));
                         itr++;
@@ -1403,7 +1403,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
             {
                 // Passed by reference, but the copy-back below ignores the returned value and
                 // copies the whole array.
-                int caullength = points.Count;
+                int pointCount = points.Count;
 
                 Point3[] pointCloud = points.ToArray();
                 Plane outputPlane = new Plane();
@@ -1424,7 +1424,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
                 }
                 double length = 0;
                 double width = 0;
-                if (ShiftPointsOnPlane(pointCloud, ref caullength, ref move, outputPlane, ref  length, ref width))
+                if (ShiftPointsOnPlane(pointCloud, ref pointCount, ref move, outputPlane, ref  length, ref width))
                 {
                     // Clearing and re-adding keeps the caller's List instance, so other holders of
                     // the same list see the shifted points.
@@ -1469,7 +1469,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
 
             try
             {
-                int caullength = points.Count;
+                int pointCount = points.Count;
 
                 Point3[] pointCloud = points.ToArray();
                 int triangleCount = 0;
@@ -1490,7 +1490,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
                     outputPlane.zMax = planeFeature.ZMax;
                     outputPlane.zMin = planeFeature.ZMin;
                 }
-                if (CreateMeshFromSubSampledPlane(pointCloud, ref caullength, out triangleCount,out vertexCount, outputPlane))
+                if (CreateMeshFromSubSampledPlane(pointCloud, ref pointCount, out triangleCount,out vertexCount, outputPlane))
                 {
                     // Sized exactly to the count the first native call reported, since GetMeshData
                     // writes trianglesSize entries into the buffer.
