@@ -397,12 +397,12 @@ namespace API.Globals
 
                 //apex distance
                 var dI = (radiusCPoint - Apex).ToMathVector.Dot(Axis);
-                var pointInowToC = (Apex.ToMathVector + dI * Axis).ToPoint;
+                var pointI = (Apex.ToMathVector + dI * Axis).ToPoint;
 
                 // The reference point lies on the far circle, so subtracting Height leaves the new
                 // distance from the apex to the near circle. Example: if the axial distance is 35
                 // and Height is 20, DistanceToApex becomes 15.
-                DistanceToApex = Apex.DistanceTo(pointInowToC) - Height;
+                DistanceToApex = Apex.DistanceTo(pointI) - Height;
                 // Rebuilds both circles and the center from the shifted apex, keeping Height and
                 // ApexAngle unchanged.
                 UpdateFeature(Apex, Axis, DistanceToApex, Height, ApexAngle);
