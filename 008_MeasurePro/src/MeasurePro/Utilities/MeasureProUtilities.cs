@@ -3683,10 +3683,10 @@ namespace MeasurePro.Utilities
                         i++;
 
                         // Convert the normals and vertices to bytes and write them to the file
-                        byte[] buffertemp = ConvertFloatArrayToByteArray(normal);
-                        byte[] buffertemp2 = ConvertFloatArrayToByteArray(vertex);
-                        file.BaseStream.Write(buffertemp, 0, buffertemp.Length);
-                        file.BaseStream.Write(buffertemp2, 0, buffertemp2.Length);
+                        byte[] normalBytes = ConvertFloatArrayToByteArray(normal);
+                        byte[] vertexBytes = ConvertFloatArrayToByteArray(vertex);
+                        file.BaseStream.Write(normalBytes, 0, normalBytes.Length);
+                        file.BaseStream.Write(vertexBytes, 0, vertexBytes.Length);
                         file.BaseStream.Write(uint16, 0, uint16.Length);
                     }
                     file.Close();
