@@ -3722,14 +3722,14 @@ namespace MeasurePro.Utilities
             double x0 = 1.570796326795;
             double sinVal = Math.Sin(az+x0);
             double cosVal = Math.Cos(az + x0);
-            double cosnew = Math.Cos(el);
-            double sinnew = Math.Sin(el);
+            double cosElevation = Math.Cos(el);
+            double sinElevation = Math.Sin(el);
 
             // Elevation is measured up from the XY plane, so cos(el) scales the horizontal part
             // and sin(el) gives Z.
-            double cx =  distance* cosnew * cosVal;
-            double cy =  distance * cosnew * sinVal;
-            double cz = distance * (sinnew);
+            double cx =  distance* cosElevation * cosVal;
+            double cy =  distance * cosElevation * sinVal;
+            double cz = distance * (sinElevation);
 
             return (cx, cy, cz);
         }
