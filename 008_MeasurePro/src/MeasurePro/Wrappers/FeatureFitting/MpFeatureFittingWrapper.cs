@@ -25,7 +25,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
         /// File name of the native library. Every import below must resolve to this same file,
         /// whether it uses this constant or repeats the literal.
         /// </summary>
-        private const string mputilities = "libmpfeaturefitting.dll";
+        private const string mpfeaturefitting = "libmpfeaturefitting.dll";
 
         /// <summary>
         /// Adds a folder to the native DLL search path for this process. It only affects loads that
@@ -60,7 +60,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
         /// <param name="reject_outlier_percent">outlier threshold in between 0 to 100</param>
         /// <param name="line">Output FittingStatistics - center, axis, length</param>
         /// <param name="stats">Output FittingStatistics - rsm, min deviation, max deviation v</param>
-        [DllImport(mputilities)]
+        [DllImport(mpfeaturefitting)]
         [return: MarshalAs(UnmanagedType.I1)]
         static extern bool FitLineFeature([In, Out] Point3[] pointcloud, ref Int32 size, FittingType fit_type, float reject_outlier_percent, ref Line line, ref FeatureStatistics stats);
         /// <summary>
@@ -73,7 +73,7 @@ namespace MeasurePro.Wrappers.FeatureFitting
         /// <param name="circle">Output FittingStatistics - center, normal, diameter</param>
         /// <param name="stats">Output FittingStatistics - rsm, min deviation, max deviation v</param>
         /// <param name="settings">FittingSettings - max search, min search, edge sarch v</param>
-        [DllImport(mputilities)]
+        [DllImport(mpfeaturefitting)]
         [return: MarshalAs(UnmanagedType.I1)]
         static extern bool FitCircleFeature(
             [In, Out] Point3[] pointcloud, ref Int32 size,
