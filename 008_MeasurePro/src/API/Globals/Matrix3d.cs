@@ -95,7 +95,7 @@ namespace API.Globals
                 // Arguments are laid out row by row in the order given, so the first three become
                 // row 0. For example, the scalar operators pass rhs[0,0], rhs[0,1], rhs[0,2] first
                 // and keep the layout unchanged.
-                RotMatrix = a.DenseOfRowMajor(3, 3, new double[] { m00, m10, m20, m01, m11, m21, m02, m12, m22 });
+                RotMatrix = a.DenseOfRowMajor(_size, _size, new double[] { m00, m10, m20, m01, m11, m21, m02, m12, m22 });
             }
             catch (Exception ex)
             {
