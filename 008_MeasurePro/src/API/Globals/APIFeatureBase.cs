@@ -792,14 +792,14 @@ namespace API.Globals
                                 // have been formatted with that same culture, otherwise a decimal
                                 // separator mismatch throws and the whole report returns (null,
                                 // null).
-                                double num1 = double.Parse(detail.nominalDistance);
-                                double num2 = double.Parse(detail.distance) - num1;
+                                double nominal = double.Parse(detail.nominalDistance);
+                                double deviation = double.Parse(detail.distance) - nominal;
                                 var color = tempTolGreenColor;
                                 var html = tempTolGreenColorHTML;
                                 // The deviation is measured minus nominal, and both sides of zero
                                 // are checked. For example, nominal 10.00, measured 10.08 and
                                 // tolerance 0.05 give a deviation of 0.08, which is red.
-                                if (Math.Abs(num2) > tolGDTFeature)
+                                if (Math.Abs(deviation) > tolGDTFeature)
                                 {
                                     color = tempOutsideTolRedColor;
                                     html = tempOutsideTolRedColorHTML;
@@ -808,8 +808,8 @@ namespace API.Globals
                                 // The precision setting builds a fixed-point format. For example,
                                 // 3 gives "F3", which writes 0.12345 as 0.123.
                                 gridHTML += "<td>" + tolGDTFeature.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
-                                MeasureProUtilities.AddLabelToGrid(tempGrid, num2, gridRowCounter, 5, true, false, color, false);
-                                gridHTML += html + num2.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
+                                MeasureProUtilities.AddLabelToGrid(tempGrid, deviation, gridRowCounter, 5, true, false, color, false);
+                                gridHTML += html + deviation.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
                             }
                             else if (CorrespondingNominalOrMeasuredFeatures.Count > 0 && detail.distance != null && double.TryParse(detail.distance, out double d))
                             {
@@ -1051,46 +1051,46 @@ namespace API.Globals
                                 }
                                 if (item.nominalDistance != null && item.distance != null)
                                 {
-                                    double num1 = double.Parse(item.nominalDistance);
-                                    double num2 = double.Parse(item.distance) - num1;
+                                    double nominal = double.Parse(item.nominalDistance);
+                                    double deviation = double.Parse(item.distance) - nominal;
                                     // All three components are checked against the same length
                                     // tolerance.
                                     double tol = UnitsConverter.ConvertLengthToDisplay(this.FeatureProperties.GDTToleranceLength);
                                     var color = tempTolGreenColor;
                                     var html = tempTolGreenColorHTML;
-                                    if (Math.Abs(num2) > tol)
+                                    if (Math.Abs(deviation) > tol)
                                     {
                                         color = tempOutsideTolRedColor;
                                         html = tempOutsideTolRedColorHTML;
                                     }
-                                    MeasureProUtilities.AddLabelToGrid(tempGrid, num2, rowCount, columnCount, true, false, color, false);
-                                    gridHTML += html + num2.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
+                                    MeasureProUtilities.AddLabelToGrid(tempGrid, deviation, rowCount, columnCount, true, false, color, false);
+                                    gridHTML += html + deviation.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
                                     columnCount++;
 
-                                    num1 = double.Parse(details[i + 1].nominalDistance);
-                                    num2 = double.Parse(details[i + 1].distance) - num1;
+                                    nominal = double.Parse(details[i + 1].nominalDistance);
+                                    deviation = double.Parse(details[i + 1].distance) - nominal;
                                     color = tempTolGreenColor;
                                     html = tempTolGreenColorHTML;
-                                    if (Math.Abs(num2) > tol)
+                                    if (Math.Abs(deviation) > tol)
                                     {
                                         color = tempOutsideTolRedColor;
                                         html = tempOutsideTolRedColorHTML;
                                     }
-                                    MeasureProUtilities.AddLabelToGrid(tempGrid, num2, rowCount, columnCount, true, false, color, false);
-                                    gridHTML += html + num2.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
+                                    MeasureProUtilities.AddLabelToGrid(tempGrid, deviation, rowCount, columnCount, true, false, color, false);
+                                    gridHTML += html + deviation.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
                                     columnCount++;
 
-                                    num1 = double.Parse(details[i + 2].nominalDistance);
-                                    num2 = double.Parse(details[i + 2].distance) - num1;
+                                    nominal = double.Parse(details[i + 2].nominalDistance);
+                                    deviation = double.Parse(details[i + 2].distance) - nominal;
                                     color = tempTolGreenColor;
                                     html = tempTolGreenColorHTML;
-                                    if (Math.Abs(num2) > tol)
+                                    if (Math.Abs(deviation) > tol)
                                     {
                                         color = tempOutsideTolRedColor;
                                         html = tempOutsideTolRedColorHTML;
                                     }
-                                    MeasureProUtilities.AddLabelToGrid(tempGrid, num2, rowCount, columnCount, true, false, color, false);
-                                    gridHTML += html + num2.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
+                                    MeasureProUtilities.AddLabelToGrid(tempGrid, deviation, rowCount, columnCount, true, false, color, false);
+                                    gridHTML += html + deviation.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
                                     columnCount++;
                                 }
                                 else
@@ -1204,17 +1204,17 @@ namespace API.Globals
 
                                 if (item.nominalDistance != null && item.distance != null)
                                 {
-                                    double num1 = double.Parse(item.nominalDistance);
-                                    double num2 = double.Parse(item.distance) - num1;
+                                    double nominal = double.Parse(item.nominalDistance);
+                                    double deviation = double.Parse(item.distance) - nominal;
                                     var color = tempTolGreenColor;
                                     var html = tempTolGreenColorHTML;
-                                    if (Math.Abs(num2) > tolGDTFeature)
+                                    if (Math.Abs(deviation) > tolGDTFeature)
                                     {
                                         color = tempOutsideTolRedColor;
                                         html = tempOutsideTolRedColorHTML;
                                     }
-                                    MeasureProUtilities.AddLabelToGrid(tempGrid, num2, rowCount, columnCount, true, false, color, false);
-                                    gridHTML += html + num2.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
+                                    MeasureProUtilities.AddLabelToGrid(tempGrid, deviation, rowCount, columnCount, true, false, color, false);
+                                    gridHTML += html + deviation.ToString("F" + MeasureProSetting.MPSettings.DisplayPrecision);
                                     columnCount++;
                                 }
                                 else
