@@ -21,7 +21,7 @@ namespace MeasurePro.CommandManager
             // 100000 gives 10000000000.
             Size = (long)w * h;
         }
-        public bool IsCellEmpty(int row, int col)
+        public bool IsCellAssigned(int row, int col)
         {
             // With Width 10, cell (2, 3) maps to key 23. Row and column are not range-checked, so
             // (0, 13) and (1, 3) share that key.
