@@ -286,11 +286,11 @@ namespace MeasurePro.CommandManager
         /// <summary>
         /// Sets the ManualResetEvent passed as the thread state after sleeping 300 minutes.
         /// </summary>
-        static void WaitEventFunc(object inp_obj)
+        static void WaitEventFunc(object state)
         {
-            ManualResetEvent w_E = (ManualResetEvent)inp_obj;
+            ManualResetEvent waitEvent = (ManualResetEvent)state;
             Thread.Sleep(TimeSpan.FromMinutes(300));
-            w_E.Set();
+            waitEvent.Set();
         }
         /// <summary>
         /// Clears every pending finish event of every registered command on exit; the events stay
