@@ -751,7 +751,7 @@ namespace MeasurePro.Utilities
         /// </summary>
         /// <param name="path">The path to test.</param>
         /// <returns>True if the path has a valid format; otherwise, false.</returns>
-        public static bool IsADirectory(string path)
+        public static bool IsValidPathFormat(string path)
         {
             try
             {
