@@ -523,14 +523,14 @@ namespace MeasurePro.Wrappers.PointCloudProcessor
 
                 stopWatch.Stop();
                 LogError.logger.Info("Alignment Procedure took " + stopWatch.ElapsedMilliseconds.ToString() + " ms");
-                string temparray = string.Empty;
+                string matrixText = string.Empty;
                 // Logging reads 16 entries, so transformation_matrix must hold at least a 4x4
                 // matrix or this loop throws (caught below) after the native call has run.
                 for (int i = 0; i < 16; i++) 
                 {
-                    temparray = temparray + transformation_matrix[i].ToString() + ", ";
+                    matrixText = matrixText + transformation_matrix[i].ToString() + ", ";
                 }
-                LogError.logger.Info("transformation Matrix returned:  " + temparray);
+                LogError.logger.Info("transformation Matrix returned:  " + matrixText);
             }
             catch (Exception ex)
             {
