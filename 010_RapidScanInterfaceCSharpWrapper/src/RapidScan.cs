@@ -192,94 +192,94 @@ namespace RapidScanInterfaceCSharpWrapper
         /// The DLL is located on the first call to any import below. SetDllDirectory has to run
         /// before that, or the search uses the default paths.
         /// </summary>
-        const string V = "librsinterface.dll";
+        const string DLLFileName = "librsinterface.dll";
 
         [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         static extern bool SetDllDirectory(string lpPathName);
 
-        [DllImport(RapidScan.V, EntryPoint = "Destroy", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "Destroy", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         static extern int Destroy();
 
-        [DllImport(RapidScan.V, EntryPoint = "Initialize", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "Initialize", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         static extern int Initialize();
 
-        [DllImport(RapidScan.V, EntryPoint = "ConnectDevice", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "ConnectDevice", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int ConnectDevice(TaskUpdateCallBack callBack, IntPtr caller, StringBuilder sPath);
 
-        [DllImport(RapidScan.V, EntryPoint = "DisconnectDevice", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "DisconnectDevice", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int DisconnectDevice();
 
         /// <summary>
         /// I1 reads a one-byte C++ bool. Without it the default 4-byte BOOL would pick up stray
         /// bytes.
         /// </summary>
-        [DllImport(RapidScan.V, EntryPoint = "IsDeviceConnected", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "IsDeviceConnected", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool IsDeviceConnected();
 
-        [DllImport(RapidScan.V, EntryPoint = "StartScan", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "StartScan", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int StartScan(StringBuilder sPath, int scan_id);
 
-        [DllImport(RapidScan.V, EntryPoint = "StopScan", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "StopScan", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int StopScan();
 
-        [DllImport(RapidScan.V, EntryPoint = "GetScanPointCloudsSize", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "GetScanPointCloudsSize", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int GetScanPointCloudsSize(ref uint surface_points_size, ref uint boundary_points_size);
 
         /// <summary>
         /// Both arrays must hold at least the element counts passed, because native code writes
         /// into them. Get the counts from GetScanPointCloudsSize first.
         /// </summary>
-        [DllImport(RapidScan.V, EntryPoint = "GetScanPointCloudsInRSFrame", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "GetScanPointCloudsInRSFrame", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int GetScanPointCloudsInRSFrame([In, Out] Point3D[] surface_points, uint surface_points_size, [In, Out] Point3D[] boundary_points, uint boundary_points_size, ref int scan_id);
 
         /// <summary>
         /// The native side fills both buffers. They must be allocated large enough for the image
         /// width times height it reports.
         /// </summary>
-        [DllImport(RapidScan.V, EntryPoint = "GetCameraImages", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "GetCameraImages", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int GetCameraImages(Byte[] left_image, Byte[] right_image, ref int image_width, ref int image_height);
 
         /// <summary>
         /// Native code writes into the StringBuilder's buffer, so its capacity must cover the whole
         /// result, including the terminator.
         /// </summary>
-        [DllImport(RapidScan.V, EntryPoint = "GetSdkVersionNumber", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "GetSdkVersionNumber", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int GetSdkVersionNumber(StringBuilder version_number);
 
-        [DllImport(RapidScan.V, EntryPoint = "ControlProjectorsForVideoStream", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "ControlProjectorsForVideoStream", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int ControlProjectorsForVideoStream(int mode);
 
         /// <summary>
         /// The struct is passed by value. The full layout is copied to native code on each call.
         /// </summary>
-        [DllImport(RapidScan.V, EntryPoint = "SetConfigurationParameters", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "SetConfigurationParameters", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern void SetConfigurationParameters(ConfigurationParameters parameters);
 
-        [DllImport(RapidScan.V, EntryPoint = "GetConfigurationParameters", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "GetConfigurationParameters", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int GetConfigurationParameters(ref ConfigurationParameters parameters);
 
         /// <summary>
         /// error_code is passed by reference and the description is written into error_string,
         /// whose capacity limits the text length.
         /// </summary>
-        [DllImport(RapidScan.V, EntryPoint = "GetErrorDescription", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "GetErrorDescription", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int GetErrorDescription(ref int error_code, StringBuilder error_string);
 
-        [DllImport(RapidScan.V, EntryPoint = "GetCameraInformation", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "GetCameraInformation", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int GetCameraInformation(ref CameraInfo left_camera, ref CameraInfo right_camera);
 
         /// <summary>
         /// save_path is passed as a native string. index and intensity go through unchanged.
         /// </summary>
-        [DllImport(RapidScan.V, EntryPoint = "CaptureImagesForCalibration", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "CaptureImagesForCalibration", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int CaptureImagesForCalibration(StringBuilder save_path, int index, int intensity);
 
         /// <summary>
         /// The serial number is written into the caller's StringBuilder, whose capacity must fit
         /// it.
         /// </summary>
-        [DllImport(RapidScan.V, EntryPoint = "GetDeviceSerialNumber", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(RapidScan.DLLFileName, EntryPoint = "GetDeviceSerialNumber", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int GetDeviceSerialNumber(StringBuilder serial_number);
 
         /// <summary>
