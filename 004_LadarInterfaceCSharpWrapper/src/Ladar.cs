@@ -1090,7 +1090,7 @@ namespace LadarInterfaceCSharpWrapper
                 newLine.points = new ScanPoint[line.size_of_the_array];
                 for (int ii = 0; ii < line.size_of_the_array; ii++)
                 {
-                    var aPtr = IntPtr.Add(line.points, (int)(ii * size));
+                    var aPtr = IntPtr.Add(line.points, ii * size);
                     var data = (ScanPoint)Marshal.PtrToStructure(aPtr, typeof(ScanPoint));
                     newLine.points[ii] = data;
                 }
