@@ -200,8 +200,7 @@ namespace HPS
 
 		public bool ShowResourceMonitor(out bool out_display)
 		{
-			bool set = Get("ResourceMonitor", out out_display);
-			return set;
+			return Get("ResourceMonitor", out out_display);
 		}
 	}
 
