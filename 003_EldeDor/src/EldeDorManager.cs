@@ -163,8 +163,7 @@ namespace EldeDor
             catch (Exception ex)
             {
                 MessageBox.Show("Robot: " + robothostname + " Server: " + strServer);
-                string ss = ex.ToString();
-                MessageBox.Show(ss);
+                MessageBox.Show(ex.ToString());
                 IsConnected = false;
                 // Both sockets are dropped on any failure, so the next Connect builds them again.
                 RobotClient = null;
@@ -199,8 +198,7 @@ namespace EldeDor
                 {
                     IPEndPoint ipEnd = new IPEndPoint(IPAddress.Any, udp_port2);
                     var receiveBytes = RobotServer.Receive(ref ipEnd);
-                    string strRespose = Encoding.ASCII.GetString(receiveBytes);
-                    response = strRespose;
+                    response = Encoding.ASCII.GetString(receiveBytes);
                 }
                 else
                 {
@@ -255,8 +253,7 @@ namespace EldeDor
                     {
                         IPEndPoint ipEnd = new IPEndPoint(IPAddress.Any, udp_port2);
                         var receiveBytes = RobotServer.Receive(ref ipEnd);
-                        string strRespose = Encoding.ASCII.GetString(receiveBytes);
-                        response = strRespose;
+                        response = Encoding.ASCII.GetString(receiveBytes);
                     }
                     else
                     {
@@ -266,8 +263,7 @@ namespace EldeDor
                 }
                 catch (Exception ex)
                 {
-                    string ss = ex.ToString();
-                    MessageBox.Show(ss);
+                    MessageBox.Show(ex.ToString());
                     return false;
                 }
                 // The counter advances only after the send succeeds, and in synchronous mode only
@@ -295,8 +291,7 @@ namespace EldeDor
                 {
                     IPEndPoint ipEnd = new IPEndPoint(IPAddress.Any, udp_port2);
                     var receiveBytes = RobotServer.Receive(ref ipEnd);
-                    string strRespose = Encoding.ASCII.GetString(receiveBytes);
-                    response = strRespose;
+                    response = Encoding.ASCII.GetString(receiveBytes);
                 }
                 else
                 {
@@ -306,8 +301,7 @@ namespace EldeDor
             }
             catch (Exception ex)
             {
-                string ss = ex.ToString();
-                MessageBox.Show(ss);
+                MessageBox.Show(ex.ToString());
                 return false;
             }
             return true;
@@ -330,8 +324,7 @@ namespace EldeDor
                 {
                     IPEndPoint ipEnd = new IPEndPoint(IPAddress.Any, udp_port2);
                     var receiveBytes = RobotServer.Receive(ref ipEnd);
-                    string strRespose = Encoding.ASCII.GetString(receiveBytes);
-                    response = strRespose;
+                    response = Encoding.ASCII.GetString(receiveBytes);
                 }
                 else
                 {
@@ -341,8 +334,7 @@ namespace EldeDor
             }
             catch (Exception ex)
             {
-                string ss = ex.ToString();
-                MessageBox.Show(ss);
+                MessageBox.Show(ex.ToString());
                 return false;
             }
             return true;
