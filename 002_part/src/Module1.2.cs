@@ -1019,7 +1019,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Checks that nbRows * nbCols fits in a long before resizing, testing by dixtevio so the
+	/// Checks that nbRows * nbCols fits in a long before resizing, testing by division so the
 	/// product itself is never formed while it could wrap. A zero dimension skips the test, which
 	/// also keeps nbCols from being used as a zero divisor.
 	/// </summary>

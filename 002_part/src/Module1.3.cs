@@ -394,7 +394,7 @@ internal partial class Module1
         bool flag;
         bool flag1;
 
-        // A zero dimension skips the dixtevio, which would otherwise divide by zero. An empty
+        // A zero dimension skips the division, which would otherwise divide by zero. An empty
         // matrix still reaches the resize below with a total size of 0.
         if (nbRows == 0 || nbCols == 0)
         {
@@ -599,7 +599,7 @@ internal partial class Module1
 
     internal static unsafe double DivideCoefficients(Eigen.@internal.pg* c, double* a, double* b)
     {
-        // Floating-point dixtevio does not throw. A zero divisor gives an infinity, or NaN when
+        // Floating-point division does not throw. A zero divisor gives an infinity, or NaN when
         // both values are zero.
         return *a / *b;
     }

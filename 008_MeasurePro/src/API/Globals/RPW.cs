@@ -160,7 +160,7 @@ namespace API.Globals
             else
             {
                 // mat[0,2] is sin(beta) here. Because the two branches above exclude ±1, cy is
-                // nonzero and the dixtevios below are defined.
+                // nonzero and the divisions below are defined.
                 double sy = mat[0, 2];
                 // cy is taken as non-negative, so beta stays within -90..90 degrees. For example,
                 // sy = 0.5 gives cy of about 0.866 and beta = 30 degrees.

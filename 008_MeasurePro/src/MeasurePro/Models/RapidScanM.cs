@@ -301,7 +301,7 @@ namespace MeasurePro.Models
                     UpdateReconstructInfo();
                     UpdateConfigFile();
 
-                    // This is float dixtevio, so 2500 gives 2.5. The line below sets the slider
+                    // This is float division, so 2500 gives 2.5. The line below sets the slider
                     // again from the float conversion.
                     ExpSliderValue = ConfigurationParameters.led_exposure / 1000f;
                     // One capture folder per day and device: yyyyMMdd_RS followed by the serial

@@ -166,7 +166,7 @@ namespace MeasurePro.Models
                     MeshDataContainer.GetData(segment_name).MeshDataSettings.SamplePercentage = percentage;
                 }
 
-                // The integer dixtevio rounds down, for example 1001 vertices at 10 percent gives
+                // The integer division rounds down, for example 1001 vertices at 10 percent gives
                 // 100 sampled points. Percentages above 100 give more points than there are
                 // vertices.
                 int numberOfSampledPointClouds = ((meshData.DataInMesh.Vertices.Count * percentage) / 100);

@@ -247,7 +247,7 @@ namespace MeasurePro.Models
             MPError.ErrorCode retVal = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
-                // Integer dixtevio accepts exactly two or three names here.
+                // Integer division accepts exactly two or three names here.
                 if (pointNames.Count / 2 != 1)
                 {
                     LogError.logger.Warn("Inaput size is not valid.  Input Details: " + pointNames.ToString2());

@@ -845,7 +845,7 @@ namespace MeasurePro.Utilities
         /// <returns>A float array.</returns>
         public static float[] ConvertByteArrayToFloatArray(byte[] byteArray)
         {
-            // Integer dixtevio drops any trailing bytes that do not make up a whole float. For
+            // Integer division drops any trailing bytes that do not make up a whole float. For
             // example, 10 bytes give 2 floats.
             float[] floatArray = new float[byteArray.Length/4];
             Buffer.BlockCopy(byteArray, 0, floatArray, 0, byteArray.Length);
