@@ -576,7 +576,7 @@ namespace MeasurePro.Models
                         MeasurePro.Wrappers.FeatureFitting.MpFeatureFittingInterfaceWrapper calculation = new Wrappers.FeatureFitting.MpFeatureFittingInterfaceWrapper();
                         // The flange-space centres are fitted as a single feature whose centre is
                         // taken as the refined SMR position for the next pass.
-                        Wrappers.FeatureDetails featureDetails = calculation.MpFeatureFittingInterface(PosewithFlangex, count, 7, 1, 0, 0, -1, null);
+                        Wrappers.FeatureDetails featureDetails = calculation.MpFeatureFittingInterface(PosewithFlangex, count, (int)FittingFeatureType.Sphere, 1, 0, 0, -1, null);
 
                         MathNet.Numerics.LinearAlgebra.Vector<double> SmrsRs = MathNet.Numerics.LinearAlgebra.Vector<double>.Build.DenseOfArray(new double[] { featureDetails.centerX, featureDetails.centerY, featureDetails.centerZ, 1.0 });
                         PosewithFlange.Clear();
