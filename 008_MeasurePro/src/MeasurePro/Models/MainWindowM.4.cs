@@ -504,10 +504,9 @@ namespace MeasurePro.Models
 
                 //LR
                 MethodDictionary.TErrorLinearRailConnectDel LinearRailConnectDelegate = LinearRailConnectCommandFunc;
-                // lrc is simply the rail disconnect delegate.
-                MethodDictionary.ErrorDel lrc = DisconnectLinearRail;
+                MethodDictionary.ErrorDel LinearRailDisconnectDelegate = DisconnectLinearRail;
                 MethodDictionary.Register("LR Connect", LinearRailConnectDelegate);
-                MethodDictionary.Register("LR Disconnect", lrc);
+                MethodDictionary.Register("LR Disconnect", LinearRailDisconnectDelegate);
 
                 //Pointcloud Data
                 MethodDictionary.ErrorImportDataDel ImportAllDataDelegate = ImportAll;
