@@ -325,9 +325,7 @@ namespace MeasurePro.Models
                 //RB
                 MethodDictionary.ErrorDel ConnectRobotDelegate = ConnectRobot;
                 MethodDictionary.ErrorConnectDel RobotConnectCommandFuncDelegate = RobotConnectCommandFunc;
-                // This variable wraps DisConnectRobot even though it is named for connect. It
-                // backs "RB Disconnect".
-                MethodDictionary.ErrorDel RBControllerConnectDelegate = DisConnectRobot;
+                MethodDictionary.ErrorDel RBControllerDisconnectDelegate = DisConnectRobot;
                 // RobotSetting is bound twice. ErrorRobotSettingsDel selects the parameterized
                 // overload for "RB Settings", and ErrorDel selects the parameterless one for "RB
                 // Open Settings Menu".
@@ -347,7 +345,7 @@ namespace MeasurePro.Models
 
                 MethodDictionary.Register("RB Connect", ConnectRobotDelegate);
                 MethodDictionary.Register("RB Connect Toggle", RobotConnectCommandFuncDelegate);
-                MethodDictionary.Register("RB Disconnect", RBControllerConnectDelegate);
+                MethodDictionary.Register("RB Disconnect", RBControllerDisconnectDelegate);
                 MethodDictionary.Register("RB Settings", RBSettingsDelegate);
                 MethodDictionary.Register("RB Go Home", RBControllerGoHomeDelegate);
                 MethodDictionary.Register("RB Step Run", RBControllerRunStepDelegate);
