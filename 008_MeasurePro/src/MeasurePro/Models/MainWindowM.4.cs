@@ -1026,9 +1026,7 @@ namespace MeasurePro.Models
                 MethodDictionary.TErrorDel AnnCylinderToggle = ToggleVisibilityAutoCADFeaturesCylinderShortcutFunc;
                 MethodDictionary.ErrorDel ShowScanablePartOnCADDelegate = ShowScanablePartOnCADFunc;
 
-                // The variable name mentions FSBS, but this binds
-                // ShowOrHideAnnotationShortcutFunc. It backs "Toggle Annotation Shortcut".
-                MethodDictionary.TErrorDel MoveFSBSToggleDel = ShowOrHideAnnotationShortcutFunc;
+                MethodDictionary.TErrorDel AnnotationToggleDel = ShowOrHideAnnotationShortcutFunc;
 
                 MethodDictionary.ErrorDel OpenParameterDirectoryFuncDelegate = OpenParameterDirectoryCommandFunc;
                 MethodDictionary.ErrorDel MuteSoundsFuncDelegate = MuteSoundsFunc;
@@ -1109,7 +1107,7 @@ namespace MeasurePro.Models
                 MethodDictionary.Register("Toggle CAD Cone Feature Visibility", AnnCone);
                 MethodDictionary.Register("Toggle CAD Cylinder Feature Visibility", AnnCylinderToggle);
                 MethodDictionary.Register("Show Scannable Part On CAD", ShowScanablePartOnCADDelegate);
-                MethodDictionary.Register("Toggle Annotation Shortcut", MoveFSBSToggleDel);
+                MethodDictionary.Register("Toggle Annotation Shortcut", AnnotationToggleDel);
 
 
                 //Shortcut Category
