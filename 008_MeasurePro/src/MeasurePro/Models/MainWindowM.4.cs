@@ -60,7 +60,7 @@ namespace MeasurePro.Models
                 // delegate types select two different overloads. "LD Settings Menu" gets the
                 // string form and "LD Settings" gets the ErrorLDSettingsDel form.
                 MethodDictionary.ErrorLDSettingsDel LRSettingsCommandFunc2Delegate = LRSettingsCommandFunc;
-                MethodDictionary.ErrorStrDel LDFitViewShortcutFuncDelegate = LRHomeCommandFunc;
+                MethodDictionary.ErrorStrDel LRHomeCommandFuncDelegate = LRHomeCommandFunc;
                 // LRVirtualLevelCommandFunc is bound twice in the same way. The bool overload
                 // backs "LD Virtual Level" and the string overload backs "LD Virtual Level UI".
                 MethodDictionary.ErrorBlDel LaserRadarVirtualLevelDelegate = LRVirtualLevelCommandFunc;
@@ -131,7 +131,7 @@ namespace MeasurePro.Models
                 // up by the delegate types above.
                 MethodDictionary.Register("LD Settings", LRSettingsCommandFunc2Delegate);
 
-                MethodDictionary.Register("LD Home", LDFitViewShortcutFuncDelegate);
+                MethodDictionary.Register("LD Home", LRHomeCommandFuncDelegate);
                 MethodDictionary.Register("LD Virtual Level", LaserRadarVirtualLevelDelegate);
                 MethodDictionary.Register("LD Virtual Level UI", LaserRadarVirtualLevelDelegate2);
                 MethodDictionary.Register("Scan Parameters", ScanParameterSetDelegate);
