@@ -110,7 +110,7 @@ namespace MeasurePro.Models
                 //Verification
 
                 MethodDictionary.ErrorLstStrDblBlDel LDCaliTestDelegate = TreeModel.LDScalebarCalibrationTest;
-                MethodDictionary.ErrorLstStrDel LRDelegate = TreeModel.GenerateOfflinePathForFeatures;
+                MethodDictionary.ErrorLstStrDel GenerateOfflinePathForFeaturesDelegate = TreeModel.GenerateOfflinePathForFeatures;
 
                 MethodDictionary.ErrorStrDel LDIvisonWindowDelegate = TreeModel.GenerateContourPathForLADARFromCAD;
                 MethodDictionary.ErrorStrStrDel LDIvisonWindow2Delegate = TreeModel.GenerateContourPathForLADARFromCADSurface;
@@ -155,7 +155,7 @@ namespace MeasurePro.Models
                 MethodDictionary.Register("LD Restore Parking", LRRestoreParkFuncDelegate);
                 MethodDictionary.Register("LD Scalebar Calibration", LDCaliTestDelegate);
                 MethodDictionary.Register("LD Scalebar Verification", LDCaliTest2Delegate);
-                MethodDictionary.Register("LD Generate Offline Path", LRDelegate);
+                MethodDictionary.Register("LD Generate Offline Path", GenerateOfflinePathForFeaturesDelegate);
                 MethodDictionary.Register("LD Generate Path from CAD", LDIvisonWindowDelegate);
                 MethodDictionary.Register("LD Generate CAD Contour Path", LDIvisonWindow2Delegate);
                 MethodDictionary.Register("LD Start HW Data Dump", StartLDDebugDataDumpCommandFuncDelegate);
