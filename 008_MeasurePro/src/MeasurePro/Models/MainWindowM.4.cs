@@ -1222,7 +1222,7 @@ namespace MeasurePro.Models
                 MethodDictionary.ErrorStrStrBlDel MakeFrameDelegate2 = TreeModel.AddFrameToDevicePosition;
                 // ErrorRStrStrDel differs from ErrorStrStrDel. The prefix is part of the signature
                 // that Register and the script engine have to agree on.
-                MethodDictionary.ErrorRStrStrDel MakePosimDelegate = TreeModel.AddDevicePosition;
+                MethodDictionary.ErrorRStrStrDel AddDevicePositionDelegate = TreeModel.AddDevicePosition;
                 MethodDictionary.ErrorStrStrDel RenameDevicePositionFrameDelegate = TreeModel.RenameDevicePositionFrames;
                 MethodDictionary.ErrorStrLstStrBlDel AddFrameToReportDelegate = TreeModel.AddAlignmentFrameDetailsToReport;
 
@@ -1332,7 +1332,7 @@ namespace MeasurePro.Models
                 MethodDictionary.Register("Toggle Frame Visibility", ShowOrHideDevicePositionFramesDelegate);
                 MethodDictionary.Register("Frame Details Menu", DevicePositionFrameDetailsDelegate);
                 MethodDictionary.Register("Add Frame Menu", MakeFrameDelegate2);
-                MethodDictionary.Register("Add Device Position", MakePosimDelegate);
+                MethodDictionary.Register("Add Device Position", AddDevicePositionDelegate);
                 MethodDictionary.Register("Rename Frame", RenameDevicePositionFrameDelegate);
                 MethodDictionary.Register("Add Frames to Report", AddFrameToReportDelegate);
 
