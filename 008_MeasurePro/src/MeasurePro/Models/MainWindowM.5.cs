@@ -236,9 +236,8 @@ namespace MeasurePro.Models
                 MeasureProUtilities.InvokeUIAction(() =>
                 {
                     // A code of 0 records a graceful exit. The outer catch writes -1 instead, so
-                    // ReadMpExitedStatusToRegistry can tell whether the last run ended normally.
-                    // Despite the name, the value is stored in application Settings.
-                    WriteMpExitedStatusToRegistry(0);
+                    // ReadMpExitedStatusFromSettings can tell whether the last run ended normally.
+                    WriteMpExitedStatusToSettings(0);
                     Application.Current.Shutdown();
                 });
                 LogError.logger.Info("Closing Gracefully Now");
@@ -249,7 +248,7 @@ namespace MeasurePro.Models
                 LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
                 MeasureProUtilities.InvokeUIAction(() =>
                 {
-                    WriteMpExitedStatusToRegistry(-1);
+                    WriteMpExitedStatusToSettings(-1);
                     Application.Current.Shutdown();
                 });
             }
@@ -299,7 +298,7 @@ namespace MeasurePro.Models
             return true;
         }
 
-        private void WriteMpExitedStatusToRegistry(int val)
+        private void WriteMpExitedStatusToSettings(int val)
         {
             try
             {
@@ -314,7 +313,7 @@ namespace MeasurePro.Models
             }
         }
 
-        private int ReadMpExitedStatusToRegistry()
+        private int ReadMpExitedStatusFromSettings()
         {
             int ret = 0;
             try

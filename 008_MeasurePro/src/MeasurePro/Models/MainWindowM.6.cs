@@ -512,8 +512,8 @@ namespace MeasurePro.Models
                 // A non-negative status makes this start write -1. A negative status found here is
                 // treated as an unexpected exit of the previous run and is not overwritten in this
                 // branch.
-                int exitStatusRegistry = ReadMpExitedStatusToRegistry();
-                if (exitStatusRegistry < 0)
+                int exitStatus = ReadMpExitedStatusFromSettings();
+                if (exitStatus < 0)
                 {
                     // In API internal mode no question is asked, and the support file is generated
                     // without the extra option passed in the interactive case.
@@ -532,7 +532,7 @@ namespace MeasurePro.Models
                 }
                 else
                 {
-                    WriteMpExitedStatusToRegistry(-1);
+                    WriteMpExitedStatusToSettings(-1);
                 }
             }
             catch (Exception err)
