@@ -181,10 +181,10 @@ public partial class MainWindowM : WithNotification
             List<string> cads = TreeModel.GetAllCADName();
             if (showDialog)
             {
-                Dialogues.PopUpDialogWithTextBoxThreeButtonsCombobox PUDWTBTB = new Dialogues.PopUpDialogWithTextBoxThreeButtonsCombobox("321 Alignment", "Do you wish to Align offline by using already measured points or online by connecting to an Instrument and measure?\n\n", cads);
-                PUDWTBTB.ShowDialog();
-                var buttonClicked = PUDWTBTB.MessageButtonClicked;
-                selectedCad = PUDWTBTB.SelectedCombobox;
+                Dialogues.PopUpDialogWithTextBoxThreeButtonsCombobox popUp = new Dialogues.PopUpDialogWithTextBoxThreeButtonsCombobox("321 Alignment", "Do you wish to Align offline by using already measured points or online by connecting to an Instrument and measure?\n\n", cads);
+                popUp.ShowDialog();
+                var buttonClicked = popUp.MessageButtonClicked;
+                selectedCad = popUp.SelectedCombobox;
                 switch (buttonClicked)
                 {
                     case Dialogues.MessageButtonClicked.OfflineSelected:
