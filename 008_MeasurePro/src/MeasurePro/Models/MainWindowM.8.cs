@@ -635,9 +635,9 @@ namespace MeasurePro.Models
             {
                 // Each axis is scaled by its own factor. For example, the point 100 200 300 is
                 // rewritten as 100.1 199.92 300.27.
-                float A = 1.001f;
-                float B = 0.9996f;
-                float C = 1.0009f;
+                float scaleX = 1.001f;
+                float scaleY = 0.9996f;
+                float scaleZ = 1.0009f;
 
                 string imPath = RapidScanUtility.GetOpenFolder(null, "Point");
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
@@ -667,9 +667,9 @@ namespace MeasurePro.Models
                                 // or normals are left out of the rewritten file.
                                 if (splits.Length == 3)
                                 {
-                                    x = (float)Convert.ToDouble(splits[0]) * A;
-                                    y = (float)Convert.ToDouble(splits[1]) * B;
-                                    z = (float)Convert.ToDouble(splits[2]) * C;
+                                    x = (float)Convert.ToDouble(splits[0]) * scaleX;
+                                    y = (float)Convert.ToDouble(splits[1]) * scaleY;
+                                    z = (float)Convert.ToDouble(splits[2]) * scaleZ;
                                     // Output is always space-separated with "\n" line ends,
                                     // whatever delimiter the input used. The whole file is built
                                     // in memory before anything is written.
