@@ -51,15 +51,15 @@ namespace MeasurePro.Models
                     }
                     // Unlike LADAR and trackers, only the single active ProGage and IScan are
                     // shown.
-                    ProGageHandle progageHandle = GetActiveProGage() as ProGageHandle;
+                    ProGageHandle progageHandle = GetActiveProGage();
                     if (progageHandle != null && progageHandle != null && progageHandle.IsDeviceConnected)
                     {
                         infoArg.PopulateProGageInfo(progageHandle.DisplayName, progageHandle.ProGageSwHwInfo, progageHandle.IsDeviceConnected);
                     }
-                    IScanHandle I = GetActiveIScan();
-                    if (I != null && I!= null && I.IsDeviceConnected)
+                    IScanHandle iscanHandle = GetActiveIScan();
+                    if (iscanHandle != null && iscanHandle!= null && iscanHandle.IsDeviceConnected)
                     {
-                        infoArg.PopulateIScanInfo(I.DisplayName, I.IScanSwHwInfo,I.IsDeviceConnected);
+                        infoArg.PopulateIScanInfo(iscanHandle.DisplayName, iscanHandle.IScanSwHwInfo,iscanHandle.IsDeviceConnected);
                     }
 
                     infoArg.ShowDialog();
