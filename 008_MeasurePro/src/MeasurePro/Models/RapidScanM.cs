@@ -1248,21 +1248,21 @@ namespace MeasurePro.Models
                 {
                     // With no device, exposures come from the slider: LED = 60*3^v, high = 6*3^v,
                     // low = 100*v. For v = 1 that gives 180, 18 and 100.
-                    var ccc1 = (int)(60 * Math.Pow(3, this.ExpSliderValue));
-                    var ccd1 = (int)(6 * Math.Pow(3, this.ExpSliderValue));
-                    var ccf1 = (int)(100 * this.ExpSliderValue);
+                    var ledExposure = (int)(60 * Math.Pow(3, this.ExpSliderValue));
+                    var highExposure = (int)(6 * Math.Pow(3, this.ExpSliderValue));
+                    var lowExposure = (int)(100 * this.ExpSliderValue);
 
                     if ((API.Globals.RSExposureItem)this.ExpItem == API.Globals.RSExposureItem.All ||
                         (API.Globals.RSExposureItem)this.ExpItem == API.Globals.RSExposureItem.LED)
                     {
-                        ConfigurationParameters.led_exposure = ccc1;
+                        ConfigurationParameters.led_exposure = ledExposure;
 
                     }
                     if ((API.Globals.RSExposureItem)this.ExpItem == API.Globals.RSExposureItem.All ||
                         (API.Globals.RSExposureItem)this.ExpItem == API.Globals.RSExposureItem.Pattern)
                     {
-                        ConfigurationParameters.low_exposure = ccf1;
-                        ConfigurationParameters.high_exposure = ccd1;
+                        ConfigurationParameters.low_exposure = lowExposure;
+                        ConfigurationParameters.high_exposure = highExposure;
                     }
                 }
                 else
