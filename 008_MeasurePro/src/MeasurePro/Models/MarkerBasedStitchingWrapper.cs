@@ -13,7 +13,7 @@ namespace MeasurePro.Models
         /// Loaded on the first call into any of these functions, so a SetDllDirectory call must
         /// come before that to affect the search path.
         /// </summary>
-        const string V = "MeasureProUtilities.dll";
+        const string DLLFileName = "MeasureProUtilities.dll";
         
         [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         static extern bool SetDllDirectory(string lpPathName);
@@ -21,7 +21,7 @@ namespace MeasurePro.Models
         /// <summary>
         /// I1 marshals a one-byte native bool. Without it the return is read as a four-byte BOOL.
         /// </summary>
-        [DllImport(V, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(DLLFileName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool ConstructGraph(PhotogrammetryControlPoints[] points, System.Int32 points_size, float distance_threshold);
 
@@ -29,14 +29,14 @@ namespace MeasurePro.Models
         /// Takes no arguments: the graph is state held inside the native library and shared by all
         /// instances.
         /// </summary>
-        [DllImport(V, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(DLLFileName, CallingConvention = CallingConvention.Cdecl)]
         private static extern void DeleteGraph();
 
         /// <summary>
         /// A float[,] is passed as one contiguous row-major block. The [In, Out] arrays receive the
         /// native results.
         /// </summary>
-        [DllImport(V, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(DLLFileName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool StitchPointClouds(
             [In, Out] float[,] point_clouds,
@@ -49,11 +49,11 @@ namespace MeasurePro.Models
         /// <summary>
         /// Binds the native export CoordinateFrameDetails under this managed name.
         /// </summary>
-        [DllImport(V, EntryPoint = "CoordinateFrameDetails", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(DLLFileName, EntryPoint = "CoordinateFrameDetails", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool GetTransformationMatrix(float[,] marker_centers, int centers_size, [In, Out] float[] transformation_matrix);
 
-        [DllImport(V, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(DLLFileName, CallingConvention = CallingConvention.Cdecl)]
         private static extern void SetMatchingTolerance(float matching_tolerance);
 
         bool MarkerBasedStitchingInterface.ConstructGraph(PhotogrammetryControlPoints[] points, System.Int32 points_size, float distance_threshold)
