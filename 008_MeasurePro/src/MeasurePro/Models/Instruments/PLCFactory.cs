@@ -36,12 +36,12 @@ namespace MeasurePro.Models.Instruments
         {
             // The cast throws if the device is not a PLCHandleWelleraM; only the position name and
             // display name are copied.
-            PLCHandleWelleraM PLC360 = (PLCHandleWelleraM)device;
+            PLCHandleWelleraM handle = (PLCHandleWelleraM)device;
             return new PLCHandleWelleraM()
             {
-                ActiveDevicePositionName = PLC360.ActiveDevicePositionName,
+                ActiveDevicePositionName = handle.ActiveDevicePositionName,
                 SupportingInstrumentType = API.Globals.SupportingInstrumentType.PLC,
-                DisplayName = PLC360.DisplayName,
+                DisplayName = handle.DisplayName,
                 InstrumentType = API.Globals.InstrumentType.None //default case needed for supporting instruments
             };
         }
