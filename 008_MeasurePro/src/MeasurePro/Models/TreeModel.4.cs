@@ -425,12 +425,12 @@ namespace MeasurePro.Models
 
           var dir_info = Directory.CreateDirectory(Path.Combine(filepath, meshData.Key));
 
-          var dttest1 = meshData.Value.DataInMesh;
+          var dataInMesh = meshData.Value.DataInMesh;
 
           // Unlike colour maps, the whole mesh is serialized into one byte array and then cut into
           // byte chunks, so the chunk files joined in number order form a single MessagePack
           // payload.
-          bytes = MessagePackSerializer.Serialize(dttest1);
+          bytes = MessagePackSerializer.Serialize(dataInMesh);
 
           int counter = 0;
           var point_blocking_collection = new BlockingCollection<byte[]>();
@@ -645,9 +645,9 @@ namespace MeasurePro.Models
 
         var dir_info = Directory.CreateDirectory(Path.Combine(AutoSaveDirectory, meshData.Key));
 
-        var dttest1 = meshData.Value.DataInMesh;
+        var dataInMesh = meshData.Value.DataInMesh;
 
-        bytes = MessagePackSerializer.Serialize(dttest1);
+        bytes = MessagePackSerializer.Serialize(dataInMesh);
 
         int index = 0;
         int counter = 0;
