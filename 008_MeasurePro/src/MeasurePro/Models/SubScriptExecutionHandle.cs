@@ -112,7 +112,7 @@ namespace MeasurePro.Models
                                 // DRY LOGIC START
                                 object returnedObj = MeasureProUtilities.XmlDeserializeFromString(line, typeof(SerializableScriptItem));
                                 
-                                if(returnedObj is SerializableScriptItem test)
+                                if(returnedObj is SerializableScriptItem serializableItem)
                                 {
 
 
@@ -121,9 +121,9 @@ namespace MeasurePro.Models
                                     // the same order as InputParameters.
                                     MeasureProUtilities.InvokeUIAction(() =>
                                     {
-                                        ViewModels.ScriptItemNew si = new ViewModels.ScriptItemNew(_ScriptControl: Handle, null, test.Name) { ReturnVariablename = test.ReturnVariableName };
+                                        ViewModels.ScriptItemNew si = new ViewModels.ScriptItemNew(_ScriptControl: Handle, null, serializableItem.Name) { ReturnVariablename = serializableItem.ReturnVariableName };
 
-                                        foreach (var inputParam in test.InputParameters)
+                                        foreach (var inputParam in serializableItem.InputParameters)
                                         {
                                             si.InputParameters.Add(inputParam);
                                             si.ArgumentTypesArray.Add(inputParam.GetType());
