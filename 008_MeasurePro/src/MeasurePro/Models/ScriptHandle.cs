@@ -400,14 +400,14 @@ namespace MeasurePro.Models
                 if (!MethodDictionary.GetDataPair(command_name).Value.Recordable) return;
                 NodeAdder(newNode);
                 LoopAssigner(newNode);
-                string str1;
+                string errorVariableName;
                 // CurScriptIdx moves to the new line, so a recursive call for a closing command
                 // lands right after it.
                 CurScriptIdx++;
                 // Reserves the default return variable named after the line count, e.g. "R5" after
                 // the fifth line.
-                string str2 = $"R{ScriptLines.Count}";
-                ScriptVariable(str2, VariableType.Empty, "");
+                string defaultReturnVariableName = $"R{ScriptLines.Count}";
+                ScriptVariable(defaultReturnVariableName, VariableType.Empty, "");
                 if (newNode.CommandName == "Loop Start")
                 {
                     // A block opener records its closer at once, and the closer becomes the
@@ -446,10 +446,10 @@ namespace MeasurePro.Models
                     ScriptVariable(newNode.ReturnVariablename, VariableType.Empty, "");
                 }
 
-                str1 = $"CommandError";
+                errorVariableName = $"CommandError";
                 // Makes sure CommandError exists as an ErrorCode variable, so scripts can test it
                 // with Error Handle.
-                ScriptVariable(str1, VariableType.ErrorCode, "");
+                ScriptVariable(errorVariableName, VariableType.ErrorCode, "");
             }
             catch (Exception e)
             {
@@ -477,12 +477,12 @@ namespace MeasurePro.Models
                 NodeAdder(newNode);
                 LoopAssigner(newNode);
 
-                string str1;
+                string errorVariableName;
 
 
                 CurScriptIdx++;
-                string str2 = $"R{ScriptLines.Count}";
-                ScriptVariable(str2, VariableType.Empty, "");
+                string defaultReturnVariableName = $"R{ScriptLines.Count}";
+                ScriptVariable(defaultReturnVariableName, VariableType.Empty, "");
                 if (newNode.CommandName == "Loop Start")
                 {
                     RecordCommand("Loop End");
@@ -530,8 +530,8 @@ namespace MeasurePro.Models
                     ScriptVariable(newNode.ReturnVariablename, VariableType.Empty, "");
                 }
 
-                str1 = $"CommandError";
-                ScriptVariable(str1, VariableType.ErrorCode, "");
+                errorVariableName = $"CommandError";
+                ScriptVariable(errorVariableName, VariableType.ErrorCode, "");
             }
             catch (Exception e)
             {
