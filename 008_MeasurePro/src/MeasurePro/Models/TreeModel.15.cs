@@ -394,7 +394,7 @@ namespace MeasurePro.Models
                 return -1;
             }
         }
-        #region KINDZADZA
+        #region Filter value range
         /// <summary>
         /// Returns -1 when the cloud is missing or on error, so -1 is ambiguous when a real value
         /// can be negative.
@@ -494,7 +494,7 @@ namespace MeasurePro.Models
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
         }
-        #endregion KINDZADZA
+        #endregion Filter value range
         private string GetPCSSegmentName(string display_name)
         {
             try
