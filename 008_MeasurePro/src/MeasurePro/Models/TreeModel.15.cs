@@ -484,7 +484,7 @@ namespace MeasurePro.Models
                         // Rounding can push the dot product of two unit vectors slightly past ±1,
                         // and Math.Acos returns NaN outside that range.
                         dotproduct = API.Globals.MathUtil.Clamp(dotproduct, -1.0, 1.0);
-                        point_clouds[i, 6] = (float)(Math.Acos(dotproduct) * 180.0 / 3.14159265358979323846);
+                        point_clouds[i, 6] = (float)(Math.Acos(dotproduct) * 180.0 / Math.PI);
                     }
                 }
             }
