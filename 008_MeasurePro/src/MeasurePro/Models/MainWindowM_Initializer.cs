@@ -158,7 +158,7 @@ namespace MeasurePro.Models
                 {
                     List<Object> value_names = new List<Object>();
                     value_names.Add(instrumentDisplayName);
-                    value_names.Add((int)(-1));
+                    value_names.Add(-1);
                     value_names.Add(true);
                     ExecuteUICommand("LD Frontsight Backsight", value_names.ToArray());
                 });

@@ -666,7 +666,7 @@ namespace MeasurePro.Models
                                     // The first held point creates the cloud, using its IJK as the
                                     // direction. Each later point is appended to that cloud one at
                                     // a time.
-                                    this.current_pc_internal_name_ = MainWinM.TreeModel.CreatePointCloudWithoutViz(processed_pc_to_send, "ProGage " + Resources.ContinuousProbingData, "", (string)this.DisplayName, API.Globals.PointCloudType.PointCloudType_Surface, false, pointRadius, new API.Globals.Vector3D(pointData.I, pointData.J, pointData.K));
+                                    this.current_pc_internal_name_ = MainWinM.TreeModel.CreatePointCloudWithoutViz(processed_pc_to_send, "ProGage " + Resources.ContinuousProbingData, "", this.DisplayName, API.Globals.PointCloudType.PointCloudType_Surface, false, pointRadius, new API.Globals.Vector3D(pointData.I, pointData.J, pointData.K));
 
                                     this.MainWinM.TreeModel.UpdatePointCloudGeneratedInstrument(this.current_pc_internal_name_, PointCloudGeneratedInstrument.PROGAGE);
                                 }
@@ -779,7 +779,7 @@ namespace MeasurePro.Models
                             //Create a point cloud
                             if (this.total_scanned_lines_count == 0)
                             {
-                                this.current_pc_internal_name_ = MainWinM.TreeModel.CreatePointCloudWithoutViz(this.pc_data_to_add, "ProGage " + Resources.ScanData, "", (string)this.DisplayName, API.Globals.PointCloudType.PointCloudType_Surface, true, this.probeRadius, null, this.scanned_line_point_counts);
+                                this.current_pc_internal_name_ = MainWinM.TreeModel.CreatePointCloudWithoutViz(this.pc_data_to_add, "ProGage " + Resources.ScanData, "", this.DisplayName, API.Globals.PointCloudType.PointCloudType_Surface, true, this.probeRadius, null, this.scanned_line_point_counts);
                                 this.MainWinM.TreeModel.UpdatePointCloudGeneratedInstrument(this.current_pc_internal_name_, PointCloudGeneratedInstrument.PROGAGE);
                                 this.MainWinM.TreeModel.GetPointCloud(this.current_pc_internal_name_).IsNormalDirectionVectorsAvailable = true;
 

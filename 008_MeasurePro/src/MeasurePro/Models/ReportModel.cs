@@ -1214,7 +1214,7 @@ namespace MeasurePro.Models
                         List<(int, APIFeatureBase)> nominalFeatures = new List<(int, APIFeatureBase)>();
                         for (int i = 0; i < featuresListList.Count; i++)
                         {
-                            APIFeatureBase feat = featuresListList[i] as APIFeatureBase;
+                            APIFeatureBase feat = featuresListList[i];
                             // A nominal-typed feature that has a partner is kept as the row to
                             // show. Its measured partner is dropped below when that partner points
                             // back to a nominal already in this table, so the pair appears once,

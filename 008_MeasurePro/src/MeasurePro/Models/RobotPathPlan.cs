@@ -239,8 +239,8 @@ namespace MeasurePro.Models
                                 int secondOpenBracket = jogPos[1].LastIndexOf('<');
                                 jogPos[0] = jogPos[0].Substring(firstCloseBracket + 1, firstLength - firstCloseBracket - 1);
                                 jogPos[1] = jogPos[1].Substring(0, secondOpenBracket);
-                                TrackerJogAz[index] = (float)float.Parse(jogPos[0], CultureInfo.InvariantCulture);
-                                TrackerJogEl[index] = (float)float.Parse(jogPos[1], CultureInfo.InvariantCulture);
+                                TrackerJogAz[index] = float.Parse(jogPos[0], CultureInfo.InvariantCulture);
+                                TrackerJogEl[index] = float.Parse(jogPos[1], CultureInfo.InvariantCulture);
                             }
                             catch (Exception e) {}
                         }

@@ -646,7 +646,7 @@ namespace MeasurePro.Models
 
                 // The point is cloned so that frame conversions do not change the caller's copy,
                 // which is read from the project.
-                PointFeature point_feature = (PointFeature)pointFeature.DeepClone();
+                PointFeature point_feature = pointFeature.DeepClone();
                 bool is_instrument_name_updated = false;
 
                 // An empty instrument name is filled from the device position, or failing that

@@ -63,7 +63,7 @@ namespace MeasurePro.Models
                 {
                     if(PointFeatureContainer.IsDataPresent(name))
                     {
-                        API.Globals.PointFeature featurePoint = (APIFeatureBase)PointFeatureContainer.GetData(name) as API.Globals.PointFeature;
+                        API.Globals.PointFeature featurePoint = PointFeatureContainer.GetData(name) as API.Globals.PointFeature;
                         // Falls back to the active laser tracker when the point's instrument name
                         // does not resolve to a LaserTrackerHandle. That includes a name that
                         // resolves to a laser radar.

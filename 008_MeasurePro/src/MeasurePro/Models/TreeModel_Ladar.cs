@@ -342,7 +342,7 @@ namespace MeasurePro.Models
                 // stored path.
                 if (string.IsNullOrEmpty(name))
                 {
-                    LADARHandle inst = (LADARHandle)(GetLADARFromName(instrumentName));
+                    LADARHandle inst = GetLADARFromName(instrumentName);
                     if (inst != null && inst.IsDeviceConnected)
                     {
                         iRet = inst.StartScan(null);
@@ -369,7 +369,7 @@ namespace MeasurePro.Models
                     GeneratedPath path = DeepCopyAClass.DeepClone<GeneratedPath>(LadarPathContainer.GetData(name));
                     if (path != null)
                     {
-                        LADARHandle inst = (LADARHandle)(GetLADARFromName(path.InstrumentName));
+                        LADARHandle inst = GetLADARFromName(path.InstrumentName);
                         // The scan needs a connected device. A device that is known but
                         // disconnected gets the same message as a missing one.
                         if (inst != null && inst.IsDeviceConnected)
@@ -450,7 +450,7 @@ namespace MeasurePro.Models
                     if (LadarPathContainer.IsDataPresent(name))
                     {
                         GeneratedPath path = LadarPathContainer.GetData(name);
-                        LADARHandle inst = (LADARHandle)GetLADARFromName(path.InstrumentName);
+                        LADARHandle inst = GetLADARFromName(path.InstrumentName);
                         
                         // Paths whose instrument cannot be found are skipped silently and leave no
                         // entry in the map. If every path is skipped, the count check below
