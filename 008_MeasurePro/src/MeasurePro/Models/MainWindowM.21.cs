@@ -43,8 +43,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
                 return val;
             }
         }
@@ -63,8 +63,8 @@ namespace MeasurePro.Models
             catch (Exception ex)
             {
                 // Errors from the startup script are logged and swallowed so that startup goes on.
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
         }
 
@@ -167,8 +167,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return val;
         }
@@ -199,8 +199,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return val;
         }
@@ -221,8 +221,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return val;
         }
@@ -241,8 +241,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return val;
         }
@@ -264,8 +264,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return val;
         }
@@ -279,8 +279,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -294,8 +294,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -309,8 +309,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return val;
         }
@@ -326,8 +326,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return val;
         }
@@ -342,8 +342,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -358,8 +358,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             // The finish notice is sent on both success and failure, carrying whichever code
             // resulted.
@@ -379,8 +379,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -418,8 +418,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -446,8 +446,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -465,8 +465,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -482,8 +482,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -524,8 +524,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return val;
         }
@@ -544,8 +544,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -610,8 +610,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -648,8 +648,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -666,8 +666,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -683,8 +683,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
@@ -698,8 +698,8 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error((object)("Exception Message: " + ex.Message));
-                LogError.logger.Error((object)("Exception Stack Trace: " + ex.StackTrace));
+                LogError.logger.Error("Exception Message: " + ex.Message);
+                LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
             return mPError;
         }
