@@ -239,7 +239,7 @@ namespace MeasurePro.Models
             }
             catch (Exception ex)
             {
-                LogError.logger.Error("Exception Message: " + ex.Message.ToString());
+                LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
 

@@ -2741,7 +2741,7 @@ namespace MeasurePro.Models
                     int j = 0;
                     foreach (string l in tempVariable)
                     {
-                        list = list + '#' + l.ToString();
+                        list = list + '#' + l;
 
                         if (j < tempVariable.Count - 1)
                         {

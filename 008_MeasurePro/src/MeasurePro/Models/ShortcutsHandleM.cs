@@ -106,7 +106,7 @@ namespace MeasurePro.Models
                 {
                     MPShortcutsConfig.Add(
                         new JObject { 
-                        { item.Key.ToString(), item.Value.GetJObject() } });
+                        { item.Key, item.Value.GetJObject() } });
                 }
                 File.WriteAllText(configFilePath, MPShortcutsConfig.ToString());
             }
