@@ -533,8 +533,7 @@ namespace MeasurePro.Models
             {
                 
                 List<API.Globals.PointInPointCloud> ptArray = ConvertPtsInPCToOrigCoordNew(pointArray, instrumentCoord);
-                string pointName = AddPointClouds(ptArray, pcName, false, "", instrumentName: instrumentName, updateTransform: true);
-                return pointName;
+                return AddPointClouds(ptArray, pcName, false, "", instrumentName: instrumentName, updateTransform: true);
             }
             catch (System.Exception ex)
             {

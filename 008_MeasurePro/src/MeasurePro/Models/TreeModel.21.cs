@@ -341,8 +341,7 @@ namespace MeasurePro.Models
                     {
                         // The as cast gives null when the stored feature is not a PointFeature,
                         // and reading Center then throws, so the catch returns null.
-                        var coordinate = (data as API.Globals.PointFeature).Center;
-                        return coordinate;
+                        return (data as API.Globals.PointFeature).Center;
                     }
                 }
                 return null;
@@ -416,8 +415,7 @@ namespace MeasurePro.Models
                 {
                     if (data.FeatureDetails.FeatureName == name)
                     {
-                        var offset = (data as API.Globals.PointFeature).FeatureProperties.Offsets.RadialOffset;
-                        return offset;
+                        return (data as API.Globals.PointFeature).FeatureProperties.Offsets.RadialOffset;
                     }
                 }
                 return 0;
@@ -452,8 +450,7 @@ namespace MeasurePro.Models
                 {
                     if (data.FeatureDetails.FeatureName == name)
                     {
-                        var point_dir = (data as API.Globals.PointFeature).Axis;
-                        return point_dir;
+                        return (data as API.Globals.PointFeature).Axis;
                     }
                 }
                 return new API.Globals.Vector3f();

@@ -153,8 +153,7 @@ namespace MeasurePro.Models
 
         public MPError.ErrorCode PlanarPointSubSampling(Plane3d planeFeature, float sampleSpacing, ref Point3D[] pointsOut)
         {
-            MPError.ErrorCode retval = MPError.ErrorCode.MP_TASK_FAILED;
-            return retval;
+            return MPError.ErrorCode.MP_TASK_FAILED;
         }
 
         public MPError.ErrorCode LDScalebarCalibrationTest(List<string> pointNames, double nominalLength, bool ignoreWarmup = false)
