@@ -1,4 +1,4 @@
-/* Stand-in for the ProGage probe SDK libprogage.dll (DrataNo/Wrappers/ProGageSDKWrapper.cs): a probe that connects,
+/* Stand-in for the ProGage probe SDK libprogage.dll (008 MeasurePro/Wrappers/ProGageSDKWrapper.cs): a probe that connects,
    keeps the callbacks and log path it is given, writes what it is asked to do into that log, and starts and stops
    scanning; it has no sensor, so it never calls back with points. */
 #include <stdio.h>
