@@ -28,7 +28,7 @@ namespace MeasurePro.Tests
     /// <summary>
     /// The SDK contract's operations (WcfApiCommServer) as a client calls them: RunCommandAsync looks each name up
     /// in the program's table (ScriptCommands.json) and Intercept hands the operation's arguments to the bound
-    /// handler. The handlers stand where MainWindowM.4 binds MainWindowM's (WPF), with its delegate types.
+    /// handler. The handlers stand where MainWindowM.ScriptCommandRegistration binds MainWindowM's (WPF), with its delegate types.
     /// </summary>
     public class DispatchTests
     {
