@@ -78,6 +78,14 @@ namespace MeasurePro.Tests
         }
 
         [Fact]
+        public void EachDisplaySegmentArgumentIsFoundAgainByItsText()
+        {
+            // An enum argument (the segment of "Export Segment") arrives as its text and is read back through ToEnum.
+            foreach (API.Globals.HoopsSegmentKeyIdentifier segment in Enum.GetValues(typeof(API.Globals.HoopsSegmentKeyIdentifier)))
+                Assert.Equal(segment, MeasureProUtilities.ToEnum<API.Globals.HoopsSegmentKeyIdentifier>(MeasureProUtilities.ToEnumString(segment)));
+        }
+
+        [Fact]
         public void SdkHostAnswersKnockKnock() => WithHosts(() =>
         {
             var factory = new ChannelFactory<IWcpAPICommInterface>(new BasicHttpBinding(), "http://127.0.0.1:8000/MeasureProAPI/WcfApiCommService");

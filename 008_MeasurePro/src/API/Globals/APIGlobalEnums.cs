@@ -284,8 +284,7 @@ namespace API.Globals
     }
 
     /// <summary>
-    /// The Value strings name display segments. FEATURE_LINE shares "CircleFeatures" with
-    /// FEATURE_CIRCLE, so a lookup by text cannot tell the two apart.
+    /// The Value strings name display segments.
     /// </summary>
     [Serializable]
     public enum HoopsSegmentKeyIdentifier
@@ -326,7 +325,7 @@ namespace API.Globals
         FEATURE_SPHERE,
         [EnumMember(Value = "CircleFeatures")]
         FEATURE_CIRCLE,
-        [EnumMember(Value = "CircleFeatures")]
+        [EnumMember(Value = "LineFeatures")]
         FEATURE_LINE,
         [EnumMember(Value = "ConeFeatures")]
         FEATURE_CONE,
