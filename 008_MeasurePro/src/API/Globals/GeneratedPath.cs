@@ -77,14 +77,14 @@ namespace API.Globals
         }
 
         /// <summary>
-        /// Shares the Paths array reference instead of copying it. Frame updates on either path
-        /// change both. A null source lands in the catch and leaves every property unset.
+        /// Copies the Paths array, so frame updates on either path leave the other as it was. A null
+        /// source lands in the catch and leaves every property unset.
         /// </summary>
         public GeneratedPath(GeneratedPath rhs)
         {
             try
             {
-                Paths = rhs.Paths;
+                Paths = rhs.Paths?.ToArray();
                 set_point_ = rhs.set_point_;
                 IsSetPointAvailable = rhs.IsSetPointAvailable;
                 DisplayName = rhs.DisplayName;
@@ -373,11 +373,11 @@ namespace API.Globals
 
         public object Clone()
         {
-            // Copies only these five members and shares Paths. The frame name, instrument name and
-            // visibility or edit flags fall back to constructor defaults.
+            // Copies only these five members, Paths as a new array. The frame name, instrument name
+            // and visibility or edit flags fall back to constructor defaults.
             GeneratedPath clone = new GeneratedPath()
             {
-                Paths = this.Paths,
+                Paths = this.Paths?.ToArray(),
                 set_point_ = this.set_point_,
                 IsSetPointAvailable = this.IsSetPointAvailable,
                 DisplayName = this.DisplayName,
