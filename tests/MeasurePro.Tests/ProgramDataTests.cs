@@ -179,4 +179,18 @@ namespace MeasurePro.Tests
             Assert.Equal("threw", Assert.Single(memory.GetEvents()).RenderedMessage);
         }
     }
+
+    /// <summary>
+    /// API data read back in another form: a colour as normalised channels (PointColor.GetColorAsList).
+    /// </summary>
+    public class ApiDataTests
+    {
+        [Fact]
+        public void NormalisedColourChannelsAreFractionsOf255()
+        {
+            var colour = new PointColor(255, 204, 51);
+            Assert.Equal(new[] { 1.0, 0.8, 0.2 }, colour.GetColorAsList(ColorFormat.NormalizedValues).Select(c => Math.Round((double)c, 6)));
+            Assert.Equal(new[] { 255.0, 204, 51 }, colour.GetColorAsList(ColorFormat.EightBitImage).Select(c => (double)c));
+        }
+    }
 }

@@ -182,17 +182,17 @@ namespace API.Globals
         }
 
         /// <summary>
-        /// Returns the channels in R, G, B order. A caught exception returns whatever was added
-        /// before the failure.
+        /// Returns the channels in R, G, B order, as fractions of 255 for NormalizedValues (G 204
+        /// gives 0.8). A caught exception returns whatever was added before the failure.
         /// </summary>
-        public List<byte> GetColorAsList(ColorFormat color_format = ColorFormat.NormalizedValues)
+        public List<double> GetColorAsList(ColorFormat color_format = ColorFormat.NormalizedValues)
         {
-            List<byte> colors = new List<byte>();
+            List<double> colors = new List<double>();
             try
             {
                 if (color_format == ColorFormat.NormalizedValues)
                 {
-                    colors.Add((byte)(R / 255)); colors.Add((byte)(G / 255)); colors.Add((byte)(B / 255));
+                    colors.Add(R / 255.0); colors.Add(G / 255.0); colors.Add(B / 255.0);
                 }
                 else { colors.Add(R); colors.Add(G); colors.Add(B); };
             }
