@@ -181,7 +181,8 @@ namespace MeasurePro.Tests
     }
 
     /// <summary>
-    /// API data read back in another form: a colour as normalised channels (PointColor.GetColorAsList).
+    /// API data read back in another form: a colour as normalised channels (PointColor.GetColorAsList) and a point
+    /// through its ISerializable members (PointInPointCloud).
     /// </summary>
     public class ApiDataTests
     {
@@ -191,6 +192,18 @@ namespace MeasurePro.Tests
             var colour = new PointColor(255, 204, 51);
             Assert.Equal(new[] { 1.0, 0.8, 0.2 }, colour.GetColorAsList(ColorFormat.NormalizedValues).Select(c => Math.Round((double)c, 6)));
             Assert.Equal(new[] { 255.0, 204, 51 }, colour.GetColorAsList(ColorFormat.EightBitImage).Select(c => (double)c));
+        }
+
+        [Fact]
+        public void APointReadsBackWhatItWrites()
+        {
+            var point = new PointInPointCloud(new Point3D(1, 2, 3), new Vector3D(0, 0, 1), new PointColor(10, 20, 30));
+            var info = new System.Runtime.Serialization.SerializationInfo(typeof(PointInPointCloud), new System.Runtime.Serialization.FormatterConverter());
+            var context = new System.Runtime.Serialization.StreamingContext(System.Runtime.Serialization.StreamingContextStates.File);
+            ((System.Runtime.Serialization.ISerializable)point).GetObjectData(info, context);
+            var back = (PointInPointCloud)Activator.CreateInstance(typeof(PointInPointCloud), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { info, context }, null);
+            Assert.Equal(point.GetPosition(), back.GetPosition());
+            Assert.Equal(new byte[] { 10, 20, 30 }, back.PointCloudColors.GetColorAsList());
         }
     }
 }

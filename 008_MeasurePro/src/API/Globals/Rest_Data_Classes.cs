@@ -149,17 +149,16 @@ public class PointInPointCloud : System.Runtime.Serialization.ISerializable
 	}
 
 	/// <summary>
-	/// Reads the position only from the entries "x_", "y_" and "z_". GetObjectData writes
-	/// "CoordinatePoint" and other names instead, so a stream it produced does not supply these
-	/// entries.
+	/// Reads back the entries GetObjectData writes, under the same names.
 	/// </summary>
 	[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
 	private PointInPointCloud(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
 	{
-		double px_ = (double)info.GetValue("x_", typeof(double));
-		double py_ = (double)info.GetValue("y_", typeof(double));
-		double pz_ = (double)info.GetValue("z_", typeof(double));
-		CoordinatePoint = new Point3D(px_, py_, pz_);
+		CoordinatePoint = (Point3D)info.GetValue("CoordinatePoint", typeof(Point3D));
+		NormalVector = (Vector3D)info.GetValue("NormalVector", typeof(Vector3D));
+		PointExtraDetails = (PointExtraDetails?)info.GetValue("PointExtraDetails", typeof(PointExtraDetails));
+		PointFilterDetails = (PointFilterDetails?)info.GetValue("PointFilterDetails", typeof(PointFilterDetails));
+		PointCloudColors = (PointColor?)info.GetValue("PointCloudColors", typeof(PointColor));
 	}
 	#endregion
 
