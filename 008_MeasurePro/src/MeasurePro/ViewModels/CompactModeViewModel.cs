@@ -12,6 +12,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
@@ -992,9 +993,14 @@ namespace MeasurePro.ViewModels
                                 Inpu.ShowDialog();
                                 if (Inpu.OkClicked)
                                 {
-                                    if (string.Compare(Inpu.Password, passWord) == 0)
+                                    if (PasswordMatches(Inpu.Password, passWord))
                                     {
                                         logger.Info("Password Match");
+                                        // A password saved as plain text by an earlier version is replaced by its hash.
+                                        if (!passWord.StartsWith(PasswordHashPrefix))
+                                        {
+                                            Ragister.SetValue("PassWord", HashPassword(Inpu.Password));
+                                        }
                                         return true;
                                     }
                                     else
@@ -1037,7 +1043,7 @@ namespace MeasurePro.ViewModels
                             Ragister.SetValue("UserName", Inpu.UserNameTextBox);
                         }
 
-                        Ragister.SetValue("PassWord", Inpu.Password);
+                        Ragister.SetValue("PassWord", HashPassword(Inpu.Password));
                         retVal = true;
                     }
 
@@ -1050,6 +1056,38 @@ namespace MeasurePro.ViewModels
                 logger.Error("Exception Stack Trace: " + Ex.StackTrace);
             }
             return retVal;
+        }
+
+        // The stored form is the prefix, the salt and the PBKDF2 hash, both in Base64, separated by ':'.
+        private const string PasswordHashPrefix = "PBKDF2:";
+
+        private static string HashPassword(string password)
+        {
+            byte[] salt = new byte[16];
+            using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+            {
+                rng.GetBytes(salt);
+            }
+            return HashPassword(password, salt);
+        }
+
+        private static string HashPassword(string password, byte[] salt)
+        {
+            using (Rfc2898DeriveBytes pbkdf2 = new Rfc2898DeriveBytes(password, salt, 100000, HashAlgorithmName.SHA256))
+            {
+                return PasswordHashPrefix + Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(pbkdf2.GetBytes(32));
+            }
+        }
+
+        // A stored value without the prefix is a plain password saved by an earlier version.
+        private static bool PasswordMatches(string password, string stored)
+        {
+            if (!stored.StartsWith(PasswordHashPrefix))
+            {
+                return string.Compare(password, stored) == 0;
+            }
+            string[] parts = stored.Split(':');
+            return string.Compare(HashPassword(password, Convert.FromBase64String(parts[1])), stored) == 0;
         }
 
 
