@@ -27,6 +27,7 @@ namespace MeasurePro.Dialogues
         /// </summary>
         private string sCurrentRobotIP;
         /// <summary>
+        /// Read from the tracker settings in the constructor.
         /// The constructor and CheckIp_Click take Substring of this value and call LastIndexOf on
         /// it, so it must hold a dotted address before they run.
         /// </summary>
@@ -74,6 +75,8 @@ namespace MeasurePro.Dialogues
             sCurrentRobotIP = MainWinM.RobotControl.RobotViewModel.RobotSettings.RobotIP;
             RobotIPText.Text = "        " + sCurrentRobotIP;
 
+            // The tracker view model reads and saves its address in the "Default" tracker settings.
+            sCurrentRadianIP = DialoguesModels.MeasureProSetting.TrackerSettingsDict["Default"].TrackerIP;
             RadianIPText.Text = "        " + sCurrentRadianIP;
 
             //set up default IxteVio IP
