@@ -149,6 +149,31 @@ namespace MeasurePro.Tests
     }
 
     /// <summary>
+    /// RapidScan reconstruction settings (ReconstructSettings.SaveFile): settings filled in without a file loaded are
+    /// written as a new file with the root ParseNode reads.
+    /// </summary>
+    public class ReconstructSettingsTests
+    {
+        [Fact]
+        public void SettingsThatNeverLoadedAFileAreSavedToANewOne()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "mp-reconstruct-" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                new MeasurePro.DialoguesModels.ReconstructSettings { UseSSE = "1", Sunstate = 2 }.SaveFile(path);
+                System.Xml.Linq.XElement root = System.Xml.Linq.XElement.Load(path);
+                Assert.Equal("opencv_storage", root.Name.LocalName);
+                Assert.Equal("1", (string)root.Element("UseSSE"));
+                Assert.Equal("2", (string)root.Element("Sunstate"));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+
+    /// <summary>
     /// Report statistics (ReportStatisticsViewModel.SelectedStatProp): the property chosen by its shown name is the one
     /// that name stands for.
     /// </summary>

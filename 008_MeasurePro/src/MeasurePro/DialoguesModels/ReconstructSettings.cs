@@ -15,7 +15,7 @@ namespace MeasurePro.DialoguesModels
         public string sourcePath;
         /// <summary>
         /// This is the tree loaded by Open, reused and cleared by UpdateXMLTree. It stays null
-        /// until a load succeeds.
+        /// until a load succeeds or UpdateXMLTree makes a new one.
         /// </summary>
         private XElement rootNode;
 
@@ -384,9 +384,8 @@ namespace MeasurePro.DialoguesModels
         /// </summary>
         public XElement UpdateXMLTree()
         {
-            // The null check guards only this call; if Open or ParseNode never ran, rootNode is
-            // null and the Add on the next line throws NullReferenceException.
-            if(rootNode!= null) rootNode.RemoveNodes();
+            // If Open never loaded a file, a new root with the name ParseNode expects is made.
+            if(rootNode!= null) rootNode.RemoveNodes(); else rootNode = new XElement("opencv_storage");
             rootNode.Add(new XElement("UseSSE", UseSSE));
             rootNode.Add(new XElement("UseAMP", UseAMP));
             rootNode.Add(new XElement("GPUDeviceID", GPUDeviceID));
