@@ -709,13 +709,13 @@ namespace MeasurePro.Hoops.Operators
                 {
                     HPS.SelectionResultsIterator iter = selections1.GetIterator();
                     bool found = false;
+                    string cadNameFound = String.Empty;
                     while (iter.IsValid())
                     {   
                         HPS.SelectionItem item;
                         item = iter.GetItem();
 
                         HPS.Key selected;
-                        string cadNameFound = String.Empty;
                         item.ShowSelectedItem(out selected);
                         HPS.SegmentKey temp_seg = selected.Up();
                         string segment_key_name = ((HPS.Key)selected.Owner()).Owner().Name();
