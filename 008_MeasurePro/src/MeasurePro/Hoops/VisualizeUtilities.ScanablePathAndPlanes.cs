@@ -666,15 +666,17 @@ namespace MeasurePro.Hoops
                 }
                 var view = ToolGrid.HoopsSprocketControl.Canvas.GetFrontView();
                 SegmentKey planeSegment = ToolGrid.RootSegmentKey.Subsegment(HoopsSegmentKeyIdentifier.FEATURES.ToString()).Subsegment(HoopsSegmentKeyIdentifier.FEATURE_PLANE.ToString());
-                // Builds a 10 by 10 quadrilateral grid centred on centerP. Width, Height and
-                // Length are added to and subtracted from X, Y and Z, so the grid spans twice each
-                // value along the world axes.
+                // Builds a 10 by 10 quadrilateral grid from centerP in the plane: the first
+                // direction steps Length along the plane's first in-plane axis, the second steps
+                // Width along the other. With no normal the plane is taken as facing +Y, as in
+                // the overload above.
                 GridKit gridKit = new GridKit();
                 gridKit.SetFirstCount(10);
                 gridKit.SetSecondCount(10);
 
-                gridKit.SetFirstPoint(new Point((float)(centerP.X - pointArray.Width), (float)(centerP.Y - pointArray.Height), (float)(centerP.Z - pointArray.Length)));
-                gridKit.SetSecondPoint(new Point((float)(centerP.X + pointArray.Width), (float)(centerP.Y + pointArray.Height), (float)(centerP.Z + pointArray.Length)));
+                var (u, v) = GeometryFeatureText.PlaneBasis(pointArray.Normal?.ToMathVector() ?? Vector3D.AxisY);
+                gridKit.SetFirstPoint((centerP.ToMathVector + u * pointArray.Length).ToPoint.ToHPSPoints);
+                gridKit.SetSecondPoint((centerP.ToMathVector + v * pointArray.Width).ToPoint.ToHPSPoints);
                 gridKit.SetOrigin(new Point((float)centerP.X, (float)centerP.Y, (float)centerP.Z));
                 gridKit.SetType(Grid.Type.Quadrilateral);
 
