@@ -376,15 +376,15 @@ namespace MeasurePro.Hoops
                                 }
                             }
                         }
-                        // nameIndex only advances when the whole body succeeds. After one failure,
-                        // later names read the entries of earlier names.
-                        nameIndex++;
                     }
                     catch (Exception ex)
                     {
                         LogError.logger.Debug("Exception Message: " + ex.Message);
                         LogError.logger.Debug("Exception Stack Trace: " + ex.StackTrace);
                     }
+                    // nameIndex advances for every name, also after a failed one, so each name
+                    // reads its own entries.
+                    nameIndex++;
                 }
 
                 RefreshHoopsView(Window.UpdateType.Refresh);
@@ -494,15 +494,14 @@ namespace MeasurePro.Hoops
                                 }
                             }
                         }
-                        // This index also shifts after a failed name, as in
-                        // ShowOrHideInstrumentSegments.
-                        nameIndex++;
                     }
                     catch (Exception ex)
                     {
                         LogError.logger.Debug("Exception Message: " + ex.Message);
                         LogError.logger.Debug("Exception Stack Trace: " + ex.StackTrace);
                     }
+                    // As in ShowOrHideInstrumentSegments, the index advances for every name.
+                    nameIndex++;
                 }
 
                 RefreshHoopsView(Window.UpdateType.Refresh);
