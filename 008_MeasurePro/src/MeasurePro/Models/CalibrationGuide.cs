@@ -349,9 +349,12 @@ namespace MeasurePro.Models
                 MainWinM.RapidScanControl.RapidScanReconstructAlone();
                 if (MainWinM.RapidScanControl.UseTrackerStitch)
                 {
-                    // This array is never filled, so the Split below runs on null entries and
-                    // throws, and the outer catch ends the method silently.
-                    string[] smrmeasurements = new string[4];
+                    // The active tracker measures the SMRs on the scanner, one "x y z" line each,
+                    // as for a stitched scan; with no tracker or a failed measurement the array is
+                    // empty and nothing is stored.
+                    var tracker = MainWinM.TreeModel.GetActiveInstrument(API.Globals.InstrumentType.LaserTracker) as LaserTrackerHandle;
+                    string[] smrmeasurements = tracker != null && tracker.CollectixteVioMultiSMRMeasurement() == MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS
+                        ? tracker.LastMultiSMRMeasurement.Select(p => p.X + " " + p.Y + " " + p.Z).ToArray() : new string[0];
                     float[] smr = new float[12];
                     int count = 0;
                     if (smrmeasurements.Length == 4)
