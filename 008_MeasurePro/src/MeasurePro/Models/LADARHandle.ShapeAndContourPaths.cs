@@ -376,6 +376,7 @@ namespace MeasurePro.Models
                             contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                         }
 
+                        SaveGeneratedPaths = savePath;
                         var sdkReturnedValue = laserRadarDevice.GeneratePlanarPathForContour(LT_vertices_list, NP, CADTessalationFaceLists, num_triangle_face_list, ref contourPathParams);
 
                         if (sdkReturnedValue != 0)
@@ -383,9 +384,6 @@ namespace MeasurePro.Models
                             SetInstrumentErrorMessageForScript(sdkReturnedValue);
                         }
 
-                        // Unlike the rectangle, slot and cone methods, this flag is set after the
-                        // SDK call, so the call itself still sees the previous value.
-                        SaveGeneratedPaths = savePath;
                         MeasurePro.Utilities.ErrorHandle.LogError.logger.Info($"SDK Returned: {sdkReturnedValue}, SaveGeneratedPaths: {SaveGeneratedPaths}, NP: {NP}, num_triangle_face_list: {num_triangle_face_list}");
                     }
                 }
@@ -433,6 +431,7 @@ namespace MeasurePro.Models
                             contourPathParams.scan_direction = LadarInterfaceCSharpWrapper.ScanDirection.Horizontal;
                         }
 
+                        SaveGeneratedPaths = savePath;
                         var sdkReturnedValue = laserRadarDevice.GeneratePlanarPathForContour(LT_vertices_list, NP, CADTessalationFaceLists, num_triangle_face_list, ref contourPathParams);
 
                         if (sdkReturnedValue != 0)
@@ -440,7 +439,6 @@ namespace MeasurePro.Models
                             SetInstrumentErrorMessageForScript(sdkReturnedValue);
                         }
 
-                        SaveGeneratedPaths = savePath;
                         MeasurePro.Utilities.ErrorHandle.LogError.logger.Info($"SDK Returned: {sdkReturnedValue}, SaveGeneratedPaths: {SaveGeneratedPaths}, NP: {NP}, num_triangle_face_list: {num_triangle_face_list}");
                     }
                 }
