@@ -1,8 +1,13 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using API.Globals;
+using MeasurePro.InteropWrappers;
 using MeasurePro.Simulation;
 using MeasurePro.Utilities;
 using Xunit;
@@ -229,6 +234,39 @@ namespace MeasurePro.Tests
             var back = (PointInPointCloud)Activator.CreateInstance(typeof(PointInPointCloud), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { info, context }, null);
             Assert.Equal(point.GetPosition(), back.GetPosition());
             Assert.Equal(new byte[] { 10, 20, 30 }, back.PointCloudColors.GetColorAsList());
+        }
+    }
+
+    /// <summary>
+    /// Project files (TreeModel's loaders; the path and report loaders use TypeNameConverterForBinarySerializerLADARPath,
+    /// which falls back on the same check): what the program writes reads back, a type it never writes is refused.
+    /// </summary>
+    public class ProjectFileTests
+    {
+        static byte[] Write(object value)
+        {
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, value);
+            return stream.ToArray();
+        }
+
+        static object Read(byte[] file, SerializationBinder binder) => new BinaryFormatter { Binder = binder }.Deserialize(new MemoryStream(file));
+
+        [Fact]
+        public void AProjectFileReadsBackAndOtherTypesAreRefused()
+        {
+            // the camera file, as UpdateAndDeleteProjectFiles writes it, and values the saved classes hold
+            var camera = (HoopsCameraDetails)Read(Write(new HoopsCameraDetails { CameraPosition = new Point3D(1, 2, 3), Width = 4 }), new ProjectFileSerializationBinder());
+            Assert.Equal(new[] { 3.0, 4 }, new[] { camera.CameraPosition.Z, camera.Width });
+            var held = new object[] { new Dictionary<ReportItemProperty, bool> { { default, true } }, new HashSet<string> { "a" }, new List<ulong> { 1 },
+                MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.DenseIdentity(3), new StringBuilder("LaserTracker"), new LadarInterfaceCSharpWrapper.ScanPathPoint[1] };
+            Assert.Equal(held.Length, ((object[])Read(Write(held), new ProjectFileSerializationBinder())).Length);
+
+            foreach (var binder in new SerializationBinder[] { new ProjectFileSerializationBinder(), new TypeNameConverterForBinarySerializerLADARPath() })
+            {
+                Assert.Throws<SerializationException>(() => Read(Write(new Hashtable { { "a", 1 } }), binder));
+                Assert.Throws<SerializationException>(() => Read(Write(new KeyValuePair<string, Uri>("a", new Uri("http://example.com/"))), binder));
+            }
         }
     }
 }

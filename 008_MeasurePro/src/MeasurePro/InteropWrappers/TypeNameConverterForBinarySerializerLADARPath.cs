@@ -31,7 +31,7 @@ namespace MeasurePro.InteropWrappers
             }
             else
             {
-                typeToDeserialize = Type.GetType(String.Format("{0}, {1}", typeName, assemblyName));
+                typeToDeserialize = ProjectFileSerializationBinder.Allowed(Type.GetType(String.Format("{0}, {1}", typeName, assemblyName)), typeName);
             }
             
             return typeToDeserialize;

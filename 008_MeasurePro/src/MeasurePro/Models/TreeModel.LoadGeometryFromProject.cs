@@ -124,7 +124,7 @@ namespace MeasurePro.Models
                                             return;
                                         }
 
-                                        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formattter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                                        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formattter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                                         var MemoryStreamData = formattter.Deserialize(PointDetailsMemoryStream);
                                         MemoryStreamData = formattter.Deserialize(PointDetailsMemoryStream);
                                         pc = (KeyValuePair<string, API.Globals.APIPointClouds>)MemoryStreamData;
