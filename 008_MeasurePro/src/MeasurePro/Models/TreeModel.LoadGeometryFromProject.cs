@@ -400,7 +400,7 @@ namespace MeasurePro.Models
                                         return;
                                     }
 
-                                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formattter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formattter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                                     KeyValuePair<string, API.Globals.PointFeature> MemoryStreamData = new KeyValuePair<string, API.Globals.PointFeature>();
                                     MemoryStreamData = (KeyValuePair<string, API.Globals.PointFeature>)formattter.Deserialize(PointDetailsMemoryStream);
 
