@@ -543,7 +543,7 @@ namespace MeasurePro.Models
 
                                     try
                                     {
-                                        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formattter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                                        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formattter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
 
                                         var MemoryStreamData = (KeyValuePair<string, API.Globals.APIFeatureBase>)formattter.Deserialize(PointDetailsMemoryStream);
                                         var feature = MemoryStreamData.Value;
