@@ -690,7 +690,7 @@ namespace MeasurePro.Models
                                         return -1;
                                     }
 
-                                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formattter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formattter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
 
                                     var MemoryStreamData = (KeyValuePair<string, API.Globals.CAD>)formattter.Deserialize(PointDetailsMemoryStream);
 
