@@ -74,7 +74,7 @@ namespace MeasurePro.Models
                                     //Return Incomplete Project Load
                                     return -1;
                                 }
-                                BinaryFormatter bPath = new BinaryFormatter();
+                                BinaryFormatter bPath = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                                 KeyValuePair<string, API.Globals.CoordinateFrame> pair = (KeyValuePair<string, API.Globals.CoordinateFrame>)bPath.Deserialize(deserialized);
                                 try
                                 {
