@@ -127,8 +127,8 @@ namespace MeasurePro.Models
         {
 
         }
-        public laser_tracker_driver_wrapper.AccMeasureCallBack accMeasCallback;
-        public laser_tracker_driver_wrapper.SmartButtonCallBack SBCallback;
+        [NonSerialized] public laser_tracker_driver_wrapper.AccMeasureCallBack accMeasCallback;
+        [NonSerialized] public laser_tracker_driver_wrapper.SmartButtonCallBack SBCallback;
         #endregion
    
         private bool IsTrackerDllsLoaded = false;

@@ -331,7 +331,7 @@ namespace MeasurePro.Models
 
                                 try
                                 {
-                                    BinaryFormatter bPath = new BinaryFormatter();
+                                    BinaryFormatter bPath = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                                     KeyValuePair<string, Instrument> pair = (KeyValuePair<string, Instrument>)bPath.Deserialize(deserialized);
 
 
