@@ -598,7 +598,7 @@ namespace MeasurePro.Models
                                         return;
                                     }
 
-                                    BinaryFormatter bPath = new BinaryFormatter();
+                                    BinaryFormatter bPath = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                                     KeyValuePair<string, API.Globals.RelationshipDetails> pair = (KeyValuePair<string, API.Globals.RelationshipDetails>)bPath.Deserialize(deserialized);
 
                                     try
