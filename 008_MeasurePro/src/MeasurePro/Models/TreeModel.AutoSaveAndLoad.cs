@@ -404,7 +404,7 @@ namespace MeasurePro.Models
                 {
                     using (Stream stream = File.Open(file_name, FileMode.Open))
                     {
-                        var bformatter = new BinaryFormatter();
+                        var bformatter = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                         try
                         {
                             treedetails = bformatter.Deserialize(stream);

@@ -232,7 +232,7 @@ namespace MeasurePro.Models
                     {
                         using (Stream stream = File.Open(newProjectDetailsPath, FileMode.Open))
                         {
-                            var formatter = new BinaryFormatter();
+                            var formatter = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                             try
                             {
                                 treedetails = formatter.Deserialize(stream);
