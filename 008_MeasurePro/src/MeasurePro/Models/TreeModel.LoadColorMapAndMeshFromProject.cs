@@ -62,7 +62,7 @@ namespace MeasurePro.Models
                                         LogError.logger.Warn("Project Loading Cancelled");
                                         return -1;
                                     }
-                                    BinaryFormatter binaryFormatter = new BinaryFormatter();
+                                    BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                                     KeyValuePair<string, DevicePosition> point_cloud_from_file = (KeyValuePair<string, DevicePosition>)binaryFormatter.Deserialize(memStream);
                                     try
                                     {
@@ -179,7 +179,7 @@ namespace MeasurePro.Models
                                         {
                                             return;
                                         }
-                                        BinaryFormatter binaryFormatter = new BinaryFormatter();
+                                        BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
 
                                         binaryFormatter.Deserialize(memStream);
                                         color_map = (KeyValuePair<string, ColorMap>)binaryFormatter.Deserialize(memStream);
@@ -378,7 +378,7 @@ namespace MeasurePro.Models
                                     {
                                         return;
                                     }
-                                    BinaryFormatter binaryFormatter = new BinaryFormatter();
+                                    BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
 
                                     binaryFormatter.Deserialize(memStream);
                                     MeshObjectDataMap = (KeyValuePair<string, MeshData>)binaryFormatter.Deserialize(memStream);
@@ -614,7 +614,7 @@ namespace MeasurePro.Models
                             }
                             try
                             {
-                                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                                BinaryFormatter binaryFormatter = new BinaryFormatter() { Binder = new MeasurePro.InteropWrappers.ProjectFileSerializationBinder() };
                                 VisualizeUtilities.FitViewOrientation((HoopsCameraDetails)binaryFormatter.Deserialize(memStream));
                             }
                             catch (Exception e)
