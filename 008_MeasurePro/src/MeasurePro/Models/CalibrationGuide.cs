@@ -353,8 +353,7 @@ namespace MeasurePro.Models
                     // as for a stitched scan; with no tracker or a failed measurement the array is
                     // empty and nothing is stored.
                     var tracker = MainWinM.TreeModel.GetActiveInstrument(API.Globals.InstrumentType.LaserTracker) as LaserTrackerHandle;
-                    string[] smrmeasurements = tracker != null && tracker.CollectixteVioMultiSMRMeasurement() == MeasurePro.Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_SUCCESS
-                        ? tracker.LastMultiSMRMeasurement.Select(p => p.X + " " + p.Y + " " + p.Z).ToArray() : new string[0];
+                    string[] smrmeasurements = MainWinM.RapidScanControl.MeasureScannerSMRs(tracker, new double[16], out _) ?? new string[0];
                     float[] smr = new float[12];
                     int count = 0;
                     if (smrmeasurements.Length == 4)

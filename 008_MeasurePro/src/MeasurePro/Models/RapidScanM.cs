@@ -1109,7 +1109,7 @@ namespace MeasurePro.Models
         /// matrix and ret 0. Returns the measured SMRs as "x y z" lines, null when the tracker
         /// measured none.
         /// </summary>
-        private string[] MeasureScannerSMRs(LaserTrackerHandle tracker, double[] trans_mat, out int ret)
+        internal string[] MeasureScannerSMRs(LaserTrackerHandle tracker, double[] trans_mat, out int ret)
         {
             ret = -1;
             if (tracker == null || tracker.CollectixteVioMultiSMRMeasurement() != MPError.ErrorCode.MP_TASK_SUCCESS || tracker.LastMultiSMRMeasurement.Count == 0)
