@@ -334,12 +334,14 @@ static int offline(int error, ScanPathPoint *path, int size)
 int GeneratePlanarPathOfflineForCircle(ScanParamsCircle p, int32_t front)
 {
     ScanPathPoint *path = NULL; int size = 0; float a = p.radius + p.around;
-    return offline(raster(&path, &size, p.centre, p.dir, a, a, p.spacing, p.direction), path, size);
+    int error = raster(&path, &size, p.centre, p.dir, a, a, p.spacing, p.direction);
+    return offline(error, path, size);
 }
 static int offline_box(ScanParamsBox p)
 {
     ScanPathPoint *path = NULL; int size = 0;
-    return offline(raster(&path, &size, p.centre, p.dir, p.length / 2 + p.around, p.width / 2 + p.around, p.spacing, p.direction), path, size);
+    int error = raster(&path, &size, p.centre, p.dir, p.length / 2 + p.around, p.width / 2 + p.around, p.spacing, p.direction);
+    return offline(error, path, size);
 }
 int GeneratePlanarPathOfflineForRectangle(ScanParamsBox p, int32_t front) { return offline_box(p); }
 int GeneratePlanarPathOfflineForSlot(ScanParamsBox p, int32_t front) { return offline_box(p); }
