@@ -116,7 +116,7 @@ namespace MeasurePro.Tests
                                  new CADTessalationPoint { x_ = 95, y_ = 5, z_ = 8 } };
             var projected = new ProjectedPoint[3];
             p.GetProjectedPointCloudFunc("plate mesh", points, 3, projected);
-            Assert.Equal((5.0, 55.0, 10.0, 5.0), (projected[0].X, projected[0].Y, Math.Round(projected[0].Z, 9), Math.Round(projected[0].Distance, 9)));
+            Assert.Equal((5.0, 55.0, 10.0, 5.0), (Math.Round(projected[0].X, 9), Math.Round(projected[0].Y, 9), Math.Round(projected[0].Z, 9), Math.Round(projected[0].Distance, 9)));
             Assert.Equal((0.0, 3.0), (Math.Round(projected[1].Z, 9), Math.Round(projected[1].Distance, 9)));   // below the bottom: outside
             Assert.Equal((10.0, -2.0), (Math.Round(projected[2].Z, 9), Math.Round(projected[2].Distance, 9)));  // inside the plate
             Assert.Equal(projected[0].FaceInd, projected[2].FaceInd);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.Serialization;
 using MeasurePro.Models;
@@ -48,8 +49,20 @@ namespace MeasurePro.Tests
     static class Native
     {
         // The wrapper's own (private) DllImport declaration; ref/out arguments come back in args.
-        public static object Call<TWrapper>(string name, params object[] args) =>
-            typeof(TWrapper).GetMethods(BindingFlags.NonPublic | BindingFlags.Static).Single(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(null, args);
+        // Called through compiled code, not MethodInfo.Invoke: Mono's reflection call hands a by-value struct that needs
+        // marshalling (Plane) on to the native wrapper wrongly, so the arguments after it arrive as garbage.
+        public static object Call<TWrapper>(string name, params object[] args)
+        {
+            var m = typeof(TWrapper).GetMethods(BindingFlags.NonPublic | BindingFlags.Static).Single(x => x.Name == name && x.GetParameters().Length == args.Length);
+            var a = Expression.Parameter(typeof(object[]));
+            var locals = m.GetParameters().Select(p => Expression.Variable(p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType)).ToArray();
+            var body = locals.Select((v, i) => (Expression)Expression.Assign(v, Expression.Convert(Expression.ArrayIndex(a, Expression.Constant(i)), v.Type))).ToList();
+            var result = Expression.Variable(typeof(object));
+            body.Add(Expression.Assign(result, m.ReturnType == typeof(void) ? (Expression)Expression.Block(Expression.Call(m, locals), Expression.Constant(null)) : Expression.Convert(Expression.Call(m, locals), typeof(object))));
+            body.AddRange(locals.Select((v, i) => (Expression)Expression.Assign(Expression.ArrayAccess(a, Expression.Constant(i)), Expression.Convert(v, typeof(object)))));
+            body.Add(result);
+            return Expression.Lambda<Func<object[], object>>(Expression.Block(locals.Append(result), body), a).Compile()(args);
+        }
         public static object FitType(int t) => Enum.ToObject(typeof(MpFeatureFittingWrapper).GetNestedType("FittingType", BindingFlags.NonPublic), t);
         public static object Fit(string name, Point3[] p, params object[] rest) => Call<MpFeatureFittingWrapper>(name, new object[] { p, p.Length }.Concat(rest).ToArray());
         public static Plane Plane(double z) => new Plane { center = new Point3(0, 0, z), normal = new Vector3(0, 0, 1), vertices = new Point3[1] };
