@@ -321,6 +321,7 @@ namespace MeasurePro.Models
                     }
 
                     _ScriptLines.Clear();
+                    LabelNodes.Clear();
                     // The tree root must be cleared along with the list, because TreeBuilder adds
                     // every line to it again.
                     tree_view_!.TreeViewRoot!.Items.Clear();
@@ -354,8 +355,8 @@ namespace MeasurePro.Models
                                 {
                                     string labelName = (string)newNode.InputParameters[0];
                                     // Expects the label name as a string in the first argument. A
-                                    // label name that is already registered throws here, and the
-                                    // whole load then returns -1.
+                                    // label name that appears twice in the file throws here, and
+                                    // the whole load then returns -1.
                                     LabelNodes.Add(labelName, newNode);
                                 }
                             }
@@ -646,6 +647,7 @@ namespace MeasurePro.Models
                 LoadedScriptName = "";
                 LoadedScriptFullPath = string.Empty;
                 ScriptLines.Clear();
+                LabelNodes.Clear();
                 tree_view_!.TreeViewRoot!.Items.Clear();
 
                 if (SubQueueHandle.Count > 0)
