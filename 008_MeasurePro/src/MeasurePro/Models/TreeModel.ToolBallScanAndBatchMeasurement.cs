@@ -211,6 +211,7 @@ namespace MeasurePro.Models
                     // instrument gets one task with its points in input order. Unknown names are
                     // skipped with only a warning.
                     Dictionary<string, List<Point3D>> dictInstruments_points3d = new Dictionary<string, List<Point3D>>();
+                    Dictionary<string, List<string>> dictInstruments_names = new Dictionary<string, List<string>>();
                     foreach (string name in internal_name)
                     {
                         if (!PointFeatureContainer.IsDataPresent(name))
@@ -265,10 +266,12 @@ namespace MeasurePro.Models
                         if (dictInstruments_points3d.ContainsKey(currentPoint.InstrumentName))
                         {
                             dictInstruments_points3d[currentPoint.InstrumentName].Add(p3dFinal);
+                            dictInstruments_names[currentPoint.InstrumentName].Add(name);
                         }
                         else
                         {
                             dictInstruments_points3d.Add(currentPoint.InstrumentName, new List<Point3D>() { p3dFinal });
+                            dictInstruments_names.Add(currentPoint.InstrumentName, new List<string>() { name });
                         }
                     }
 
@@ -322,12 +325,12 @@ namespace MeasurePro.Models
                         {
                             System.Threading.Tasks.Task t2 = new System.Threading.Tasks.Task(() =>
                             {
-                                // i restarts at 0 for each instrument, and it indexes the full
-                                // input list internal_name, not this instrument's own points.
+                                // i restarts at 0 for each instrument and indexes this
+                                // instrument's own point names, kept in step with its points.
                                 int i = 0;
                                 foreach (var vals in val.Value)
                                 {
-                                    MPError.ErrorCode error = ladarInstrument.StartToolBallScanSequential(vals, internal_name[i], radius, isFocussedPointAtSurface);
+                                    MPError.ErrorCode error = ladarInstrument.StartToolBallScanSequential(vals, dictInstruments_names[val.Key][i], radius, isFocussedPointAtSurface);
                                     // A failed point stops the rest of this instrument's points.
                                     // Other instruments keep going.
                                     if (error != MPError.ErrorCode.MP_TASK_SUCCESS)
