@@ -626,16 +626,14 @@ namespace MeasurePro.Models
                 APIFeatureBase feature1 = GetFeature(relationship.FeatureUsed1);
                 APIFeatureBase feature2 = GetFeature(relationship.FeatureUsed2);
                 double value = 0;
-                // During recalculation only the distance between centers is recomputed. For any
-                // other type the value becomes 0, and so does the value of an invalid
-                // relationship. A relationship whose features can no longer be found is marked
-                // invalid, and it stays invalid from then on.
+                // The value is recomputed the same way as when the relationship was first
+                // calculated. An invalid relationship gets the value 0. A relationship whose
+                // features can no longer be found is marked invalid, and it stays invalid from
+                // then on.
                 if (relationship.IsValid && feature1 != null && feature2 != null)
                 {
-                    if (relationship.RelationshipType == RelationshipType.Distance)
-                    {
-                        value = feature1.GetCenter().DistanceTo(feature2.GetCenter());
-                    }
+                    CalculateRelationship(feature1, feature2, relationship);
+                    value = relationship.value;
 
                     relationship.FeatureUsed1 = feature1.FeatureDetails.FeatureName;
                     relationship.FeatureUsed1Point = feature1.GetCenter();
