@@ -385,8 +385,8 @@ namespace MeasurePro.Models
                     return Utilities.ErrorHandle.MPError.ErrorCode.MP_PROJECT_NOT_ENOUGH_DATA;
                 }
 
-                // Popups stay off for the whole batch and are switched back on only at the end of
-                // AutoFeatureExtractionAllFeaturesTh.
+                // Popups stay off for the whole batch and are switched back on when
+                // AutoFeatureExtractionAllFeaturesTh returns.
                 Utilities.MeasureProUtilities.HidePopups = true;
                 new System.Threading.Tasks.Task(() => { AutoFeatureExtractionAllFeaturesTh(cadName, extractFeaturesEnum); }).Start();
                 failureReason = Utilities.ErrorHandle.MPError.ErrorCode.MP_TASK_STARTED;                
@@ -413,6 +413,7 @@ namespace MeasurePro.Models
                 {
                     Utilities.ErrorHandle.LogError.logger.Warn("No CAD available or " + cadName + " not found.");
                     CommandManager.MeasureProCommandManager.CommandFinished("Extract All Measured", false);
+                    Utilities.MeasureProUtilities.HidePopups = false;
                     return failureReason;
                 }
                 Views.LoadingAnimationModel.Instance.ShowAnimation(false);
