@@ -377,6 +377,17 @@ namespace MeasurePro.ResourceConverters
             if (MPSettings.AngleUnit == AngleUnitType.AngleUnit_Rad)
             {
                 if (value.GetType() == typeof(float))
+                    return Math.Round(((float)value / 0.017453292519943295), MPSettings.DisplayPrecision);
+                else if (value.GetType() == typeof(double))
+                    return Math.Round(((double)value / 0.017453292519943295), MPSettings.DisplayPrecision);
+                else if (value.GetType() == typeof(string))
+                    return Math.Round((double.Parse((string)value) / 0.017453292519943295), MPSettings.DisplayPrecision).ToString();
+                else
+                    return null;
+            }
+            else if (MPSettings.AngleUnit == AngleUnitType.AngleUnit_ArcSec)
+            {
+                if (value.GetType() == typeof(float))
                     return Math.Round(((float)value / 3600), MPSettings.DisplayPrecision);
                 else if (value.GetType() == typeof(double))
                     return Math.Round(((double)value / 3600), MPSettings.DisplayPrecision);
