@@ -83,8 +83,8 @@ namespace MeasurePro.Models
 
         public event EventHandler CanExecuteChanged
         {
-            add { }
-            remove { }
+            add { System.Windows.Input.CommandManager.RequerySuggested += value; }
+            remove { System.Windows.Input.CommandManager.RequerySuggested -= value; }
         }
     }
 }
