@@ -762,7 +762,7 @@ namespace MeasurePro.ViewModels
                 var internalName = featureMeasuredNode.TreeNodeDetails.InternalName;
                 featureMeasuredNode.UpdateImageAfterNominalMeasuredTypeChange();
 
-                return new Tuple<string, string>(new_nominal_node_internalName, new_nominal_node_internalName);
+                return new Tuple<string, string>(new_nominal_node_internalName, internalName);
             }
             catch (Exception error)
             {
