@@ -184,7 +184,7 @@ namespace MeasurePro.ViewModels
                     VerticalOrRotaryTypes.Add(name.Replace('_', ' '));
                 }
                 // Must be set before InitializeVisibilityBasedOnLinearRailType and before any
-                // RTDataX or XJogToValue write. Those members branch on this index (1 means the
+                // RTDataX write or X jog-to. Those members branch on this index (1 means the
                 // rotary layout).
                 VerticalOrRotarySelected = (int)LinearRailSettings.LinearRailType;
 
@@ -669,18 +669,20 @@ namespace MeasurePro.ViewModels
             {
                 if (LinearRail.IsDeviceConnected)
                 {
+                    // XJogToValue is typed in the X row's display unit, like RTDataX shows it; the
+                    // device takes millimetres or degrees, so the target is converted back, and the
+                    // current position is the raw reading, as in the step jogs.
+                    double xTarget = VerticalOrRotarySelected == 1 ? (double)new AngleUnitConverter().ConvertBack(XJogToValue, typeof(double), null, null) : UnitsConverter.ConvertLengthUnit(XJogToValue, MeasureProSetting.MPSettings.LengthUnit);
                     // Same threading split as the step jogs: a background task in simulation, a
                     // direct call otherwise. X moves on its own here, not paired with Z.
                     if (MeasurePro.Models.MainWindowM.SimulationModeON == true)
                     {
-                        Task simulationLiftRotaryTask = new Task(() => LinearRail.GoToLinear(LinearRailAxes.X, XJogToValue, RTDataX));
+                        Task simulationLiftRotaryTask = new Task(() => LinearRail.GoToLinear(LinearRailAxes.X, xTarget, CurrentVLData[LinearRailAxes.X]));
                         simulationLiftRotaryTask.Start();
                     }
                     else
                     { 
-                        // XJogToValue has already passed through a display-unit conversion in its
-                        // setter. The value sent is that stored result.
-                        LinearRail.GoToLinear(LinearRailAxes.X, XJogToValue, RTDataX);
+                        LinearRail.GoToLinear(LinearRailAxes.X, xTarget, CurrentVLData[LinearRailAxes.X]);
                     }
                 }
             }
@@ -823,8 +825,8 @@ namespace MeasurePro.ViewModels
                     ZGridVisibility = Visibility.Visible;
 
                     // In the rotary layout the X row shows the rotary angle, so it is labelled in
-                    // angle units. RTDataX and XJogToValue convert with the angle converter under
-                    // the same condition.
+                    // angle units. RTDataX and the X jog-to target convert with the angle converter
+                    // under the same condition.
                     XLabelText = UnitsConverter.ConvertToSelectedAngleUnitAndToStringForLabel("Rotary");
                 }
                 else
@@ -1309,17 +1311,9 @@ namespace MeasurePro.ViewModels
             }
             set
             {
-                // Same layout-dependent conversion as RTDataX. The value kept, and later sent by
-                // XJogToClickFunc, is the converted one.
-                if (VerticalOrRotarySelected == 1)
-                {
-                    _XJogToValue = UnitsConverter.ConvertAngleToDisplay(value);
-                }
-                else
-                {
-                    _XJogToValue = UnitsConverter.ConvertLengthToDisplay(value);
-                }
-                
+                // The value is kept as typed, in the display unit of the X row.
+                // XJogToClickFunc converts it back to the device unit when it sends it.
+                this._XJogToValue = value;
                 RaisedPropertyChanged("XJogToValue");
             }
         }
