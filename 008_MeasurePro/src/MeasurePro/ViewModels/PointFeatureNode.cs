@@ -204,14 +204,13 @@ namespace MeasurePro.ViewModels
 
                 // Each instrument type offers the switch to the other type. Points with no
                 // instrument are offered both. The LADAR submenu for tool-ball scan and paths
-                // appears only for LADAR points. menuItem13SubMenu is built but never added to the
-                // menu.
+                // appears only for LADAR points.
                 if (TreeNodeDetails.InstrumentType == InstrumentType.LADAR) 
                 {
                     context.Items.Add(menuItem22);
-                    menuItem13SubMenu.Items.Add(menuItem20);
-                    menuItem13SubMenu.Items.Add(menuItem28);
-                    menuItem13SubMenu.Items.Add(menuItem29);
+                    menuItem13.Items.Add(menuItem20);
+                    menuItem13.Items.Add(menuItem28);
+                    menuItem13.Items.Add(menuItem29);
                     context.Items.Add(menuItem13);
                 }
                 else if (TreeNodeDetails.InstrumentType == InstrumentType.LaserTracker)
