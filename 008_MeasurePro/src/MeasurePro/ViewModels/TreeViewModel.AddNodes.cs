@@ -1191,13 +1191,13 @@ namespace MeasurePro.ViewModels
             string result = String.Empty;
             try
             {
-                // While a group is active, the name is passed to the group's AddCAD, and that
-                // result is returned.
+                // While a group is active, the name is passed to the group's AddRelationship, and
+                // that result is returned.
                 var groupInfo = CheckIfAnyActiveGroup();
 
                 if (groupInfo != null)
                 {
-                    var cadInfo = groupInfo.AddCAD(name);
+                    var cadInfo = groupInfo.AddRelationship(name);
 
                     return cadInfo;
                 }
