@@ -130,7 +130,7 @@ namespace MeasurePro.ViewModels
                 var groups = CheckIfAnyActiveGroup();
                 if (null != groups)
                 {
-                    return groups.AddCAD(name);
+                    return groups.AddColorMap(name);
                 }
 
                 ColorMapNode colorMap = null;
