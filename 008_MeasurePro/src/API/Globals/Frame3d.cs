@@ -736,8 +736,8 @@ namespace API.Globals {
                         {
                             // The grid is offset by one row for the title and by one column for
                             // the label.
-                            MeasurePro.Utilities.MeasureProUtilities.AddLabelToGrid(allList, MeasurePro.ResourceConverters.UnitsConverter.ConvertToSelectedLengthUnitAndToString(mat[i, j]), i + 1, j + 1, true);
-                            html += "<td>" + MeasurePro.ResourceConverters.UnitsConverter.ConvertToSelectedLengthUnitAndToString(mat[i, j]);
+                            MeasurePro.Utilities.MeasureProUtilities.AddLabelToGrid(allList, mat[i, j].ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision), i + 1, j + 1, true);
+                            html += "<td>" + mat[i, j].ToString("F" + MeasurePro.DialoguesModels.MeasureProSetting.MPSettings.DisplayPrecision);
                         }
                         html += "</tr>";
                     }
