@@ -323,12 +323,12 @@ namespace API.Globals
                     }
                 }
 
-                // The last group runs to the end of the array. Its divisor counts the focus entry
-                // itself, so 3 trailing points after index 4 in a 8-entry path give the sum
-                // divided by 4.
+                // The last group runs to the end of the array. Like the earlier groups, its divisor
+                // leaves out the focus entry itself, so 3 trailing points after index 4 in a
+                // 8-entry path give the sum divided by 3.
                 if (setFocus)
                 {
-                    Paths[distanceLastIndex].position.focus_distance = (float)(distance / (Paths.Length - distanceLastIndex));
+                    Paths[distanceLastIndex].position.focus_distance = (float)(distance / (Paths.Length - distanceLastIndex - 1));
                 }
             }
             catch (Exception ex)
