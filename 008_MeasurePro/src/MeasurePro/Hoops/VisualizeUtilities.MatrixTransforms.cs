@@ -725,15 +725,20 @@ namespace MeasurePro.Hoops
         {
             try
             {
-                // The retainedDataNames argument is not consulted, so this flushes every
-                // identifier-named segment in the same way ClearAllSegments does.
+                // Under each identifier-named segment, every data segment whose name is not in
+                // retainedDataNames is flushed; the retained ones keep their contents.
                 ToolGrid.RootSegmentKey.ShowSubsegments(out HPS.SegmentKey[] base_segs);
                 foreach (var seg in base_segs)
                 {
                     var segName = seg.Name();
                     if (Enum.GetNames(typeof(API.Globals.HoopsSegmentKeyIdentifier)).Contains(segName))
                     {
-                        seg.Flush();
+                        seg.ShowSubsegments(out HPS.SegmentKey[] data_segs);
+                        foreach (var dataSeg in data_segs)
+                        {
+                            if (!retainedDataNames.Contains(dataSeg.Name()))
+                                dataSeg.Flush();
+                        }
 
                     }
                 }
