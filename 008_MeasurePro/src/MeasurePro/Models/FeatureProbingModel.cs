@@ -886,13 +886,14 @@ namespace MeasurePro.Models
                                                                                         Resources.PopUpMeasureProFeatureProbingHandle, System.Windows.MessageBoxButton.YesNo, image: System.Windows.MessageBoxImage.Information) == System.Windows.MessageBoxResult.Yes)
                                                     {
                                                         // This is a second WaitOne on the same mutex inside
-                                                        // the block that already holds it. Its single
-                                                        // ReleaseMutex before the continue matches only this
-                                                        // call.
+                                                        // the block that already holds it. The continue skips
+                                                        // the release at the end of the block, so both holds
+                                                        // are released before it.
                                                         mainWindow.TreeModel.append_pointcloud_lock_.WaitOne(1000);
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
                                                         mainWindow.PointCloudCount = previousPointCount.ToString();
                                                         previousPointCount = mainWindow.TreeModel.GetPointCloud(FittingInfo[0]).GetAllData().Count - 100; //To avoid doing repeat fitting without points.
+                                                        mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         continue;
                                                     }
@@ -947,6 +948,7 @@ namespace MeasurePro.Models
                                                         mainWindow.PointCloudCount = previousPointCount.ToString();
                                                         previousPointCount = mainWindow.TreeModel.GetPointCloud(FittingInfo[0]).GetAllData().Count - 100; //To avoid doing repeat fitting without points.
                                                         mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
+                                                        mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         continue;
                                                     }
                                                     else
@@ -989,6 +991,7 @@ namespace MeasurePro.Models
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
                                                         mainWindow.PointCloudCount = previousPointCount.ToString();
                                                         previousPointCount = mainWindow.TreeModel.GetPointCloud(FittingInfo[0]).GetAllData().Count - 100; //To avoid doing repeat fitting without points.
+                                                        mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         continue;
                                                     }
@@ -1039,6 +1042,7 @@ namespace MeasurePro.Models
                                                         mainWindow.PointCloudCount = previousPointCount.ToString();
                                                         previousPointCount = mainWindow.TreeModel.GetPointCloud(FittingInfo[0]).GetAllData().Count - 100; //To avoid doing repeat fitting without points.
                                                         mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
+                                                        mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         continue;
                                                     }
                                                     else
@@ -1086,6 +1090,7 @@ namespace MeasurePro.Models
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
                                                         mainWindow.PointCloudCount = previousPointCount.ToString();
                                                         previousPointCount = mainWindow.TreeModel.GetPointCloud(FittingInfo[0]).GetAllData().Count - 100; //To avoid doing repeat fitting without points.
+                                                        mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         continue;
                                                     }
@@ -1140,6 +1145,7 @@ namespace MeasurePro.Models
                                                         VisualizeSelection.DeletePoincloudPoints(mainWindow.TreeModel, FittingInfo[0], previousPointCount);
                                                         mainWindow.PointCloudCount = previousPointCount.ToString();
                                                         previousPointCount = mainWindow.TreeModel.GetPointCloud(FittingInfo[0]).GetAllData().Count - 100; //To avoid doing repeat fitting without points.
+                                                        mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         mainWindow.TreeModel.append_pointcloud_lock_.ReleaseMutex();
                                                         continue;
                                                     }
