@@ -361,6 +361,11 @@ namespace MeasurePro.Models
                 {
                     FSBSCheckDisplayResult();
                 }
+                else
+                {
+                    LoadingAnimationModel.Instance.HideAnimation();
+                    return MPError.ErrorCode.MP_TASK_TIMEOUT;
+                }
 
                 return MPError.ErrorCode.MP_TASK_STARTED;
             }
