@@ -367,7 +367,7 @@ namespace MeasurePro.Models
                     return MPError.ErrorCode.MP_TASK_TIMEOUT;
                 }
 
-                return MPError.ErrorCode.MP_TASK_STARTED;
+                return MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (Exception ex)
             {

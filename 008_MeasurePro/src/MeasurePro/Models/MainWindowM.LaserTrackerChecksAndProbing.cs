@@ -63,9 +63,9 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Starts a front sight / back sight check on the named tracker. The check runs on a
-        /// background task, so the value returned here is not the check's outcome: it stays
-        /// MP_TASK_FAILED unless the instrument lookup or connection test fails first.
+        /// Runs a front sight / back sight check on the named tracker. The check runs on a
+        /// background task that this method waits for, so the value returned here is the check's
+        /// outcome, unless the instrument lookup or connection test fails first.
         /// </summary>
         public MPError.ErrorCode LaserTrackerFSBSCheckFunc(string instrumentName = "LaserTracker")
         {
@@ -105,13 +105,14 @@ namespace MeasurePro.Models
                 // Whatever reacts to the check's completion has to do that.
                 Views.LoadingAnimationModel.Instance.ShowAnimation();
                 MeasureProUtilities.SendMessageToMainWindowBottomStatusBar("Performing Front Sight Back Sight Check", StatusBarMessage.Information, 20000, "LaserTrackerFSBSCheckFunc");
-                // The assignment to ret inside the task happens after this method has already
-                // returned. The caller never sees FSBSCheck's result through the return value.
+                // The task assigns FSBSCheck's result to ret, which this method returns once the
+                // task has finished.
                 var PerFSBSCheck = new Task(() => { ret = ltHandle.FSBSCheck(); });
 
-                // Start schedules the task on the thread pool. An exception thrown inside
-                // FSBSCheck is not caught by the surrounding catch block.
+                // Start schedules the task on the thread pool, and Wait blocks until the check is
+                // done, so an exception thrown inside FSBSCheck reaches the catch block below.
                 PerFSBSCheck.Start();
+                PerFSBSCheck.Wait();
             }
             catch (Exception ex)
             {
