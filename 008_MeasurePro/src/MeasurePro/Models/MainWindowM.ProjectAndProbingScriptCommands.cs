@@ -237,7 +237,7 @@ namespace MeasurePro.Models
                 // Resolution and area are narrowed from double to float. The last two settings are
                 // fixed at 0.8 and 1 for every script call.
                 API.Globals.LADARPathGenerationSettings pathGenerationSettings = new API.Globals.LADARPathGenerationSettings((float)resolution, (float)area, vertical, 0.8f, 1f);
-                val = TreeModel.GenerateScanPathFromFeatureAndScan(featureNames, pathGenerationSettings, instrumentName, savePath, contourPath: false);
+                val = TreeModel.GenerateScanPathFromFeatureAndScan(featureNames, pathGenerationSettings, instrumentName, savePath, contourPath);
             }
             catch (Exception ex)
             {
@@ -256,7 +256,7 @@ namespace MeasurePro.Models
                 // call match for equal inputs.
                 API.Globals.LADARPathGenerationSettings pathGenerationSettings = new API.Globals.LADARPathGenerationSettings((float)resolution, (float)area, vertical, 0.8f, 1f);
 
-                TreeModel.GenerateScanPathFromFeature(featureNames, pathGenerationSettings, instrumentName, savePath: true, contourPath: false);
+                TreeModel.GenerateScanPathFromFeature(featureNames, pathGenerationSettings, instrumentName, savePath: true, contourPath);
 
                 // Success is returned whenever path generation does not throw, because its result
                 // is not read.
