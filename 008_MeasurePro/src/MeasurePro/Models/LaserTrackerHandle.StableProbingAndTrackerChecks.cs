@@ -634,32 +634,36 @@ namespace MeasurePro.Models
         /// </summary>
         public MPError.ErrorCode StopAllOngoingMeasurements()
         {
-            // This value is never changed here, so the method always returns failed, even when
-            // every stop worked.
+            // Failed when the tracker is not connected or a call throws. Otherwise it is success
+            // unless the SDK refuses one of the stops.
             MPError.ErrorCode RetStat = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
                 if (IsDeviceConnected == true)
                 {
                     ErrorType sdkret;
+                    RetStat = MPError.ErrorCode.MP_TASK_SUCCESS;
                     //Turn Off Tracker OPS
                     //Stop TTL
                     sdkret = trackerInterface.StopTTLMeasurement();
                     if (sdkret != ErrorType.NO_ERROR)
                     {
                         LogError.logger.Warn("StopTTLMeasurement Returned: " + sdkret.ToString());
+                        RetStat = MPError.ErrorCode.MP_INSTR_SDK_FAILED;
                     }
                     //Stop Scanning if Enabled
                     sdkret = trackerInterface.StopIscan3dScanning();
                     if (sdkret != ErrorType.NO_ERROR)
                     {
                         LogError.logger.Warn("StopIscan3dScanning Returned: " + sdkret.ToString());
+                        RetStat = MPError.ErrorCode.MP_INSTR_SDK_FAILED;
                     }
                     //Stop Probing if Enabled
                     sdkret = trackerInterface.StopMeasurement();
                     if (sdkret != ErrorType.NO_ERROR)
                     {
                         LogError.logger.Warn("StopMeasurement Returned: " + sdkret.ToString());
+                        RetStat = MPError.ErrorCode.MP_INSTR_SDK_FAILED;
                     }
                 }
                 else
@@ -671,6 +675,7 @@ namespace MeasurePro.Models
             {
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
+                RetStat = MPError.ErrorCode.MP_TASK_FAILED;
             }
             return RetStat;
         }
