@@ -124,8 +124,8 @@ namespace MeasurePro.Models
 
         /// <summary>
         /// Runs the tracker's quick verification check synchronously on the calling thread and
-        /// returns its error code. Unlike the other entry points, it never reports completion to
-        /// the command manager.
+        /// returns its error code. As with the wireless setup, a started check is reported
+        /// finished here, as nothing else reports it to the command manager.
         /// </summary>
         public MPError.ErrorCode LaserTrackerQVCFunc(string instrumentName = "LaserTracker")
         {
@@ -153,6 +153,10 @@ namespace MeasurePro.Models
                 // Blocks until QVC returns. Any exception is logged and MP_TASK_FAILED is
                 // returned.
                 ret = ltHandle.QVC();
+                if (ret == MPError.ErrorCode.MP_TASK_STARTED)
+                {
+                    MeasureProCommandManager.CommandFinished("LT QVC", true);
+                }
             }
             catch (Exception ex)
             {
