@@ -358,8 +358,7 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Even when the device read succeeds this returns MP_TASK_FAILED and calls no
-        /// CommandFinished; configParams is read and then discarded.
+        /// Reads the device's configuration parameters and sends them back to the SDK client.
         /// </summary>
         public MPError.ErrorCode GetRapidScanSettingsParametersSDK()
         {
@@ -379,6 +378,11 @@ namespace MeasurePro.Models
                     MeasureProCommandManager.CommandFinished("GetRapidScanSettingsParametersSDK", false);
                     return ret;
                 }
+                if (Communication.WcfCommunication.MeasureProWcfApiComm.ApiClient.SendRapidScanSettingsParametersSDK(new API.Globals.RapidScanSettingsParametersSDK(configParams)))
+                {
+                    ret = MPError.ErrorCode.MP_TASK_SUCCESS;
+                }
+                MeasureProCommandManager.CommandFinished("GetRapidScanSettingsParametersSDK", ret);
             }
             catch (Exception e)
             {

@@ -464,8 +464,8 @@ namespace MeasurePro.Communication.WcfCommunication
         }
 
         /// <summary>
-        /// Despite the "Get" name, only a status code is returned. The settings themselves do not
-        /// come back through this call.
+        /// Only a status code is returned. The settings themselves are sent back to the SDK client
+        /// separately, not through this call.
         /// </summary>
         public async Task<int> GetRapidScanSettingsParametersSDK()
         {
