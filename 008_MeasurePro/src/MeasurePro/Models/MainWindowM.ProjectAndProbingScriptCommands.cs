@@ -256,11 +256,7 @@ namespace MeasurePro.Models
                 // call match for equal inputs.
                 API.Globals.LADARPathGenerationSettings pathGenerationSettings = new API.Globals.LADARPathGenerationSettings((float)resolution, (float)area, vertical, 0.8f, 1f);
 
-                TreeModel.GenerateScanPathFromFeature(featureNames, pathGenerationSettings, instrumentName, savePath: true, contourPath);
-
-                // Success is returned whenever path generation does not throw, because its result
-                // is not read.
-                return MPError.ErrorCode.MP_TASK_SUCCESS;
+                val = TreeModel.GenerateScanPathFromFeature(featureNames, pathGenerationSettings, instrumentName, savePath: true, contourPath);
             }
             catch (Exception ex)
             {

@@ -27,7 +27,7 @@ namespace MeasurePro.Models
         /// in neither feature container are skipped without a log entry. Features whose instrument
         /// is missing or not connected are logged and skipped.
         /// </summary>
-        public void GenerateScanPathFromFeature(List<string> featureNames, API.Globals.LADARPathGenerationSettings ladarPathGenerationSettings, string featureAssociatedInstrumentName, bool savePath, bool contourPath)
+        public MPError.ErrorCode GenerateScanPathFromFeature(List<string> featureNames, API.Globals.LADARPathGenerationSettings ladarPathGenerationSettings, string featureAssociatedInstrumentName, bool savePath, bool contourPath)
         {
             try
             {
@@ -35,7 +35,7 @@ namespace MeasurePro.Models
                 {
                     LogError.logger.Warn("No Features available");
                     MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", false);
-                    return;
+                    return MPError.ErrorCode.MP_TASK_FAILED;
                 }
 
                 LogError.logger.Info($"Input Details: Names: {featureNames.ToString2(",")}");
@@ -129,7 +129,7 @@ namespace MeasurePro.Models
                                 if (ladarPathGenerationSettings == null)
                                 {
                                     LADARHandle.LadarTaskUpdateEvent -= OnLDTaskUpdate;
-                                    return;
+                                    return MPError.ErrorCode.MP_TASK_FAILED;
                                 }
                             }
 
@@ -440,7 +440,7 @@ namespace MeasurePro.Models
                                 if (ladarPathGenerationSettings == null)
                                 {
                                     LADARHandle.LadarTaskUpdateEvent -= OnLDTaskUpdate;
-                                    return;
+                                    return MPError.ErrorCode.MP_TASK_FAILED;
                                 }
                             }
 
@@ -531,6 +531,7 @@ namespace MeasurePro.Models
                 // or timed out.
                 MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", true);
                 MeasureProCommandManager.CommandFinished("LD Generate Path and Scan Menu", true);
+                return MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (System.Exception ex)
             {
@@ -541,6 +542,7 @@ namespace MeasurePro.Models
                 MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", false);
                 MeasureProCommandManager.CommandFinished("LD Generate Path and Scan Menu", false);
             }
+            return MPError.ErrorCode.MP_TASK_FAILED;
         }
 
 
