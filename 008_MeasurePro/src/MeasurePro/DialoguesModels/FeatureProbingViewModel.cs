@@ -225,9 +225,8 @@ namespace MeasurePro.DialoguesModels
         }
 
         /// <summary>
-        /// With a tree model, all probing types are offered only if an active laser tracker exists,
-        /// otherwise the list stays empty; without a tree model only single point and continuous
-        /// time are offered.
+        /// All probing types are offered only if a tree model with an active laser tracker exists;
+        /// otherwise only single point and continuous time are offered.
         /// </summary>
         public void PopulateProbeTypeList()
         {
@@ -237,14 +236,11 @@ namespace MeasurePro.DialoguesModels
                 var ProbingTypeList = Enum.GetValues(typeof(ProbingType)).Cast<ProbingType>().ToList();
 
                 // Clear first so that repeated calls do not duplicate entries.
-                if (mainWindow.TreeModel != null)
+                var laser = mainWindow.TreeModel?.GetActiveInstrument(InstrumentType.LaserTracker);
+                if (laser != null)
                 {
-                    var laser = mainWindow.TreeModel.GetActiveInstrument(InstrumentType.LaserTracker);
-                    if (laser != null)
-                    {
-                        foreach (var probingType in ProbingTypeList)
-                            ProbingTypeComboboxSource.Add(ProbingTypeToString(probingType));
-                    }
+                    foreach (var probingType in ProbingTypeList)
+                        ProbingTypeComboboxSource.Add(ProbingTypeToString(probingType));
                 }
                 else
                 {
@@ -492,8 +488,8 @@ namespace MeasurePro.DialoguesModels
             {
                 // The combo text is mapped back to a ProbingType, so the combo's strings must
                 // parse with ToEnum; the index refers to the current ProbingTypeComboboxSource,
-                // which holds only two entries when TreeModel is null, so index 1 there means
-                // ContinuousTime.
+                // which holds only two entries when no laser tracker is active, so index 1 there
+                // means ContinuousTime.
                 ProbingTypeSelected = ProbingTypeComboboxSource[ProbingIndexSelected].ToEnum<ProbingType>();
                 if (ProbingBegun)
                 {
