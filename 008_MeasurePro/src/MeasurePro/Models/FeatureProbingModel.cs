@@ -1397,9 +1397,7 @@ namespace MeasurePro.Models
                         {
                             MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpDataAlreadyCollectedCannotSwitchDevicesMidCollection,
                                                                   Resources.PopUpMeasureProFeatureProbingHandle, image: System.Windows.MessageBoxImage.Information);
-                            // Probing is stopped on the instrument named "LaserTracker1", not on
-                            // LTDisplayName.
-                            mainWindow.LaserTrackerStopProbingFunc("LaserTracker1");
+                            mainWindow.LaserTrackerStopProbingFunc(trackerHandle.DisplayName);
                         }
                     }
                     else
@@ -1421,7 +1419,7 @@ namespace MeasurePro.Models
                         {
                             MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpDataAlreadyCollectedCannotSwitchDevicesMidCollection,
                                                                   Resources.PopUpMeasureProFeatureProbingHandle, image: System.Windows.MessageBoxImage.Information);
-                            mainWindow.LaserTrackerStopProbingFunc("LaserTracker1");
+                            mainWindow.LaserTrackerStopProbingFunc(trackerHandle.DisplayName);
                         }
                     }
                     // RunThread is set back to true after the checks, even when a mismatch stopped
