@@ -396,7 +396,7 @@ namespace MeasurePro.Models
                     string MeasurProObjectDirectory = AutoSaveDirectory;
                     string newMeasureProObjectDirectorypath = Path.Combine(Path.Combine(MeasurProObjectDirectory, "Data"), new_name + ".apimpdep");
                     string previousMeasureProObjectDirectorypath = Path.Combine(Path.Combine(MeasurProObjectDirectory, "Data"), old_name + ".apimpdep");
-                    UpdateRelationshipsProjectFile(new_name);
+                    UpdateDevicePositionsProjectFile(new_name);
                     if (File.Exists(previousMeasureProObjectDirectorypath))
                     {
                         File.Delete(previousMeasureProObjectDirectorypath);
