@@ -11,8 +11,8 @@ namespace MeasurePro.Models
         /// <summary>
         /// Shows or hides the auto-extracted features of one type on a single CAD (when cadName is
         /// given) or on the first CAD that holds the named feature. A successful show or hide
-        /// returns straight away, so the stopwatch log and the HideAnimation call after the search
-        /// run only when no CAD holds the feature.
+        /// hides the animation and returns straight away, so the stopwatch log after the search
+        /// runs only when no CAD holds the feature.
         /// </summary>
         private void ShowHoveredCADFeaturesTh(API.Globals.ExtractFeaturesEnum extractFeaturesEnum, string cadFeatureName, bool showOrHide, string cadName)
         {
@@ -29,6 +29,7 @@ namespace MeasurePro.Models
                     if (cad.CheckIfExtractedFeatureIsPresent(extractFeaturesEnum, cadFeatureName))
                     {
                         Hoops.VisualizeUtilities.ShowOrHideAutoCADExtractedFeatures(cad.DisplayName, showOrHide, extractFeaturesEnum);
+                        Views.LoadingAnimationModel.Instance.HideAnimation();
                         return;
                     }
                 }
@@ -39,6 +40,7 @@ namespace MeasurePro.Models
                         if (cad.CheckIfExtractedFeatureIsPresent(extractFeaturesEnum, cadFeatureName))
                         {
                             Hoops.VisualizeUtilities.ShowOrHideAutoCADExtractedFeatures(cad.DisplayName, showOrHide, extractFeaturesEnum);
+                            Views.LoadingAnimationModel.Instance.HideAnimation();
                             return;
                         }
                     }
