@@ -276,15 +276,16 @@ namespace MeasurePro.Models
                     }
 
                     List<System.Threading.Tasks.Task> taskList = new List<System.Threading.Tasks.Task>();
+                    MPError.ErrorCode failure = MPError.ErrorCode.MP_TASK_SUCCESS;
                     foreach (var val in dictInstruments_points3d)
                     {
                         LADARHandle ladarInstrument = GetInstrument(val.Key) as LADARHandle;
                         // An unknown instrument skips its points but does not stop the others. Its
-                        // error code is overwritten by later tasks and by the final success.
+                        // error code is kept as the method's result.
                         if (ladarInstrument == null)
                         {
                             MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, "LADAR " + Properties.Resources.PopUpGenericInstInstrumentNotAddedOrNoActiveInstrumentFound, Properties.Resources.PopUpMeasureProLADARHandle, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand, false, "StartAllLaserRadarToolBallScan", true);
-                            ret = MPError.ErrorCode.MP_INSTRUMENT_NOT_FOUND;
+                            failure = MPError.ErrorCode.MP_INSTRUMENT_NOT_FOUND;
                             continue;
                         }
 
@@ -335,7 +336,7 @@ namespace MeasurePro.Models
                                     // Other instruments keep going.
                                     if (error != MPError.ErrorCode.MP_TASK_SUCCESS)
                                     {
-                                        ret = error;
+                                        failure = error;
                                         break;
                                     }
                                     // On the last point, ret takes that point's result. ret is
@@ -354,7 +355,11 @@ namespace MeasurePro.Models
                         {
                             System.Threading.Tasks.Task t1 = new System.Threading.Tasks.Task(() =>
                             {
-                                 ret = ladarInstrument.StartAllToolBallScan(val.Value, radius, resolution);
+                                 MPError.ErrorCode error = ladarInstrument.StartAllToolBallScan(val.Value, radius, resolution);
+                                 if (error != MPError.ErrorCode.MP_TASK_SUCCESS)
+                                 {
+                                     failure = error;
+                                 }
                             });
                             taskList.Add(t1);
                             t1.Start();
@@ -372,16 +377,16 @@ namespace MeasurePro.Models
                         // With several instruments each one overwrites "GroupName", so the script
                         // sees the name from the last instrument in dictionary order. Clearing it
                         // afterwards stops the name leaking into a later single-instrument run.
-                        if (!string.IsNullOrEmpty(ladarInstrument.ToolballGroupName))
+                        if (!string.IsNullOrEmpty(ladarInstrument?.ToolballGroupName))
                         {
                             MainWindowModel.ScriptHandle.StoreVariable("GroupName", ladarInstrument.ToolballGroupName);
                             ladarInstrument.ToolballGroupName = "";
                         }
                     }
 
-                    // Once every task has finished, the method reports success whatever the
-                    // individual tasks stored in ret.
-                    ret = MPError.ErrorCode.MP_TASK_SUCCESS;
+                    // Once every task has finished, the method reports success only when no
+                    // instrument was missing and no task failed; otherwise it reports a failure code.
+                    ret = failure;
 
                 }
                 else
