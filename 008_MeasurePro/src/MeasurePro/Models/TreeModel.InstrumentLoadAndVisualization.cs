@@ -440,8 +440,8 @@ namespace MeasurePro.Models
                 {
                     return;
                 }
-                // Only these three types have a tree label; any other type throws
-                // KeyNotFoundException, and the catch ends the whole loop.
+                // These three types have their own tree label; any other type is labelled with its
+                // type name, as AddInstrument names it.
                 Dictionary<InstrumentType, string> _type_to_display_name = new Dictionary<InstrumentType, string>()
                 {
                     { InstrumentType.LADAR, "LADAR" },
@@ -451,7 +451,7 @@ namespace MeasurePro.Models
                 };
                 foreach (var instrument in InstrumentsContainer.GetAllData())
                 {
-                    string display_name = _type_to_display_name[instrument.InstrumentType];
+                    string display_name = _type_to_display_name.TryGetValue(instrument.InstrumentType, out string type_label) ? type_label : instrument.InstrumentType.ToEnumString<InstrumentType>();
                     string internal_name = "";
                     // Runs synchronously on the UI thread because TreeViewModel is UI-bound.
                     MeasureProUtilities.InvokeUIAction(() =>
