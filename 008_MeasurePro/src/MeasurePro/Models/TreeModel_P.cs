@@ -50,8 +50,8 @@ namespace MeasurePro.Models
             boundaryPoints = null;
             try
             {
-                // An empty segment returns before any arrays are built or any timing is logged.
-                var size = PointCloudContainer.GetData(segmentName).Points.Count;
+                // An empty list returns before any arrays are built or any timing is logged.
+                var size = listOfPoints.Count;
                 if (size < 1)
                     return errorCode;
 
@@ -59,14 +59,13 @@ namespace MeasurePro.Models
                 var inp_points = new MeasurePro.Wrappers.Point3[size];
                 var inp_normals = new MeasurePro.Wrappers.Vector3[size];
 
-                // The loop runs to the container's point count, not to listOfPoints.Count. The
-                // list must hold at least that many entries, or the index throws and the catch
-                // below logs it.
+                // The arrays hold only the new points in listOfPoints, not the points the segment
+                // already has.
                 for (int i = 0; i < size; i++)
                 {
                     // Only entries with a direction vector are copied. Other slots stay at the
                     // default, zero coordinates and a zero normal, so the arrays always stay the
-                    // same length as the segment.
+                    // same length as listOfPoints.
                     if (listOfPoints[i].PointCloudDirectionVector != null)
                     {
                         inp_points[i].x = listOfPoints[i].CoordinatePoint.X;
@@ -79,9 +78,9 @@ namespace MeasurePro.Models
                 bool normalsReversed = false;
                 int computed_points_count = 0;
 
-                // The call fills the normals in place and reports how many points it computed.
-                // Points are then appended to the container, so the segment keeps its points plus
-                // this new set.
+                // The call fills each point's normal in place and reports how many points it
+                // computed. The points are then appended with their normals, so the segment keeps
+                // its points plus this new set.
                 pointcloud_processing_.GetPointNormalVectorWithDirectionForEachPoint(inp_points, size, inp_normals, normalsReversed, null, 0, null, out computed_points_count, 0.0, 0.0);
                 PointCloudContainer.GetData(segmentName).Append(inp_points, true);
 
