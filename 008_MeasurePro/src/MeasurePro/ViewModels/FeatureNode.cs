@@ -297,14 +297,14 @@ namespace MeasurePro.ViewModels
 
                 // The feature is looked up by display name, so the tree name and the model name
                 // must match. A failed lookup throws here, and the menu is returned cut short
-                // after logging. The item offers the orientation the feature already has.
+                // after logging. The item offers the orientation the feature does not have yet.
                 if (TreeViewModel.GetNodeFeature(this.TreeNodeDetails.DisplayName).FeatureDetails.FeatureInSpaceOrientation == FeatureInSpaceOrientation.External)
                 {
-                    treeNodecontextMenu.Items.Add(setInSpaceOrientationExternal);
+                    treeNodecontextMenu.Items.Add(setInSpaceOrientationInternal);
                 }
                 else
                 {
-                    treeNodecontextMenu.Items.Add(setInSpaceOrientationInternal);
+                    treeNodecontextMenu.Items.Add(setInSpaceOrientationExternal);
                 }
                 // Diameter tolerance applies only to features that implement ICircularObject.
                 if (TreeViewModel.GetNodeFeature(this.TreeNodeDetails.DisplayName) is ICircularObject)
