@@ -752,7 +752,7 @@ namespace MeasurePro.ViewModels
                 string new_nominal_node_internalName = featureNominalNode.TreeNodeDetails.InternalName;
                 featureNominalNode.UpdateImageAfterNominalMeasuredTypeChange();
 
-                FeatureNode featureMeasuredNode = new FeatureNode(measuredDisplayName, "", this, NodeType.FeaturesLeafNode);
+                FeatureNode featureMeasuredNode = new FeatureNode(measuredDisplayName, "", featureNominalNode, NodeType.FeaturesLeafNode);
                 featureMeasuredNode.TreeNodeDetails.FeatureNominalType = FeatureNominalType.Measured;
                 featureMeasuredNode.TreeNodeDetails.FeatureType = featureType;
                 featureMeasuredNode.TreeNodeDetails.DatumName = measuredDatumName;

@@ -624,11 +624,10 @@ namespace MeasurePro.ViewModels
                 var nominalValue = nominalChild.TreeNodeDetails.InternalName;
                 nominalChild.UpdateImageAfterNominalMeasuredTypeChange();
 
-                var measuredChild = new PointFeatureNode(measuredDisplayName, string.Empty, this, NodeType.PointsLeafNode);
+                var measuredChild = new PointFeatureNode(measuredDisplayName, string.Empty, nominalChild, NodeType.PointsLeafNode);
                 measuredChild.TreeNodeDetails.FeatureNominalType = FeatureNominalType.Measured;
-                // The measured child goes under the nominal, not under this group. Its constructor
-                // is still given this group as parent, so its ParentNode may not match where it
-                // sits in Items.
+                // The measured child goes under the nominal, not under this group, and its
+                // ParentNode is that nominal, which is what the context menu treats as linked.
                 nominalChild.Items.Add(measuredChild); // Add at the end
                 var measuredValue = measuredChild.TreeNodeDetails.InternalName;
                 measuredChild.UpdateImageAfterNominalMeasuredTypeChange();
