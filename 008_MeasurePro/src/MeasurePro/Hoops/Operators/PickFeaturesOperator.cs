@@ -576,13 +576,12 @@ namespace MeasurePro.Hoops.Operators
 
                         point_region.PointCloudColors = color;
 
-                        // The point is added to the CAD list even when the hit turns out to be a
-                        // point cloud or feature point, which the check below skips.
-                        ViewModels.BestFitAlignmentViewModel.cadPointsCollected.Add(new Point3D(point_region.X, point_region.Y, point_region.Z));
-
+                        // A hit on a point cloud or feature point is skipped, so only CAD points
+                        // reach the CAD list.
                         if (segment_key_parent_name1 != HoopsSegmentKeyIdentifier.POINT_CLOUD.ToString() &&
                             segment_key_parent_name1 != HoopsSegmentKeyIdentifier.FEATURE_POINT.ToString())
                         {
+                            ViewModels.BestFitAlignmentViewModel.cadPointsCollected.Add(new Point3D(point_region.X, point_region.Y, point_region.Z));
 
                             MainWinM.TreeModel.InsertPointBestFit(point_region);
 
