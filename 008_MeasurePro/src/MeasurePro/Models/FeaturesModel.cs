@@ -329,8 +329,8 @@ namespace MeasurePro.Models
         }
         /// <summary>
         /// Only planes and spheres get a color scale. The scale has five labels from max to min
-        /// deviation, with steps of (max - min) / 5. For example, max 1 and min -1 give a step of
-        /// 0.4, so the labels are 1, 0.2, -0.2, -0.6 and -1. The max minus one step is never shown.
+        /// deviation, with steps of (max - min) / 4. For example, max 1 and min -1 give a step of
+        /// 0.5, so the labels are 1, 0.5, 0, -0.5 and -1.
         /// </summary>
         public void AddColorMap(APIFeatureBase feature_details)
         {
@@ -338,11 +338,11 @@ namespace MeasurePro.Models
             {
                 if (feature_details.FeatureDetails.Featuretype == FeatureType.Plane || feature_details.FeatureDetails.Featuretype == FeatureType.Sphere)
                 {
-                    double diff = (feature_details.FeatureDetails.MaximumDeviation - feature_details.FeatureDetails.MinimumDeviation) / 5;
+                    double diff = (feature_details.FeatureDetails.MaximumDeviation - feature_details.FeatureDetails.MinimumDeviation) / 4;
                     main_window_.ColorBarScalePos = feature_details.FeatureDetails.MaximumDeviation.ToString("F" + MPSettings.DisplayPrecision);
-                    main_window_.ColorBarScale2 = (feature_details.FeatureDetails.MaximumDeviation - (diff * 2)).ToString("F" + MPSettings.DisplayPrecision);
-                    main_window_.ColorBarScale3 = (feature_details.FeatureDetails.MaximumDeviation - (diff * 3)).ToString("F" + MPSettings.DisplayPrecision);
-                    main_window_.ColorBarScale4 = (feature_details.FeatureDetails.MaximumDeviation - (diff * 4)).ToString("F" + MPSettings.DisplayPrecision);
+                    main_window_.ColorBarScale2 = (feature_details.FeatureDetails.MaximumDeviation - diff).ToString("F" + MPSettings.DisplayPrecision);
+                    main_window_.ColorBarScale3 = (feature_details.FeatureDetails.MaximumDeviation - (diff * 2)).ToString("F" + MPSettings.DisplayPrecision);
+                    main_window_.ColorBarScale4 = (feature_details.FeatureDetails.MaximumDeviation - (diff * 3)).ToString("F" + MPSettings.DisplayPrecision);
                     main_window_.ColorBarScaleNeg = (feature_details.FeatureDetails.MinimumDeviation).ToString("F" + MPSettings.DisplayPrecision);
                 }
             }
