@@ -1281,9 +1281,11 @@ namespace MeasurePro.Hoops.Operators
                     RTDataY = UnitsConverter.ConvertLengthToDisplay(txMoved.y);
                     RTDataZ = UnitsConverter.ConvertLengthToDisplay(txMoved.z);
 
-                    RTDataRx = UnitsConverter.ConvertAngleToDisplay(rzMoved.x);
-                    RTDataRy = UnitsConverter.ConvertAngleToDisplay(rzMoved.y);
-                    RTDataRz = UnitsConverter.ConvertAngleToDisplay(rzMoved.z);
+                    txntmpappliedmat.ShowElements(out float[] movedElements);
+                    RPW anglesMoved = new Matrix3d(MeasureProUtilities.GetRowMajorFromColumnMajor(movedElements)).ToEulerAngles(EulerType.EulerRxRyRz);
+                    RTDataRx = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Roll);
+                    RTDataRy = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Pitch);
+                    RTDataRz = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Yaw);
                 }
                 catch (Exception e)
                 {
@@ -2288,9 +2290,11 @@ namespace MeasurePro.Hoops.Operators
                 RTDataY = UnitsConverter.ConvertLengthToDisplay(txMoved.y);
                 RTDataZ = UnitsConverter.ConvertLengthToDisplay(txMoved.z);
 
-                RTDataRx = UnitsConverter.ConvertAngleToDisplay(rzMoved.x);
-                RTDataRy = UnitsConverter.ConvertAngleToDisplay(rzMoved.y);
-                RTDataRz = UnitsConverter.ConvertAngleToDisplay(rzMoved.z);
+                txntmpappliedmat.ShowElements(out float[] movedElements);
+                RPW anglesMoved = new Matrix3d(MeasureProUtilities.GetRowMajorFromColumnMajor(movedElements)).ToEulerAngles(EulerType.EulerRxRyRz);
+                RTDataRx = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Roll);
+                RTDataRy = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Pitch);
+                RTDataRz = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Yaw);
             }
             catch (Exception e)
             {
@@ -2360,9 +2364,11 @@ namespace MeasurePro.Hoops.Operators
                     RTDataY = UnitsConverter.ConvertLengthToDisplay(txMoved.y);
                     RTDataZ = UnitsConverter.ConvertLengthToDisplay(txMoved.z);
 
-                    RTDataRx = UnitsConverter.ConvertAngleToDisplay(rzMoved.x);
-                    RTDataRy = UnitsConverter.ConvertAngleToDisplay(rzMoved.y);
-                    RTDataRz = UnitsConverter.ConvertAngleToDisplay(rzMoved.z);
+                    txntmpappliedmat.ShowElements(out float[] movedElements);
+                    RPW anglesMoved = new Matrix3d(MeasureProUtilities.GetRowMajorFromColumnMajor(movedElements)).ToEulerAngles(EulerType.EulerRxRyRz);
+                    RTDataRx = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Roll);
+                    RTDataRy = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Pitch);
+                    RTDataRz = UnitsConverter.ConvertAngleToDisplay(anglesMoved.Yaw);
                 }
                 catch (Exception e)
                 {
