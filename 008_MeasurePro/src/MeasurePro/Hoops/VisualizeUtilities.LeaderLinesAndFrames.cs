@@ -423,15 +423,16 @@ namespace MeasurePro.Hoops
 
         /// <summary>
         /// Exports the whole scene under the root segment to the given stream file and waits for
-        /// the export to finish.
+        /// the export to finish. Success is returned only when the export reports success.
         /// </summary>
-        static public void SaveHoops(string strFileName)
+        static public MPError.ErrorCode SaveHoops(string strFileName)
         {
+            MPError.ErrorCode returnValue = MPError.ErrorCode.MP_TASK_FAILED;
             try
             {
                 if (ToolGrid.HoopsSprocketControl == null)
                 {
-                    return;
+                    return returnValue;
                 }
                 ToolGrid.HoopsSprocketControl.Canvas.GetFrontView();
 
@@ -439,7 +440,8 @@ namespace MeasurePro.Hoops
                 try
                 {
                     HPS.Stream.ExportOptionsKit optOpts = new HPS.Stream.ExportOptionsKit();
-                    ((HPS.IONotifier)HPS.Stream.File.Export(strFileName, wholeGeometrySegKey, optOpts)).Wait();
+                    if (((HPS.IONotifier)HPS.Stream.File.Export(strFileName, wholeGeometrySegKey, optOpts)).Wait().Status() == HPS.IOResult.Success)
+                        returnValue = MPError.ErrorCode.MP_TASK_SUCCESS;
                     HPS.ShellKey impShellKey = new HPS.ShellKey();
                     HPS.SegmentKey impSegKey = new HPS.SegmentKey();
                 }
@@ -447,8 +449,8 @@ namespace MeasurePro.Hoops
                 {
                     LogError.logger.Error("IOException Message: " + ex.Message);
                     LogError.logger.Error("IOException Stack Trace: " + ex.StackTrace);
-                    // The rethrow is caught by the outer handler, which logs it again. The caller
-                    // never sees the exception.
+                    // The rethrow is caught by the outer handler, which logs it again, and the
+                    // caller gets the failure code.
                     throw;
                 }
             }
@@ -457,6 +459,7 @@ namespace MeasurePro.Hoops
                 LogError.logger.Error("Exception Message: " + ex.Message);
                 LogError.logger.Error("Exception Stack Trace: " + ex.StackTrace);
             }
+            return returnValue;
         }
 
         /// <summary>
