@@ -619,6 +619,8 @@ namespace MeasurePro.Models
             {
                 if (IsDeviceConnected)
                 {
+                    // reset so that Point can be set
+                    getPointResetEvent.Reset();
                     ret = this.laserRadarDevice.SetPoint(set_point_val, LADARViewModel.LDSinglePointAvgTime);
 
                     if (ret != 0)

@@ -294,8 +294,6 @@ namespace MeasurePro.Models
 
                     // this releases stalling method 
                     getPointResetEvent.Set();
-                    // reset so that Point can be set 
-                    getPointResetEvent.Reset();
                 }
                 else if (task_result_.task == TaskMode.TaskMode_VirtualLevel)
                 {
