@@ -983,9 +983,9 @@ namespace MeasurePro.Models
         {
             try
             {
-                // While connected, a change of robot type only asks for confirmation and returns.
-                // The current connection stays up whatever the answer. The disconnect and reset
-                // below run only when nothing is connected.
+                // While connected, a change of robot type asks for confirmation. Yes disconnects
+                // the current robot, No keeps it. The disconnect and reset below run only when
+                // nothing is connected.
                 if (IsDeviceConnected)
                 {
                     if (robot_settings.RobotType != RobotViewModel.RobotSettings.RobotType)
@@ -1007,6 +1007,7 @@ namespace MeasurePro.Models
                             LogError.logger.Info(RobotViewModel.RobotSettings.ToString());
                             return false;
                         }
+                        DisconnectDevice();
                     }
                     LogError.logger.Info(RobotViewModel.RobotSettings.ToString());
                     return true;
