@@ -690,13 +690,17 @@ namespace MeasurePro.Models
         }
 
         /// <summary>
-        /// Removes one line from the list and from its tree parent. CurScriptIdx moves back one,
-        /// but never below 0.
+        /// Removes one line, and the lines still nested under it, from the list, and the line from
+        /// its tree parent. CurScriptIdx moves back one for each line, but never below 0.
         /// </summary>
         public void DeleteScript(ScriptItemNew item)
         {
             try
             {
+                foreach (ScriptItemNew childItem in item.Items.Cast<ScriptItemNew>().ToList())
+                {
+                    DeleteScript(childItem);
+                }
                 CurScriptIdx--;
                 ScriptLines.Remove(item);
                 
@@ -970,9 +974,7 @@ namespace MeasurePro.Models
                         foreach (ScriptItemNew childItem in childItems)
                         {
                             item.Items.Remove(childItem);
-                            // The argument is the parent item, not childItem, so the parent is
-                            // removed from ScriptLines once for each child.
-                            DeleteScript(item);
+                            DeleteScript(childItem);
                         }
                     }
 
@@ -1025,7 +1027,7 @@ namespace MeasurePro.Models
                         foreach (ScriptItemNew childItem in item.Items.Cast<ScriptItemNew>().ToList())
                         {
                             item.Items.Remove(childItem);
-                            DeleteScript(item);
+                            DeleteScript(childItem);
                         }
                     }
 
