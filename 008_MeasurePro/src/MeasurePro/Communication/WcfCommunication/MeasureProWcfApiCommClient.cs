@@ -134,7 +134,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
@@ -183,7 +184,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
@@ -232,7 +234,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
@@ -275,7 +278,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
@@ -369,7 +373,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
@@ -413,7 +418,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
@@ -457,7 +463,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
@@ -531,7 +538,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
@@ -583,7 +591,8 @@ namespace MeasurePro.Communication.WcfCommunication
             {
                 LogError.logger.Error("CommunicationException Message: " + ex.Message);
                 LogError.logger.Error("CommunicationException Stack Trace: " + ex.StackTrace);
-                selfHost.Abort();
+                (pipe_conn as ICommunicationObject)?.Abort();
+                ConnectToServer();
 
                 return false;
             }
