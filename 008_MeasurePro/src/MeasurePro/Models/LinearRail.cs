@@ -1068,9 +1068,9 @@ namespace MeasurePro.Models
                     logger.Error($"Linear Rail Error: {data}");
                 }
 
-                // This runs on the receive callback and sends a further command, whose own ACK and
-                // completion must come back through this same handler.
-                ClearAllErrors();
+                // This runs on the receive callback, and the clear's own ACK and completion must
+                // come back through this same handler, so the clear is sent from another thread.
+                System.Threading.Tasks.Task.Run(() => ClearAllErrors());
             }
             catch (Exception ex)
             {
