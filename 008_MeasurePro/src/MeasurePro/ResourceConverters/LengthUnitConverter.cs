@@ -234,9 +234,11 @@ namespace MeasurePro.ResourceConverters
                     return Math.Round(((double)value * 1.8f) + 32, MPSettings.DisplayPrecision);
                 else if (value.GetType() == typeof(string))
                 {
-                    // No exception handling here: non-numeric text makes double.Parse throw out of
-                    // the converter.
-                    double val = Math.Round(double.Parse((string)value) * 1.8f + 32, MPSettings.DisplayPrecision);
+                    // Text that will not parse, such as "---", is returned unchanged, as in the
+                    // length converter.
+                    if (!double.TryParse((string)value, out double celsius))
+                        return value;
+                    double val = Math.Round(celsius * 1.8f + 32, MPSettings.DisplayPrecision);
                     return val.ToString();
                 }
                 else
@@ -266,7 +268,9 @@ namespace MeasurePro.ResourceConverters
                     return Math.Round(((double)value - 32) * 0.5555555f, MPSettings.DisplayPrecision);
                 else if (value.GetType() == typeof(string))
                 {
-                    double val = Math.Round((double.Parse((string)value) - 32) * 0.5555555f, MPSettings.DisplayPrecision);
+                    if (!double.TryParse((string)value, out double fahrenheit))
+                        return value;
+                    double val = Math.Round((fahrenheit - 32) * 0.5555555f, MPSettings.DisplayPrecision);
                     return val.ToString("F" + MPSettings.DisplayPrecision.ToString());
                 }
                 else
