@@ -65,8 +65,8 @@ namespace MeasurePro.DialoguesModels
                 ///> Trigger the thread
                 this.keepTheThreadRunning = true;
                 // This is a background thread, so it never keeps the process alive. It stops only
-                // when keepTheThreadRunning is cleared, in FilterOkClickedCommand or the
-                // finalizer.
+                // when keepTheThreadRunning is cleared, in FilterOkClickedCommand, by the filter
+                // window or the finalizer.
                 this.FilterThread = new Thread(() => FilterHandleThread()) { IsBackground = true };
                 FilterThread.Start();
                 ResampleChecked = false;
@@ -83,8 +83,8 @@ namespace MeasurePro.DialoguesModels
                 UpdateFilter(SliderEndValue, SliderStartValue);
                 HeatMapChecked = false;
                 // These events are static, so while subscribed they hold a reference to this
-                // instance. The handlers recompute slider values and labels for the new units or
-                // precision.
+                // instance; FilterHandleThread unsubscribes when it stops. The handlers recompute
+                // slider values and labels for the new units or precision.
                 MainWindowM.UnitsUpdateEvent += UnitsChangedUpdate;
                 MainWindowM.PrecisionUpdateEvent += PrecisionChangedUpdate;
                 ShowPCDetails(TreeModel.GetPointCloud(internalName));
@@ -815,6 +815,10 @@ namespace MeasurePro.DialoguesModels
                         UpdateFilter(_SliderEndValue, _SliderStartValue);
                     }
                 }
+                // Nothing restarts the thread, so once it stops the panel is finished and the
+                // static events let go of this instance.
+                MainWindowM.UnitsUpdateEvent -= UnitsChangedUpdate;
+                MainWindowM.PrecisionUpdateEvent -= PrecisionChangedUpdate;
             }
             catch (Exception ex) 
             {

@@ -51,6 +51,11 @@ namespace MeasurePro.Views
                 UserControlGrid.Children.Clear();
 
                 PCDetailsUserControl = new PointCloudDetailsAndFiltering(pcDetailsViewModel);
+                // The view model being replaced has no panel left, so its thread is stopped.
+                if (PCDetailsViewModel != null)
+                {
+                    PCDetailsViewModel.keepTheThreadRunning = false;
+                }
                 // The view model is recorded so CloseThreads and the finalizer can signal its
                 // thread to stop.
                 this.PCDetailsViewModel = pcDetailsViewModel;
