@@ -867,8 +867,9 @@ namespace API.Globals
                         else
                         {
                             FramesInThisPosition.Remove(name);
-                            //set the active frame to the last remaining frame
-                            ActiveFrameName = FramesInThisPosition.Last().Key;
+                            //set the active frame to the last remaining frame when the active one is deleted
+                            if (string.Compare(ActiveFrameName, name) == 0)
+                                ActiveFrameName = FramesInThisPosition.Last().Key;
                             // If nothing was deleted, the returned active name stays empty and
                             // ActiveFrameName is unchanged.
                             retNewActiveFrameName = ActiveFrameName;
