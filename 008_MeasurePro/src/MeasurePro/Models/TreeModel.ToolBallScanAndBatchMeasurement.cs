@@ -684,9 +684,9 @@ namespace MeasurePro.Models
                 ManualResetEvent taskUpdateResetEvent = new ManualResetEvent(false);
                 taskUpdateResetEvent.Reset();
 
-                // The handler is attached to a static event and is never detached, so it stays
-                // subscribed after this method returns.
-                LADARHandle.LadarTaskUpdateEvent += delegate (object sender, LDTaskUpdateArgs e)
+                // The handler is attached to a static event, so it is detached, and the wait
+                // handle disposed, once the wait is over.
+                LDTaskUpdateDelegate taskUpdateHandler = delegate (object sender, LDTaskUpdateArgs e)
                 {
                     if (e.LDUpdateEvent == LDUpdateEvent.GetPoint)
                     {
@@ -708,6 +708,7 @@ namespace MeasurePro.Models
                         }
                     }
                 };
+                LADARHandle.LadarTaskUpdateEvent += taskUpdateHandler;
 
                 int i = 0;
                 // Each pass waits up to 1 s and then sleeps 10 ms, for at most names.Count × 1000
@@ -718,6 +719,8 @@ namespace MeasurePro.Models
                     i++;
                     Thread.Sleep(10);
                 }
+                LADARHandle.LadarTaskUpdateEvent -= taskUpdateHandler;
+                taskUpdateResetEvent.Dispose();
 
                 // Pairing is by position. The i-th requested name is joined with the i-th point
                 // reported, so this depends on the instrument reporting points in request order.
