@@ -680,6 +680,7 @@ namespace MeasurePro.Models
             try
             {
                 List<string> pointsAddedNames = new List<string>();
+                int pointsReported = 0;
 
                 ManualResetEvent taskUpdateResetEvent = new ManualResetEvent(false);
                 taskUpdateResetEvent.Reset();
@@ -700,9 +701,9 @@ namespace MeasurePro.Models
                             LogError.logger.Warn("Point Not Added");
                         }
 
-                        // Only successful points count. A single failed point means the event is
-                        // never set, and the wait runs until its limit.
-                        if (names.Count == pointsAddedNames.Count)
+                        // Failed points count too, so the wait ends once every point has reported,
+                        // and a failed point leaves the counts unequal below.
+                        if (names.Count == Interlocked.Increment(ref pointsReported))
                         {
                             taskUpdateResetEvent.Set();
                         }
