@@ -725,7 +725,7 @@ namespace MeasurePro.Models
 
                 // Pairing is by position. The i-th requested name is joined with the i-th point
                 // reported, so this depends on the instrument reporting points in request order.
-                // On a timeout nothing is paired, but the code still reports success.
+                // On a timeout or a failed point nothing is paired, and the batch reports failure.
                 if (names.Count == pointsAddedNames.Count && names.Count > 0)
                 {
                     for (int i1 = 0; i1 < pointsAddedNames.Count; i1++)
@@ -741,8 +741,8 @@ namespace MeasurePro.Models
                             continue;
                         }
                     }
+                    ret = MPError.ErrorCode.MP_TASK_SUCCESS;
                 }
-                ret = MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch(Exception ex)
             {
