@@ -468,6 +468,7 @@ namespace MeasurePro.Models
                 MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Input Details: Name: " + display_name);
                 MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Message: " + e.Message);
                 MeasurePro.Utilities.ErrorHandle.LogError.logger.Error("Exception Stack Trace: " + e.StackTrace);
+                MeasureProCommandManager.CommandFinished("Create Triangle Mesh", new List<object>() { segment_name, display_name }.ToArray(), false);
             }
 
             // The animation is hidden after the try block, so it is cleared on both success and
