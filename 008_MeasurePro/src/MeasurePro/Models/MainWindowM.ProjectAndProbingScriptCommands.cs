@@ -532,10 +532,10 @@ namespace MeasurePro.Models
             try
             {
                 API.Globals.AlignmentInfo alignmentInfo = new API.Globals.AlignmentInfo(alignmentName, moveCadInsteadOfPointClouds: false, addToReport, makeActive, addToTree);
-                // Each entry is parsed with the current culture, so a decimal comma or point is
-                // read by machine settings. A bad entry throws, and the whole call fails before
+                // Each entry is parsed with the invariant culture, so a decimal point is read the
+                // same on any machine. A bad entry throws, and the whole call fails before
                 // any frame is added. The list length is passed on unchecked.
-                double[] transformationMatrix2 = transformationMatrix.Select(item => double.Parse(item)).ToList().ToArray();
+                double[] transformationMatrix2 = transformationMatrix.Select(item => double.Parse(item, System.Globalization.CultureInfo.InvariantCulture)).ToList().ToArray();
                 mPError = TreeModel.AddFrameToDevicePosition(transformationMatrix2, alignmentInfo, devicePositionName);
             }
             catch (Exception ex)
