@@ -849,7 +849,8 @@ namespace MeasurePro.Models
                     int run_loop = 0;
                     try
                     {
-                        if (!RobotInterface.StepRun())
+                        retval = RobotInterface.StepRun();
+                        if (!retval)
                         {
                             MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name, Resources.PopUpStepRunFailed, Resources.PopUpMeasureProRobotHandle, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         }
@@ -884,7 +885,8 @@ namespace MeasurePro.Models
                                 _errorCode = RobotErrorCode.ERROR_ROBOT_RECOVERING;
                                 TryClearError();
                                 run_loop++;
-                                if (!RobotInterface.StepRun())
+                                retval = RobotInterface.StepRun();
+                                if (!retval)
                                 {
                                     LogError.logger.Debug(@"RobotRunStep: Robot type " + RobotViewModel.RobotSettings.RobotType.ToString() + @" Retrying step run count: " + run_loop.ToString());
                                 }
@@ -911,10 +913,10 @@ namespace MeasurePro.Models
                         run_loop = 0;
                         _errorCode = RobotErrorCode.ERROR_NONE;
                     }
-                    // Any step that gets this far leaves the robot away from home and returns
-                    // true, even when recovery failed and a message was shown.
+                    // Any step that gets this far leaves the robot away from home. It returns
+                    // true only when the last step run was accepted and recovery did not fail.
                     IsHome = false;
-                    retval = true;
+                    retval = retval && run_loop < 2;
                 }
 
                 return retval;
