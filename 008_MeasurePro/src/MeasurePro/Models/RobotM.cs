@@ -2027,11 +2027,12 @@ namespace MeasurePro.Models
                 {
                     file_name = CFileHandle.OpenFileDialogCSVGetFullFileLocation("Choose Robot Positions Files");
                 }
-                // The existing positions are cleared before the file is opened. A file that fails
-                // to open or parse leaves the list empty, or partly filled up to the failing line.
-                RobotMovePositions.Clear();
+                // The existing positions are cleared only once the file has opened, so a cancelled
+                // dialog or a file that fails to open keeps them. A file that fails to parse leaves
+                // the list partly filled up to the failing line.
                 using (StreamReader sr = new StreamReader(file_name))
                 {
+                    RobotMovePositions.Clear();
                     string singleLine = "";
                     while ((singleLine = sr.ReadLine()) != null)
                     {
