@@ -2776,7 +2776,13 @@ namespace MeasurePro.Hoops.Operators
         {
             try
             {
-                ManualMove(Movement.Translation, new Point((float)RTDataX, (float)RTDataY, (float)RTDataZ));
+                // The readouts show the move since selection, so the preview moves by how far they
+                // differ from its matrix; ManualMove applies that difference from the start point.
+                temporary_segment_to_move.ShowModellingMatrix(out MatrixKit appliedMatrix);
+                appliedMatrix.ShowElements(out float[] appliedElements);
+                ManualMove(Movement.Translation, new Point(movement_start_point.x + (float)(RTDataX - UnitsConverter.ConvertLengthToDisplay(appliedElements[12])),
+                    movement_start_point.y + (float)(RTDataY - UnitsConverter.ConvertLengthToDisplay(appliedElements[13])),
+                    movement_start_point.z + (float)(RTDataZ - UnitsConverter.ConvertLengthToDisplay(appliedElements[14]))));
             }
             catch (Exception ex)
             {
@@ -2789,7 +2795,11 @@ namespace MeasurePro.Hoops.Operators
         {
             try
             {
-                ManualMove(Movement.Translation, new Point((float)RTDataX, (float)RTDataY, (float)RTDataZ));
+                temporary_segment_to_move.ShowModellingMatrix(out MatrixKit appliedMatrix);
+                appliedMatrix.ShowElements(out float[] appliedElements);
+                ManualMove(Movement.Translation, new Point(movement_start_point.x + (float)(RTDataX - UnitsConverter.ConvertLengthToDisplay(appliedElements[12])),
+                    movement_start_point.y + (float)(RTDataY - UnitsConverter.ConvertLengthToDisplay(appliedElements[13])),
+                    movement_start_point.z + (float)(RTDataZ - UnitsConverter.ConvertLengthToDisplay(appliedElements[14]))));
             }
             catch (Exception ex)
             {
@@ -2802,7 +2812,11 @@ namespace MeasurePro.Hoops.Operators
         {
             try
             {
-                ManualMove(Movement.Translation, new Point((float)RTDataX, (float)RTDataY, (float)RTDataZ));
+                temporary_segment_to_move.ShowModellingMatrix(out MatrixKit appliedMatrix);
+                appliedMatrix.ShowElements(out float[] appliedElements);
+                ManualMove(Movement.Translation, new Point(movement_start_point.x + (float)(RTDataX - UnitsConverter.ConvertLengthToDisplay(appliedElements[12])),
+                    movement_start_point.y + (float)(RTDataY - UnitsConverter.ConvertLengthToDisplay(appliedElements[13])),
+                    movement_start_point.z + (float)(RTDataZ - UnitsConverter.ConvertLengthToDisplay(appliedElements[14]))));
             }
             catch (Exception ex)
             {
