@@ -2829,7 +2829,12 @@ namespace MeasurePro.Hoops.Operators
         {
             try
             {
-                ManualMove(Movement.Rotation, new Point((float)RTDataRx, (float)RTDataRy, (float)RTDataRz), new Vector(1, 0, 0));
+                // The readout angle is where the preview should end up, so it turns by how far the
+                // readout differs from the angle in its matrix.
+                temporary_segment_to_move.ShowModellingMatrix(out MatrixKit appliedMatrix);
+                appliedMatrix.ShowElements(out float[] appliedElements);
+                RPW appliedAngles = new Matrix3d(MeasureProUtilities.GetRowMajorFromColumnMajor(appliedElements)).ToEulerAngles(EulerType.EulerRxRyRz);
+                ManualMove(Movement.Rotation, new Point((float)RTDataRx, (float)RTDataRy, (float)RTDataRz), new Vector(1, 0, 0), RTDataRx - UnitsConverter.ConvertAngleToDisplay(appliedAngles.Roll));
             }
             catch (Exception ex)
             {
@@ -2842,7 +2847,10 @@ namespace MeasurePro.Hoops.Operators
         {
             try
             {
-                ManualMove(Movement.Rotation, new Point((float)RTDataRx, (float)RTDataRy, (float)RTDataRz), new Vector(0, 1, 0));
+                temporary_segment_to_move.ShowModellingMatrix(out MatrixKit appliedMatrix);
+                appliedMatrix.ShowElements(out float[] appliedElements);
+                RPW appliedAngles = new Matrix3d(MeasureProUtilities.GetRowMajorFromColumnMajor(appliedElements)).ToEulerAngles(EulerType.EulerRxRyRz);
+                ManualMove(Movement.Rotation, new Point((float)RTDataRx, (float)RTDataRy, (float)RTDataRz), new Vector(0, 1, 0), RTDataRy - UnitsConverter.ConvertAngleToDisplay(appliedAngles.Pitch));
             }
             catch (Exception ex)
             {
@@ -2855,7 +2863,10 @@ namespace MeasurePro.Hoops.Operators
         {
             try
             {
-                ManualMove(Movement.Rotation, new Point((float)RTDataRx, (float)RTDataRy, (float)RTDataRz), new Vector(0, 0, 1));
+                temporary_segment_to_move.ShowModellingMatrix(out MatrixKit appliedMatrix);
+                appliedMatrix.ShowElements(out float[] appliedElements);
+                RPW appliedAngles = new Matrix3d(MeasureProUtilities.GetRowMajorFromColumnMajor(appliedElements)).ToEulerAngles(EulerType.EulerRxRyRz);
+                ManualMove(Movement.Rotation, new Point((float)RTDataRx, (float)RTDataRy, (float)RTDataRz), new Vector(0, 0, 1), RTDataRz - UnitsConverter.ConvertAngleToDisplay(appliedAngles.Yaw));
             }
             catch (Exception ex)
             {
