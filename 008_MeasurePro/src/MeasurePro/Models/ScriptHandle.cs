@@ -779,6 +779,8 @@ namespace MeasurePro.Models
                     MeasureProUtilities.InvokeUIAction(() => MultiSelectTreeView.SetIsItemSelected(ScriptLines[CurScriptIdx], false), true, DispatcherPriority.Normal);
                     CurScriptIdx++;
                     MeasureProUtilities.InvokeUIAction(() => MultiSelectTreeView.SetIsItemSelected(ScriptLines[CurScriptIdx], true), true, DispatcherPriority.Normal);
+                    MeasureProUtilities.HidePopups = false;
+                    ScriptRunning = false;
                     return;
                 }
 
