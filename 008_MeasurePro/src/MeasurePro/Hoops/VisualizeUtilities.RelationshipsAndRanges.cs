@@ -398,9 +398,9 @@ namespace MeasurePro.Hoops
                     // Circles are centred on the local origin, the same as in Update.
                     circle.SetCenter(new HPS.Point(0.0f, 0.0f, 0.0f));
                     circle.SetNormal(new HPS.Vector(0.0f, 0.0f, 1.0f));
-                    // The radius is half the loop value, so the loop value is a diameter. A circle
-                    // at distance 15000 has a radius of 7500.
-                    circle.SetRadius(distance / 2);
+                    // The radius is the loop value, the distance from the instrument. A circle at
+                    // distance 15000 has a radius of 15000.
+                    circle.SetRadius(distance);
                     newKey.InsertCircle(circle);
                     newKey.GetVisibilityControl().SetFaces(false).SetEdges(true).SetVertices(true);
 
@@ -473,7 +473,7 @@ namespace MeasurePro.Hoops
                     HPS.CircleKit circle = new HPS.CircleKit();
                     circle.SetCenter(new HPS.Point(0.0f, 0.0f, 0.0f));
                     circle.SetNormal(new HPS.Vector(0.0f, 0.0f, 1.0f));
-                    circle.SetRadius(distance / 2);
+                    circle.SetRadius(distance);
                     newKey.InsertCircle(circle);
                     newKey.GetVisibilityControl().SetFaces(false).SetEdges(true).SetVertices(true);
 
