@@ -4,6 +4,7 @@ using MeasurePro.Utilities.ErrorHandle;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 using HPS;
 
@@ -400,11 +401,14 @@ namespace MeasurePro.Hoops
 
                 HPS.Exchange.CADModel resultingCADModel = importNotifier.GetCADModel();
 
-                // This expects the model to be nested at least three levels deep on the first
-                // branch. A shallower model throws an index exception, which is not caught here.
-                HPS.Exchange.Component component = new HPS.Exchange.Component(resultingCADModel.GetSubcomponents()[0]
-                                                                        .GetSubcomponents()[0]
-                                                                        .GetSubcomponents()[0]);
+                // This takes the component three levels deep on the first branch. A shallower model
+                // has no such component, so none is made.
+                if (resultingCADModel.GetSubcomponents().FirstOrDefault()?.GetSubcomponents().FirstOrDefault()?.GetSubcomponents().Length > 0)
+                {
+                    HPS.Exchange.Component component = new HPS.Exchange.Component(resultingCADModel.GetSubcomponents()[0]
+                                                                            .GetSubcomponents()[0]
+                                                                            .GetSubcomponents()[0]);
+                }
 
                 Model instanceModel = resultingCADModel.GetModel();
                 instanceModel.GetSegmentKey().Name();
