@@ -1455,9 +1455,9 @@ namespace MeasurePro.ViewModels
                                 UnitsConverter.ConvertLengthUnit(double.Parse(line_data[1]), this.ImportingFileDetails.ImportLengthUnitType),
                                 UnitsConverter.ConvertLengthUnit(double.Parse(line_data[2]), this.ImportingFileDetails.ImportLengthUnitType),
                                 double.Parse(line_data[6]),
-                                double.Parse(line_data[3]),
-                                double.Parse(line_data[4]),
-                                double.Parse(line_data[5]));
+                                (byte)(double.Parse(line_data[3]) * 255.0),
+                                (byte)(double.Parse(line_data[4]) * 255.0),
+                                (byte)(double.Parse(line_data[5]) * 255.0));
                 return point_in_point_cloud;
             }
             catch (Exception exp)
