@@ -314,7 +314,7 @@ namespace MeasurePro.Models
                     {
                         int findIndex = file_location.LastIndexOf('_');
                         //If directory exists with the name like ProjectName_MMDDYYYY
-                        if (findIndex != -1)
+                        if (findIndex != -1 && new DirectoryInfo(file_location).Name.Contains("_"))
                         {
                             file_location = file_location.Substring(0, findIndex) + "_" + $"{DateTime.Now:yyyyMMddHHmmss}" + "\\";
                             Directory.CreateDirectory(file_location);
@@ -414,7 +414,7 @@ namespace MeasurePro.Models
                         file_location = Path.Combine(file_location, Path.GetFileName(file_location));
                         int findIndex = file_location.LastIndexOf('_');
                         //If directory exists with the name like ProjectName_MMDDYYYY
-                        if (findIndex != -1)
+                        if (findIndex != -1 && new DirectoryInfo(file_location).Name.Contains("_"))
                         {
                             file_location = file_location.Substring(0, findIndex) + "_" + $"{DateTime.Now:yyyy-MM-dd-HH-mmss}" + "\\";
                             Directory.CreateDirectory(file_location);
