@@ -629,10 +629,9 @@ namespace MeasurePro.Models
 
                                     feature.AlignmentFrameName = selectedDP.GetActiveFrame().DisplayName;
                                     feature.DevicePositionName = selectedDP.DisplayName;
-                                    // The instrument name is replaced by the active position name
-                                    // found under the old instrument name, or "" when that lookup
-                                    // finds none.
-                                    feature.InstrumentName = GetActiveDevicePositionNameInInst(feature.InstrumentName);
+                                    // The instrument name is replaced by the new position's
+                                    // instrument name.
+                                    feature.InstrumentName = selectedDP.InstrumentName;
                                     ReassignMeasuredDataToDiffDevicePosition(DataEditOperations.ReAssign,
                                         MPDataType.FEATURES, displayName, currentDP.DisplayName, selectedDevicePosition);
                                     SaveFeaturesDetails(displayName);
@@ -676,7 +675,7 @@ namespace MeasurePro.Models
                                      */
                                     point.AlignmentFrameName = selectedDP.GetActiveFrame().DisplayName;
                                     point.DevicePositionName = selectedDP.DisplayName;
-                                    point.InstrumentName = GetActiveDevicePositionNameInInst(point.InstrumentName);
+                                    point.InstrumentName = selectedDP.InstrumentName;
                                     // Points are recorded as FEATURES here and saved with
                                     // SaveFeaturesDetails, the same as features.
                                     ReassignMeasuredDataToDiffDevicePosition(DataEditOperations.ReAssign,
