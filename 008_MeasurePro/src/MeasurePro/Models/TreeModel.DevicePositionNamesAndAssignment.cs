@@ -676,11 +676,11 @@ namespace MeasurePro.Models
                                     point.AlignmentFrameName = selectedDP.GetActiveFrame().DisplayName;
                                     point.DevicePositionName = selectedDP.DisplayName;
                                     point.InstrumentName = selectedDP.InstrumentName;
-                                    // Points are recorded as FEATURES here and saved with
-                                    // SaveFeaturesDetails, the same as features.
+                                    // Points are recorded as POINT_FEATURES and saved to their
+                                    // own point file.
                                     ReassignMeasuredDataToDiffDevicePosition(DataEditOperations.ReAssign,
-                                        MPDataType.FEATURES, displayName, currentDP.DisplayName, selectedDevicePosition);
-                                    SaveFeaturesDetails(displayName);
+                                        MPDataType.POINT_FEATURES, displayName, currentDP.DisplayName, selectedDevicePosition);
+                                    UpdatePointsProjectFile(displayName);
                                 }
                                 break;
                             }
