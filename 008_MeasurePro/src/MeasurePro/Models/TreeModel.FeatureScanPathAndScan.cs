@@ -28,6 +28,7 @@ namespace MeasurePro.Models
 
                 List<string> GeneratedPaths = new List<string>();
                 bool pathSettingsCancelled = false;
+                bool featureProcessingFailed = false;
 
                 // One event serves both the path-generation wait and the scan wait. The handler
                 // sets it on PathGenerated and on PathScanCompleted, so it must be reset before
@@ -428,9 +429,10 @@ namespace MeasurePro.Models
                 catch (Exception ex)
                 {
                     // Any failure while processing features stops the remaining features. It is
-                    // only logged, and the method still reports success below.
+                    // logged, and the command is reported as failed below.
                     LogError.logger.Error($"Exception Message: {ex.Message}");
                     LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
+                    featureProcessingFailed = true;
                 }
 
                 // Detaching keeps later commands from adding to this call's GeneratedPaths or
@@ -441,9 +443,9 @@ namespace MeasurePro.Models
                 // this run is released.
                 if (!pathSettingsCancelled)
                 {
-                    MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", true);
+                    MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", !featureProcessingFailed);
                 }
-                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan Menu", !pathSettingsCancelled);
+                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan Menu", !pathSettingsCancelled && !featureProcessingFailed);
             }
             catch (Exception ex)
             {

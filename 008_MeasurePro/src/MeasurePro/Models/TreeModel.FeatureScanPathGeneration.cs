@@ -64,6 +64,7 @@ namespace MeasurePro.Models
                 LADARHandle.LadarTaskUpdateEvent += OnLDTaskUpdate;
 
                 int c = 0;
+                bool featureProcessingFailed = false;
                 try
                 {
                     foreach (var featureName in featureNames)
@@ -522,16 +523,17 @@ namespace MeasurePro.Models
                 {
                     LogError.logger.Error($"Exception Message: {ex.Message}");
                     LogError.logger.Error($"Exception Stack Trace: {ex.StackTrace}");
+                    featureProcessingFailed = true;
                 }
                 // Runs even when a feature throws, because the inner catch handles the exception.
                 // This keeps the handler and the list it captures from outliving the command.
                 LADARHandle.LadarTaskUpdateEvent -= OnLDTaskUpdate;
                 // Both command names are reported finished, so whichever command started this run
                 // sees it complete. Success is reported even if individual features were skipped
-                // or timed out.
-                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", true);
-                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan Menu", true);
-                return MPError.ErrorCode.MP_TASK_SUCCESS;
+                // or timed out, but not when a feature threw and ended the loop.
+                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan", !featureProcessingFailed);
+                MeasureProCommandManager.CommandFinished("LD Generate Path and Scan Menu", !featureProcessingFailed);
+                return featureProcessingFailed ? MPError.ErrorCode.MP_TASK_FAILED : MPError.ErrorCode.MP_TASK_SUCCESS;
             }
             catch (System.Exception ex)
             {
