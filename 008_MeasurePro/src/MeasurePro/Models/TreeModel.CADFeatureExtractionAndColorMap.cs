@@ -179,7 +179,9 @@ namespace MeasurePro.Models
                                         hoveredFeatureName = currentHovertFeatureName;
                                         cadName = cadAndFeature.Key.DisplayName;
                                     }
-                                    else if (string.IsNullOrEmpty(currentHovertFeatureName) && !string.IsNullOrEmpty(hoveredFeatureName))
+                                    // Only the CAD that holds the highlight hides it, so a miss
+                                    // on another CAD does not hide a feature still hovered.
+                                    else if (string.IsNullOrEmpty(currentHovertFeatureName) && !string.IsNullOrEmpty(hoveredFeatureName) && cadName == cadAndFeature.Key.DisplayName)
                                     {
                                         Hoops.VisualizeUtilities.ShowOrHideAutoCADExtractedFeatures(cadName, hoveredFeatureName, false, extractFeaturesEnum);
                                         hoveredFeatureName = string.Empty;
