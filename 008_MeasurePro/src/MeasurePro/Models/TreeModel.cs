@@ -70,7 +70,7 @@ namespace MeasurePro.Models
 
         private IPointCloudProcessingInterface pointcloud_processing_;
 
-        private Dictionary<int, Task> ThreadPoolForPointsSave { get; set; }
+        private IDictionary<int, Task> ThreadPoolForPointsSave { get; set; }
 
         #endregion
 
@@ -260,7 +260,7 @@ namespace MeasurePro.Models
                 AutoSaveDirectory = System.IO.Path.Combine(DialoguesModels.MeasureProSetting.MPSettings.MeasureProTempDirectory, "MPAutoSave" + System.Diagnostics.Process.GetCurrentProcess().Id.ToString());
                 API.Globals.Constants.MPSupportFilesTempDirectory = System.IO.Path.Combine(DialoguesModels.MeasureProSetting.MPSettings.MeasureProTempDirectory, "MPSupportFiles");
 
-                ThreadPoolForPointsSave = new Dictionary<int, Task>();
+                ThreadPoolForPointsSave = new System.Collections.Concurrent.ConcurrentDictionary<int, Task>();
                 project_details_file_lock_ = new Mutex();
                 cad_file_lock_ = new Mutex();
                 append_pointcloud_lock_ = new Mutex();
