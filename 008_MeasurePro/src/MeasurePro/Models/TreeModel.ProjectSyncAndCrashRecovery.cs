@@ -678,14 +678,14 @@ namespace MeasurePro.Models
                 // project gives 3 entries (the Data folder's files plus two PMP files), so more
                 // than 3 means there is real content. The user is asked only when the setting is
                 // on.
-                if (MPSettings.MeasureProCheckUnSavedProjectAfterStart
+                while (MPSettings.MeasureProCheckUnSavedProjectAfterStart
                     && totalFilesAndFolders > 3 //Modified because 1 directory for Data and 2 file for PMP files (i.e. Providing empty sample project, if user had created empty project)
                     && MeasureProUtilities.DisplayMessageBox(MethodBase.GetCurrentMethod().Name,
                     Properties.Resources.PopUpUnsavedProjectFoundWishToSaveAndLoad, Properties.Resources.PopUpMeasureProProjectHandle,
                              MessageBoxButton.YesNo, MessageBoxImage.Asterisk, false, "CheckPreviousAutoSaveProjectPresent", true) == MessageBoxResult.Yes)
                 {
-                    // If the auto-save cannot be saved, control falls through and the temp
-                    // directory is deleted anyway, which loses the recovered data.
+                    // If the auto-save cannot be saved, the user is asked again, so the temp
+                    // directory is deleted only once the user declines to recover it.
                     if ((ErrorCode)SaveAutoSaved(dirs[0]) == ErrorCode.MP_TASK_SUCCESS)
                     {
                         //User wants to veiw the unsaved project
