@@ -2338,6 +2338,9 @@ namespace MeasurePro.Hoops.Operators
                 else if (movementType == Movement.Rotation)
                 {
                     MatrixKit rotation_matrix = new MatrixKit();
+                    // With no matrix on the preview yet, as right after selection, this rotation
+                    // is applied as it is.
+                    rotation_matrix.RotateOffAxis(rotationDirec, (float)angleMultiplier);
                     if (temporary_segment_to_move.ShowModellingMatrix(out MatrixKit reference_matrix))
                     {
                         rotation_matrix = MatrixKit.GetDefault();
